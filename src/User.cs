@@ -1,0 +1,9 @@
+using LitJson;
+using NetPacket;
+
+public class User : DescObject
+{
+    public User()
+    {
+    }
+}
