@@ -4,7 +4,6 @@
  */
 using UnityEngine;
 using System.Net.Sockets;
-using System.Runtime.Remoting.Lifetime;
 using System.IO;
 
 public delegate void OnClosed(bool showTips);

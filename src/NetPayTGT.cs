@@ -4,8 +4,6 @@
  */
 using LitJson;
 using UnityEngine;
-using SimpleJson;
-using TGT;
 
 public enum TGTUserSex
 {

@@ -2,7 +2,6 @@
  * Scene identifiers with fixed values 0 to 3, start scene through battle scene.
  */
 using LitJson;
-using TEngine.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

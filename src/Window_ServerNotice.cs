@@ -10,9 +10,7 @@ using UnityEngine.UI;
 using System;
 using System.Net.Sockets;
 using System.Collections.Generic;
-using ClientServerCommon;
 using UnityEngine.EventSystems;
-using MyTcpLib;
 using NetPacket;
 using UnityEngine.Events;
 

@@ -169,9 +169,9 @@ public class Window_System : WindowBase
 
 		mViewObj.TBtnNight.TextBtn.text = UIRootMgr.Instance.IsNight ? "已开启" : "已关闭";
 
-		// Only the SDK channel group shows the bind row; other channels hide it, move PanelBtn up
-		// by 93 and shift the QQ block to match.
-		if (AppSetting.ChannelGroup == ChannelGroup.SDK)
+		// Only the game's own channel group (passport accounts) shows the bind row; other channels
+		// hide it, move PanelBtn up by 93 and shift the QQ block to match.
+		if (AppSetting.ChannelGroup == ChannelGroupType.Self)
 		{
 			mViewObj.TextBindReward.gameObject.SetActive(true);
 			mViewObj.TBtnBind.gameObject.SetActive(true);

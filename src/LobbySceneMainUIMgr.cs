@@ -1,0 +1,174 @@
+/*
+ * The lobby: the role's name, realm, spirit stones and jade at the top; the entries to the game's
+ * hubs and windows in the lower root; the message panel, where system and loot messages are
+ * appended (the last few are kept); the tip line; and the server banner.
+ */
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LobbySceneMainUIMgr : BaseMainUIMgr
+{
+    public static LobbySceneMainUIMgr Instance { get; private set; }
+
+    private const int MaxMsgLines = 6;
+    private const float TipSeconds = 2f;
+
+    private ViewObj mViewObj;
+    private readonly List<string> mMsgLines = new List<string>();
+
+    public override void _Init()
+    {
+        Instance = this;
+        init();
+        mViewObj = new ViewObj(GetComponent<UIViewBase>());
+        mViewObj.BtnHead.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_HeadSetting>(WinName.Window_HeadSetting).OpenWindow());
+        mViewObj.BtnSystem.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_System>(WinName.Window_System).OpenWindow());
+        mViewObj.BtnInventory.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ItemInventory>(WinName.Window_ItemInventory).OpenWindow());
+    }
+
+    public override void ShowMainUI()
+    {
+        gameObject.SetActive(true);
+        SetDownRoot(true);
+        FreshLobbyInfo(false);
+        if (string.IsNullOrEmpty(PlayerPrefsBridge.Instance.PlayerData.Name))
+        {
+            UIRootMgr.Instance.OpenWindow<Window_CreatName>(WinName.Window_CreatName).OpenWindow(false);
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (Instance == this)
+        {
+            Instance = null;
+        }
+    }
+
+    private void Update()
+    {
+        FreshLobbyInfo(false);
+    }
+
+    /// <summary>Shows the role's current name, realm and wealth; with isAni the wealth pops.</summary>
+    public void FreshLobbyInfo(bool isAni)
+    {
+        GamePlayer player = PlayerPrefsBridge.Instance.PlayerData;
+        mViewObj.TextName.text = player.Name;
+        mViewObj.TextLevel.text = HeroLevelUp.GetStateName(player.Level);
+        mViewObj.TextGold.text = player.Gold.ToString();
+        mViewObj.TextDiamond.text = player.Diamond.ToString();
+        if (isAni)
+        {
+            mViewObj.TextGold.GetComponent<UIAnimationBaseCtrl>().DoSelfAnimation();
+            mViewObj.TextDiamond.GetComponent<UIAnimationBaseCtrl>().DoSelfAnimation();
+        }
+    }
+
+    public void SetDownRoot(bool isShow)
+    {
+        mViewObj.DownRoot.SetActive(isShow);
+    }
+
+    public void SetButtonAddDiamond(bool isShow)
+    {
+        mViewObj.BtnAddDiamond.gameObject.SetActive(isShow);
+    }
+
+    public void ShowAddMoneyBtn(bool isShow)
+    {
+        SetButtonAddDiamond(isShow);
+    }
+
+    /// <summary>A line in the message panel, coloured by its kind.</summary>
+    public void AppendTextNewLine(string msg, LobbyUIMsgType type = LobbyUIMsgType.System)
+    {
+        string color = type == LobbyUIMsgType.Loot ? "#3dd13d" : type == LobbyUIMsgType.System ? "#ffe08a" : "#ffffff";
+        mMsgLines.Add(string.Format("<color={0}>{1}</color>", color, msg));
+        while (mMsgLines.Count > MaxMsgLines)
+        {
+            mMsgLines.RemoveAt(0);
+        }
+        mViewObj.TextMsg.text = string.Join("\n", mMsgLines.ToArray());
+    }
+
+    /// <summary>The tip line, shown for a moment.</summary>
+    public void AppendLobbyTips(string tips)
+    {
+        mViewObj.TextTips.text = tips;
+        mViewObj.TextTips.gameObject.SetActive(true);
+        StopAllCoroutines();
+        StartCoroutine(HideTips());
+    }
+
+    private IEnumerator HideTips()
+    {
+        yield return new WaitForSeconds(TipSeconds);
+        mViewObj.TextTips.gameObject.SetActive(false);
+    }
+
+    /// <summary>A message in the panel, and with isTips on the tip line too.</summary>
+    public void ShowSystemMsg(string msg, LobbyUIMsgType type = LobbyUIMsgType.System, bool isTips = true)
+    {
+        AppendTextNewLine(msg, type);
+        if (isTips)
+        {
+            AppendLobbyTips(msg);
+        }
+    }
+
+    /// <summary>The goods a reward gave, a loot line each, after its title.</summary>
+    public void ShowDropInfo(IList<GoodsDrop> drops, string title = "")
+    {
+        if (!string.IsNullOrEmpty(title))
+        {
+            ShowSystemMsg(title, LobbyUIMsgType.System, false);
+        }
+        if (drops == null)
+        {
+            return;
+        }
+        foreach (GoodsDrop drop in drops)
+        {
+            AppendTextNewLine("获得 " + drop.GetString(), LobbyUIMsgType.Loot);
+        }
+        FreshLobbyInfo(true);
+    }
+
+    public void ShowAddWealth(GamePlayer.WealthType type, int num, string title)
+    {
+        ShowDropInfo(new GoodsDrop[] { GoodsDrop.CreateWealth(type, num) }, title);
+    }
+
+    private class ViewObj
+    {
+        public Text TextName;
+        public Text TextLevel;
+        public Text TextGold;
+        public Text TextDiamond;
+        public Button BtnAddDiamond;
+        public Button BtnHead;
+        public GameObject DownRoot;
+        public Button BtnSystem;
+        public Button BtnInventory;
+        public Text TextMsg;
+        public Text TextTips;
+
+        public ViewObj(UIViewBase view)
+        {
+            TextName = view.GetCommon<Text>("TextName");
+            TextLevel = view.GetCommon<Text>("TextLevel");
+            TextGold = view.GetCommon<Text>("TextGold");
+            TextDiamond = view.GetCommon<Text>("TextDiamond");
+            BtnAddDiamond = view.GetCommon<Button>("BtnAddDiamond");
+            BtnHead = view.GetCommon<Button>("BtnHead");
+            DownRoot = view.GetCommon<GameObject>("DownRoot");
+            BtnSystem = view.GetCommon<Button>("BtnSystem");
+            BtnInventory = view.GetCommon<Button>("BtnInventory");
+            TextMsg = view.GetCommon<Text>("TextMsg");
+            TextTips = view.GetCommon<Text>("TextTips");
+        }
+    }
+}

@@ -1,0 +1,42 @@
+/*
+ * Builds every request (C2S_) and reads every reply (S2C_). A reader that carries player data
+ * applies it to PlayerPrefsBridge as it reads. ApplyToPrefs is called by GameClient for every
+ * frame before the window's handler runs, for the replies and snapshots whose data windows read
+ * from PlayerPrefsBridge without parsing them.
+ */
+using System.IO;
+using NetPacket;
+
+public partial class MessageBridge
+{
+    private static MessageBridge mInstance;
+
+    public static MessageBridge Instance
+    {
+        get
+        {
+            if (mInstance == null)
+            {
+                mInstance = new MessageBridge();
+            }
+            return mInstance;
+        }
+    }
+
+    private static T Read<T>(BinaryReader ios) where T : IPacket, new()
+    {
+        T packet = new T();
+        packet.ReadFrom(ios);
+        return packet;
+    }
+
+    public void ApplyToPrefs(NetCode_S code, BinaryReader ios)
+    {
+        switch (code)
+        {
+            case NetCode_S.EnterGame:
+                S2C_EnterGame(ios);
+                break;
+        }
+    }
+}

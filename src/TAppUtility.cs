@@ -1,0 +1,63 @@
+/*
+ * Makes list rows from a template: AddViewInstantiate grows the list to the count with copies of
+ * the template under root, binds each new row, and shows the first count rows. The rows past the
+ * count are hidden, or destroyed with isClean; adjust lays the root out again to fit the rows.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TAppUtility
+{
+    private static TAppUtility mInstance;
+
+    public static TAppUtility Instance
+    {
+        get
+        {
+            if (mInstance == null)
+            {
+                mInstance = new TAppUtility();
+            }
+            return mInstance;
+        }
+    }
+
+    public List<T> AddViewInstantiate<T>(List<T> list, GameObject prefab, Transform root, int count, bool adjust = false, bool isClean = false) where T : SmallViewObj, new()
+    {
+        if (list == null)
+        {
+            list = new List<T>();
+        }
+        while (list.Count < count)
+        {
+            GameObject go = Object.Instantiate(prefab, root);
+            go.SetActive(true);
+            UIViewBase view = go.GetComponent<UIViewBase>();
+            T item = new T();
+            item.Init(view);
+            item.View = view;
+            list.Add(item);
+        }
+        for (int i = 0; i < count; i++)
+        {
+            list[i].View.gameObject.SetActive(true);
+        }
+        if (isClean)
+        {
+            for (int i = list.Count - 1; i >= count; i--)
+            {
+                Object.Destroy(list[i].View.gameObject);
+                list.RemoveAt(i);
+            }
+        }
+        for (int i = count; i < list.Count; i++)
+        {
+            list[i].View.gameObject.SetActive(false);
+        }
+        if (adjust)
+        {
+            UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(root as RectTransform);
+        }
+        return list;
+    }
+}

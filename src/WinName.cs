@@ -1,0 +1,151 @@
+/// <summary>
+/// Every window the game opens by name. A window's view file is Resources/UI/&lt;name&gt;.txt.
+/// </summary>
+public enum WinName
+{
+    None = 0,
+    WindowBig_Activity,
+    WindowBig_CaveChoose,
+    WindowBig_Compensate,
+    WindowBig_Festivity,
+    WindowBig_Race,
+    WindowBig_RoleInfo,
+    WindowBig_Sect,
+    WindowBig_SectActivity,
+    WindowBig_Store,
+    WindowBig_WorldChoose,
+    Window_AndroidPay,
+    Window_Arena,
+    Window_AssemChild,
+    Window_AssemInfo,
+    Window_AssemPetMini,
+    Window_AssemRune,
+    Window_AvatarChampionWall,
+    Window_AvatarDetial,
+    Window_AvatarRaceEight,
+    Window_AvatarRaceMatch,
+    Window_AvatarRacePoint,
+    Window_AvatarRaceReward,
+    Window_AvatarStageOne,
+    Window_Battle,
+    Window_BattleAnimation,
+    Window_BattleRecord,
+    Window_BindPhone,
+    Window_BuyNumChoose,
+    Window_CaveInfo,
+    Window_CaveLevelUp,
+    Window_ChargeReward,
+    Window_Child,
+    Window_ChildCompare,
+    Window_ChildInfo,
+    Window_ChildTower,
+    Window_ChildTowerList,
+    Window_ChildTowerRank,
+    Window_ChildTravel,
+    Window_ChildWorldBoss,
+    Window_ChoosePlotDungeon,
+    Window_ChooseRole,
+    Window_ChooseServer,
+    Window_Compensate,
+    Window_CreatName,
+    Window_CreateRole,
+    Window_DailyActivity,
+    Window_DailyLogin,
+    Window_DungeonMap,
+    Window_ExchangeGold,
+    Window_ExitGame,
+    Window_FairyMapPlayer,
+    Window_FestivityPartner,
+    Window_Format,
+    Window_FormatLevelUp,
+    Window_FormationSoul,
+    Window_FullScreenDialog,
+    Window_GetDistributeDiamond,
+    Window_Godhood,
+    Window_GodhoodChallenge,
+    Window_GodhoodList,
+    Window_GodhoodSpell,
+    Window_HangEventDetial,
+    Window_HangInfo,
+    Window_HangSiteEvents,
+    Window_HangUpDetial,
+    Window_HangUpPlot,
+    Window_HeadSetting,
+    Window_ItemInventory,
+    Window_LevelLimit,
+    Window_Login,
+    Window_MedicineUse,
+    Window_Nimbus,
+    Window_NpcInteract,
+    Window_ObtainSpell,
+    Window_OtherChildInfo,
+    Window_OtherRoleInfo,
+    Window_PVPResMapInfo,
+    Window_PVPResourceMap,
+    Window_Partner,
+    Window_PetLevelUp,
+    Window_PlatformLogin,
+    Window_PrepareSpell,
+    Window_PrestigeTask,
+    Window_PropLevelUp,
+    Window_RaceBreakout,
+    Window_RaceChampion,
+    Window_RaceEight,
+    Window_RaceGuess,
+    Window_RaceResult,
+    Window_RaceSect,
+    Window_Recipe,
+    Window_RecipeDetial,
+    Window_Relationship,
+    Window_ResMapList,
+    Window_ResetPassword,
+    Window_ResourceMap,
+    Window_Retreat,
+    Window_RetreatDetial,
+    Window_RetreatResult,
+    Window_Rule,
+    Window_SearchMap,
+    Window_SectArchit,
+    Window_SectList,
+    Window_SectMap,
+    Window_SectNotice,
+    Window_ServerNotice,
+    Window_SiteHang,
+    Window_Soul,
+    Window_SoulBodyList,
+    Window_SoulDevelop,
+    Window_SpellLearn,
+    Window_System,
+    Window_UseNumChoose,
+    Window_VisitOtherSect,
+    Window_VisitPartner,
+    Window_Zazen,
+    Window_ZazenDetial,
+}
+
+/// <summary>What opening a window does to the windows already open.</summary>
+public enum CloseUIEvent
+{
+    None = 0,       //不关闭其他窗口
+    CloseAll,       //关闭所有打开的窗口
+    CloseCurrent,   //关闭当前窗口
+}
+
+/// <summary>What closing a window does: OpenHide shows again the windows its opening hid.</summary>
+public enum CloseActionType
+{
+    None = 0,
+    OpenHide,
+}
+
+/// <summary>How a click on blank space closes a window.</summary>
+public enum CloseWinType
+{
+    None = 0,
+}
+
+/// <summary>The layer a window's view sits in.</summary>
+public enum DepthType
+{
+    NormalWindow = 0,
+}
