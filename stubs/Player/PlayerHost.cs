@@ -120,19 +120,30 @@ public class PlayerHost
 
     /// <summary>
     /// The active element of that name; "A/B/Name" picks the one below A and B. Where several
-    /// match, the one drawn last (on top) wins.
+    /// match, the one drawn last (on top) wins, or "Name@N" picks the Nth in drawing order.
     /// </summary>
     public GameObject Find(string path)
     {
+        int nth = 0;
+        int at = path.LastIndexOf('@');
+        if (at > 0 && int.TryParse(path.Substring(at + 1), out nth))
+        {
+            path = path.Substring(0, at);
+        }
         string[] names = path.Split('/');
         GameObject found = null;
+        int seen = 0;
         foreach (GameObject root in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
         {
             Walk(root, go =>
             {
                 if (go.name == names[names.Length - 1] && Below(go.transform, names))
                 {
-                    found = go;
+                    seen++;
+                    if (nth == 0 || seen == nth)
+                    {
+                        found = go;
+                    }
                 }
             });
         }

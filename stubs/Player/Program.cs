@@ -1,6 +1,8 @@
 // Stand-in for the Unity player: runs the game in this console. Reads commands from standard
 // input (click NAME, type NAME TEXT, wait SECONDS, show, quit) and prints the screen after each.
-// --platform Android|iOS makes the game run as on that platform; --data DIR keeps PlayerPrefs in DIR.
+// --platform Android|iOS makes the game run as on that platform; --data DIR keeps PlayerPrefs in DIR;
+// --server starts the game server stand-in (stubs/GameServer) in this process, on the port the
+// settings name, and --queue N gives it a login queue.
 using System;
 using UnityEngine;
 
@@ -9,16 +11,31 @@ public static class Program
     public static int Main(string[] args)
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
-        for (int i = 0; i + 1 < args.Length; i += 2)
+        GameServerStandIn server = null;
+        int queue = 0;
+        for (int i = 0; i < args.Length; i++)
         {
-            if (args[i] == "--platform")
+            if (args[i] == "--server")
             {
-                Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1] == "iOS" ? "IPhonePlayer" : args[i + 1]);
+                server = new GameServerStandIn(ServerProgram.DefaultPort());
+            }
+            else if (args[i] == "--queue")
+            {
+                queue = int.Parse(args[++i]);
+            }
+            else if (args[i] == "--platform")
+            {
+                i++;
+                Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i] == "iOS" ? "IPhonePlayer" : args[i]);
             }
             else if (args[i] == "--data")
             {
-                Application.persistentDataPath = args[i + 1];
+                Application.persistentDataPath = args[++i];
             }
+        }
+        if (server != null)
+        {
+            server.QueueLength = queue;
         }
         PlayerHost host = new PlayerHost();
         host.Start();
@@ -32,6 +49,10 @@ public static class Program
         if (!host.Quit)
         {
             Application.Quit();
+        }
+        if (server != null)
+        {
+            server.Dispose();
         }
         return 0;
     }
