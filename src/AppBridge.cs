@@ -1,7 +1,7 @@
 /*
  * The start: the object the host loads first. Awake sets up the game's parts in order (config
  * tables, audio, the UI root, the network client, the main UI); Start readies the SDK bridge and
- * opens the login window.
+ * opens the login window. The back key asks to exit.
  */
 using UnityEngine;
 
@@ -25,5 +25,14 @@ public class AppBridge : MonoBehaviour
     {
         GameSDKBridge.Instance.Init();
         GameSDKBridge.Instance.OpenLoginWindow();
+    }
+
+    /// <summary>The device's back key asks to leave the game.</summary>
+    private void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            GameSDKBridge.Instance.SDKExit();
+        }
     }
 }

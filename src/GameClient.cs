@@ -229,6 +229,7 @@ public class GameClient : MonoBehaviour
             mFrames.Clear();
         }
         PlayerPrefsBridge.Instance.Clear();
+        MainUIMgrContainer.StartUI.BackToStart();
         GameSDKBridge.Instance.OpenLoginWindow();
     }
 

@@ -93,6 +93,12 @@ public class UIRootMgr : MonoBehaviour
             win.mViewBase = go.GetComponent<UIViewBase>();
             win.MyWinName = winName;
             mWindows[winName] = win;
+            WindowView closeView = win.mViewBase as WindowView;
+            if (closeView != null && closeView.CloseEvent == CloseWinType.ClickClose)
+            {
+                WindowBase closing = win;
+                go.CheckAddComponent<UnityEngine.UI.Button>().SetOnClick(() => closing.CloseWindow(CloseActionType.None));
+            }
         }
         win.gameObject.SetActive(true);
         win.transform.SetAsLastSibling();

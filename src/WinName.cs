@@ -138,10 +138,11 @@ public enum CloseActionType
     OpenHide,
 }
 
-/// <summary>How a click on blank space closes a window.</summary>
+/// <summary>What a click on a window's blank space does: nothing, or close the window.</summary>
 public enum CloseWinType
 {
     None = 0,
+    ClickClose,
 }
 
 /// <summary>The layer a window's view sits in.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: the host that loads the game's start object (AppBridge), runs
-// the engine's frame loop and feeds it a player's input: click, type and wait. After each command
+// the engine's frame loop and feeds it a player's input: click, type, wait and the back key. After each command
 // it lets the game settle (it keeps stepping while the loading mask shows) and renders the open
 // UI as text: every active element that shows text or takes input, indented by depth.
 using System;
@@ -51,11 +51,15 @@ public class PlayerHost
             case "show":
                 result = null;
                 break;
+            case "back":
+                Input.PressKey(KeyCode.Escape);
+                result = null;
+                break;
             case "quit":
                 Application.Quit();
                 return "bye";
             default:
-                return "unknown command: " + parts[0] + " (click NAME, type NAME TEXT, wait SECONDS, show, quit)";
+                return "unknown command: " + parts[0] + " (click NAME, type NAME TEXT, wait SECONDS, back, show, quit)";
         }
         Settle();
         return (result == null ? string.Empty : result + "\n") + Screen();

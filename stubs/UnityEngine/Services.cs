@@ -323,9 +323,19 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
     }
 
+    /// <summary>The host presses a key for one frame (PressKey); nothing else is read.</summary>
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        private static KeyCode sPressed;
+        private static int sPressedFrame = -1;
+
+        public static void PressKey(KeyCode key)
+        {
+            sPressed = key;
+            sPressedFrame = Time.frameCount + 1;
+        }
+
+        public static bool GetKeyDown(KeyCode key) { return key == sPressed && Time.frameCount == sPressedFrame; }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }

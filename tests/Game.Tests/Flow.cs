@@ -1,0 +1,55 @@
+// Test helper: the steps a player takes again and again, through the real windows.
+using System;
+
+public static class Flow
+{
+    /// <summary>A server stand-in on a free loopback port, quiet.</summary>
+    public static GameServerStandIn Server()
+    {
+        return new GameServerStandIn(0, s => { });
+    }
+
+    /// <summary>Account login on the first recent server; returns the screen after the login button.</summary>
+    public static string AccountLogin(GameSession game, string account, string password)
+    {
+        game.Run("click LoginDiffer/BtnLoginOld");
+        game.Run("click ChooseServerOld/BtnChoose@1");
+        game.Run("type LoginAccount/AccountInput " + account);
+        game.Run("type LoginAccount/PasswordInput " + password);
+        return game.Run("click LoginAccount/BtnLoginOld");
+    }
+
+    /// <summary>From the role story to the lobby: the story, a man, then the name; returns the lobby screen.</summary>
+    public static string CreateRole(GameSession game, string name)
+    {
+        game.Run("wait 5");
+        game.Run("click StoryBgBtn");
+        game.Run("wait 5");
+        game.Run("click ManBtn");
+        game.Run("wait 5");
+        game.Run("click StoryBgBtn");
+        game.Run("type NameInput " + name);
+        game.Run("click Window_CreatName/BtnOk");
+        return game.Run("click MessageBox/BtnOk");
+    }
+
+    /// <summary>A new account with a named role, in the lobby.</summary>
+    public static string NewPlayer(GameSession game, string account, string name)
+    {
+        AccountLogin(game, account, "secret99");
+        return CreateRole(game, name);
+    }
+
+    /// <summary>The text of a message box now shown, or null.</summary>
+    public static string Message(string screen)
+    {
+        int i = screen.IndexOf("    MessageBox\n", StringComparison.Ordinal);
+        if (i < 0)
+        {
+            return null;
+        }
+        int t = screen.IndexOf("TextMsg: ", i, StringComparison.Ordinal);
+        int end = screen.IndexOf('\n', t);
+        return screen.Substring(t + 9, end - t - 9);
+    }
+}

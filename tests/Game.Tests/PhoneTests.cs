@@ -1,0 +1,83 @@
+using Xunit;
+
+public class PhoneTests
+{
+    private const string Phone = "13800001111";
+
+    /// <summary>A passport player bound to gamer001, in the lobby, binds a phone from the settings.</summary>
+    private static string BindPhone(GameServerStandIn server, GameSession game)
+    {
+        game.Run("click LoginDiffer/BtnLoginNew");
+        game.Run("click LoginPassport/BtnRegister");
+        game.Run("type RegisterPanel/AccountInput passer01");
+        game.Run("type RegisterPanel/PasswordInput secret99");
+        game.Run("type ConfirmPasswordInput secret99");
+        game.Run("click RegisterPanel/BtnRegister");
+        game.Run("click LoginPassport/BtnLogin");
+        game.Run("click Scroller/BtnChoose@1");
+        game.Run("type BlindAccount/AccountInput gamer001");
+        game.Run("type BlindAccount/PasswordInput secret99");
+        game.Run("click BtnBlind");
+        game.Run("click MessageBox/BtnOk");
+        Flow.CreateRole(game, "云中鹤");
+        game.Run("click BtnSystem");
+        game.Run("click TBtnBind");
+        game.Run("type Window_BindPhone/PhoneInput " + Phone);
+        game.Run("click GetCodeTBtn");
+        game.Run("type Window_BindPhone/CodeInput " + server.LastSms[Phone]);
+        return game.Run("click BindBtn");
+    }
+
+    [Fact]
+    public void BindingAPhoneGivesItsJade()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            string screen = BindPhone(server, game);
+            Assert.DoesNotContain("Window_BindPhone", screen);
+            Assert.Contains("TextDiamond: " + (GameServerStandIn.StartDiamond + GameServerStandIn.BindPhoneReward), screen);
+            Assert.Equal(Phone, server.Passports["passer01"].Phone);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void APhoneFindsItsAccountAndResetsItsPassword()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            using (GameSession game = new GameSession(server.Port))
+            {
+                BindPhone(server, game);
+            }
+            using (GameSession game = new GameSession(server.Port))
+            {
+                game.Run("click LoginDiffer/BtnLoginOld");
+                game.Run("click ChooseServerOld/BtnChoose@1");
+                game.Run("click LoginAccount/BtnFindAccount");
+                game.Run("type RootAccount/PhoneInput " + Phone);
+                game.Run("click RootAccount/BtnGetCode");
+                game.Run("type RootAccount/CodeInput 000000");
+                Assert.Equal("验证码错误或已过期", Flow.Message(game.Run("click RootAccount/BtnOk")));
+                game.Run("click MessageBox/BtnOk");
+                game.Run("type RootAccount/CodeInput " + server.LastSms[Phone]);
+                Assert.Contains("TextAccount: gamer001", game.Run("click RootAccount/BtnOk"));
+                game.Run("click RootAccountList/BtnClose");
+                game.Run("click BtnResetPassword");
+                game.Run("type ResetPasswordAccountInput gamer001");
+                game.Run("type ResetPasswordPhoneInput " + Phone);
+                game.Run("click RootPassword/GetCodeTBtn");
+                game.Run("type ResetPasswordCodeInput " + server.LastSms[Phone]);
+                game.Run("type ResetPasswordPasswordInput newpass1");
+                game.Run("type ResetPasswordConfirmPasswordInput newpass1");
+                Assert.Equal("重置密码成功", Flow.Message(game.Run("click ResetPasswordBtn")));
+                game.Run("click MessageBox/BtnOk");
+                Assert.Equal("newpass1", server.Accounts["gamer001"].Password);
+                game.Run("type LoginAccount/AccountInput gamer001");
+                game.Run("type LoginAccount/PasswordInput newpass1");
+                Assert.Contains("Window_ChooseRole", game.Run("click LoginAccount/BtnLoginOld"));
+            }
+        }
+    }
+}
