@@ -11,12 +11,12 @@ public partial class GameServerStandIn
     {
         public GamePlayer Player = new GamePlayer();
         public List<NetSnapshotItem> Items = new List<NetSnapshotItem>();
-        public int PayDiamond;
     }
 
     public const int StartGold = 1000;
     public const int StartDiamond = 100;
     public const int MaxNameLength = 6;
+    public const int RebirthCost = 50;
 
     private int mNextRoleUid = 10001;
 
@@ -37,7 +37,7 @@ public partial class GameServerStandIn
                 SetIcon(s, Read<C2S_SetIcon>(ios).Icon);
                 return true;
             case NetCode_S.HeroRebirth:
-                s.Send(new S2C_HeroRebirth { PayDiamond = s.Role == null ? 0 : s.Role.PayDiamond });
+                s.Send(new S2C_HeroRebirth { PayDiamond = RebirthCost });
                 return true;
             case NetCode_S.HeroRebirthVerity:
                 Rebirth(s, Read<C2S_HeroRebirthVerity>(ios).Sex);
@@ -147,7 +147,7 @@ public partial class GameServerStandIn
         s.Send(new S2C_SetIcon { Icon = icon });
     }
 
-    /// <summary>The role is made anew with the chosen sex; the new role remembers the old one.</summary>
+    /// <summary>The role is born again with the chosen sex, for jade; it keeps its cultivation and goods.</summary>
     private void Rebirth(Session s, Hero.Sex sex)
     {
         if (s.Role == null)
@@ -155,16 +155,17 @@ public partial class GameServerStandIn
             s.Refuse(NetCode_S.HeroRebirthVerity, NoAccount);
             return;
         }
-        Role old = s.Role;
-        Role role = NewRole(sex);
-        role.Player.Name = old.Player.Name;
-        role.Player.RebirthFromUid = old.Player.PlayerUid;
-        role.Player.VipTime = old.Player.VipTime;
-        role.Player.MobileMonth = old.Player.MobileMonth;
-        role.Player.Diamond = old.PayDiamond;
-        role.PayDiamond = old.PayDiamond;
-        s.Account.Roles[s.Account.Roles.IndexOf(old)] = role;
-        s.Role = role;
+        GamePlayer p = s.Role.Player;
+        if (p.Diamond < RebirthCost)
+        {
+            s.Refuse(NetCode_S.HeroRebirthVerity, ServerStatusCode.GLOBAL_WARN_CODE_ZHUAN_SHI_BU_ZU);
+            return;
+        }
+        p.Diamond -= RebirthCost;
+        p.Sex = sex;
+        p.HeroIdx = sex == Hero.Sex.Man ? 10001 : 10002;
+        p.RebirthFromUid = p.PlayerUid;
+        p.BirthTime = Now;
         s.Send(new S2C_HeroRebirthVerity());
     }
 }

@@ -99,7 +99,10 @@ public class PlayerHost
         return null;
     }
 
-    /// <summary>Steps frames until the game is idle: a few frames, and on while the loading mask shows.</summary>
+    /// <summary>
+    /// Steps frames until the game is idle: for a moment of real time (a reply from the server on
+    /// this machine comes back within it), and on while the loading mask shows.
+    /// </summary>
     public void Settle()
     {
         Stopwatch watch = Stopwatch.StartNew();
@@ -109,7 +112,7 @@ public class PlayerHost
             EngineLoop.Step();
             frames++;
             bool busy = Find("Loading") != null;
-            if (!busy && frames >= 5)
+            if (!busy && frames >= 5 && watch.ElapsedMilliseconds >= 30)
             {
                 break;
             }

@@ -40,6 +40,30 @@ public static class Flow
         return CreateRole(game, name);
     }
 
+    /// <summary>Registers a passport, logs in with it and chooses the first server; returns that screen.</summary>
+    public static string RegisterAndLogin(GameSession game, string passport)
+    {
+        game.Run("click LoginDiffer/BtnLoginNew");
+        game.Run("click LoginPassport/BtnRegister");
+        game.Run("type RegisterPanel/AccountInput " + passport);
+        game.Run("type RegisterPanel/PasswordInput secret99");
+        game.Run("type ConfirmPasswordInput secret99");
+        game.Run("click RegisterPanel/BtnRegister");
+        game.Run("click LoginPassport/BtnLogin");
+        return game.Run("click Scroller/BtnChoose@1");
+    }
+
+    /// <summary>Binds the passport to a new game account; returns the role creation screen.</summary>
+    public static string Bind(GameSession game, string account)
+    {
+        game.WaitFor("BlindAccount");
+        game.Run("type BlindAccount/AccountInput " + account);
+        game.Run("type BlindAccount/PasswordInput secret99");
+        game.Run("click BtnBlind");
+        game.Run("click MessageBox/BtnOk");
+        return game.WaitFor("Window_CreateRole");
+    }
+
     /// <summary>The text of a message box now shown, or null.</summary>
     public static string Message(string screen)
     {

@@ -59,6 +59,28 @@ public sealed class GameSession : IDisposable
         return (string)mHostType.GetMethod("Run").Invoke(mHost, new object[] { command });
     }
 
+    /// <summary>Lets game time pass until the screen shows the text (a reply the server pushes later), or fails.</summary>
+    public string WaitFor(string text)
+    {
+        string screen = Screen;
+        for (int i = 0; i < 100 && !screen.Contains(text); i++)
+        {
+            System.Threading.Thread.Sleep(20);
+            screen = Run("wait 0.1");
+        }
+        if (!screen.Contains(text))
+        {
+            throw new Xunit.Sdk.XunitException("the screen never showed " + text + ":\n" + screen);
+        }
+        return screen;
+    }
+
+    /// <summary>Whether the game asked the host to quit.</summary>
+    public bool Quit
+    {
+        get { return (bool)mHostType.GetProperty("Quit").GetValue(mHost); }
+    }
+
     public string Screen
     {
         get { return (string)mHostType.GetMethod("Screen").Invoke(mHost, null); }

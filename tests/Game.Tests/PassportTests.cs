@@ -2,36 +2,15 @@ using Xunit;
 
 public class PassportTests
 {
-    /// <summary>Registers a passport, logs in with it and chooses the first server; returns that screen.</summary>
-    private static string RegisterAndLogin(GameSession game, string passport)
-    {
-        game.Run("click LoginDiffer/BtnLoginNew");
-        game.Run("click LoginPassport/BtnRegister");
-        game.Run("type RegisterPanel/AccountInput " + passport);
-        game.Run("type RegisterPanel/PasswordInput secret99");
-        game.Run("type ConfirmPasswordInput secret99");
-        game.Run("click RegisterPanel/BtnRegister");
-        game.Run("click LoginPassport/BtnLogin");
-        return game.Run("click Scroller/BtnChoose@1");
-    }
-
-    private static string Bind(GameSession game, string account)
-    {
-        game.Run("type BlindAccount/AccountInput " + account);
-        game.Run("type BlindAccount/PasswordInput secret99");
-        game.Run("click BtnBlind");
-        return game.Run("click MessageBox/BtnOk");
-    }
-
     [Fact]
     public void APassportIsRegisteredLoggedInAndBoundToAGameAccount()
     {
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            string screen = RegisterAndLogin(game, "passer01");
-            Assert.Contains("BlindAccount", screen);
-            Assert.Contains("Window_CreateRole", Bind(game, "gamer001"));
+            Flow.RegisterAndLogin(game, "passer01");
+            Assert.Contains("BlindAccount", game.WaitFor("BtnBlind"));
+            Assert.Contains("Window_CreateRole", Flow.Bind(game, "gamer001"));
             Assert.Same(server.Accounts["gamer001"], server.Passports["passer01"].Bound);
             Assert.Empty(game.Errors);
         }
@@ -48,7 +27,7 @@ public class PassportTests
             game.Run("type LoginPassport/PasswordInput secret99");
             Assert.Equal("账号不存在", Flow.Message(game.Run("click LoginPassport/BtnLogin")));
             game.Run("click MessageBox/BtnOk");
-            RegisterAndLogin(game, "passer01");
+            Flow.RegisterAndLogin(game, "passer01");
         }
         using (GameServerStandIn server = Flow.Server())
         {
@@ -71,13 +50,13 @@ public class PassportTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            RegisterAndLogin(game, "passer01");
-            Bind(game, "gamer001");
+            Flow.RegisterAndLogin(game, "passer01");
+            Flow.Bind(game, "gamer001");
             Flow.CreateRole(game, "云中鹤");
             game.Run("click BtnSystem");
-            string screen = game.Run("click BtnReLogin");
+            game.Run("click BtnReLogin");
+            string screen = game.WaitFor("Window_ChooseServer");
             Assert.Contains("Window_Login", screen);
-            Assert.Contains("Window_ChooseServer", screen);
             Assert.DoesNotContain("LobbySceneMainUIMgr", screen);
             screen = game.Run("click Scroller/BtnChoose@1");
             Assert.Contains("Window_ChooseRole", screen);
@@ -92,15 +71,9 @@ public class PassportTests
         using (GameSession game = new GameSession(server.Port))
         {
             server.QueueLength = 2;
-            string screen = RegisterAndLogin(game, "passer01");
+            string screen = Flow.RegisterAndLogin(game, "passer01");
             Assert.Contains("排队", Flow.Message(screen));
-            screen = game.Run("wait 0.1");
-            for (int i = 0; i < 40 && screen.Contains("TextMsg"); i++)
-            {
-                System.Threading.Thread.Sleep(100);
-                screen = game.Run("wait 0.1");
-            }
-            Assert.Contains("BlindAccount", screen);
+            Assert.DoesNotContain("TextMsg", game.WaitFor("BtnBlind"));
         }
     }
 }

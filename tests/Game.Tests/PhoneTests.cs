@@ -7,18 +7,8 @@ public class PhoneTests
     /// <summary>A passport player bound to gamer001, in the lobby, binds a phone from the settings.</summary>
     private static string BindPhone(GameServerStandIn server, GameSession game)
     {
-        game.Run("click LoginDiffer/BtnLoginNew");
-        game.Run("click LoginPassport/BtnRegister");
-        game.Run("type RegisterPanel/AccountInput passer01");
-        game.Run("type RegisterPanel/PasswordInput secret99");
-        game.Run("type ConfirmPasswordInput secret99");
-        game.Run("click RegisterPanel/BtnRegister");
-        game.Run("click LoginPassport/BtnLogin");
-        game.Run("click Scroller/BtnChoose@1");
-        game.Run("type BlindAccount/AccountInput gamer001");
-        game.Run("type BlindAccount/PasswordInput secret99");
-        game.Run("click BtnBlind");
-        game.Run("click MessageBox/BtnOk");
+        Flow.RegisterAndLogin(game, "passer01");
+        Flow.Bind(game, "gamer001");
         Flow.CreateRole(game, "云中鹤");
         game.Run("click BtnSystem");
         game.Run("click TBtnBind");
