@@ -75,8 +75,12 @@ public static class ChannelSdk
         Answer(SDKEventType.EVENT_PAY_RESULT, data);
     }
 
+    /// <summary>The role data the game last reported to the channel.</summary>
+    public static U3DTypeBaseData LastPlayerData;
+
     public static void SetPlayerData(U3DTypeBaseData playerData)
     {
+        LastPlayerData = playerData;
         Debug.Log("channel role data: " + playerData.DataToString());
     }
 

@@ -75,6 +75,16 @@ public sealed class GameSession : IDisposable
         return screen;
     }
 
+    /// <summary>A static member's value in this session's copy of the game, as "Type.Member".</summary>
+    public object Static(string typeAndMember)
+    {
+        int dot = typeAndMember.LastIndexOf('.');
+        Type type = mContext.LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeAndMember.Substring(0, dot));
+        string member = typeAndMember.Substring(dot + 1);
+        FieldInfo field = type.GetField(member);
+        return field != null ? field.GetValue(null) : type.GetProperty(member).GetValue(null);
+    }
+
     /// <summary>Whether the game asked the host to quit.</summary>
     public bool Quit
     {

@@ -77,3 +77,25 @@ public class PassportTests
         }
     }
 }
+
+public class BindPanelTests
+{
+    [Fact]
+    public void TheBindPanelOffersRecoveryAndGoesBackToPassportLogin()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.RegisterAndLogin(game, "passer01");
+            game.WaitFor("BtnBlind");
+            string screen = game.Run("click BlindAccount/BtnFindAccount");
+            Assert.Contains("Window_ResetPassword", screen);
+            Assert.Contains("Text: 找回账号", screen);
+            screen = game.Run("click RootAccount/BtnBack");
+            Assert.Contains("BtnBlind [button]", screen);
+            screen = game.Run("click BlindAccount/BtnBack");
+            Assert.Contains("LoginPassport", screen);
+            Assert.Equal(string.Empty, game.Static("Panel_LoginPassport.PassportToken"));
+        }
+    }
+}
