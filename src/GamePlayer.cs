@@ -6,7 +6,7 @@
 using System.Collections.Generic;
 using System.IO;
 
-public class GamePlayer
+public partial class GamePlayer
 {
     public enum WealthType
     {

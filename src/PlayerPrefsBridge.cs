@@ -7,7 +7,7 @@
 using System;
 using System.Collections.Generic;
 
-public class PlayerPrefsBridge
+public partial class PlayerPrefsBridge
 {
     private static PlayerPrefsBridge mInstance;
 
