@@ -216,6 +216,7 @@ public enum PlayFrameType
     /// None is 0, the value an unset frame-play field holds.
     /// </summary>
     None = 0,
+    Normal = None,  //播放一次
     Repeat,
     PingPong,
     PingPongOnce,

@@ -1,7 +1,8 @@
 /*
  * The lobby: the role's name, realm, spirit stones and jade at the top; the entries to the game's
  * hubs and windows in the lower root; the message panel, where system and loot messages are
- * appended (the last few are kept); the tip line; and the server banner.
+ * appended (the last few are kept); the tip line; and the banner, where the server's
+ * announcements scroll by.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -28,11 +29,21 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnInventory.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ItemInventory>(WinName.Window_ItemInventory).OpenWindow());
     }
 
+    /// <summary>The server's announcements scroll by in the banner, one after another.</summary>
+    private void ShowBanner()
+    {
+        foreach (AppNoticeItem notice in ServerNoticeInfo.NoticeList)
+        {
+            mViewObj.BannerTips.Init(notice.Title + "：" + notice.Context, AppTimer.CurTimeStampMsSecond - 1);
+        }
+    }
+
     public override void ShowMainUI()
     {
         gameObject.SetActive(true);
         SetDownRoot(true);
         FreshLobbyInfo(false);
+        ShowBanner();
         if (string.IsNullOrEmpty(PlayerPrefsBridge.Instance.PlayerData.Name))
         {
             UIRootMgr.Instance.OpenWindow<Window_CreatName>(WinName.Window_CreatName).OpenWindow(false);
@@ -155,6 +166,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnInventory;
         public Text TextMsg;
         public Text TextTips;
+        public Part_BannerTips BannerTips;
 
         public ViewObj(UIViewBase view)
         {
@@ -169,6 +181,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnInventory = view.GetCommon<Button>("BtnInventory");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");
+            BannerTips = view.GetCommon<Part_BannerTips>("Part_BannerTips");
         }
     }
 }

@@ -45,6 +45,24 @@ public static class TUtility
         return string.Format("<color={0}>{1}</color>", QualityColor(quality), text);
     }
 
+    /// <summary>The icon sprite of a spell slot's kind.</summary>
+    public static string TryGetSpellTypeString(Spell.PosType pos)
+    {
+        return "Icon_Spell_" + pos;
+    }
+
+    /// <summary>The icon sprite of an equipment slot.</summary>
+    public static string TryGetEquipIcon(Equip.PosType pos)
+    {
+        return "Icon_Equip_" + pos;
+    }
+
+    /// <summary>The icon sprite of a kind of companion.</summary>
+    public static string TryGetPetTypeString(Pet.PetTypeEnum type)
+    {
+        return "Icon_Pet_" + type;
+    }
+
     /// <summary>A time on the game clock (ms since 1970, UTC) as a local date.</summary>
     public static DateTime ConvertToDateTime(long ms)
     {

@@ -227,7 +227,7 @@ public class Window_OtherRoleInfo : WindowBase
 
         mViewObj.TextSect.text = sectStr;
         mViewObj.TextAge.text = string.Format("{0}岁", otherRole.Age);
-        mViewObj.TextGodhood.text = otherRole.Godhood.GetGodhoodName();
+        mViewObj.TextGodhood.text = God.GetGodhoodName(otherRole.Godhood);
         mViewObj.TextLevel.text = string.Format("{0}({1}级)", HeroLevelUp.GetStateName(otherRole.Level), otherRole.Level);
 
         UIExtend.SetOnAduioClick(mViewObj.BtnExit, () =>

@@ -116,13 +116,19 @@ namespace UnityEngine
         public enum Axis { Horizontal, Vertical }
         public enum Edge { Left, Right, Top, Bottom }
 
-        public Vector2 anchoredPosition;
         public Vector2 sizeDelta;
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 offsetMin;
         public Vector2 offsetMax;
+
+        /// <summary>With the anchors at the centre, as here, the local position's x and y.</summary>
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(localPosition.x, localPosition.y); }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
 
         public Vector3 anchoredPosition3D
         {
