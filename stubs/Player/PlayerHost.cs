@@ -1,7 +1,7 @@
 // Stand-in for the Unity player: the host that loads the game's start object (AppBridge), runs
 // the engine's frame loop and feeds it a player's input: click, type, wait and the back key. After each command
 // it lets the game settle (it keeps stepping while the loading mask shows) and renders the open
-// UI as text: every active element that shows text or takes input, indented by depth.
+// UI as text: every active element that shows text, a sprite or takes input, indented by depth.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -14,7 +14,7 @@ using UnityEngine.UI;
 public class PlayerHost
 {
     /// <summary>Real time the host waits at most for the game to settle after a command.</summary>
-    public TimeSpan SettleTimeout = TimeSpan.FromSeconds(10);
+    public TimeSpan SettleTimeout { get; set; } = TimeSpan.FromSeconds(10);
 
     public bool Quit { get { return EngineLoop.QuitRequested; } }
 
@@ -232,6 +232,17 @@ public class PlayerHost
         else if (text != null && text.text.Length > 0)
         {
             parts.Add(": " + StripRichText(text.text).Replace("\n", " / "));
+        }
+        Image image = go.GetComponent<Image>();
+        Sprite sprite = image == null ? null : image.overrideSprite ?? image.sprite;
+        if (sprite != null)
+        {
+            parts.Add("[image: " + sprite.name + "]");
+        }
+        RawImage raw = go.GetComponent<RawImage>();
+        if (raw != null && raw.enabled && raw.texture != null)
+        {
+            parts.Add("[image: " + raw.texture.name + "]");
         }
         Toggle toggle = go.GetComponent<Toggle>();
         if (toggle != null)

@@ -2,8 +2,9 @@
 // file (Resources/<path>.txt), one element a line, indented two spaces per level:
 //   [-]Name : Component, Component {Field=Value; ...} = static text
 // A leading '-' makes the element start inactive. {...} holds the serialized values of its
-// components: a simple public field or property of that name, or else a Name/Val item added to a
-// component's list of such items. Sprites and textures are blank placeholders.
+// components: a public field or property of that name (an asset, or a comma-separated list of
+// them, by resource path), or else a Name/Val item added to a component's list of such items.
+// Sprites and textures are blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -222,9 +223,17 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>A text value as a field's type; an asset, or a list of them, is named by its resource path(s).</summary>
         private static object Convert(string value, Type type)
         {
             if (type.IsEnum) return Enum.Parse(type, value);
+            if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(value, type);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(type.GetGenericArguments()[0]))
+            {
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+                foreach (string name in value.Split(',')) list.Add(Resources.Load(name.Trim(), type.GetGenericArguments()[0]));
+                return list;
+            }
             return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 

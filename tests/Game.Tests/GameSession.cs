@@ -85,6 +85,12 @@ public sealed class GameSession : IDisposable
         return field != null ? field.GetValue(null) : type.GetProperty(member).GetValue(null);
     }
 
+    /// <summary>Seconds the host waits at most for the game to settle after a command.</summary>
+    public double SettleTimeout
+    {
+        set { mHostType.GetProperty("SettleTimeout").SetValue(mHost, TimeSpan.FromSeconds(value)); }
+    }
+
     /// <summary>Whether the game asked the host to quit.</summary>
     public bool Quit
     {
