@@ -19,15 +19,21 @@ public static class Flow
         return game.Run("click LoginAccount/BtnLoginOld");
     }
 
-    /// <summary>From the role story to the lobby: the story, a man, then the name; returns the lobby screen.</summary>
-    public static string CreateRole(GameSession game, string name)
+    /// <summary>Through the role story with the sex's button (ManBtn or WomanBtn) into the lobby; returns the screen.</summary>
+    public static string Story(GameSession game, string sexButton)
     {
         game.Run("wait 5");
         game.Run("click StoryBgBtn");
         game.Run("wait 5");
-        game.Run("click ManBtn");
+        game.Run("click " + sexButton);
         game.Run("wait 5");
-        game.Run("click StoryBgBtn");
+        return game.Run("click StoryBgBtn");
+    }
+
+    /// <summary>From the role story to the lobby: the story, a man, then the name; returns the lobby screen.</summary>
+    public static string CreateRole(GameSession game, string name)
+    {
+        Story(game, "ManBtn");
         game.Run("type NameInput " + name);
         game.Run("click Window_CreatName/BtnOk");
         return game.Run("click MessageBox/BtnOk");

@@ -36,12 +36,7 @@ public class RoleTests
             using (GameSession game = new GameSession(server.Port))
             {
                 Flow.AccountLogin(game, "tester02", "secret99");
-                game.Run("wait 5");
-                game.Run("click StoryBgBtn");
-                game.Run("wait 5");
-                game.Run("click WomanBtn");
-                game.Run("wait 5");
-                game.Run("click StoryBgBtn");
+                Flow.Story(game, "WomanBtn");
                 Assert.Equal("请输入想要创建的名称", Flow.Message(game.Run("click Window_CreatName/BtnOk")));
                 game.Run("click MessageBox/BtnOk");
                 game.Run("type NameInput 一二三四五六七");
