@@ -2,14 +2,13 @@
  * Reads the player shown in a battle animation: weapon quality and sect as single bytes, hero
  * index and head icon as 32-bit ints, then the name through NetUtils.ReadUTF.
  */
-using Sect;
 using System.IO;
 
 public class BattleAnimationPlayer
 {
     public int WeaponQuality;
 
-    public SectType Sect;
+    public Sect.SectType Sect;
 
     public int HeroIdx;
 
@@ -24,7 +23,7 @@ public class BattleAnimationPlayer
     public void ReadFrom(BinaryReader ios)
     {
         this.WeaponQuality = (int)ios.ReadByte();
-        this.Sect = (SectType)ios.ReadByte();
+        this.Sect = (Sect.SectType)ios.ReadByte();
         this.HeroIdx = ios.ReadInt32();
         this.HeadIcon = ios.ReadInt32();
         this.Name = NetUtils.ReadUTF(ios);

@@ -69,6 +69,7 @@ public partial class GamePlayer
         VipTime = ios.ReadInt64();
         MobileMonth = ios.ReadByte();
         RebirthFromUid = ios.ReadInt64();
+        Career.ReadFrom(ios);
     }
 
     public void WriteTo(BinaryWriter ios)
@@ -96,5 +97,6 @@ public partial class GamePlayer
         ios.Write(VipTime);
         ios.Write((byte)MobileMonth);
         ios.Write(RebirthFromUid);
+        Career.WriteTo(ios);
     }
 }

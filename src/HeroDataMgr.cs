@@ -32,7 +32,7 @@ public class HeroDataMgr
         else
             MyHero.CurHp = GetHp();
 
-        if (BattleHp != 0)
+        if (BattleMp != 0)
             MyHero.CurMp = BattleMp;
         else
             MyHero.CurMp = GetMp();

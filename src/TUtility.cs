@@ -94,6 +94,23 @@ public static class TUtility
         }
     }
 
+    private static readonly string[] LowerNums = { "零", "一", "二", "三", "四", "五", "六", "七", "八", "九" };
+
+    /// <summary>A rank or count below 100 in Chinese numerals, e.g. 1 "一", 12 "十二", 25 "二十五".</summary>
+    public static string GetRankNumStrLower(this int num)
+    {
+        if (num < 0 || num >= 100)
+        {
+            return num.ToString();
+        }
+        if (num < 10)
+        {
+            return LowerNums[num];
+        }
+        string tens = num / 10 == 1 ? "十" : LowerNums[num / 10] + "十";
+        return num % 10 == 0 ? tens : tens + LowerNums[num % 10];
+    }
+
     /// <summary>Milliseconds as whole seconds.</summary>
     public static int ToInt_1000(this long ms)
     {

@@ -311,7 +311,7 @@ public class Window_Battle : WindowBase
         }
         mResultType = winFlag == 1 ? BattleResultType.Win : BattleResultType.Fail;
 
-        AudioMgr.Instance.PlayLongAudio(winFlag == 1 ? AudioName.voice_win : AudioName.voice_lose);
+        AudioMgr.Instance.PlayLongAudio(winFlag == 1 ? AudioName.Audio_BattleWin : AudioName.Audio_BattleLose);
         this.mViewObj.EndRoot.gameObject.SetActive(true);
         this.mViewObj.RootEndText.gameObject.SetActive(true);
         this.mViewObj.UpSpeedBtn.gameObject.SetActive(false);

@@ -1,0 +1,160 @@
+// Stand-in for the game server: battles (see Server.cs). A battle is fought at once from both
+// sides' stats, in rounds of up to one strike a side: the challenger (the player's role at its
+// level, or for My_Auto_Fight the hero the request's Param names) strikes first with an attack
+// spell, then the defier (the hero the request names) with its own. A strike takes attack * 2 less
+// the physical defence, at least 1. The battle ends when one side falls, or after MaxBattleRounds,
+// when the side with the larger share of its life left wins (the challenger on a tie). The reply
+// is the record and the role's career counts, which a battle of the player's own raises.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NetPacket;
+
+public partial class GameServerStandIn
+{
+    public const int NoEnemy = 930060001;
+    public const int MaxBattleRounds = 10;
+    /// <summary>The attack spells of the challenger and of the defier.</summary>
+    public const int ChallengerSpell = 1010;
+    public const int DefierSpell = 1040;
+
+    private static readonly object sConfigLock = new object();
+    private int mNextBattleIdx;
+
+    private bool HandleBattle(Session s, NetCode_S code, BinaryReader ios)
+    {
+        switch (code)
+        {
+            case NetCode_S.EnterPVE:
+                EnterPVE(s, Read<C2S_EnterPVE>(ios));
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>The config tables, loaded once where the game has not loaded them in this process.</summary>
+    private static ConfigMgr Config
+    {
+        get
+        {
+            lock (sConfigLock)
+            {
+                if (Hero.HeroFetcher == null)
+                {
+                    ConfigMgr.Instance.Init();
+                }
+                return ConfigMgr.Instance;
+            }
+        }
+    }
+
+    private void EnterPVE(Session s, C2S_EnterPVE req)
+    {
+        if (s.Role == null)
+        {
+            s.Refuse(NetCode_S.EnterPVE, NoAccount);
+            return;
+        }
+        ConfigMgr config = Config;
+        GamePlayer p = s.Role.Player;
+        Hero enemy = config.GetHeroByCopy(req.EnemyId);
+        Hero fighter = req.MyBattleType == BattleType.My_Auto_Fight ? config.GetHeroByCopy(req.Param) : config.GetHeroByCopy(p.HeroIdx);
+        if (enemy == null || fighter == null)
+        {
+            s.Refuse(NetCode_S.EnterPVE, NoEnemy);
+            return;
+        }
+        mNextBattleIdx = Math.Max(mNextBattleIdx + 1, (int)(Now / 1000));
+        BattleRecordStr record = new BattleRecordStr();
+        record.BattleIdx = mNextBattleIdx;
+        record.MyBattleType = req.MyBattleType;
+        record.SceneType = req.SceneType;
+
+        HeroDataMgr challenger;
+        if (req.MyBattleType == BattleType.My_Auto_Fight)
+        {
+            challenger = new HeroDataMgr(fighter);
+            record.ChallengerName = fighter.Name;
+            record.ChallengerHeroType = PVEHeroType.Monster;
+        }
+        else
+        {
+            challenger = new HeroDataMgr(fighter, p.Level);
+            record.ChallengerName = p.Name;
+            record.ChallengerHeroType = PVEHeroType.Player;
+            record.ChallengerHeadIconIdx = p.HeadIconIdx;
+            record.ChallengerSect = p.MySect;
+            record.ChallengerIsVip = p.VipTime > Now;
+        }
+        HeroDataMgr defier = new HeroDataMgr(enemy);
+        record.ChallengerIdx = fighter.Idx;
+        record.ChallengerMaxHp = record.ChallengerHp = challenger.GetHp();
+        record.ChallengerMaxMp = record.ChallengerMp = challenger.GetMp();
+        record.DefierIdx = enemy.Idx;
+        record.DefierName = enemy.Name;
+        record.DefierHeroType = PVEHeroType.Monster;
+        record.DefierMaxHp = record.DefierHp = defier.GetHp();
+        record.DefierMaxMp = record.DefierMp = defier.GetMp();
+        Fight(record, challenger, defier);
+
+        if (req.MyBattleType == BattleType.My_Auto_Battle)
+        {
+            CareerAccessor career = p.Career;
+            career.BattleCount++;
+            if (record.Winner == 0)
+            {
+                career.BattleWinCount++;
+            }
+            else if (req.SceneType == PVESceneType.DungeonMap)
+            {
+                career.PlotBattleLose++;
+            }
+            else if (req.SceneType == PVESceneType.Travel)
+            {
+                career.TravelBattleLose++;
+            }
+        }
+        Log(string.Format("battle {0}: {1} against {2}, {3} won in {4} rounds", record.BattleIdx, record.ChallengerName, record.DefierName, record.Winner == 0 ? "challenger" : "defier", record.RoundList.Count));
+        S2C_EnterPVE reply = new S2C_EnterPVE { Career = p.Career };
+        reply.Records.Add(record);
+        s.Send(reply);
+    }
+
+    private static void Fight(BattleRecordStr record, HeroDataMgr challenger, HeroDataMgr defier)
+    {
+        int[] hp = { record.ChallengerHp, record.DefierHp };
+        int[] maxHp = { record.ChallengerMaxHp, record.DefierMaxHp };
+        int[] strike = { Strike(challenger, defier), Strike(defier, challenger) };
+        int[] spell = { ChallengerSpell, DefierSpell };
+        for (int r = 0; r < MaxBattleRounds && hp[0] > 0 && hp[1] > 0; r++)
+        {
+            NetBattleRound round = new NetBattleRound();
+            round.ActionList = new List<NetRoleAction>();
+            for (int side = 0; side < 2 && hp[0] > 0 && hp[1] > 0; side++)
+            {
+                round.ActionList.Add(new NetRoleAction { ActionRoleId = (byte)side, SkillId = spell[side] });
+                hp[1 - side] = Math.Max(0, hp[1 - side] - strike[side]);
+            }
+            round.MyRoundOverHp = hp[0];
+            round.EnemyRoundOverHp = hp[1];
+            record.RoundList.Add(round);
+        }
+        if (hp[1] <= 0)
+        {
+            record.Winner = 0;
+        }
+        else if (hp[0] <= 0)
+        {
+            record.Winner = 1;
+        }
+        else
+        {
+            record.Winner = (long)hp[0] * maxHp[1] >= (long)hp[1] * maxHp[0] ? 0 : 1;
+        }
+    }
+
+    private static int Strike(HeroDataMgr attacker, HeroDataMgr defender)
+    {
+        return Math.Max(1, attacker.GetAttack() * 2 - defender.GetDefPhysical());
+    }
+}

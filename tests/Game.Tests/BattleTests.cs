@@ -1,0 +1,524 @@
+// Tests of the battle system: watching a battle (J22), saving its report (J23), the three-round
+// duel animation (J24), the career counts (J25) and replaying or deleting a saved battle (J26),
+// then the rules they rest on. The windows that start a battle belong to parts not built yet, so a
+// test starts one as they would, through BattleMgr.Instance in the session's game (StartBattle).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class BattleTests
+{
+    private const int Wolf = 20003;     // 野狼: the new role beats it in 4 rounds
+    private const int Bandit = 20002;   // 山贼头目: beats the new role in 6 rounds
+    private const int Disciple = 20001; // 守山弟子: beats the new role in 7 rounds
+
+    /// <summary>Starts a battle of the player's own against the enemy hero; the results of its end callback are added to the list.</summary>
+    private static void StartBattle(GameSession game, int enemyId, string sceneType, List<int> results)
+    {
+        object mgr = game.Static("BattleMgr.Instance");
+        Assembly asm = mgr.GetType().Assembly;
+        Action<int> onEnd = r => results.Add(r);
+        mgr.GetType().GetMethod("EnterPVE").Invoke(mgr, new object[]
+        {
+            Enum.Parse(asm.GetType("BattleType"), "My_Auto_Battle"), enemyId,
+            Enum.Parse(asm.GetType("PVESceneType"), sceneType), 0, onEnd,
+        });
+    }
+
+    /// <summary>Opens a window as its opener would: UIRootMgr.Instance.OpenWindow&lt;T&gt;(name).OpenWindow(args); returns the screen.</summary>
+    private static string OpenWindow(GameSession game, string winName, params object[] args)
+    {
+        object root = game.Static("UIRootMgr.Instance");
+        Assembly asm = root.GetType().Assembly;
+        Type winType = asm.GetType(winName);
+        MethodInfo open = null;
+        foreach (MethodInfo m in root.GetType().GetMethods())
+        {
+            if (m.Name == "OpenWindow" && m.IsGenericMethod)
+            {
+                open = m.MakeGenericMethod(winType);
+            }
+        }
+        object win = open.Invoke(root, new object[] { Enum.Parse(asm.GetType("WinName"), winName), Enum.Parse(asm.GetType("CloseUIEvent"), "None") });
+        foreach (MethodInfo m in winType.GetMethods())
+        {
+            if (m.Name == "OpenWindow" && m.GetParameters().Length == args.Length)
+            {
+                m.Invoke(win, args);
+            }
+        }
+        return game.Run("show");
+    }
+
+    /// <summary>Lets game time pass, half a second a step, until the screen matches the pattern, or fails.</summary>
+    private static string WaitUntil(GameSession game, string pattern)
+    {
+        string screen = game.Screen;
+        for (int i = 0; i < 80 && !Regex.IsMatch(screen, pattern); i++)
+        {
+            screen = game.Run("wait 0.5");
+        }
+        Assert.Matches(pattern, screen);
+        return screen;
+    }
+
+    /// <summary>The battle window's end screen, after the battle plays out.</summary>
+    private static string WaitEnd(GameSession game)
+    {
+        return WaitUntil(game, "TextEnd: ");
+    }
+
+    private static string Log(string screen)
+    {
+        Match m = Regex.Match(screen, "TextDesc: (.*)");
+        return m.Success ? m.Groups[1].Value : string.Empty;
+    }
+
+    private static bool BattleShows(string screen)
+    {
+        return screen.Contains("    Window_Battle\n");
+    }
+
+    // p3 J22
+    [Fact]
+    public void WatchABattleItsLogPlaysRoundByRoundAndClosingRunsTheEndCallback()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            List<int> results = new List<int>();
+            StartBattle(game, Wolf, "Travel", results);
+            string screen = game.Run("show");
+            Assert.True(BattleShows(screen));
+            Assert.Contains("TextName: 野狼", screen);
+            Assert.Contains("TextHp: 生命 550/550", screen);
+            Assert.Contains("TextHp: 生命 300/300", screen);
+            Assert.DoesNotContain("UpSpeedBtn", screen);
+            screen = WaitUntil(game, "第2回合");
+            Assert.Contains("战斗开始 / 第1回合 / 你", Log(screen));
+            Assert.Contains("野狼", Log(screen));
+            Assert.Contains("95点伤害", Log(screen));
+            screen = WaitEnd(game);
+            Assert.Contains("TextEnd: 胜 利", screen);
+            Assert.Contains("第4回合", Log(screen));
+            Assert.Contains("15点伤害", Log(screen));
+            Assert.Contains("TextHp: 生命 376/550", screen);
+            Assert.Contains("TextHp: 生命 0/300", screen);
+            Assert.Empty(results);
+            screen = game.Run("click EndTBtn");
+            Assert.False(BattleShows(screen));
+            Assert.Equal(new[] { 1 }, results.ToArray());
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J22
+    [Fact]
+    public void SkipCountsDownThenEndsTheBattleAtOnce()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            List<int> results = new List<int>();
+            StartBattle(game, Disciple, "Travel", results);
+            string screen = WaitUntil(game, "SkipTBtn \\[button, disabled\\]\n +Text: \\d+秒");
+            Assert.StartsWith("SkipTBtn is disabled", game.Run("click SkipTBtn"));
+            Assert.DoesNotContain("TextEnd", screen);
+            screen = WaitUntil(game, "SkipTBtn \\[button\\]\n +Text: 跳过");
+            Assert.DoesNotContain("第7回合", Log(screen));
+            screen = game.Run("click SkipTBtn");
+            Assert.Contains("TextEnd: 失 败", screen);
+            Assert.DoesNotContain("SkipTBtn", screen);
+            string log = Log(screen);
+            screen = game.Run("wait 5");
+            Assert.Equal(log, Log(screen));
+            game.Run("click EndTBtn");
+            Assert.Equal(new[] { 0 }, results.ToArray());
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J23
+    [Fact]
+    public void SaveTheReportOfABattleAtItsEnd()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            StartBattle(game, Wolf, "Travel", new List<int>());
+            string screen = WaitEnd(game);
+            Assert.Matches("SaveTBtn \\[button\\]\n +Text: 保存战报", screen);
+            screen = game.Run("click SaveTBtn");
+            Assert.Matches("SaveTBtn \\[button, disabled\\]\n +Text: 已保存", screen);
+            Assert.Contains("TextTips: 战报保存成功", screen);
+            game.Run("click EndTBtn");
+            screen = OpenWindow(game, "Window_BattleRecord");
+            Assert.Contains("TextRecordCount: 1/50", screen);
+            Assert.Contains("TextBattleTitle: 云中鹤决战野狼", screen);
+            Assert.Contains("TextBattleResult: 胜", screen);
+            Assert.Matches("TextTime: \\d+月\\d+号", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J23
+    [Fact]
+    public void AReportBeyondTheCapLessOneIsRefused()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            // max_battle_save_count is 10: the battle window saves while fewer than 9 are kept.
+            for (int i = 0; i < 9; i++)
+            {
+                StartBattle(game, Wolf, "Travel", new List<int>());
+                WaitEnd(game);
+                Assert.Contains("已保存", game.Run("click SaveTBtn"));
+                game.Run("click EndTBtn");
+            }
+            StartBattle(game, Wolf, "Travel", new List<int>());
+            WaitEnd(game);
+            string screen = game.Run("click SaveTBtn");
+            Assert.Equal("最多只能保存10份战报，请先删除旧战报", Flow.Message(screen));
+            game.Run("click MessageBox/BtnOk");
+            Assert.Matches("SaveTBtn \\[button\\]\n +Text: 保存战报", game.Run("show"));
+            game.Run("click EndTBtn");
+            Assert.Contains("TextRecordCount: 9/50", OpenWindow(game, "Window_BattleRecord"));
+        }
+    }
+
+    /// <summary>Calls the duel animation on the player and 山贼头目; returns the callback's result and the end screen.</summary>
+    private static bool? Duel(GameSession game, int winLayer, out string screen)
+    {
+        object prefs = game.Static("PlayerPrefsBridge.Instance");
+        Assembly asm = prefs.GetType().Assembly;
+        object self = prefs.GetType().GetMethod("getSelfBattleAniPlayer").Invoke(prefs, null);
+        Type playerType = asm.GetType("BattleAnimationPlayer");
+        object enemy = Activator.CreateInstance(playerType);
+        playerType.GetField("Name").SetValue(enemy, "山贼头目");
+        playerType.GetField("HeroIdx").SetValue(enemy, Bandit);
+        DuelResult result = new DuelResult();
+        Type callback = asm.GetType("Window_BattleAnimation").GetMethod("OpenWindow").GetParameters()[3].ParameterType;
+        screen = OpenWindow(game, "Window_BattleAnimation", winLayer, self, enemy, Delegate.CreateDelegate(callback, result, "Done"));
+        Assert.Matches("BtnEnter \\[button, disabled\\]\n +Text: 进行中", screen);
+        screen = WaitUntil(game, "BtnEnter \\[button\\]\n +Text: 返  回");
+        string closed = game.Run("click BtnEnter");
+        Assert.DoesNotContain("Window_BattleAnimation", closed);
+        return result.Won;
+    }
+
+    public class DuelResult
+    {
+        public bool? Won;
+
+        public void Done(bool won)
+        {
+            Won = won;
+        }
+    }
+
+    // p3 J24
+    [Fact]
+    public void TheDuelAnimationPlaysThreeRoundsAndReportsTheWinner()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            string screen;
+            Assert.True(Duel(game, 5, out screen));
+            Assert.Contains("TextNameL: 云中鹤", screen);
+            Assert.Contains("TextNameR: 山贼头目", screen);
+            Assert.Contains("TextScoreL: 2胜", screen);
+            Assert.Contains("TextScoreR: 1胜", screen);
+            Assert.Contains("TextResult: 胜", screen);
+            Assert.False(Duel(game, 2, out screen));
+            Assert.Contains("TextScoreL: 1胜", screen);
+            Assert.Contains("TextScoreR: 2胜", screen);
+            Assert.Contains("TextResult: 败", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J25
+    [Fact]
+    public void CareerStatisticsCountTheBattlesTheWinsAndWhereTheRoleFell()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            using (GameSession game = new GameSession(server.Port))
+            {
+                Flow.NewPlayer(game, "tester01", "云中鹤");
+                string screen = OpenWindow(game, "Window_BattleRecord");
+                Assert.Contains("TextBattleCount: 战斗总场次：0场", screen);
+                Assert.Contains("TextWinRate: 战斗总胜率：0%", screen);
+                Assert.Contains("TextNull: 暂无保存的战报", screen);
+                game.Run("click Window_BattleRecord");
+                foreach (object[] battle in new[] { new object[] { Wolf, "Travel" }, new object[] { Bandit, "Travel" }, new object[] { Bandit, "DungeonMap" } })
+                {
+                    StartBattle(game, (int)battle[0], (string)battle[1], new List<int>());
+                    WaitEnd(game);
+                    game.Run("click EndTBtn");
+                }
+                screen = OpenWindow(game, "Window_BattleRecord");
+                Assert.Contains("TextBattleCount: 战斗总场次：3场", screen);
+                Assert.Contains("TextWinRate: 战斗总胜率：33%", screen);
+                Assert.Contains("TextHangDead: 游历死亡数：1次", screen);
+                Assert.Contains("TextPlotDead: 秘境死亡数：1次", screen);
+                Assert.Contains("TextRetreatCount: 闭关总次数：0次", screen);
+                Assert.Contains("TextChampion: 精英赛冠军：0次", screen);
+                Assert.Empty(game.Errors);
+            }
+            using (GameSession game = new GameSession(server.Port))
+            {
+                Flow.AccountLogin(game, "tester01", "secret99");
+                game.Run("click BtnEnter");
+                string screen = OpenWindow(game, "Window_BattleRecord");
+                Assert.Contains("TextBattleCount: 战斗总场次：3场", screen);
+                Assert.Contains("TextHangDead: 游历死亡数：1次", screen);
+            }
+        }
+    }
+
+    // p3 J26
+    [Fact]
+    public void ReplayASavedBattleFasterThenDeleteIt()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            List<int> results = new List<int>();
+            StartBattle(game, Bandit, "Travel", results);
+            string first = Log(WaitEnd(game));
+            game.Run("click SaveTBtn");
+            game.Run("click EndTBtn");
+            OpenWindow(game, "Window_BattleRecord");
+            string screen = game.Run("click BtnDetial");
+            Assert.Contains("TextName0: 云中鹤", screen);
+            Assert.Contains("TextName1: 山贼头目", screen);
+            screen = game.Run("click BtnPlay");
+            Assert.True(BattleShows(screen));
+            Assert.Contains("TextHp: 生命 700/700", screen);
+            Assert.Matches("UpSpeedBtn \\[button\\]\n +Text: 加速", screen);
+            Assert.Matches("UpSpeedBtn \\[button\\]\n +Text: 加速中", game.Run("click UpSpeedBtn"));
+            Assert.Equal(3f, (float)game.Static("BattleMgr.PLAY_TIME_SCALE"));
+            screen = WaitEnd(game);
+            Assert.Contains("TextEnd: 失 败", screen);
+            Assert.Equal(Regex.Replace(first, "[^第\\d回合]", ""), Regex.Replace(Log(screen), "[^第\\d回合]", ""));
+            Assert.Matches("SaveTBtn \\[button, disabled\\]\n +Text: 已保存", screen);
+            Assert.Equal(1f, (float)game.Static("BattleMgr.PLAY_TIME_SCALE"));
+            screen = game.Run("click EndTBtn");
+            Assert.False(BattleShows(screen));
+            Assert.Contains("Window_BattleRecord", screen);
+            Assert.Equal(new[] { 0 }, results.ToArray());
+
+            game.Run("click BtnDetial");
+            Assert.Equal("是否删除该对战记录?", Flow.Message(game.Run("click BtnDelete")));
+            screen = game.Run("click MessageBox/BtnOk");
+            Assert.Contains("TextRecordCount: 0/50", screen);
+            Assert.Contains("TextNull: 暂无保存的战报", screen);
+            Assert.DoesNotContain("TextBattleTitle", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    private static int CurBattleIdx(GameSession game)
+    {
+        object mgr = game.Static("BattleMgr.Instance");
+        object record = mgr.GetType().GetProperty("CurRecord").GetValue(mgr);
+        return (int)record.GetType().GetField("BattleIdx").GetValue(record);
+    }
+
+    private static int WinnerFlag(GameSession game)
+    {
+        object mgr = game.Static("BattleMgr.Instance");
+        return (int)mgr.GetType().GetMethod("GetWinnerFlag").Invoke(mgr, null);
+    }
+
+    private static string Replay(GameSession game, int battleIdx)
+    {
+        object mgr = game.Static("BattleMgr.Instance");
+        mgr.GetType().GetMethod("ReplayBattle").Invoke(mgr, new object[] { battleIdx });
+        return game.Run("show");
+    }
+
+    [Fact]
+    public void TheWinnerFlagIsUnsetWithoutABattleOneForAWinZeroForALoss()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            Assert.Equal(-1, WinnerFlag(game));
+            StartBattle(game, Wolf, "Travel", new List<int>());
+            game.Run("show");
+            Assert.Equal(1, WinnerFlag(game));
+            WaitEnd(game);
+            game.Run("click EndTBtn");
+            Assert.Equal(-1, WinnerFlag(game));
+            StartBattle(game, Bandit, "Travel", new List<int>());
+            game.Run("show");
+            Assert.Equal(0, WinnerFlag(game));
+        }
+    }
+
+    [Fact]
+    public void ABattleReportIsGoneOnceItsWindowClosesUnsavedOrItsSaveIsDeleted()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            StartBattle(game, Wolf, "Travel", new List<int>());
+            game.Run("show");
+            int unsaved = CurBattleIdx(game);
+            WaitEnd(game);
+            game.Run("click EndTBtn");
+            Assert.Equal("获取战报失败", Flow.Message(Replay(game, unsaved)));
+            game.Run("click MessageBox/BtnOk");
+
+            StartBattle(game, Wolf, "Travel", new List<int>());
+            game.Run("show");
+            int saved = CurBattleIdx(game);
+            Assert.NotEqual(unsaved, saved);
+            WaitEnd(game);
+            game.Run("click SaveTBtn");
+            game.Run("click EndTBtn");
+            Assert.True(BattleShows(Replay(game, saved)));
+            WaitEnd(game);
+            Assert.False(BattleShows(game.Run("click EndTBtn")));
+            OpenWindow(game, "Window_BattleRecord");
+            game.Run("click BtnDetial");
+            game.Run("click BtnDelete");
+            game.Run("click MessageBox/BtnOk");
+            string screen = Replay(game, saved);
+            Assert.Equal("获取战报失败", Flow.Message(screen));
+            Assert.False(BattleShows(screen));
+        }
+    }
+
+    [Fact]
+    public void AnEnemyWithNoHeroRowIsRefusedAndNoBattleShows()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            List<int> results = new List<int>();
+            StartBattle(game, 99999, "Travel", results);
+            string screen = game.Run("show");
+            Assert.Equal("对手不存在", Flow.Message(screen));
+            Assert.False(BattleShows(screen));
+            Assert.DoesNotContain("Loading", screen);
+            Assert.Empty(results);
+        }
+    }
+
+    private static BattleRecordStr Match(int index, string defier, int defierRemain)
+    {
+        BattleRecordStr record = new BattleRecordStr { BattleIdx = 42, MyBattleType = BattleType.My_Auto_Battle, SceneType = PVESceneType.RaceEight, IsMultiMatch = true, CurMatchIndex = index, Winner = 0 };
+        record.ChallengerIdx = 10001;
+        record.ChallengerName = "云中鹤";
+        record.ChallengerHeroType = PVEHeroType.Player;
+        record.ChallengerMaxHp = record.ChallengerHp = 550;
+        record.DefierIdx = Wolf;
+        record.DefierName = defier;
+        record.DefierHeroType = PVEHeroType.Monster;
+        record.DefierMaxHp = record.DefierHp = 90;
+        record.DefierRemain = defierRemain;
+        record.RoundList.Add(new NetBattleRound { MyRoundOverHp = 550, EnemyRoundOverHp = 0, ActionList = new List<NetRoleAction> { new NetRoleAction { ActionRoleId = 0, SkillId = 1010 } } });
+        return record;
+    }
+
+    [Fact]
+    public void AReportOfTwoMatchesPlaysThemOneAfterTheOther()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            MemoryStream report = new MemoryStream();
+            BattleRecordStr.WriteReport(new BinaryWriter(report), new List<BattleRecordStr> { Match(0, "野狼", 1), Match(1, "山贼头目", 0) });
+            Assembly asm = game.Static("BattleMgr.Instance").GetType().Assembly;
+            object item = Activator.CreateInstance(asm.GetType("BattleSaveItem"), 42, "云中鹤", "野狼", 0,
+                Enum.Parse(asm.GetType("PVESceneType"), "RaceEight"), Enum.Parse(asm.GetType("BattleType"), "My_Auto_Battle"), 0);
+            asm.GetType("BattleSave").GetMethod("SaveBattleSave").Invoke(null, new object[] { item, report.ToArray() });
+            string screen = Replay(game, 42);
+            Assert.Contains("TextMatchStart: 第一场", screen);
+            Assert.Contains("TextMatchRemain: 1 : 2", screen);
+            Assert.Equal("第1场战斗开始", Log(screen));
+            screen = WaitUntil(game, "TextMatchStart: 第二场");
+            Assert.Contains("TextName: 山贼头目", screen);
+            Assert.Contains("TextMatchRemain: 1 : 1", screen);
+            Assert.Contains("第1场战斗开始 / 第1回合 / 你", Log(screen));
+            Assert.Contains("野狼", Log(screen));
+            Assert.Contains("第2场战斗开始", Log(screen));
+            screen = WaitEnd(game);
+            Assert.Contains("TextEnd: 胜 利", screen);
+            Assert.Contains("TextMatchRemain: 1 : 0", screen);
+            Assert.Matches("第2场战斗开始 / 第1回合 / 你[^/]*山贼头目[^/]*90点伤害", Log(screen));
+            Assert.False(BattleShows(game.Run("click EndTBtn")));
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void AReportReadsBackAsTheRecordsItWasWrittenFrom()
+    {
+        BattleRecordStr record = new BattleRecordStr { BattleIdx = 7, MyBattleType = BattleType.My_Auto_Battle, SceneType = PVESceneType.Travel, Winner = 1 };
+        record.ChallengerName = "云中鹤";
+        record.DefierName = "野狼";
+        record.ChallengerPets.Add(3);
+        record.RoundList.Add(new NetBattleRound { MyRoundOverHp = 90, EnemyRoundOverHp = 40, ActionList = new List<NetRoleAction> { new NetRoleAction { ActionRoleId = 1, SkillId = 1040 } } });
+        MemoryStream stream = new MemoryStream();
+        BattleRecordStr.WriteReport(new BinaryWriter(stream), new List<BattleRecordStr> { record });
+        stream.Position = 0;
+        List<BattleRecordStr> read = BattleRecordStr.ReadReport(new BinaryReader(stream));
+        Assert.Single(read);
+        Assert.Equal(7, read[0].BattleIdx);
+        Assert.Equal(1, read[0].Winner);
+        Assert.True(read[0].HasWinner);
+        Assert.Equal("野狼", read[0].DefierName);
+        Assert.Equal(new[] { 3 }, read[0].ChallengerPets.ToArray());
+        Assert.Equal(40, read[0].RoundList[0].EnemyRoundOverHp);
+        Assert.Equal(1040, read[0].RoundList[0].ActionList[0].SkillId);
+        Assert.False(new BattleRecordStr().HasWinner);
+        Assert.False(BattleType.My_Auto_Battle.IsHand());
+        Assert.False(BattleType.My_Auto_Fight.IsHand());
+    }
+
+    [Fact]
+    public void ASavedBattleIsTheChallengersWinWhenSideZeroWon()
+    {
+        Assert.True(new BattleSaveItem(1, "a", "b", 0, PVESceneType.Travel, BattleType.My_Auto_Battle, 0).IsChallengerWin);
+        Assert.False(new BattleSaveItem(1, "a", "b", 1, PVESceneType.Travel, BattleType.My_Auto_Battle, 0).IsChallengerWin);
+    }
+
+    [Fact]
+    public void ResettingLifeAndManaTakesTheBattleManaWhenOnlyItIsSet()
+    {
+        HeroDataMgr data = new HeroDataMgr(new Hero());
+        data.BattleMp = 80;
+        data.ResetHpMp();
+        Assert.Equal(80, data.CurMp);
+        Assert.Equal(0, data.CurHp);
+    }
+
+    [Theory]
+    [InlineData(1, "一")]
+    [InlineData(10, "十")]
+    [InlineData(12, "十二")]
+    [InlineData(25, "二十五")]
+    public void RanksReadInChineseNumerals(int num, string text)
+    {
+        Assert.Equal(text, TUtility.GetRankNumStrLower(num));
+    }
+}
