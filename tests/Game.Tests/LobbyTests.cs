@@ -36,11 +36,16 @@ public class LobbyTests
                 game.Run("click ChooseServerOld/BtnChoose@1");
                 game.Run("type LoginAccount/AccountInput tester01");
                 game.Run("type LoginAccount/PasswordInput secret99");
-                string first = game.Run("click LoginAccount/BtnLoginOld");
-                Assert.Contains("Loading [image: Loading_", first);
-                string later = game.Run("wait 0.1");
-                Assert.Contains("Loading [image: Loading_", later);
-                Assert.NotEqual(first, later);
+                string screen = game.Run("click LoginAccount/BtnLoginOld");
+                System.Collections.Generic.HashSet<string> frames = new System.Collections.Generic.HashSet<string>();
+                for (int i = 0; i < 6; i++)
+                {
+                    System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(screen, @"Loading \[image: (Loading_\d)\]");
+                    Assert.True(m.Success, screen);
+                    frames.Add(m.Groups[1].Value);
+                    screen = game.Run("wait 0.05");
+                }
+                Assert.True(frames.Count > 1);
             }
         }
         finally
