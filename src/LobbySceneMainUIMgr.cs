@@ -27,6 +27,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnHead.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_HeadSetting>(WinName.Window_HeadSetting).OpenWindow());
         mViewObj.BtnSystem.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_System>(WinName.Window_System).OpenWindow());
         mViewObj.BtnInventory.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ItemInventory>(WinName.Window_ItemInventory).OpenWindow());
+        mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
     }
 
     /// <summary>The server's announcements scroll by in the banner, one after another.</summary>
@@ -164,6 +165,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public GameObject DownRoot;
         public Button BtnSystem;
         public Button BtnInventory;
+        public Button BtnActivity;
         public Text TextMsg;
         public Text TextTips;
         public Part_BannerTips BannerTips;
@@ -179,6 +181,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             DownRoot = view.GetCommon<GameObject>("DownRoot");
             BtnSystem = view.GetCommon<Button>("BtnSystem");
             BtnInventory = view.GetCommon<Button>("BtnInventory");
+            BtnActivity = view.GetCommon<Button>("BtnActivity");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");
             BannerTips = view.GetCommon<Part_BannerTips>("Part_BannerTips");

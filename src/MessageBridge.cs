@@ -37,6 +37,12 @@ public partial class MessageBridge
             case NetCode_S.EnterGame:
                 S2C_EnterGame(ios);
                 break;
+            case NetCode_S.PullInfo:
+                ApplyPullInfo(ios);
+                break;
+            case NetCode_S.SnaphotPVPActivity:
+                S2C_SnaphotPVPActivity(ios);
+                break;
         }
     }
 }

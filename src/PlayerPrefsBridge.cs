@@ -79,5 +79,6 @@ public partial class PlayerPrefsBridge
     {
         PlayerData = new GamePlayer();
         ItemList = new List<Item>();
+        ActivityData = new ActivityAccessor();
     }
 }

@@ -1,6 +1,6 @@
 /*
  * The root of the UI (view UI/UIRoot): the scenes' main UIs live under Main, windows under
- * Windows, and the message box, tips, load bar, rule pop-up and loading mask under Top. OpenWindow makes a window from its view the
+ * Windows, and the message box, tips, load bar, rule pop-up, beginner guide and loading mask under Top. OpenWindow makes a window from its view the
  * first time and keeps it; it opens it on top, first closing all others or the current one as
  * asked. The open list keeps the open windows in the order they opened. A window opened with hide
  * hides the named windows until it closes with CloseActionType.OpenHide. SetRootInTopLobby lifts
@@ -47,6 +47,7 @@ public class UIRootMgr : MonoBehaviour
         Introduce = view.GetCommon<Window_Introduce>("Window_Introduce");
         MyUICam = view.GetCommon<Camera>("UICamera");
         Introduce.Init();
+        view.GetCommon<Window_Guide>("Window_Guide").Init();
     }
 
     /// <summary>The loading mask: shown while a request waits for its reply.</summary>

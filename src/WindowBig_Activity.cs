@@ -138,11 +138,11 @@ public class WindowBig_Activity : WindowBase
 
         mViewObj.SelectTabBtn(toTab);
 
-        // Setting the guide status to Normal clears the ActivityBadgeTips state that FreshBadge
+        // Setting the guide status to Normal clears the Activity_PrestigeTaskTab state that FreshBadge
         // checks, so the task badge stays hidden once the tab is visited.
         if ( toTab == ChildTab.PrestigeTask )
         {
-            GuideMgr.Instance.SetUIStatus(GuidePointUI.ActivityBadgeTips, BadgeStatus.Normal);
+            GuideMgr.Instance.SetUIStatus(GuidePointUI.Activity_PrestigeTaskTab, BadgeStatus.Normal);
         }
 
         switch (toTab)
@@ -172,7 +172,7 @@ public class WindowBig_Activity : WindowBase
         // returns only if the guide status still asks for it.
         BadgeTips.SetBadgeViewFalse(mViewObj.BtnPrestigeTask.transform);
 
-        if ( GuideMgr.Instance.GetUIStatus(GuidePointUI.ActivityBadgeTips) == BadgeStatus.ShowBadge )
+        if ( GuideMgr.Instance.GetUIStatus(GuidePointUI.Activity_PrestigeTaskTab) == BadgeStatus.ShowBadge )
         {
             BadgeTips.SetBadgeView(mViewObj.BtnPrestigeTask.transform, -15, -25);
             PlayerPrefsBridge.Instance.ActivityData.IsTaskFinish = false;

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
+using Common;
 
 /// <summary>
 /// 洞府选择
@@ -284,7 +285,7 @@ public class WindowBig_CaveChoose : WindowBase
 				BadgeTips.SetBadgeView(mViewObj.BtnLifeSkill.transform);
 			}, true);
 
-		if(GuideMgr.Instance.GetUIStatus(GuidePointUI.Btn_LifeSkill) == BadgeStatus.ShowBadge)
+		if(GuideMgr.Instance.GetUIStatus(GuidePointUI.Cave_AuxSkillTab) == BadgeStatus.ShowBadge)
 			BadgeTips.SetBadgeView(mViewObj.BtnLifeSkill.transform);
 
 		BadgeTips.SetBadgeViewFalse(mViewObj.BtnZazen.transform);
@@ -372,7 +373,7 @@ public class WindowBig_CaveChoose : WindowBase
 			break;
 		case ChildTab.LifeSkill:                             // 生活技能
             SetCaveBg(false, true);
-			GuideMgr.Instance.SetUIStatus (GuidePointUI.Btn_LifeSkill, BadgeStatus.Normal,FreshBadge);
+			GuideMgr.Instance.SetUIStatus (GuidePointUI.Cave_AuxSkillTab, BadgeStatus.Normal,FreshBadge);
 			OpenChildTabWindow<Window_Recipe>(WinName.Window_Recipe).OpenWindow();
 			break;
 		default:

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.IO;
+using Common;
 
 public class WindowBig_WorldChoose : WindowBase
 {
@@ -119,7 +120,7 @@ public class WindowBig_WorldChoose : WindowBase
         BadgeTips.SetBadgeViewFalse(mViewObj.BtnPlotDung.transform);
         BadgeTips.SetBadgeViewFalse(mViewObj.TBtnFairyMap.transform);
 
-        if (GuideMgr.Instance.GetUIStatus(GuidePointUI.PlotMapArea) == BadgeStatus.ShowBadge)
+        if (GuideMgr.Instance.GetUIStatus(GuidePointUI.World_DungeonMapTab) == BadgeStatus.ShowBadge)
         {
             BadgeTips.SetBadgeView(mViewObj.BtnPlotDung.transform, -15, -25);
         }
@@ -150,7 +151,7 @@ public class WindowBig_WorldChoose : WindowBase
 
         BadgeTips.SetBadgeViewFalse(mViewObj.BtnTravel.transform);
 
-        if (GuideMgr.Instance.GetUIStatus(GuidePointUI.Travel) == BadgeStatus.ShowBadge)
+        if (GuideMgr.Instance.GetUIStatus(GuidePointUI.World_TravelTab) == BadgeStatus.ShowBadge)
         {
             BadgeTips.SetBadgeView(mViewObj.BtnTravel.transform, -15, -25);
         }
@@ -169,12 +170,12 @@ public class WindowBig_WorldChoose : WindowBase
         switch (toTab)
         {
             case ChildTab.Travel:
-                GuideMgr.Instance.SetUIStatus(GuidePointUI.Travel, BadgeStatus.Normal, FreshBadge);
+                GuideMgr.Instance.SetUIStatus(GuidePointUI.World_TravelTab, BadgeStatus.Normal, FreshBadge);
                 mViewObj.SelectTabBtn(toTab);
                 OpenChildTabWindow<Window_SiteHang>(WinName.Window_SiteHang).OpenWindow();
                 break;
             case ChildTab.PlotDungeon:
-                GuideMgr.Instance.SetUIStatus(GuidePointUI.PlotMapArea, BadgeStatus.Normal, FreshBadge);
+                GuideMgr.Instance.SetUIStatus(GuidePointUI.World_DungeonMapTab, BadgeStatus.Normal, FreshBadge);
                 mViewObj.SelectTabBtn(toTab);
                 OpenChildTabWindow<Window_ChoosePlotDungeon>(WinName.Window_ChoosePlotDungeon).OpenWindow();
                 break;
@@ -209,7 +210,7 @@ public class WindowBig_WorldChoose : WindowBase
                             string.Format("仙界秘境{0}开放", HeroLevelUp.GetStateName(GameConstUtils.module_fairy_map)), Color.black);
                         return;
                     }
-                    GuideMgr.Instance.SetUIStatus(GuidePointUI.PlotMapArea, BadgeStatus.Normal, FreshBadge);
+                    GuideMgr.Instance.SetUIStatus(GuidePointUI.World_DungeonMapTab, BadgeStatus.Normal, FreshBadge);
                     mViewObj.SelectTabBtn(toTab);
                     OpenChildTabWindow<Window_ChoosePlotDungeon>(WinName.Window_ChoosePlotDungeon).OpenWindow(true);
                 }

@@ -5,6 +5,7 @@ using System;
 using NetPacket;
 using System.IO;
 using System.Linq;
+using Common;
 
 public class Window_HangEventDetial : WindowBase
 {

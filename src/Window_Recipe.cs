@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.IO;
 using System;
 using System.Collections.Generic;
+using Common;
 
 /// <summary>
 /// 副技系统配方面板

@@ -4,6 +4,7 @@ using System.IO;
 using NetPacket;
 using UnityEngine;
 using UnityEngine.UI;
+using Common;
 
 public class Window_SiteHang : WindowBase
 {

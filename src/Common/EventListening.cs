@@ -39,14 +39,22 @@ namespace Common
         CallBoss,
         Broadcast_UnLockActivity,
         ActivityChange,
-        PrestigeTaskFinish
+        PrestigeTaskFinish,
+        ProductFinish,
+        LevelUp,
+        FinishTravelEvent,
+        TravelNewEvent,
     }
 
     public enum EvtListenerType
     {
         FreshBadge = 0,
         FreshUI = 1,
-        FreshAll = 2
+        FreshAll = 2,
+        ProductFinish,
+        CanRetreat,
+        TravelNewEvent,
+        TravelNewSite,
     }
 
     public class EvtItemData
@@ -68,7 +76,7 @@ namespace Common
         /// Only this constructor sets Type. The overloads that take integers leave it at its
         /// default, FreshBadge, because that member is 0.
         /// </summary>
-        public EvtItemData(EvtType eType, object eData, EvtListenerType listenerType = EvtListenerType.FreshBadge)
+        public EvtItemData(EvtType eType, object eData = null, EvtListenerType listenerType = EvtListenerType.FreshBadge)
         {
             EventType = eType;
             Data = eData;

@@ -4,7 +4,9 @@
 // spell, then the defier (the hero the request names) with its own. A strike takes attack * 2 less
 // the physical defence, at least 1. The battle ends when one side falls, or after MaxBattleRounds,
 // when the side with the larger share of its life left wins (the challenger on a tie). The reply
-// is the record and the role's career counts, which a battle of the player's own raises.
+// is the record and the role's career counts, which a battle of the player's own raises. In the
+// arena (PvpActivity) the defier is the role's arena opponent (ServerActivity.cs): another role at
+// its level, or an NPC hero; the challenge counts there before the reply.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,7 +59,21 @@ public partial class GameServerStandIn
         }
         ConfigMgr config = Config;
         GamePlayer p = s.Role.Player;
-        Hero enemy = config.GetHeroByCopy(req.EnemyId);
+        Hero enemy = null;
+        Role rival = null;
+        if (req.SceneType == PVESceneType.PvpActivity)
+        {
+            int status = ArenaEnemy(s.Role, req.EnemyId, out enemy, out rival);
+            if (status != 0)
+            {
+                s.Refuse(NetCode_S.EnterPVE, status);
+                return;
+            }
+        }
+        else
+        {
+            enemy = config.GetHeroByCopy(req.EnemyId);
+        }
         Hero fighter = req.MyBattleType == BattleType.My_Auto_Fight ? config.GetHeroByCopy(req.Param) : config.GetHeroByCopy(p.HeroIdx);
         if (enemy == null || fighter == null)
         {
@@ -86,13 +102,21 @@ public partial class GameServerStandIn
             record.ChallengerSect = p.MySect;
             record.ChallengerIsVip = p.VipTime > Now;
         }
-        HeroDataMgr defier = new HeroDataMgr(enemy);
+        HeroDataMgr defier = rival == null ? new HeroDataMgr(enemy) : new HeroDataMgr(enemy, rival.Player.Level);
         record.ChallengerIdx = fighter.Idx;
         record.ChallengerMaxHp = record.ChallengerHp = challenger.GetHp();
         record.ChallengerMaxMp = record.ChallengerMp = challenger.GetMp();
         record.DefierIdx = enemy.Idx;
         record.DefierName = enemy.Name;
         record.DefierHeroType = PVEHeroType.Monster;
+        if (rival != null)
+        {
+            record.DefierName = rival.Player.Name;
+            record.DefierHeroType = PVEHeroType.Player;
+            record.DefierHeadIconIdx = rival.Player.HeadIconIdx;
+            record.DefierSect = rival.Player.MySect;
+            record.DefierIsVip = rival.Player.VipTime > Now;
+        }
         record.DefierMaxHp = record.DefierHp = defier.GetHp();
         record.DefierMaxMp = record.DefierMp = defier.GetMp();
         Fight(record, challenger, defier);
@@ -113,6 +137,10 @@ public partial class GameServerStandIn
             {
                 career.TravelBattleLose++;
             }
+        }
+        if (req.SceneType == PVESceneType.PvpActivity)
+        {
+            ArenaBattleEnd(s, record.Winner == 0);
         }
         Log(string.Format("battle {0}: {1} against {2}, {3} won in {4} rounds", record.BattleIdx, record.ChallengerName, record.DefierName, record.Winner == 0 ? "challenger" : "defier", record.RoundList.Count));
         S2C_EnterPVE reply = new S2C_EnterPVE { Career = p.Career };

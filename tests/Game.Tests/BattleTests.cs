@@ -1,7 +1,9 @@
 // Tests of the battle system: watching a battle (J22), saving its report (J23), the three-round
 // duel animation (J24), the career counts (J25) and replaying or deleting a saved battle (J26),
-// then the rules they rest on. The windows that start a battle belong to parts not built yet, so a
-// test starts one as they would, through BattleMgr.Instance in the session's game (StartBattle).
+// then the rules they rest on. A test that needs only a battle of the player's starts it from the
+// arena, as a player would; the others need an enemy, a scene or the end callback's result that the
+// windows built so far do not give, and start one as those windows would, through BattleMgr.Instance
+// in the session's game (StartBattle).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -151,7 +153,9 @@ public class BattleTests
         using (GameSession game = new GameSession(server.Port))
         {
             Flow.NewPlayer(game, "tester01", "云中鹤");
-            StartBattle(game, Wolf, "Travel", new List<int>());
+            game.Run("click BtnActivity");
+            game.Run("click BtnArena");
+            game.Run("click BtnChallenge");
             string screen = WaitEnd(game);
             Assert.Matches("SaveTBtn \\[button\\]\n +Text: 保存战报", screen);
             screen = game.Run("click SaveTBtn");
@@ -160,7 +164,7 @@ public class BattleTests
             game.Run("click EndTBtn");
             screen = OpenWindow(game, "Window_BattleRecord");
             Assert.Contains("TextRecordCount: 1/50", screen);
-            Assert.Contains("TextBattleTitle: 云中鹤决战野狼", screen);
+            Assert.Contains("TextBattleTitle: 云中鹤决战散修柳青", screen);
             Assert.Contains("TextBattleResult: 胜", screen);
             Assert.Matches("TextTime: \\d+月\\d+号", screen);
             Assert.Empty(game.Errors);
