@@ -27,6 +27,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnHead.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_HeadSetting>(WinName.Window_HeadSetting).OpenWindow());
         mViewObj.BtnSystem.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_System>(WinName.Window_System).OpenWindow());
         mViewObj.BtnInventory.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ItemInventory>(WinName.Window_ItemInventory).OpenWindow());
+        mViewObj.BtnBattleRecord.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_BattleRecord>(WinName.Window_BattleRecord).OpenWindow());
         mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
     }
 
@@ -166,6 +167,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnSystem;
         public Button BtnInventory;
         public Button BtnActivity;
+        public Button BtnBattleRecord;
         public Text TextMsg;
         public Text TextTips;
         public Part_BannerTips BannerTips;
@@ -182,6 +184,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnSystem = view.GetCommon<Button>("BtnSystem");
             BtnInventory = view.GetCommon<Button>("BtnInventory");
             BtnActivity = view.GetCommon<Button>("BtnActivity");
+            BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");
             BannerTips = view.GetCommon<Part_BannerTips>("Part_BannerTips");

@@ -162,7 +162,7 @@ public class BattleTests
             Assert.Matches("SaveTBtn \\[button, disabled\\]\n +Text: 已保存", screen);
             Assert.Contains("TextTips: 战报保存成功", screen);
             game.Run("click EndTBtn");
-            screen = OpenWindow(game, "Window_BattleRecord");
+            screen = game.Run("click BtnBattleRecord");
             Assert.Contains("TextRecordCount: 1/50", screen);
             Assert.Contains("TextBattleTitle: 云中鹤决战散修柳青", screen);
             Assert.Contains("TextBattleResult: 胜", screen);
@@ -194,7 +194,7 @@ public class BattleTests
             game.Run("click MessageBox/BtnOk");
             Assert.Matches("SaveTBtn \\[button\\]\n +Text: 保存战报", game.Run("show"));
             game.Run("click EndTBtn");
-            Assert.Contains("TextRecordCount: 9/50", OpenWindow(game, "Window_BattleRecord"));
+            Assert.Contains("TextRecordCount: 9/50", game.Run("click BtnBattleRecord"));
         }
     }
 
@@ -260,7 +260,7 @@ public class BattleTests
             using (GameSession game = new GameSession(server.Port))
             {
                 Flow.NewPlayer(game, "tester01", "云中鹤");
-                string screen = OpenWindow(game, "Window_BattleRecord");
+                string screen = game.Run("click BtnBattleRecord");
                 Assert.Contains("TextBattleCount: 战斗总场次：0场", screen);
                 Assert.Contains("TextWinRate: 战斗总胜率：0%", screen);
                 Assert.Contains("TextNull: 暂无保存的战报", screen);
@@ -271,7 +271,7 @@ public class BattleTests
                     WaitEnd(game);
                     game.Run("click EndTBtn");
                 }
-                screen = OpenWindow(game, "Window_BattleRecord");
+                screen = game.Run("click BtnBattleRecord");
                 Assert.Contains("TextBattleCount: 战斗总场次：3场", screen);
                 Assert.Contains("TextWinRate: 战斗总胜率：33%", screen);
                 Assert.Contains("TextHangDead: 游历死亡数：1次", screen);
@@ -284,7 +284,7 @@ public class BattleTests
             {
                 Flow.AccountLogin(game, "tester01", "secret99");
                 game.Run("click BtnEnter");
-                string screen = OpenWindow(game, "Window_BattleRecord");
+                string screen = game.Run("click BtnBattleRecord");
                 Assert.Contains("TextBattleCount: 战斗总场次：3场", screen);
                 Assert.Contains("TextHangDead: 游历死亡数：1次", screen);
             }
@@ -304,7 +304,7 @@ public class BattleTests
             string first = Log(WaitEnd(game));
             game.Run("click SaveTBtn");
             game.Run("click EndTBtn");
-            OpenWindow(game, "Window_BattleRecord");
+            game.Run("click BtnBattleRecord");
             string screen = game.Run("click BtnDetial");
             Assert.Contains("TextName0: 云中鹤", screen);
             Assert.Contains("TextName1: 山贼头目", screen);
@@ -399,7 +399,7 @@ public class BattleTests
             Assert.True(BattleShows(Replay(game, saved)));
             WaitEnd(game);
             Assert.False(BattleShows(game.Run("click EndTBtn")));
-            OpenWindow(game, "Window_BattleRecord");
+            game.Run("click BtnBattleRecord");
             game.Run("click BtnDetial");
             game.Run("click BtnDelete");
             game.Run("click MessageBox/BtnOk");
