@@ -1,20 +1,24 @@
 /*
- * The game clock in milliseconds since 1970 (UTC), kept in step with the server: the offset is
- * set from the server's time when the player enters the game.
+ * The game clock in milliseconds since 1970 (UTC), kept in step with the server: from the server's
+ * time when the player enters the game (before that, the device's clock at start), it moves on with
+ * the engine's real-time clock (Time.realtimeSinceStartup), not with the device's clock.
  */
 using System;
+using UnityEngine;
 
 public static class AppTimer
 {
-    private static long mOffset;
+    private static long mBaseMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+    private static float mBaseRealtime;
 
     public static long CurTimeStampMsSecond
     {
-        get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + mOffset; }
+        get { return mBaseMs + (long)((Time.realtimeSinceStartup - mBaseRealtime) * 1000); }
     }
 
     public static void SyncServerTime(long serverMs)
     {
-        mOffset = serverMs - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        mBaseMs = serverMs;
+        mBaseRealtime = Time.realtimeSinceStartup;
     }
 }

@@ -1,7 +1,8 @@
 /*
  * The battle system's entry. EnterPVE asks the server for a battle against an enemy and shows the
- * report it sends back on Window_Battle; ReplayBattle shows a report again, from the battle still
- * shown or from the saved ones. A report is the records of a battle's matches (BattleRecordStr):
+ * report it sends back on Window_Battle, as it shows the report of a battle the server fights for
+ * another request once the caller set its end callback; ReplayBattle shows a report again, from
+ * the battle still shown or from the saved ones. A report is the records of a battle's matches (BattleRecordStr):
  * its bytes stay in BattleReportDic while the battle shows, so that it can be saved, and its records
  * in a BattleRecordAccessor, one a match; CurRecord is the match on show. When the window closes,
  * BattleEnd hands the result (1 won, 0 lost) to the end callback the caller set; a replay calls
@@ -47,9 +48,14 @@ public class BattleMgr
         GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_EnterPVE(battleType, enemyId, sceneType, param));
     }
 
+    /// <summary>
+    /// The end callback of the battle to come; a battle the server fights for another request (a
+    /// godhood challenge) sends its report as an EnterPVE frame, which is then shown.
+    /// </summary>
     public void SetPveEndCallback(Action<int> onEnd)
     {
         mPveEndCallback = onEnd;
+        GameClient.Instance.RegisterNetCodeHandler(NetCode_S.EnterPVE, S2C_EnterPVE);
     }
 
     private void S2C_EnterPVE(BinaryReader ios)

@@ -220,10 +220,11 @@ public class GameClient : MonoBehaviour
         }
     }
 
-    /// <summary>Leaves the game: drops the connection and the player's data and goes back to login.</summary>
+    /// <summary>Leaves the game: drops the connection, the player's data and a pending load, and goes back to login.</summary>
     public void LoginOutGame()
     {
         Close();
+        UIRootMgr.Instance.IsLoading = false;
         lock (mFrames)
         {
             mFrames.Clear();

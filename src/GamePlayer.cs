@@ -1,7 +1,8 @@
 /*
  * The player's role: who it is (uid, name, sex, hero, sect, head icon), its level and wealth, and
  * its account state (VIP, bound phone, rebirth). Read from the role data the server sends when
- * the player enters the game; level, uid and head icon are kept encoded.
+ * the player enters the game, with its career and its cave's data (GamePlayerCave.cs); level, uid
+ * and head icon are kept encoded.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -13,8 +14,8 @@ public partial class GamePlayer
         Gold = 0,       //灵石
         Diamond = 1,    //仙玉
         Potentail = 2,  //潜能
-        Exp = 3,        //经验
-        GoodsChat = 4,  //分享次数
+        GoodsChat = 3,  //分享次数
+        Exp = 4,        //经验
         Nimbus = 5,     //灵气
     }
 
@@ -70,6 +71,7 @@ public partial class GamePlayer
         MobileMonth = ios.ReadByte();
         RebirthFromUid = ios.ReadInt64();
         Career.ReadFrom(ios);
+        ReadCaveFrom(ios);
     }
 
     public void WriteTo(BinaryWriter ios)
@@ -98,5 +100,6 @@ public partial class GamePlayer
         ios.Write((byte)MobileMonth);
         ios.Write(RebirthFromUid);
         Career.WriteTo(ios);
+        WriteCaveTo(ios);
     }
 }

@@ -1,6 +1,9 @@
 /*
- * Game rules shared by several windows: what an account name and a password may be.
+ * Game rules shared by several windows (and by the server, which keeps to the same): what an
+ * account name and a password may be, a retreat's chance, the bonus of meditation, the jade that
+ * finishes a wait at once and the jade the champion's insight costs.
  */
+using System;
 using System.Text.RegularExpressions;
 
 public static class GameUtils
@@ -16,5 +19,32 @@ public static class GameUtils
     {
         string str = password;
         return str != null && Regex.IsMatch(str, "^[\\x21-\\x7E]{6,16}$");
+    }
+
+    /// <summary>A breakthrough's chance in percent: the level's and the cave's (per ten thousand), at most 100.</summary>
+    public static float GetRetreatProp(int levelProp, int caveProp)
+    {
+        return Math.Min(100f, (levelProp + caveProp) / 100f);
+    }
+
+    /// <summary>
+    /// Meditation's bonus per ten thousand: the cave's, the pill's, 1% a point of 机缘 (luck), and
+    /// 20% more for a VIP.
+    /// </summary>
+    public static int GetPercentZazenAddition(int percent, int luk, int add, bool isVip)
+    {
+        return percent + add + luk * 100 + (isVip ? 2000 : 0);
+    }
+
+    /// <summary>The jade that ends a wait at once: one for each minute left, begun minutes counting.</summary>
+    public static int GetAccelerateCost(long ms)
+    {
+        return ms <= 0 ? 0 : (int)((ms + 59999) / 60000);
+    }
+
+    /// <summary>The jade the champion's insight costs: ten for each level between the role and the champion (offset is negative).</summary>
+    public static int getBuyExpCostDiamond(int offset)
+    {
+        return Math.Abs(offset) * 10;
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using LitJson;
-using BehaviorTree;
 
 public class GodhoodAccessor : DescObject
 {

@@ -120,6 +120,7 @@ public class Hero : DescObject
     public int Level { get { return mLevel; } }
     public string Icon { get { return mIcon; } }
 
+    public int GetProm(PromType type) { return mProm[(int)type]; }
     public int Str { get { return mProm[(int)PromType.Str]; } }
     public int Mana { get { return mProm[(int)PromType.Mana]; } }
     public int Mind { get { return mProm[(int)PromType.Mind]; } }

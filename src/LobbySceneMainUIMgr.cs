@@ -1,13 +1,15 @@
 /*
- * The lobby: the role's name, realm, spirit stones and jade at the top; the entries to the game's
- * hubs and windows in the lower root; the message panel, where system and loot messages are
+ * The lobby: its scene (the mortal world's, or the fairy realm's once the role reached it); the
+ * role's name, realm, spirit stones (with the jade exchange) and jade at the top; the entries to
+ * the game's hubs and windows in the lower root; the message panel, where system and loot messages are
  * appended (the last few are kept); the tip line; and the banner, where the server's
- * announcements scroll by.
+ * announcements scroll by. It tells the windows when a production finishes.
  */
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Common;
 
 public class LobbySceneMainUIMgr : BaseMainUIMgr
 {
@@ -18,6 +20,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
 
     private ViewObj mViewObj;
     private readonly List<string> mMsgLines = new List<string>();
+    private long mProduceCheckTime;
 
     public override void _Init()
     {
@@ -29,6 +32,8 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnInventory.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ItemInventory>(WinName.Window_ItemInventory).OpenWindow());
         mViewObj.BtnBattleRecord.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_BattleRecord>(WinName.Window_BattleRecord).OpenWindow());
         mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
+        mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
+        mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
     }
 
     /// <summary>The server's announcements scroll by in the banner, one after another.</summary>
@@ -44,6 +49,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
     {
         gameObject.SetActive(true);
         SetDownRoot(true);
+        SetWindowSp();
         FreshLobbyInfo(false);
         ShowBanner();
         if (string.IsNullOrEmpty(PlayerPrefsBridge.Instance.PlayerData.Name))
@@ -63,6 +69,22 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
     private void Update()
     {
         FreshLobbyInfo(false);
+        CheckProduceFinish();
+    }
+
+    /// <summary>A production that finished since the last frame is told to the windows that show its badge.</summary>
+    private void CheckProduceFinish()
+    {
+        long now = AppTimer.CurTimeStampMsSecond;
+        foreach (ProduceItem produce in PlayerPrefsBridge.Instance.GetProduceAccessor().ProduceList)
+        {
+            if (produce.FinishTime > mProduceCheckTime && produce.FinishTime <= now)
+            {
+                AppEvtMgr.Instance.SendNotice(new EvtItemData(EvtType.ProductFinish, string.Empty));
+                break;
+            }
+        }
+        mProduceCheckTime = now;
     }
 
     /// <summary>Shows the role's current name, realm and wealth; with isAni the wealth pops.</summary>
@@ -78,6 +100,12 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             mViewObj.TextGold.GetComponent<UIAnimationBaseCtrl>().DoSelfAnimation();
             mViewObj.TextDiamond.GetComponent<UIAnimationBaseCtrl>().DoSelfAnimation();
         }
+    }
+
+    /// <summary>The lobby's scene: the fairy realm's once the role has reached it, the mortal world's before.</summary>
+    public void SetWindowSp()
+    {
+        mViewObj.LobbyBg.texture = SharedAsset.Instance.LoadObjNoRelease<Texture>(PlayerPrefsBridge.Instance.IsEvolute ? "BG_Lobby_1" : "BG_Lobby_0");
     }
 
     public void SetDownRoot(bool isShow)
@@ -161,12 +189,15 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Text TextLevel;
         public Text TextGold;
         public Text TextDiamond;
+        public RawImage LobbyBg;
+        public Button BtnAddGold;
         public Button BtnAddDiamond;
         public Button BtnHead;
         public GameObject DownRoot;
         public Button BtnSystem;
         public Button BtnInventory;
         public Button BtnActivity;
+        public Button BtnCave;
         public Button BtnBattleRecord;
         public Text TextMsg;
         public Text TextTips;
@@ -178,12 +209,15 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             TextLevel = view.GetCommon<Text>("TextLevel");
             TextGold = view.GetCommon<Text>("TextGold");
             TextDiamond = view.GetCommon<Text>("TextDiamond");
+            LobbyBg = view.GetCommon<RawImage>("LobbyBg");
+            BtnAddGold = view.GetCommon<Button>("BtnAddGold");
             BtnAddDiamond = view.GetCommon<Button>("BtnAddDiamond");
             BtnHead = view.GetCommon<Button>("BtnHead");
             DownRoot = view.GetCommon<GameObject>("DownRoot");
             BtnSystem = view.GetCommon<Button>("BtnSystem");
             BtnInventory = view.GetCommon<Button>("BtnInventory");
             BtnActivity = view.GetCommon<Button>("BtnActivity");
+            BtnCave = view.GetCommon<Button>("BtnCave");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");

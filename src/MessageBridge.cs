@@ -43,6 +43,9 @@ public partial class MessageBridge
             case NetCode_S.SnaphotPVPActivity:
                 S2C_SnaphotPVPActivity(ios);
                 break;
+            default:
+                ApplyCave(code, ios);
+                break;
         }
     }
 }

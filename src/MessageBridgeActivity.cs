@@ -31,6 +31,9 @@ public partial class MessageBridge
             case PullInfoType.PrestigeTaskDailyFresh:
                 ApplyPrestigeTask(Read<PullPrestigeTask>(ios));
                 break;
+            default:
+                ApplyCavePullInfo(info.Type, ios);
+                break;
         }
     }
 

@@ -119,4 +119,7 @@ public enum NetCode_S : short
     VisitPartner = 113,
     ZazenFinish = 114,
     ZazenStart = 115,
+    SnapShotProduceBotting = 116,
+    SnapshotFormat = 117,
+    StartProduce = 118,
 }

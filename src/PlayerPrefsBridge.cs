@@ -80,5 +80,9 @@ public partial class PlayerPrefsBridge
         PlayerData = new GamePlayer();
         ItemList = new List<Item>();
         ActivityData = new ActivityAccessor();
+        LevelLimitAccessor = new LevelLimitAccessor();
+        GodhoodAccessor = new GodhoodAccessor();
+        CompensateAccessor = new CompensateAccessor();
+        DailyRefreshTime = 0;
     }
 }

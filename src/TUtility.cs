@@ -1,7 +1,8 @@
 /*
  * Small shared helpers: colours (by quality, from "#rrggbb"), time conversions (server ms to local
- * date, seconds to text), attribute sums, parenting, and the value conversions used as extension
- * methods (ms to seconds, per-ten-thousand to fraction, text and enums to int).
+ * date, seconds to text), the names shown for ranks, realms, attributes and crafting skills,
+ * large amounts, attribute sums, parenting, and the value conversions used as extension methods
+ * (ms to seconds, per-ten-thousand to fraction or percentage, text and enums to int).
  */
 using System;
 using System.Collections.Generic;
@@ -84,7 +85,7 @@ public static class TUtility
         return promDict;
     }
 
-    public static void SetParent(Transform child, Transform parent, bool worldPositionStays, bool resetTransform)
+    public static void SetParent(Transform child, Transform parent, bool worldPositionStays, bool resetTransform = true)
     {
         child.SetParent(parent, worldPositionStays);
         if (resetTransform)
@@ -111,10 +112,113 @@ public static class TUtility
         return num % 10 == 0 ? tens : tens + LowerNums[num % 10];
     }
 
+    private static readonly string[] UpperNums = { "零", "壹", "贰", "叁", "肆", "伍", "陆", "柒", "捌", "玖", "拾" };
+
+    /// <summary>A rank up to 10 in capital Chinese numerals, e.g. 1 "壹", 10 "拾".</summary>
+    public static string GetRankNumStr(int num)
+    {
+        return num >= 0 && num < UpperNums.Length ? UpperNums[num] : num.ToString();
+    }
+
+    /// <summary>A large amount in ten-thousands (万) from 100000 on, e.g. 25000 "25000", 1230000 "123万".</summary>
+    public static string GetLargerNumStr(int num)
+    {
+        return num >= 100000 ? string.Format("{0}万", num / 10000) : num.ToString();
+    }
+
+    /// <summary>Seconds as a clock, e.g. 3725 "01:02:05", with the days before it past a day: "1天 01:02:05".</summary>
+    public static string TimeSecondsToDayStr_LCD(int seconds)
+    {
+        seconds = Math.Max(0, seconds);
+        string clock = string.Format("{0:D2}:{1:D2}:{2:D2}", seconds % 86400 / 3600, seconds % 3600 / 60, seconds % 60);
+        return seconds >= 86400 ? string.Format("{0}天 {1}", seconds / 86400, clock) : clock;
+    }
+
+    private static readonly string[] StateNames = { "", "炼气", "筑基", "结丹", "元婴", "化神", "炼虚", "合体", "大乘", "渡劫" };
+
+    /// <summary>The name of a realm (境界), e.g. 1 "炼气", 2 "筑基".</summary>
+    public static string TryGetStateName(int state)
+    {
+        return state > 0 && state < StateNames.Length ? StateNames[state] : string.Empty;
+    }
+
+    /// <summary>The name of an attribute, as the attribute panels show it.</summary>
+    public static string TryGetAttrTypeStr(PromType type)
+    {
+        switch (type)
+        {
+            case PromType.Str: return "力量";
+            case PromType.Mana: return "法力";
+            case PromType.Mind: return "神识";
+            case PromType.Con: return "体魄";
+            case PromType.Vit: return "魂力";
+            case PromType.Luk: return "机缘";
+            case PromType.Hp: return "生命";
+            case PromType.Mp: return "灵力";
+            case PromType.Attack: return "攻击";
+            case PromType.DefPhysical: return "物防";
+            case PromType.DefMagic: return "法防";
+            case PromType.Hit: return "命中";
+            case PromType.Dodge: return "闪避";
+            case PromType.Crit: return "暴击";
+            case PromType.Resilience: return "坚韧";
+            case PromType.CritRate: return "暴击伤害";
+            case PromType.Tough: return "韧性";
+            case PromType.Block: return "格挡";
+            case PromType.Broken: return "破击";
+            case PromType.DmgInc: return "伤害提升";
+            case PromType.DmgDec: return "伤害降低";
+            case PromType.YinDmgInc: return "阴属性伤害提升";
+            case PromType.YinDmgDec: return "阴属性伤害降低";
+            case PromType.YangDmgInc: return "阳属性伤害提升";
+            case PromType.YangDmgDec: return "阳属性伤害降低";
+            case PromType.IceDmgInc: return "冰属性伤害提升";
+            case PromType.IceDmgDec: return "冰属性伤害降低";
+            case PromType.FireDmgInc: return "火属性伤害提升";
+            case PromType.FireDmgDec: return "火属性伤害降低";
+            case PromType.ThunderDmgInc: return "雷属性伤害提升";
+            case PromType.ThunderDmgDec: return "雷属性伤害降低";
+            case PromType.PoisonDmgInc: return "毒属性伤害提升";
+            case PromType.PoisonDmgDec: return "毒属性伤害降低";
+        }
+        return string.Empty;
+    }
+
+    /// <summary>An attribute's value as shown: the rates (暴击伤害 and the damage changes, per ten thousand) as a percentage.</summary>
+    public static string TryGetValOfAttr(PromType type, int value)
+    {
+        return type == PromType.CritRate || type >= PromType.DmgInc ? string.Format("{0}%", value / 100f) : value.ToString();
+    }
+
+    /// <summary>The name of a crafting skill.</summary>
+    public static string TryGetAuxSkillTypeStr(AuxSkillLevel.SkillType type)
+    {
+        switch (type)
+        {
+            case AuxSkillLevel.SkillType.Forge: return "炼器";
+            case AuxSkillLevel.SkillType.MakeDrug: return "炼丹";
+            case AuxSkillLevel.SkillType.Mine: return "采矿";
+            case AuxSkillLevel.SkillType.GatherHerb: return "采药";
+            case AuxSkillLevel.SkillType.Rune: return "制符";
+        }
+        return string.Empty;
+    }
+
     /// <summary>Milliseconds as whole seconds.</summary>
     public static int ToInt_1000(this long ms)
     {
         return (int)(ms / 1000);
+    }
+
+    public static int ToInt_1000(this int ms)
+    {
+        return ms / 1000;
+    }
+
+    /// <summary>A per-ten-thousand value as a percentage.</summary>
+    public static float ToFloat_100(this int value)
+    {
+        return value / 100f;
     }
 
     /// <summary>A per-ten-thousand value as a fraction.</summary>

@@ -1,7 +1,7 @@
 /*
  * The root component of a view (a window, panel or item template). GetCommon finds a named element
  * below it, nearest first, inactive ones included, and returns the asked part of it: the
- * GameObject, its Transform, or one of its components.
+ * GameObject, its Transform, or one of its components; a texture the view holds comes by its name.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,6 +12,11 @@ public class UIViewBase : MonoBehaviour
 
     public T GetCommon<T>(string name) where T : class
     {
+        // A texture is an asset the view holds, not an element: it comes by its name.
+        if (typeof(T) == typeof(Texture))
+        {
+            return SharedAsset.Instance.LoadObjNoRelease<Texture>(name) as T;
+        }
         GameObject go = FindCommon(name);
         if (go == null)
         {

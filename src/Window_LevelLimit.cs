@@ -5,7 +5,6 @@
  * the current time on every open. A CancelLimitTime of -1 overrides the condition and time texts
  * chosen earlier.
  */
-using Sproto;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -7,11 +7,9 @@
  * panel shows the tool's new rank.
  */
 using System;
-using D;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Utility;
 
 public class Window_PropLevelUp:WindowBase
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
-using GameHelp;
 
 public class Window_ZazenDetial : WindowBase
 {
@@ -162,7 +161,7 @@ public class Window_ZazenDetial : WindowBase
     }
     public void BtnEvt_BtnUseMedicine()
     {
-        UIRootMgr.Instance.OpenWindow<Window_MedicineUse>(WinName.Window_MedicineUse).OpenWindow(Item.ItemEffectType.Zazen);
+        UIRootMgr.Instance.OpenWindow<Window_MedicineUse>(WinName.Window_MedicineUse).OpenWindow(Item.ItemEffectType.Zazen, null);
     }
     public void BtnEvt_ZazenFinish()
     {
@@ -180,7 +179,7 @@ public class Window_ZazenDetial : WindowBase
     {
         S2C_ZazenFinish packet = MessageBridge.Instance.S2C_ZazenFinish(ios);
         UIRootMgr.Instance.IsLoading = false;
-        MainUIMgrContainer.LobbyUI.ShowSystemMsg("打坐已结束", 3, LobbyUIMsgType.System, false);
+        MainUIMgrContainer.LobbyUI.ShowSystemMsg("打坐已结束", LobbyUIMsgType.System, false);
         UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose, CloseUIEvent.CloseCurrent).OpenWindow(WindowBig_CaveChoose.ChildTab.Zazen, false);
     }
 }

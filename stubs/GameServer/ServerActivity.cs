@@ -70,7 +70,10 @@ public partial class GameServerStandIn
                 s.Send(new S2C_PullInfo { Type = req.Type, Info = PrestigeTasks() });
                 break;
             default:
-                Log("no answer for PullInfo " + req.Type);
+                if (!PullCaveInfo(s, req))
+                {
+                    Log("no answer for PullInfo " + req.Type);
+                }
                 break;
         }
     }

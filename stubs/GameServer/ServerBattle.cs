@@ -6,7 +6,9 @@
 // when the side with the larger share of its life left wins (the challenger on a tie). The reply
 // is the record and the role's career counts, which a battle of the player's own raises. In the
 // arena (PvpActivity) the defier is the role's arena opponent (ServerActivity.cs): another role at
-// its level, or an NPC hero; the challenge counts there before the reply.
+// its level, or an NPC hero; the challenge counts there before the reply. In the worm nest
+// (NimbusWorm) the defier is the role's next worm and the challenge is paid for there
+// (ServerCave.cs); godhood battles are fought there too and sent after the challenge's reply.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,6 +72,15 @@ public partial class GameServerStandIn
                 return;
             }
         }
+        else if (req.SceneType == PVESceneType.NimbusWorm)
+        {
+            int status = WormEnemy(s.Role, out enemy);
+            if (status != 0)
+            {
+                s.Refuse(NetCode_S.EnterPVE, status);
+                return;
+            }
+        }
         else
         {
             enemy = config.GetHeroByCopy(req.EnemyId);
@@ -80,14 +91,35 @@ public partial class GameServerStandIn
             s.Refuse(NetCode_S.EnterPVE, NoEnemy);
             return;
         }
+        BattleRecordStr record = Battle(s.Role, req.MyBattleType, req.SceneType, fighter, enemy, rival);
+        if (req.SceneType == PVESceneType.PvpActivity)
+        {
+            ArenaBattleEnd(s, record.Winner == 0);
+        }
+        else if (req.SceneType == PVESceneType.NimbusWorm)
+        {
+            WormBattleEnd(s, record.Winner == 0);
+        }
+        S2C_EnterPVE reply = new S2C_EnterPVE { Career = p.Career };
+        reply.Records.Add(record);
+        s.Send(reply);
+    }
+
+    /// <summary>
+    /// Fights a battle of the role (or for My_Auto_Fight the fighter hero) against the enemy hero,
+    /// the rival role's when it is one; a battle of the player's own counts in its career.
+    /// </summary>
+    private BattleRecordStr Battle(Role role, BattleType battleType, PVESceneType sceneType, Hero fighter, Hero enemy, Role rival)
+    {
+        GamePlayer p = role.Player;
         mNextBattleIdx = Math.Max(mNextBattleIdx + 1, (int)(Now / 1000));
         BattleRecordStr record = new BattleRecordStr();
         record.BattleIdx = mNextBattleIdx;
-        record.MyBattleType = req.MyBattleType;
-        record.SceneType = req.SceneType;
+        record.MyBattleType = battleType;
+        record.SceneType = sceneType;
 
         HeroDataMgr challenger;
-        if (req.MyBattleType == BattleType.My_Auto_Fight)
+        if (battleType == BattleType.My_Auto_Fight)
         {
             challenger = new HeroDataMgr(fighter);
             record.ChallengerName = fighter.Name;
@@ -121,7 +153,7 @@ public partial class GameServerStandIn
         record.DefierMaxMp = record.DefierMp = defier.GetMp();
         Fight(record, challenger, defier);
 
-        if (req.MyBattleType == BattleType.My_Auto_Battle)
+        if (battleType == BattleType.My_Auto_Battle)
         {
             CareerAccessor career = p.Career;
             career.BattleCount++;
@@ -129,23 +161,17 @@ public partial class GameServerStandIn
             {
                 career.BattleWinCount++;
             }
-            else if (req.SceneType == PVESceneType.DungeonMap)
+            else if (sceneType == PVESceneType.DungeonMap)
             {
                 career.PlotBattleLose++;
             }
-            else if (req.SceneType == PVESceneType.Travel)
+            else if (sceneType == PVESceneType.Travel)
             {
                 career.TravelBattleLose++;
             }
         }
-        if (req.SceneType == PVESceneType.PvpActivity)
-        {
-            ArenaBattleEnd(s, record.Winner == 0);
-        }
         Log(string.Format("battle {0}: {1} against {2}, {3} won in {4} rounds", record.BattleIdx, record.ChallengerName, record.DefierName, record.Winner == 0 ? "challenger" : "defier", record.RoundList.Count));
-        S2C_EnterPVE reply = new S2C_EnterPVE { Career = p.Career };
-        reply.Records.Add(record);
-        s.Send(reply);
+        return record;
     }
 
     private static void Fight(BattleRecordStr record, HeroDataMgr challenger, HeroDataMgr defier)

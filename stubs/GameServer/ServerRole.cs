@@ -1,5 +1,6 @@
 // Stand-in for the game server: roles (see Server.cs). A new role starts at level 1 with its sex's
-// hero, the first head icon, some spirit stones and jade, and no name until the player gives one.
+// hero, the first head icon, some spirit stones and jade, a pill, its cave (ServerCave.cs), and no
+// name until the player gives one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,9 +51,23 @@ public partial class GameServerStandIn
         return false;
     }
 
-    private static long Now
+    private Func<long> mClock;
+
+    /// <summary>The game clock (ms since 1970): the wall clock, or the game's once FollowClock linked it.</summary>
+    private long Now
     {
-        get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
+        get { return mClock == null ? DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() : mClock(); }
+    }
+
+    /// <summary>
+    /// Runs the server's clock on the game's: from now on it moves as seconds() moves (the engine's
+    /// real-time clock of the player it serves), so the game time the player lets pass passes here too.
+    /// </summary>
+    public void FollowClock(Func<double> seconds)
+    {
+        long start = Now;
+        double at = seconds();
+        mClock = () => start + (long)((seconds() - at) * 1000);
     }
 
     private Role NewRole(Hero.Sex sex)
@@ -69,6 +84,7 @@ public partial class GameServerStandIn
         p.Diamond = StartDiamond;
         p.BirthTime = Now;
         role.Items.Add(new NetSnapshotItem { Pos = 0, Idx = 101, Num = 1 });
+        NewCaveRole(p);
         return role;
     }
 

@@ -2,7 +2,8 @@
 // input (click NAME, type NAME TEXT, wait SECONDS, show, quit) and prints the screen after each.
 // --platform Android|iOS makes the game run as on that platform; --data DIR keeps PlayerPrefs in DIR;
 // --server starts the game server stand-in (stubs/GameServer) in this process, on the port the
-// settings name, and --queue N gives it a login queue.
+// settings name and on the game's clock (the time a wait lets pass passes there too), and --queue N
+// gives it a login queue.
 using System;
 using UnityEngine;
 
@@ -18,6 +19,7 @@ public static class Program
             if (args[i] == "--server")
             {
                 server = new GameServerStandIn(ServerProgram.DefaultPort());
+                server.FollowClock(() => Time.realtimeSinceStartup);
             }
             else if (args[i] == "--queue")
             {

@@ -1,9 +1,9 @@
 // Tests of the battle system: watching a battle (J22), saving its report (J23), the three-round
-// duel animation (J24), the career counts (J25) and replaying or deleting a saved battle (J26),
-// then the rules they rest on. A test that needs only a battle of the player's starts it from the
-// arena, as a player would; the others need an enemy, a scene or the end callback's result that the
-// windows built so far do not give, and start one as those windows would, through BattleMgr.Instance
-// in the session's game (StartBattle).
+// duel animation (J24, from a godhood seat held by a player), the career counts (J25) and replaying
+// or deleting a saved battle (J26), then the rules they rest on. A test that needs only a battle of
+// the player's starts it from the arena, as a player would; the others need an enemy, a scene or
+// the end callback's result that the windows built so far do not give, and start one as those
+// windows would, through BattleMgr.Instance in the session's game (StartBattle).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,31 +28,6 @@ public class BattleTests
             Enum.Parse(asm.GetType("BattleType"), "My_Auto_Battle"), enemyId,
             Enum.Parse(asm.GetType("PVESceneType"), sceneType), 0, onEnd,
         });
-    }
-
-    /// <summary>Opens a window as its opener would: UIRootMgr.Instance.OpenWindow&lt;T&gt;(name).OpenWindow(args); returns the screen.</summary>
-    private static string OpenWindow(GameSession game, string winName, params object[] args)
-    {
-        object root = game.Static("UIRootMgr.Instance");
-        Assembly asm = root.GetType().Assembly;
-        Type winType = asm.GetType(winName);
-        MethodInfo open = null;
-        foreach (MethodInfo m in root.GetType().GetMethods())
-        {
-            if (m.Name == "OpenWindow" && m.IsGenericMethod)
-            {
-                open = m.MakeGenericMethod(winType);
-            }
-        }
-        object win = open.Invoke(root, new object[] { Enum.Parse(asm.GetType("WinName"), winName), Enum.Parse(asm.GetType("CloseUIEvent"), "None") });
-        foreach (MethodInfo m in winType.GetMethods())
-        {
-            if (m.Name == "OpenWindow" && m.GetParameters().Length == args.Length)
-            {
-                m.Invoke(win, args);
-            }
-        }
-        return game.Run("show");
     }
 
     /// <summary>Lets game time pass, half a second a step, until the screen matches the pattern, or fails.</summary>
@@ -198,56 +173,85 @@ public class BattleTests
         }
     }
 
-    /// <summary>Calls the duel animation on the player and 山贼头目; returns the callback's result and the end screen.</summary>
-    private static bool? Duel(GameSession game, int winLayer, out string screen)
+    /// <summary>
+    /// A role of the level, in the godhood window with its preset spells set, having won 土地
+    /// (the normal god whose godhood opens the special seats of 山神); returns its game.
+    /// </summary>
+    private static GameSession GodhoodRole(GameServerStandIn server, string account, string name, int level)
     {
-        object prefs = game.Static("PlayerPrefsBridge.Instance");
-        Assembly asm = prefs.GetType().Assembly;
-        object self = prefs.GetType().GetMethod("getSelfBattleAniPlayer").Invoke(prefs, null);
-        Type playerType = asm.GetType("BattleAnimationPlayer");
-        object enemy = Activator.CreateInstance(playerType);
-        playerType.GetField("Name").SetValue(enemy, "山贼头目");
-        playerType.GetField("HeroIdx").SetValue(enemy, Bandit);
-        DuelResult result = new DuelResult();
-        Type callback = asm.GetType("Window_BattleAnimation").GetMethod("OpenWindow").GetParameters()[3].ParameterType;
-        screen = OpenWindow(game, "Window_BattleAnimation", winLayer, self, enemy, Delegate.CreateDelegate(callback, result, "Done"));
-        Assert.Matches("BtnEnter \\[button, disabled\\]\n +Text: 进行中", screen);
-        screen = WaitUntil(game, "BtnEnter \\[button\\]\n +Text: 返  回");
-        string closed = game.Run("click BtnEnter");
-        Assert.DoesNotContain("Window_BattleAnimation", closed);
-        return result.Won;
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, account, name);
+        }
+        server.Accounts[account].Roles[0].Player.Level = level;
+        GameSession next = new GameSession(server.Port);
+        server.FollowClock(next.EngineSeconds);
+        Flow.AccountLogin(next, account, "secret99");
+        next.Run("click BtnEnter");
+        next.Run("click BtnCave");
+        next.Run("click BtnGodhood");
+        CaveTests.PrepareGodhood(next);
+        CaveTests.ChallengeGod(next, 1);
+        return next;
     }
 
-    public class DuelResult
+    /// <summary>云中鹤 (tester01) holds the first seat of 山神; 林间月 (tester02, level 5) challenges it: the battle plays, then the duel. Returns the duel's end.</summary>
+    private static string Duel(GameServerStandIn server, int holderLevel, string holderRealm, out GameSession challenger)
     {
-        public bool? Won;
-
-        public void Done(bool won)
+        using (GameSession holder = GodhoodRole(server, "tester01", "云中鹤", holderLevel))
         {
-            Won = won;
+            holder.Run("click BtnChallenge@1");
+            CaveTests.ChallengeSeat(holder, 1);
         }
+        challenger = GodhoodRole(server, "tester02", "林间月", 5);
+        string screen = challenger.Run("click BtnChallenge@1");
+        Assert.Matches("TextName: 云中鹤\n +TextLevel: " + holderRealm, screen);
+        screen = CaveTests.ChallengeSeat(challenger, 1);
+        Assert.Matches("BtnEnter \\[button, disabled\\]\n +Text: 进行中", screen);
+        return WaitUntil(challenger, "BtnEnter \\[button\\]\n +Text: 返  回");
     }
 
     // p3 J24
     [Fact]
-    public void TheDuelAnimationPlaysThreeRoundsAndReportsTheWinner()
+    public void AGodhoodSeatHeldByAPlayerIsWonInAThreeRoundDuel()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = new GameSession(server.Port))
         {
-            Flow.NewPlayer(game, "tester01", "云中鹤");
-            string screen;
-            Assert.True(Duel(game, 5, out screen));
-            Assert.Contains("TextNameL: 云中鹤", screen);
-            Assert.Contains("TextNameR: 山贼头目", screen);
-            Assert.Contains("TextScoreL: 2胜", screen);
-            Assert.Contains("TextScoreR: 1胜", screen);
-            Assert.Contains("TextResult: 胜", screen);
-            Assert.False(Duel(game, 2, out screen));
-            Assert.Contains("TextScoreL: 1胜", screen);
-            Assert.Contains("TextScoreR: 2胜", screen);
-            Assert.Contains("TextResult: 败", screen);
-            Assert.Empty(game.Errors);
+            GameSession game;
+            string screen = Duel(server, 5, "炼气五层", out game);
+            using (game)
+            {
+                Assert.Contains("TextNameL: 林间月", screen);
+                Assert.Contains("TextNameR: 云中鹤", screen);
+                // The first to strike wins a round between equals: the challenger the first and third, the holder the second.
+                Assert.Contains("TextScoreL: 2胜", screen);
+                Assert.Contains("TextScoreR: 1胜", screen);
+                Assert.Contains("TextResult: 胜", screen);
+                screen = game.Run("click BtnEnter");
+                Assert.DoesNotContain("Window_BattleAnimation", screen);
+                Assert.Contains("挑战成功，获得神位：山神", screen);
+                Assert.Contains("TextMyGodhood: 当前神位：山神", screen);
+                Assert.Empty(game.Errors);
+            }
+        }
+    }
+
+    [Fact]
+    public void AStrongerHolderWinsEveryRoundOfTheDuelAndKeepsItsSeat()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            GameSession game;
+            string screen = Duel(server, 10, "炼气十层", out game);
+            using (game)
+            {
+                Assert.Contains("TextScoreL: 0胜", screen);
+                Assert.Contains("TextScoreR: 3胜", screen);
+                Assert.Contains("TextResult: 败", screen);
+                screen = game.Run("click BtnEnter");
+                Assert.Contains("挑战失败", screen);
+                Assert.Contains("TextMyGodhood: 当前神位：土地", screen);
+            }
         }
     }
 

@@ -85,6 +85,12 @@ public sealed class GameSession : IDisposable
         return field != null ? field.GetValue(null) : type.GetProperty(member).GetValue(null);
     }
 
+    /// <summary>The engine's real-time clock of this session (Time.realtimeSinceStartup), in seconds: what a server follows to share the game's clock.</summary>
+    public double EngineSeconds()
+    {
+        return (float)mContext.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.Time").GetProperty("realtimeSinceStartup").GetValue(null);
+    }
+
     /// <summary>Seconds the host waits at most for the game to settle after a command.</summary>
     public double SettleTimeout
     {
