@@ -72,6 +72,7 @@ public partial class GamePlayer
         RebirthFromUid = ios.ReadInt64();
         Career.ReadFrom(ios);
         ReadCaveFrom(ios);
+        ReadStoreFrom(ios);
     }
 
     public void WriteTo(BinaryWriter ios)
@@ -101,5 +102,6 @@ public partial class GamePlayer
         ios.Write(RebirthFromUid);
         Career.WriteTo(ios);
         WriteCaveTo(ios);
+        WriteStoreTo(ios);
     }
 }

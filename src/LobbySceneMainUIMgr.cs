@@ -34,6 +34,8 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
         mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
+        mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
+        mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
     }
 
     /// <summary>The server's announcements scroll by in the banner, one after another.</summary>
@@ -198,6 +200,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnInventory;
         public Button BtnActivity;
         public Button BtnCave;
+        public Button BtnStore;
         public Button BtnBattleRecord;
         public Text TextMsg;
         public Text TextTips;
@@ -218,6 +221,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnInventory = view.GetCommon<Button>("BtnInventory");
             BtnActivity = view.GetCommon<Button>("BtnActivity");
             BtnCave = view.GetCommon<Button>("BtnCave");
+            BtnStore = view.GetCommon<Button>("BtnStore");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");

@@ -122,4 +122,5 @@ public enum NetCode_S : short
     SnapShotProduceBotting = 116,
     SnapshotFormat = 117,
     StartProduce = 118,
+    VerifyPayOrder = 190,
 }

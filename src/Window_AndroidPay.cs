@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LuaAsset;
 
 public class Window_AndroidPay : WindowBase
 {

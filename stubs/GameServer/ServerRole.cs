@@ -43,10 +43,6 @@ public partial class GameServerStandIn
             case NetCode_S.HeroRebirthVerity:
                 Rebirth(s, Read<C2S_HeroRebirthVerity>(ios).Sex);
                 return true;
-            case NetCode_S.CreatePayOrder:
-                C2S_CreatePayOrder order = Read<C2S_CreatePayOrder>(ios);
-                Log(string.Format("pay order: channel {0}, recharge {1}, server {2} (unpaid)", order.Channel, order.RechargeId, order.ServerIdx));
-                return true;
         }
         return false;
     }
