@@ -1,10 +1,13 @@
 // Stand-in for the Unity engine: Time, Application, Debug, PlayerPrefs (kept in a file under the
 // data folder), Screen, SystemInfo, the asset types (blank placeholders) and the Android bridge,
-// which has no Java behind it and calls nothing.
+// which has no Java behind it: a Java class a plugin stand-in stands in for (a class of the same
+// full name, loaded with the game) gets its calls; any other class's calls do nothing.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
 using System.Text;
 
 namespace UnityEngine
@@ -345,13 +348,39 @@ namespace UnityEngine
 
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
 
-    /// <summary>No Java here: objects are made, calls do nothing and return defaults.</summary>
+    /// <summary>
+    /// No Java here: objects are made, calls do nothing and return defaults, unless a plugin
+    /// stand-in of the game's load context has a class of the Java class's full name; then the
+    /// object is one of that class and calls go to its public methods.
+    /// </summary>
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
+        private readonly object mStandIn;
+
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            ClassName = className;
+            foreach (Assembly a in AssemblyLoadContext.GetLoadContext(typeof(AndroidJavaObject).Assembly).Assemblies)
+            {
+                Type t = a.GetType(className);
+                if (t != null)
+                {
+                    mStandIn = Activator.CreateInstance(t, args);
+                    break;
+                }
+            }
+        }
+
         public string ClassName { get; }
-        public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public void Call(string methodName, params object[] args) { Invoke(methodName, args); }
+        public T Call<T>(string methodName, params object[] args) { object r = Invoke(methodName, args); return r is T ? (T)r : default(T); }
+
+        private object Invoke(string methodName, object[] args)
+        {
+            MethodInfo m = mStandIn == null ? null : mStandIn.GetType().GetMethod(methodName);
+            return m == null ? null : m.Invoke(mStandIn, args);
+        }
+
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
         public T Get<T>(string fieldName) { return default(T); }

@@ -93,7 +93,7 @@ public class StoreTests
 
     // p3 J8, p2 J30
     [Fact]
-    public void OnAndroidThePlayerChoosesAlipayOrWeChatAndTheOrderGoesToThePayBridge()
+    public void OnAndroidThePlayerChoosesAlipayOrWeChatAndThePayBridgeAnswersUnpaid()
     {
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, platform: "Android"))
@@ -105,7 +105,7 @@ public class StoreTests
             screen = game.Run("click BtnAndroidAliPay");
             Assert.DoesNotContain("Window_AndroidPay", screen);
             Assert.Contains("BtnAddDiamond", screen);
-            Assert.Null(Flow.Message(game.Run("wait 1")));
+            Assert.Equal("充值失败：未支付", Flow.Message(game.WaitFor("充值失败")));
             Assert.Equal(100, Role(server).Diamond);
         }
     }
