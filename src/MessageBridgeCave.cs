@@ -104,6 +104,9 @@ public partial class MessageBridge
                 data.NextFreshTime = distribute.NextFreshTime;
                 data.IsDistributeInit = true;
                 break;
+            default:
+                ApplySectPullInfo(type, ios);
+                break;
         }
     }
 

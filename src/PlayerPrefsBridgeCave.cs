@@ -134,7 +134,7 @@ public partial class PlayerPrefsBridge
 /// The role's nimbus beasts (their levels, by kind), how many worms of the worm nest it has cut
 /// down, and its spirit roots (each kind's value).
 /// </summary>
-public class FormatAccessor
+public partial class FormatAccessor
 {
     public static readonly NimbusType[] NimbusTypes = { NimbusType.QingLong, NimbusType.ZhuQue, NimbusType.BaiHu, NimbusType.XuanWu };
 
@@ -178,6 +178,7 @@ public class FormatAccessor
             Soul.SoulType type = (Soul.SoulType)ios.ReadByte();
             SoulDic[type] = ios.ReadInt32();
         }
+        ReadFormation(ios);
     }
 
     public void WriteTo(System.IO.BinaryWriter ios)
@@ -193,6 +194,7 @@ public class FormatAccessor
             ios.Write((byte)pair.Key);
             ios.Write(pair.Value);
         }
+        WriteFormation(ios);
     }
 }
 

@@ -11,6 +11,9 @@ public class ProgressScrollFilled : MonoBehaviour
     private Text mTextProgress;
     private Text mTextTitle;
 
+    /// <summary>The progress text (TextProgress), bound by the first Fresh.</summary>
+    public Text m_NumText { get { return mTextProgress; } }
+
     public void Fresh(float value, string progress, string title = "")
     {
         if (mFilled == null)

@@ -2,7 +2,6 @@
  * Holds a sect notice's author, text and times, plus a fixed refresh cooldown that all instances
  * share.
  */
-using Module.Log;
 
 public class SectNoticeAccessor : DescObject
 {

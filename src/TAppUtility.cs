@@ -2,6 +2,7 @@
  * Makes list rows from a template: AddViewInstantiate grows the list to the count with copies of
  * the template under root, binds each new row, and shows the first count rows. The rows past the
  * count are hidden, or destroyed with isClean; adjust lays the root out again to fit the rows.
+ * AddMonoInstantiate does the same for rows bound by a behaviour on the row itself.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -53,6 +54,28 @@ public class TAppUtility
         for (int i = count; i < list.Count; i++)
         {
             list[i].View.gameObject.SetActive(false);
+        }
+        if (adjust)
+        {
+            UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(root as RectTransform);
+        }
+        return list;
+    }
+
+    public List<T> AddMonoInstantiate<T>(List<T> list, GameObject prefab, Transform root, int count, bool adjust = false) where T : MonoBehaviour
+    {
+        if (list == null)
+        {
+            list = new List<T>();
+        }
+        while (list.Count < count)
+        {
+            GameObject go = Object.Instantiate(prefab, root);
+            list.Add(go.CheckAddComponent<T>());
+        }
+        for (int i = 0; i < list.Count; i++)
+        {
+            list[i].gameObject.SetActive(i < count);
         }
         if (adjust)
         {

@@ -9,7 +9,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using NetPacket = MELNOTIX.FWW.Net.NetPacket;
+using NetPacket;
 
 public class WindowBig_Sect : WindowBase
 {

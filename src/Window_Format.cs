@@ -85,7 +85,7 @@ public class Window_Format : WindowBase
 
         mAttrViewObj.TextAttr00.text = string.Format("{0}: {1}", TUtility.TryGetAttrTypeStr(PromType.Str), curAttrAddtion.ContainsKey(PromType.Str) ? curAttrAddtion[PromType.Str] : 0);
         mAttrViewObj.TextAttr01.text = string.Format("{0}: {1}", TUtility.TryGetAttrTypeStr(PromType.Con), curAttrAddtion.ContainsKey(PromType.Con) ? curAttrAddtion[PromType.Con] : 0);
-        mAttrViewObj.TextAttr02.text = string.Format("{0}: {1}", "双防", curAttrAddtion.ContainsKey(PromType.DefPhy) ? curAttrAddtion[PromType.DefPhy] : 0);
+        mAttrViewObj.TextAttr02.text = string.Format("{0}: {1}", "双防", curAttrAddtion.ContainsKey(PromType.DefPhysical) ? curAttrAddtion[PromType.DefPhysical] : 0);
         mAttrViewObj.TextAttr03.text = string.Format("{0}: {1}", TUtility.TryGetAttrTypeStr(PromType.Attack), curAttrAddtion.ContainsKey(PromType.Attack) ? curAttrAddtion[PromType.Attack] : 0);
 
         mAttrViewObj.TextAttr04.text = string.Format("{0}: {1}", TUtility.TryGetAttrTypeStr(PromType.Mana), curAttrAddtion.ContainsKey(PromType.Mana) ? curAttrAddtion[PromType.Mana] : 0);

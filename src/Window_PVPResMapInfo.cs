@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using M.LilCat;
 
 public class Window_PVPResMapInfo : WindowBase
 {

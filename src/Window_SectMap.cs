@@ -14,9 +14,7 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Collections.Generic;
-using ClientServerCommon;
 using UnityEngine.EventSystems;
-using MyTcpLib;
 using NetPacket;
 using UnityEngine.Events;
 

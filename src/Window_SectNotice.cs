@@ -10,9 +10,7 @@ using UnityEngine.UI;
 using System;
 using System.IO;
 using System.Net.Sockets;
-using ClientServerCommon;
 using UnityEngine.EventSystems;
-using MyTcpLib;
 using NetPacket;
 using UnityEngine.Events;
 

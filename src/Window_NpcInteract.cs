@@ -1,0 +1,90 @@
+/*
+ * The panel of one NPC on a map (a sect building's people): its name, what it says (the dialog of
+ * its setDesc node) and a button for each interaction it offers (its mod nodes, captioned by kind).
+ * Opened over the map, which it hides; BtnClose brings the map back.
+ */
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+public class Window_NpcInteract : WindowBase
+{
+    public class ViewObj
+    {
+        public Text TextName;
+        public Text TextDesc;
+        public UnityEngine.GameObject Part_NpcInteractItem;
+        public UnityEngine.Transform InteractRoot;
+        public Button BtnClose;
+
+        public ViewObj(UIViewBase view)
+        {
+            TextName = view.GetCommon<Text>("TextName");
+            TextDesc = view.GetCommon<Text>("TextDesc");
+            Part_NpcInteractItem = view.GetCommon<UnityEngine.GameObject>("Part_NpcInteractItem");
+            InteractRoot = view.GetCommon<UnityEngine.Transform>("InteractRoot");
+            BtnClose = view.GetCommon<Button>("BtnClose");
+        }
+    }
+
+    public class InteractItemObj : SmallViewObj
+    {
+        public Button BtnInteract;
+        public Text TextInteract;
+
+        public override void Init(UIViewBase view)
+        {
+            base.Init(view);
+            BtnInteract = view.GetCommon<Button>("BtnInteract");
+            TextInteract = view.GetCommon<Text>("TextInteract");
+        }
+    }
+
+    private ViewObj mViewObj;
+    private List<InteractItemObj> mItemList = new List<InteractItemObj>();
+    private MindTreeNode mNode;
+
+    public void OpenWindow(MindTreeNode node)
+    {
+        if (mViewObj == null)
+        {
+            mViewObj = new ViewObj(mViewBase);
+        }
+        mNode = node;
+        OpenWin();
+        UIExtend.SetOnAduioClick(mViewObj.BtnClose, () => { CloseWindow(CloseActionType.OpenHide); });
+        Init();
+    }
+
+    private void Init()
+    {
+        Hero hero = Hero.HeroFetcher.GetHeroByCopy(mNode.TryGetInt(0));
+        mViewObj.TextName.text = hero != null ? hero.Name : string.Empty;
+
+        string desc = string.Empty;
+        MindTreeNode descNode = mNode.GetChild(MindTreeNodeType.setDesc);
+        if (descNode != null)
+        {
+            Dialog dialog = Dialog.DialogFetcher.GetDialogByCopy(descNode.TryGetInt(0));
+            if (dialog != null)
+            {
+                desc = dialog.Desc;
+            }
+        }
+        mViewObj.TextDesc.text = desc;
+
+        List<MindTreeNode> mods = mNode.GetChild(MindTreeNodeBaseType.InteractMod);
+        mItemList = TAppUtility.Instance.AddViewInstantiate<InteractItemObj>(mItemList, mViewObj.Part_NpcInteractItem,
+            mViewObj.InteractRoot, mods.Count, true);
+        for (int i = 0; i < mods.Count; i++)
+        {
+            MindTreeNode mod = mods[i];
+            mItemList[i].TextInteract.text = mod.Type.GetDesc();
+            mItemList[i].BtnInteract.SetOnAduioClick(() => BtnEvt_Interact(mod));
+        }
+    }
+
+    private void BtnEvt_Interact(MindTreeNode mod)
+    {
+        TDebug.Log(string.Format("交互未开放:[{0}]", mod.Type));
+    }
+}

@@ -1,0 +1,160 @@
+// Stand-in for the game server: the sect (see Server.cs). A role without a sect joins one whose
+// own map is open at its level and gets the sect's joining gift; each sect keeps one notice, which
+// only the holder of the sect's first title (id_race_sect_first_title) may publish; the formation
+// climbs its Formation rows, each step at the row's role level and for the next row's spirit
+// stones. The sacred-land contest has not started on this server (session 0): every sect holds
+// its starting points and there is no sect reward to take.
+using System.Collections.Generic;
+using System.IO;
+using NetPacket;
+
+public partial class GameServerStandIn
+{
+    public const int SectAlreadyJoined = 930170001;
+    public const int SectLevelShort = 930170002;
+    public const int SectClosed = 930170003;
+    public const int SectNoticeNoTitle = 930170004;
+    public const int FormatMaxLevel = 930170005;
+    public const int FormatLevelShort = 930170006;
+    public const int FormatGoldShort = 930170007;
+    public const int SectRewardNotOpen = 930170008;
+
+    private readonly Dictionary<Sect.SectType, S2C_SetSectNotice> mSectNotices = new Dictionary<Sect.SectType, S2C_SetSectNotice>();
+
+    private bool HandleSect(Session s, NetCode_S code, BinaryReader ios)
+    {
+        switch (code)
+        {
+            case NetCode_S.SetSect:
+                SetSect(s, Read<C2S_SetSect>(ios).Sect);
+                return true;
+            case NetCode_S.SetSectNotice:
+                SetSectNotice(s, Read<C2S_SetSectNotice>(ios).Content);
+                return true;
+            case NetCode_S.FormatLevelUp:
+                FormatLevelUp(s);
+                return true;
+            case NetCode_S.PVPResMapSectReward:
+                if (s.Role == null)
+                {
+                    s.Refuse(code, NoAccount);
+                    return true;
+                }
+                s.Refuse(code, SectRewardNotOpen);
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>Answers the sect's pulls: its notice, and the sacred-land contest's sect points.</summary>
+    private bool PullSectInfo(Session s, C2S_PullInfo req)
+    {
+        switch (req.Type)
+        {
+            case PullInfoType.GetSectNotice:
+                s.Send(new S2C_PullInfo { Type = req.Type, Info = SectNotice(s.Role.Player.MySect) });
+                return true;
+            case PullInfoType.PVPResMapSectPoint:
+                PullPVPResSectPoint points = new PullPVPResSectPoint();
+                for (int i = 1; i < (int)Sect.SectType.HunDun; i++)
+                {
+                    points.SectPoints.Add(GameConstUtils.num_pvp_res_map_start_point);
+                }
+                s.Send(new S2C_PullInfo { Type = req.Type, Info = points });
+                return true;
+        }
+        return false;
+    }
+
+    private S2C_SetSectNotice SectNotice(Sect.SectType sect)
+    {
+        S2C_SetSectNotice notice;
+        if (!mSectNotices.TryGetValue(sect, out notice))
+        {
+            notice = new S2C_SetSectNotice();
+        }
+        return notice;
+    }
+
+    private void SetSect(Session s, Sect.SectType sectType)
+    {
+        if (s.Role == null)
+        {
+            s.Refuse(NetCode_S.SetSect, NoAccount);
+            return;
+        }
+        GamePlayer p = s.Role.Player;
+        if (p.MySect != Sect.SectType.None)
+        {
+            s.Refuse(NetCode_S.SetSect, SectAlreadyJoined);
+            return;
+        }
+        Sect sect = sectType == Sect.SectType.None ? null : Config.GetSectByCopy(sectType);
+        MapData map = sect == null || sect.LimitMap == 0 ? null : Config.GetMapDataByCopy(sect.LimitMap);
+        if (map == null)
+        {
+            s.Refuse(NetCode_S.SetSect, SectClosed);
+            return;
+        }
+        if (p.Level < map.OpenLevel)
+        {
+            s.Refuse(NetCode_S.SetSect, SectLevelShort);
+            return;
+        }
+        p.MySect = sectType;
+        List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { sect.JoinGift });
+        foreach (GoodsDrop drop in drops)
+        {
+            AddGoods(s.Role, drop);
+        }
+        s.Send(new S2C_SetSect { Sect = sectType, GoodsList = drops });
+    }
+
+    private void SetSectNotice(Session s, string content)
+    {
+        if (s.Role == null)
+        {
+            s.Refuse(NetCode_S.SetSectNotice, NoAccount);
+            return;
+        }
+        GamePlayer p = s.Role.Player;
+        if (p.MySect == Sect.SectType.None || !p.GetTilteExist(GameConstUtils.id_race_sect_first_title))
+        {
+            s.Refuse(NetCode_S.SetSectNotice, SectNoticeNoTitle);
+            return;
+        }
+        S2C_SetSectNotice notice = new S2C_SetSectNotice { PlayerName = p.Name, SetTime = Now, Content = content };
+        mSectNotices[p.MySect] = notice;
+        s.Send(notice);
+    }
+
+    private void FormatLevelUp(Session s)
+    {
+        if (s.Role == null)
+        {
+            s.Refuse(NetCode_S.FormatLevelUp, NoAccount);
+            return;
+        }
+        GamePlayer p = s.Role.Player;
+        Formation cur = Config.GetFormationByCopy(p.Format.FormatId);
+        Formation next = cur == null || cur.Next == 0 ? null : Config.GetFormationByCopy(cur.Next);
+        if (next == null)
+        {
+            s.Refuse(NetCode_S.FormatLevelUp, FormatMaxLevel);
+            return;
+        }
+        if (p.Level < cur.Level)
+        {
+            s.Refuse(NetCode_S.FormatLevelUp, FormatLevelShort);
+            return;
+        }
+        if (p.Gold < next.GoldCost)
+        {
+            s.Refuse(NetCode_S.FormatLevelUp, FormatGoldShort);
+            return;
+        }
+        p.Gold -= next.GoldCost;
+        p.Format.FormatId = next.Idx;
+        s.Send(new S2C_FormatLevelUp { FormatId = p.Format.FormatId, Gold = p.Gold });
+    }
+}
