@@ -1,0 +1,168 @@
+// Tests of the sect hub (p3 J4) and the windows it opens, from the lobby's sect entry: choosing and
+// joining a sect and its demo battle, the sect map with its people and the visits to other sects,
+// the sect's activities and notice, and the formation with its level-up and souls; then the rules
+// and refusals they rest on.
+using System;
+using Xunit;
+
+public class SectTests
+{
+    /// <summary>
+    /// A new player in the lobby; with setup, the server changes the new role first and the player
+    /// enters the game again in a new run.
+    /// </summary>
+    private static GameSession NewGame(GameServerStandIn server, Action<GamePlayer> setup = null)
+    {
+        GameSession game = new GameSession(server.Port);
+        Flow.NewPlayer(game, "tester01", "云中鹤");
+        if (setup != null)
+        {
+            game.Dispose();
+            setup(Role(server));
+            game = new GameSession(server.Port);
+            Flow.AccountLogin(game, "tester01", "secret99");
+            game.Run("click BtnEnter");
+        }
+        server.FollowClock(game.EngineSeconds);
+        return game;
+    }
+
+    private static GamePlayer Role(GameServerStandIn server)
+    {
+        return server.Accounts["tester01"].Roles[0].Player;
+    }
+
+    // p3 J4, p6 J15, p6 J16
+    [Fact]
+    public void APlayerWithoutASectWatchesADemoBattleAndJoinsASectFromTheSectHub()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            string screen = game.Run("click BtnSectHub");
+            Assert.Contains("Window_SectList", screen);
+            Assert.Contains("TextSectName: 文曲殿", screen);
+            Assert.DoesNotContain("混沌海", screen);
+            Assert.Contains("TextOpenDemand: 炼气五层开启", screen);
+            Assert.DoesNotContain("BtnAlly", screen);
+
+            screen = game.Run("click Window_SectList/BtnSect@1");
+            Assert.Contains("SectNameText: 天工宗", screen);
+            game.Run("click NpcToNpcBtn");
+            screen = game.WaitFor("EndTBtn");
+            Assert.Contains("TextName: 守山弟子", screen);
+            screen = game.Run("click EndTBtn");
+            Assert.DoesNotContain("Window_Battle", screen);
+            Assert.Contains("Window_SectList", screen);
+            Assert.Equal(Sect.SectType.None, Role(server).MySect);
+
+            screen = game.Run("click SetSectBtn");
+            Assert.Contains("你加入了天工宗", screen);
+            Assert.Contains("TextGold: 1200", screen);
+            Assert.Contains("Window_SectMap", screen);
+            Assert.Contains("TextSectName: 天工宗", screen);
+            Assert.Contains("NameText: 传功长老", screen);
+            Assert.Equal(Sect.SectType.TianGong, Role(server).MySect);
+        }
+    }
+
+    // p6 J17, p6 J25
+    [Fact]
+    public void AMemberWalksTheSectMapMeetsItsPeopleAndVisitsAnotherSect()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, p => p.MySect = Sect.SectType.TianJi))
+        {
+            string screen = game.Run("click BtnSectHub");
+            Assert.Contains("TextSectName: 天机阁", screen);
+            screen = game.Run("click NpcBtn");
+            Assert.Contains("Window_NpcInteract", screen);
+            Assert.Contains("TextDesc: 入我门来，当勤修不辍。门中诸事，可至大殿问询。", screen);
+            Assert.Contains("TextInteract: 交谈", screen);
+            screen = game.Run("click BtnClose");
+            Assert.Contains("Window_SectMap", screen);
+            screen = game.Run("click BtnSectNotice");
+            Assert.Contains("BtnChange [button, disabled]", screen);
+            game.Run("click BtnMask");
+
+            screen = game.Run("click BgBtn@2");
+            Assert.Contains("NameText: 守山弟子", screen);
+            screen = game.Run("click BgBtn@3");
+            Assert.Contains("Window_VisitOtherSect", screen);
+            Assert.DoesNotContain("TextName: 天机阁", screen);
+            Assert.Contains("TextName: 混沌海", screen);
+            screen = game.Run("click ItemVisitSect5/BtnBg");
+            Assert.Contains("TextSectName: 混沌海", screen);
+            Assert.DoesNotContain("BtnSectNotice", screen);
+            Assert.DoesNotContain("藏经阁", screen);
+        }
+    }
+
+    // p3 J6, p6 J18, p6 J19
+    [Fact]
+    public void TheFirstDisciplePublishesTheSectNoticeFromTheSectActivities()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, p => { p.MySect = Sect.SectType.BaiCao; p.TitleList.Add(2); }))
+        {
+            game.Run("click BtnSectHub");
+            string screen = game.Run("click BtnSectNotice");
+            Assert.Contains("WindowBig_SectActivity", screen);
+            Assert.Contains("TextNull: 首席弟子可发布", screen);
+            Assert.DoesNotContain("Window_SectMap", screen);
+
+            screen = game.Run("click BtnSectBattle");
+            Assert.Equal("炼气十层开放", Flow.Message(screen));
+            game.Run("click MessageBox/BtnOk");
+
+            game.Run("click BtnChange");
+            screen = game.Run("type NoticeInput 本月十五大殿议事");
+            Assert.Contains("TextBtnChange: 确 定", screen);
+            screen = game.Run("click BtnChange");
+            Assert.Equal("发布成功", Flow.Message(screen));
+            Assert.Contains("首席弟子云中鹤发布", screen);
+            Assert.Contains("本月十五大殿议事", screen);
+
+            game.Run("click MessageBox/BtnOk");
+            screen = game.Run("click BtnMask");
+            Assert.DoesNotContain("WindowBig_SectActivity", screen);
+            Assert.Contains("Window_SectMap", screen);
+        }
+    }
+
+    // p3 J5, p4 J25, p4 J26, p4 J27
+    [Fact]
+    public void AMemberLevelsUpTheFormationUntilTheSpiritStonesRunShort()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, p => { p.MySect = Sect.SectType.TianGong; p.Level = 10; }))
+        {
+            game.Run("click BtnSectHub");
+            string screen = game.Run("click BtnAlly");
+            Assert.Contains("BtnFormation", screen);
+            screen = game.Run("click BtnFormation");
+            Assert.Contains("TextLevel: 一阶阵法", screen);
+            Assert.Contains("TextAttr00: 力量: 10", screen);
+            Assert.Contains("TextChild0: 暂未添加", screen);
+            Assert.Contains("TextChild2: 暂未开放", screen);
+
+            screen = game.Run("click BtnFormatSoul");
+            Assert.Contains("TextName: 金锋阵魂", screen);
+            Assert.Contains("TextState: 未激活", screen);
+            game.Run("click Window_FormationSoul/BtnMask");
+
+            screen = game.Run("click Window_Format/BtnLevelUp");
+            Assert.Contains("TextCostGold: 500", screen);
+            screen = game.Run("click Window_FormatLevelUp/BtnLevelUp");
+            Assert.DoesNotContain("Window_FormatLevelUp", screen);
+            Assert.Contains("TextLevel: 二阶阵法", screen);
+            Assert.Contains("TextGold: 500", screen);
+            Assert.Equal(2, Role(server).Format.FormatId);
+
+            game.Run("click Window_Format/BtnLevelUp");
+            screen = game.Run("click Window_FormatLevelUp/BtnLevelUp");
+            Assert.Equal("灵石不足", Flow.Message(screen));
+            Assert.Equal(2, Role(server).Format.FormatId);
+        }
+    }
+}
