@@ -6,7 +6,6 @@
  */
 using System.Collections;
 using System.Collections.Generic;
-using TDamageUtil;
 using UnityEngine;
 using UnityEngine.UI;
 
