@@ -33,6 +33,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnBattleRecord.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_BattleRecord>(WinName.Window_BattleRecord).OpenWindow());
         mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
         mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
+        mViewObj.BtnSectHub.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Sect>(WinName.WindowBig_Sect).OpenWindow());
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
@@ -201,6 +202,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnActivity;
         public Button BtnCave;
         public Button BtnStore;
+        public Button BtnSectHub;
         public Button BtnBattleRecord;
         public Text TextMsg;
         public Text TextTips;
@@ -222,6 +224,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnActivity = view.GetCommon<Button>("BtnActivity");
             BtnCave = view.GetCommon<Button>("BtnCave");
             BtnStore = view.GetCommon<Button>("BtnStore");
+            BtnSectHub = view.GetCommon<Button>("BtnSectHub");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");
