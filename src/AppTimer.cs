@@ -11,6 +11,9 @@ public static class AppTimer
     private static long mBaseMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     private static float mBaseRealtime;
 
+    /// <summary>The start of the cultivation calendar (a year a day, a month two hours): the clock's origin.</summary>
+    public static long OriginTime;
+
     public static long CurTimeStampMsSecond
     {
         get { return mBaseMs + (long)((Time.realtimeSinceStartup - mBaseRealtime) * 1000); }

@@ -36,6 +36,12 @@ public static class GameUtils
         return percent + add + luk * 100 + (isVip ? 2000 : 0);
     }
 
+    /// <summary>A travel site's income a minute: its base with 1% a point of 机缘 (luck), and 20% more for a VIP.</summary>
+    public static int GetTravelIncome(int perMinute, int luk, bool isVip)
+    {
+        return (int)((long)perMinute * (10000 + luk * 100 + (isVip ? 2000 : 0)) / 10000);
+    }
+
     /// <summary>The jade that ends a wait at once: one for each minute left, begun minutes counting.</summary>
     public static int GetAccelerateCost(long ms)
     {

@@ -53,6 +53,9 @@ public partial class MessageBridge
             case NetCode_S.SetRaceChampionMsg:
                 prefs.CompensateAccessor.RaceChampionMsg = Read<S2C_SetRaceChampionMsg>(ios).Msg;
                 break;
+            default:
+                ApplyWorld(code, ios);
+                break;
         }
     }
 
@@ -103,6 +106,9 @@ public partial class MessageBridge
                 data.CanGetDiamond = distribute.CanGetDiamond;
                 data.NextFreshTime = distribute.NextFreshTime;
                 data.IsDistributeInit = true;
+                break;
+            default:
+                ApplyWorldPullInfo(type, ios);
                 break;
         }
     }

@@ -8,7 +8,7 @@
  * any click.
  */
 using System.IO;
-using GamePlayer;
+using static GamePlayer;
 using NetPacket;
 using UnityEngine;
 using UnityEngine.UI;

@@ -54,6 +54,17 @@ public class TextScroller : MonoBehaviour
         last.text += str;
     }
 
+    /// <summary>Adds the text as a new line; needClear empties the view first.</summary>
+    public void AddNewTextLine(string str, bool needClear = false)
+    {
+        AddTextCheckCanNewText(needClear ? str : "\n" + str, needClear);
+    }
+
+    public ScrollRect MyScrollView
+    {
+        get { return GetComponent<ScrollRect>(); }
+    }
+
     public void MoveBottom()
     {
         GetComponent<ScrollRect>().verticalNormalizedPosition = 0f;

@@ -4,9 +4,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using NetCmd;
 using NetPacket;
-using Extension;
 
 public class Window_HangUpDetial : WindowBase
 {

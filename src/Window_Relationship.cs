@@ -42,7 +42,7 @@ public class Window_Relationship : WindowBase
                 this.mViewObj.NameList[num].text = partnerByCopy.Name;
                 if (partnerAccessor.PartnerInfos.ContainsKey(partnerByCopy.Idx))
                 {
-                    if (partnerAccessor.PartnerInfos[partnerByCopy.Idx].Score < GameConstUtils.max_partner_score || partnerAccessor.PartnerInfos[partnerByCopy.Idx].MPartnerState == ParterState.none)
+                    if (partnerAccessor.PartnerInfos[partnerByCopy.Idx].Score < GameConstUtils.max_partner_score || partnerAccessor.PartnerInfos[partnerByCopy.Idx].MPartnerState == PartnerInfo.PartnerState.Lock)
                     {
                         flag = false;
                         this.mViewObj.BgList[num].color = TUtility.Color_Btn_Disable;

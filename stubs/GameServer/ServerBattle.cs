@@ -72,6 +72,15 @@ public partial class GameServerStandIn
                 return;
             }
         }
+        else if (req.SceneType == PVESceneType.RankWithPlayer)
+        {
+            int status = FairyMapEnemy(req.EnemyId, out enemy, out rival);
+            if (status != 0)
+            {
+                s.Refuse(NetCode_S.EnterPVE, status);
+                return;
+            }
+        }
         else if (req.SceneType == PVESceneType.NimbusWorm)
         {
             int status = WormEnemy(s.Role, out enemy);
