@@ -1,0 +1,82 @@
+// Tests of the world hub (p3 J7) from the lobby's world entry: the plot dungeons and the fairy
+// realm's maps, a map's players, their profile and a challenge (p4 J23, J24, p5 J12), and idle
+// travel (p6 J21, p4 J32-J36); then the rules they rest on.
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class WorldTests
+{
+    /// <summary>A new player in the lobby; with setup, the server changes the new role first and the player enters the game again.</summary>
+    private static GameSession NewGame(GameServerStandIn server, Action<GameServerStandIn.Role> setup = null, string account = "tester01", string name = "云中鹤")
+    {
+        GameSession game = new GameSession(server.Port);
+        Flow.NewPlayer(game, account, name);
+        if (setup != null)
+        {
+            game.Dispose();
+            setup(server.Accounts[account].Roles[0]);
+            game = new GameSession(server.Port);
+            Flow.AccountLogin(game, account, "secret99");
+            game.Run("click BtnEnter");
+        }
+        server.FollowClock(game.EngineSeconds);
+        return game;
+    }
+
+    /// <summary>The element's lines, down to the next element at its depth or above.</summary>
+    private static string Element(string screen, string name)
+    {
+        Match m = Regex.Match(screen, "(?m)^( *)" + name + "\\b.*\n((\\1  .*\n)*)");
+        Assert.True(m.Success, name + " not shown:\n" + screen);
+        return m.Value;
+    }
+
+    // p3 J7, p4 J23, p5 J12, p4 J24
+    [Fact]
+    public void OnAFairyMapThePlayerSeesAnotherPlayersProfileAndChallengesHim()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            using (GameSession other = NewGame(server, r => r.Player.Level = 20, "tester02", "风清扬"))
+            {
+            }
+            using (GameSession game = NewGame(server, r => r.Player.Level = 11))
+            {
+                string screen = game.Run("click BtnWorld");
+                Assert.Contains("Window_SiteHang", screen);
+                screen = game.Run("click TBtnFairyMap");
+                Assert.Contains("TextTitle: 仙界秘境", screen);
+                screen = game.Run("click Window_ChoosePlotDungeon/BtnEnter");
+                Assert.Contains("TextMapName: 瑶池仙境", screen);
+                Assert.Contains("NameText: 蟠桃园", screen);
+
+                screen = game.Run("click BtnPlayer");
+                string list = Element(screen, "Window_FairyMapPlayer");
+                Assert.Matches("TextName: 风清扬\n +TextState: 筑基十层", list);
+                Assert.Contains("TextName: [幻]云中鹤", list);
+                Assert.Contains("TextName: 守山弟子", list);
+
+                screen = game.Run("click BgBtn@1");
+                Assert.Contains("BtnRoleInfo", Element(screen, "RootBtn"));
+                screen = game.Run("click BtnRoleInfo");
+                Assert.Contains("TextName: 风清扬", Element(screen, "Window_OtherRoleInfo"));
+                Assert.DoesNotContain("Window_DungeonMap", screen);
+                screen = game.Run("click Window_OtherRoleInfo/BtnExit");
+                Assert.Contains("Window_FairyMapPlayer", screen);
+
+                game.Run("click BgBtn@1");
+                screen = game.Run("click BtnPK");
+                for (int i = 0; i < 80 && !screen.Contains("TextEnd: "); i++)
+                {
+                    screen = game.Run("wait 0.5");
+                }
+                Assert.Contains("风清扬", Element(screen, "Window_Battle"));
+                screen = game.Run("click EndTBtn");
+                Assert.Contains("Window_FairyMapPlayer", screen);
+                Assert.Equal(1, server.Accounts["tester01"].Roles[0].Player.Career.BattleCount);
+                Assert.Empty(game.Errors);
+            }
+        }
+    }
+}
