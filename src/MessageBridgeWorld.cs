@@ -25,11 +25,19 @@ public partial class MessageBridge
             case NetCode_S.FinishTravelEvent:
                 S2C_FinishTravelEvent finish = Read<S2C_FinishTravelEvent>(ios);
                 TravelEventProgress progress = prefs.TravelEventList.Find(p => p.TravelEventID == finish.EventId);
+                TravelEvent travelEvent = TravelEvent.TravelEventFetcher.GetTravelEventByCopy(finish.EventId);
                 if (progress != null)
                 {
                     progress.FinishSmallEventNum = finish.EventIndex;
+                    if (travelEvent != null && finish.EventIndex >= travelEvent.EventList.Length)
+                    {
+                        // The event is done: it leaves the site, and the finished sites are pulled again.
+                        prefs.TravelEventList.Remove(progress);
+                        prefs.TravelAccessor.IsInitFinishTravel = false;
+                    }
                 }
                 prefs.AddGoods(finish.GoodsDrops);
+                prefs.OnSnapShot(PrefsSnapShotEventType.SnapShotTravelEvent);
                 break;
             case NetCode_S.SnapshotVisitInfo:
                 prefs.PartnerAccessor.SnapshotVisitInfo(Read<S2C_SnapshotVisitInfo>(ios));

@@ -57,7 +57,9 @@ public class TextScroller : MonoBehaviour
     /// <summary>Adds the text as a new line; needClear empties the view first.</summary>
     public void AddNewTextLine(string str, bool needClear = false)
     {
-        AddTextCheckCanNewText(needClear ? str : "\n" + str, needClear);
+        Transform root = RootTextItem;
+        bool isEmpty = needClear || (root.childCount == 1 && root.GetChild(0).GetComponent<Text>().text.Length == 0);
+        AddTextCheckCanNewText(isEmpty ? str : "\n" + str, needClear);
     }
 
     public ScrollRect MyScrollView

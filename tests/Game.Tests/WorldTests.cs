@@ -79,4 +79,44 @@ public class WorldTests
             }
         }
     }
+
+    // p6 J21, p4 J32, p4 J33, p6 J22, p4 J36
+    [Fact]
+    public void ThePlayerTravelsAtASiteDoesItsEventAndThenRereadsTheSitesStory()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            string screen = game.Run("click BtnWorld");
+            Assert.Contains("TextIncomStone: 灵石:21/分钟", Element(screen, "Part_ItemRiskSite"));
+            screen = game.Run("click ButtonStartRisk@1");
+            Assert.Contains("TextHangSite: 青石镇", screen);
+            Assert.DoesNotContain("WindowBig_WorldChoose", screen);
+            screen = game.Run("wait 2");
+            Assert.Contains("你踏入青石镇", Element(screen, "TextScrollView"));
+            Assert.Contains("TextEventName: 山道遇险", screen);
+
+            game.Run("click ButtonDetial");
+            screen = game.Run("click BtnStart");
+            Assert.Contains("TextCondition: 等级达到1级", screen);
+            Assert.Contains("TextIncome0: 灵石", screen);
+            screen = game.Run("click ButtonEnter");
+            Assert.Contains("TextResult: 成功", screen);
+            Assert.Contains("TextIncome0: 灵石×200", screen);
+            Assert.Equal(1200, server.Accounts["tester01"].Roles[0].Player.Gold);
+            screen = game.Run("click ButtonOK");
+            Assert.DoesNotContain("Window_HangEventDetial", screen);
+            Assert.DoesNotContain("TextEventName: 山道遇险", screen);
+
+            screen = game.Run("click ButtonExit");
+            Assert.Contains("历练中", Element(screen, "Part_ItemRiskSite"));
+            Assert.Contains("已历练", Element(screen, "Part_ItemRiskSite"));
+            game.Run("click Window_SiteHang/BtnPlot");
+            screen = game.Run("click Window_SiteHang/BtnEnter");
+            Assert.Contains("初入仙途，行至青石镇", Element(screen, "Window_HangUpPlot"));
+            screen = game.Run("click ButtonExit");
+            Assert.Contains("BtnPlot [button, disabled]", Element(screen, "Window_SiteHang"));
+            Assert.Empty(game.Errors);
+        }
+    }
 }
