@@ -5,6 +5,11 @@
 // at a time; starting it meets the site's first event not yet done, at once. Doing a travel event
 // does its next small event: a Level condition holds from that level on, the others always hold;
 // one that holds gives its loot, and a site whose events are all done counts as finished.
+// Partners: a visit (one of max_recover_visit_num, one coming back each num_visit_recover_time)
+// meets the group's partner of least friendship below max_partner_score (the first of the group
+// on a tie) and adds num_min_score_visit to it; a partner met can be befriended from then on; the client gets
+// the partners again (a PartnerInfo pull) before the visit's reply. A partner of full friendship
+// gives its loot once.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +19,18 @@ public partial class GameServerStandIn
 {
     public const int TravelLocked = 930150001;
     public const int TravelEventNone = 930150002;
+    public const int VisitNone = 930150003;
+    public const int PartnerAwardUnable = 930150004;
+
+    /// <summary>A role's partners: its visits left (as of VisitFreshTime) and each partner's friendship.</summary>
+    private class PartnerState
+    {
+        public int VisitNum = GameConstUtils.max_recover_visit_num;
+        public long VisitFreshTime;
+        public Dictionary<int, PartnerInfo> Infos = new Dictionary<int, PartnerInfo>();
+    }
+
+    private readonly Dictionary<Role, PartnerState> mPartners = new Dictionary<Role, PartnerState>();
 
     /// <summary>A role's travel: its site and start, the events met with the small events done, and the events done.</summary>
     private class TravelState
@@ -33,6 +50,8 @@ public partial class GameServerStandIn
             case NetCode_S.PullOtherRoleInfo:
             case NetCode_S.TravelStart:
             case NetCode_S.FinishTravelEvent:
+            case NetCode_S.VisitPartner:
+            case NetCode_S.GetPartnerAward:
                 break;
             default:
                 return false;
@@ -54,6 +73,12 @@ public partial class GameServerStandIn
             case NetCode_S.FinishTravelEvent:
                 status = FinishTravelEvent(s, Read<C2S_FinishTravelEvent>(ios).EventId);
                 break;
+            case NetCode_S.VisitPartner:
+                status = VisitPartner(s, Read<C2S_VisitPartner>(ios).Level);
+                break;
+            case NetCode_S.GetPartnerAward:
+                status = GetPartnerAward(s, Read<C2S_GetPartnerAward>(ios).PartnerIdx);
+                break;
         }
         if (status != 0)
         {
@@ -74,7 +99,7 @@ public partial class GameServerStandIn
                 info = new PullFinishedTravel { TravelList = FinishedTravels(s.Role) };
                 break;
             case PullInfoType.PartnerInfo:
-                info = new PullPartnerInfo { VisitNum = GameConstUtils.max_recover_visit_num, VisitLastFreshTime = Now };
+                info = PartnerInfos(s.Role);
                 break;
             default:
                 return false;
@@ -223,6 +248,92 @@ public partial class GameServerStandIn
         }
         reply.EventIndex = progress.FinishSmallEventNum;
         s.Send(reply);
+        return 0;
+    }
+
+    private PartnerState GetPartners(Role role)
+    {
+        PartnerState state;
+        if (!mPartners.TryGetValue(role, out state))
+        {
+            state = new PartnerState { VisitFreshTime = Now };
+            mPartners[role] = state;
+        }
+        return state;
+    }
+
+    /// <summary>The visits left now: those kept and one a recovery time since, up to the most.</summary>
+    private int VisitNum(PartnerState state)
+    {
+        if (state.VisitNum >= GameConstUtils.max_recover_visit_num)
+        {
+            return state.VisitNum;
+        }
+        int back = (int)Math.Max(0, (Now - state.VisitFreshTime) / GameConstUtils.num_visit_recover_time);
+        return Math.Min(state.VisitNum + back, GameConstUtils.max_recover_visit_num);
+    }
+
+    private PullPartnerInfo PartnerInfos(Role role)
+    {
+        PartnerState state = GetPartners(role);
+        return new PullPartnerInfo
+        {
+            VisitNum = state.VisitNum, VisitLastFreshTime = state.VisitFreshTime, Infos = new List<PartnerInfo>(state.Infos.Values),
+        };
+    }
+
+    private int VisitPartner(Session s, int level)
+    {
+        PartnerState state = GetPartners(s.Role);
+        PartnerGroup group = Config.GetPartnerGroupByCopy(level);
+        int visitNum = VisitNum(state);
+        if (group == null || group.OpenLevel > s.Role.Player.Level || visitNum <= 0)
+        {
+            return VisitNone;
+        }
+        PartnerInfo met = null;
+        foreach (int npc in group.NpcList)
+        {
+            PartnerInfo info;
+            if (!state.Infos.TryGetValue(npc, out info))
+            {
+                info = new PartnerInfo { NpcIdx = npc, MPartnerState = PartnerInfo.PartnerState.UnGot };
+            }
+            if (info.Score < GameConstUtils.max_partner_score && (met == null || info.Score < met.Score))
+            {
+                met = info;
+            }
+        }
+        if (met == null)
+        {
+            return VisitNone;
+        }
+        state.Infos[met.NpcIdx] = met;
+        met.Score = Math.Min(met.Score + GameConstUtils.num_min_score_visit, GameConstUtils.max_partner_score);
+        state.VisitNum = visitNum - 1;
+        state.VisitFreshTime = Now;
+        s.Send(new S2C_PullInfo { Type = PullInfoType.PartnerInfo, Info = PartnerInfos(s.Role) });
+        s.Send(new S2C_VisitPartner { NpcIdx = met.NpcIdx });
+        return 0;
+    }
+
+    private int GetPartnerAward(Session s, int partnerIdx)
+    {
+        PartnerState state = GetPartners(s.Role);
+        PartnerInfo info;
+        Partner partner = Config.GetPartnerByCopy(partnerIdx);
+        if (partner == null || !state.Infos.TryGetValue(partnerIdx, out info) || info.Score < GameConstUtils.max_partner_score
+            || info.MPartnerState != PartnerInfo.PartnerState.UnGot)
+        {
+            return PartnerAwardUnable;
+        }
+        info.MPartnerState = PartnerInfo.PartnerState.Got;
+        List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { partner.Loot });
+        foreach (GoodsDrop drop in drops)
+        {
+            AddGoods(s.Role, drop);
+        }
+        s.Send(new S2C_GetPartnerAward { PartnerIdx = partnerIdx, GoodsList = drops });
         return 0;
     }
 }

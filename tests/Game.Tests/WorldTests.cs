@@ -119,4 +119,37 @@ public class WorldTests
             Assert.Empty(game.Errors);
         }
     }
+
+    // p5 J18, p6 J34, p5 J19
+    [Fact]
+    public void APartnerMetOnAVisitBecomesAFriendWhoseRewardIsTakenOnce()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, r => r.Player.Level = 31))
+        {
+            game.Run("click BtnWorld");
+            string screen = game.Run("click BtnPartner");
+            Assert.Matches("TextName: 青莲仙子\n.*BtnGetAward \\[button, disabled\\]\n +TextDesc: 青莲仙子云游四方，行踪难觅。", screen);
+            Assert.Contains("TextBtnVisit: 寻访（5）", screen);
+
+            screen = game.Run("click BtnVisit");
+            Assert.Contains("Window_VisitPartner", screen);
+            for (int i = 0; i < 40 && !(Flow.Message(screen) ?? "").Contains("你寻访时遇到"); i++)
+            {
+                screen = game.Run("wait 0.5");
+            }
+            Assert.Equal("你寻访时遇到青莲仙子，礼貌性地打了个招呼，略微提升了友好度", Flow.Message(screen));
+            screen = game.Run("click BtnOk");
+            Assert.Contains("TextBtnVisit: 寻访（4）", screen);
+            game.Run("click BtnTravel");
+            screen = game.Run("click BtnPartner");
+            Assert.Matches("TextName: 青莲仙子\n.*BtnGetAward \\[button\\]\n +TextDesc: 领取奖励", screen);
+
+            screen = game.Run("click BtnGetAward@1");
+            Assert.Matches("TextName: 青莲仙子\n.*\n +TextDesc: 生死之交", screen);
+            Assert.Equal(1200, server.Accounts["tester01"].Roles[0].Player.Gold);
+            Assert.StartsWith("BtnGetAward@1 is disabled", game.Run("click BtnGetAward@1"));
+            Assert.Empty(game.Errors);
+        }
+    }
 }
