@@ -149,6 +149,52 @@ public class WorldTests
             Assert.Matches("TextName: 青莲仙子\n.*\n +TextDesc: 生死之交", screen);
             Assert.Equal(1200, server.Accounts["tester01"].Roles[0].Player.Gold);
             Assert.StartsWith("BtnGetAward@1 is disabled", game.Run("click BtnGetAward@1"));
+
+            // p6 J1: the relations of the group, a child for two partners befriended
+            screen = game.Run("click BtnDetial");
+            string relation = Element(screen, "Window_Relationship");
+            Assert.Matches("TextName0: 青莲仙子\n.*\n +TextName1: 赤松子\n +TexNull0: 尚未结交", relation);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheFairyRealmAndThePartnersWaitForTheirRealmsAndASiteLockedStaysClosed()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            string screen = game.Run("click BtnWorld");
+            Assert.Contains("TextOpenDemand: 开放境界：炼气五层", screen);
+            Assert.StartsWith("ButtonStartRisk@2 is disabled", game.Run("click ButtonStartRisk@2"));
+            screen = game.Run("click TBtnFairyMap");
+            Assert.Equal("仙界秘境筑基一层开放", Flow.Message(screen));
+            Assert.Contains("Window_SiteHang", game.Run("click BtnOk"));
+            screen = game.Run("click BtnPartner");
+            Assert.Equal("仙友元婴一层开放", Flow.Message(screen));
+            game.Run("click BtnOk");
+            screen = game.Run("click BtnPlotDung");
+            Assert.Contains("TextOpenDemand: 开放境界：炼气五层", Element(screen, "Window_ChoosePlotDungeon"));
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void SwitchingTheTravelSiteAsksFirstAndCancellingKeepsTheTravel()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, r => r.Player.Level = 5))
+        {
+            game.Run("click BtnWorld");
+            game.Run("click ButtonStartRisk@1");
+            game.Run("click ButtonExit");
+            string screen = game.Run("click ButtonStartRisk@2");
+            Assert.Equal("当前有地点正在挂机，点击确定后切换挂机地点", Flow.Message(screen));
+            screen = game.Run("click BtnCancel");
+            Assert.Contains("历练中", Element(screen, "Part_ItemRiskSite"));
+            game.Run("click ButtonStartRisk@2");
+            screen = game.Run("click BtnOk");
+            Assert.Contains("TextHangSite: 黑风岭", screen);
             Assert.Empty(game.Errors);
         }
     }
