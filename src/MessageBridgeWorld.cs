@@ -43,11 +43,15 @@ public partial class MessageBridge
                 prefs.PartnerAccessor.SnapshotVisitInfo(Read<S2C_SnapshotVisitInfo>(ios));
                 break;
             case NetCode_S.FinishVisitTask:
+                S2C_FinishVisitTask visit = Read<S2C_FinishVisitTask>(ios);
                 PartnerAccessor partner = prefs.PartnerAccessor;
                 int npc = partner.CurVisitNpc;
-                partner.SetNpcScore(npc, partner.GetNpcScore(npc) + Read<S2C_FinishVisitTask>(ios).Score);
+                partner.SetNpcScore(npc, System.Math.Min(partner.GetNpcScore(npc) + visit.Score, GameConstUtils.max_partner_score));
                 partner.CurVisitNpc = 0;
                 partner.CurVisitEvent = 0;
+                prefs.PlayerData.Gold = visit.Gold;
+                prefs.PlayerData.Diamond = visit.Diamond;
+                prefs.PlayerData.Potential = visit.Potential;
                 break;
             case NetCode_S.GetPartnerAward:
                 S2C_GetPartnerAward award = Read<S2C_GetPartnerAward>(ios);

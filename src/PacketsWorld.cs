@@ -196,13 +196,30 @@ namespace NetPacket
         public override void WriteTo(BinaryWriter ios) { ios.Write((byte)FinishType); }
     }
 
-    /// <summary>The friendship the visit's event gave.</summary>
+    /// <summary>The friendship the visit's event gave, and the role's wealth after what it paid.</summary>
     public class S2C_FinishVisitTask : PacketBase
     {
         public int Score;
+        public long Gold;
+        public long Diamond;
+        public long Potential;
         public override short NetCode { get { return (short)NetCode_S.FinishVisitTask; } }
-        public override void ReadFrom(BinaryReader ios) { Score = ios.ReadInt32(); }
-        public override void WriteTo(BinaryWriter ios) { ios.Write(Score); }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            Score = ios.ReadInt32();
+            Gold = ios.ReadInt64();
+            Diamond = ios.ReadInt64();
+            Potential = ios.ReadInt64();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(Score);
+            ios.Write(Gold);
+            ios.Write(Diamond);
+            ios.Write(Potential);
+        }
     }
 
     public class S2C_GetVisitTask : PacketBase

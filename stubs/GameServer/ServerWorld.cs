@@ -8,8 +8,10 @@
 // Partners: a visit (one of max_recover_visit_num, one coming back each num_visit_recover_time)
 // meets the group's partner of least friendship below max_partner_score (the first of the group
 // on a tie) and adds num_min_score_visit to it; a partner met can be befriended from then on; the client gets
-// the partners again (a PartnerInfo pull) before the visit's reply. A partner of full friendship
-// gives its loot once.
+// the partners again (a PartnerInfo pull) before the visit's reply. A partner with events meets
+// the player with its first event instead, and no other visit is made until the event is
+// finished: in the default way for num_default_score_visit, or in the event's way, paying its
+// wealth, for its friendship. A partner of full friendship gives its loot once.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +29,8 @@ public partial class GameServerStandIn
     {
         public int VisitNum = GameConstUtils.max_recover_visit_num;
         public long VisitFreshTime;
+        public int CurVisitNpc;
+        public int CurVisitEvent;
         public Dictionary<int, PartnerInfo> Infos = new Dictionary<int, PartnerInfo>();
     }
 
@@ -52,6 +56,7 @@ public partial class GameServerStandIn
             case NetCode_S.FinishTravelEvent:
             case NetCode_S.VisitPartner:
             case NetCode_S.GetPartnerAward:
+            case NetCode_S.FinishVisitTask:
                 break;
             default:
                 return false;
@@ -78,6 +83,9 @@ public partial class GameServerStandIn
                 break;
             case NetCode_S.GetPartnerAward:
                 status = GetPartnerAward(s, Read<C2S_GetPartnerAward>(ios).PartnerIdx);
+                break;
+            case NetCode_S.FinishVisitTask:
+                status = FinishVisitTask(s, Read<C2S_FinishVisitTask>(ios).FinishType);
                 break;
         }
         if (status != 0)
@@ -278,7 +286,8 @@ public partial class GameServerStandIn
         PartnerState state = GetPartners(role);
         return new PullPartnerInfo
         {
-            VisitNum = state.VisitNum, VisitLastFreshTime = state.VisitFreshTime, Infos = new List<PartnerInfo>(state.Infos.Values),
+            VisitNum = state.VisitNum, VisitLastFreshTime = state.VisitFreshTime, CurVisitNpc = state.CurVisitNpc,
+            CurVisitEvent = state.CurVisitEvent, Infos = new List<PartnerInfo>(state.Infos.Values),
         };
     }
 
@@ -287,7 +296,7 @@ public partial class GameServerStandIn
         PartnerState state = GetPartners(s.Role);
         PartnerGroup group = Config.GetPartnerGroupByCopy(level);
         int visitNum = VisitNum(state);
-        if (group == null || group.OpenLevel > s.Role.Player.Level || visitNum <= 0)
+        if (group == null || group.OpenLevel > s.Role.Player.Level || visitNum <= 0 || state.CurVisitEvent > 0)
         {
             return VisitNone;
         }
@@ -309,7 +318,16 @@ public partial class GameServerStandIn
             return VisitNone;
         }
         state.Infos[met.NpcIdx] = met;
-        met.Score = Math.Min(met.Score + GameConstUtils.num_min_score_visit, GameConstUtils.max_partner_score);
+        Partner partner = Config.GetPartnerByCopy(met.NpcIdx);
+        if (partner.Events.Length > 0)
+        {
+            state.CurVisitNpc = met.NpcIdx;
+            state.CurVisitEvent = partner.Events[0];
+        }
+        else
+        {
+            met.Score = Math.Min(met.Score + GameConstUtils.num_min_score_visit, GameConstUtils.max_partner_score);
+        }
         state.VisitNum = visitNum - 1;
         state.VisitFreshTime = Now;
         s.Send(new S2C_PullInfo { Type = PullInfoType.PartnerInfo, Info = PartnerInfos(s.Role) });
@@ -334,6 +352,51 @@ public partial class GameServerStandIn
             AddGoods(s.Role, drop);
         }
         s.Send(new S2C_GetPartnerAward { PartnerIdx = partnerIdx, GoodsList = drops });
+        return 0;
+    }
+
+    /// <summary>Finishes the visit's event: 1 the default way, 2 the event's way, paying its wealth.</summary>
+    private int FinishVisitTask(Session s, int finishType)
+    {
+        PartnerState state = GetPartners(s.Role);
+        PartnerEvent partnerEvent = Config.GetPartnerEventByCopy(state.CurVisitEvent);
+        if (partnerEvent == null)
+        {
+            return VisitNone;
+        }
+        GamePlayer p = s.Role.Player;
+        int score = GameConstUtils.num_default_score_visit;
+        if (finishType == 2)
+        {
+            if (partnerEvent.Type == PartnerEvent.PartnerEventType.ToMoney)
+            {
+                GamePlayer.WealthType wealth = (GamePlayer.WealthType)partnerEvent.Misc;
+                long have = wealth == GamePlayer.WealthType.Gold ? p.Gold : wealth == GamePlayer.WealthType.Diamond ? (long)p.Diamond : p.Potential;
+                if (have < partnerEvent.Num)
+                {
+                    return wealth == GamePlayer.WealthType.Gold ? ServerStatusCode.GLOBAL_WARN_CODE_JIN_BI_BU_ZU
+                        : wealth == GamePlayer.WealthType.Diamond ? ServerStatusCode.GLOBAL_WARN_CODE_ZHUAN_SHI_BU_ZU : ServerStatusCode.GLOBAL_WARN_CODE_QIAN_NENG_BU_ZU;
+                }
+                if (wealth == GamePlayer.WealthType.Gold)
+                {
+                    p.Gold -= partnerEvent.Num;
+                }
+                else if (wealth == GamePlayer.WealthType.Diamond)
+                {
+                    p.Diamond -= partnerEvent.Num;
+                }
+                else
+                {
+                    p.Potential -= partnerEvent.Num;
+                }
+            }
+            score = partnerEvent.Score;
+        }
+        PartnerInfo info = state.Infos[state.CurVisitNpc];
+        info.Score = Math.Min(info.Score + score, GameConstUtils.max_partner_score);
+        state.CurVisitNpc = 0;
+        state.CurVisitEvent = 0;
+        s.Send(new S2C_FinishVisitTask { Score = score, Gold = p.Gold, Diamond = p.Diamond, Potential = p.Potential });
         return 0;
     }
 }

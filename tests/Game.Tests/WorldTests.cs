@@ -24,6 +24,19 @@ public class WorldTests
         return game;
     }
 
+    /// <summary>Visits a partner and waits for the visit's roulette to end; returns the screen then.</summary>
+    private static string Visit(GameSession game, string until)
+    {
+        string screen = game.Run("click BtnVisit");
+        Assert.Contains("Window_VisitPartner", screen);
+        for (int i = 0; i < 40 && !screen.Contains(until); i++)
+        {
+            screen = game.Run("wait 0.5");
+        }
+        Assert.Contains(until, screen);
+        return screen;
+    }
+
     /// <summary>The element's lines, down to the next element at its depth or above.</summary>
     private static string Element(string screen, string name)
     {
@@ -132,12 +145,7 @@ public class WorldTests
             Assert.Matches("TextName: 青莲仙子\n.*BtnGetAward \\[button, disabled\\]\n +TextDesc: 青莲仙子云游四方，行踪难觅。", screen);
             Assert.Contains("TextBtnVisit: 寻访（5）", screen);
 
-            screen = game.Run("click BtnVisit");
-            Assert.Contains("Window_VisitPartner", screen);
-            for (int i = 0; i < 40 && !(Flow.Message(screen) ?? "").Contains("你寻访时遇到"); i++)
-            {
-                screen = game.Run("wait 0.5");
-            }
+            screen = Visit(game, "你寻访时遇到");
             Assert.Equal("你寻访时遇到青莲仙子，礼貌性地打了个招呼，略微提升了友好度", Flow.Message(screen));
             screen = game.Run("click BtnOk");
             Assert.Contains("TextBtnVisit: 寻访（4）", screen);
@@ -195,6 +203,35 @@ public class WorldTests
             game.Run("click ButtonStartRisk@2");
             screen = game.Run("click BtnOk");
             Assert.Contains("TextHangSite: 黑风岭", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p2 J23
+    [Fact]
+    public void APartnersVisitEventIsFinishedByPayingItsGiftForItsFriendship()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, r => r.Player.Level = 31))
+        {
+            game.Run("click BtnWorld");
+            game.Run("click BtnPartner");
+            Visit(game, "你寻访时遇到");
+            game.Run("click BtnOk");
+            string screen = Visit(game, "PanelVisitEvent");
+            string panel = Element(screen, "PanelVisitEvent");
+            Assert.Contains("TextName: 赤松子", panel);
+            Assert.Contains("TextFriendliness: 友情: 0/10", panel);
+            Assert.Contains("TextBtnL: 寒暄几句", panel);
+            Assert.Contains("TextBtnR: 赠灵石", panel);
+            Assert.StartsWith("no element BtnVisit", game.Run("click BtnVisit"));
+
+            screen = game.Run("click BtnR");
+            Assert.Contains("你与赤松子的友情度增加了10点", screen);
+            Assert.DoesNotContain("PanelVisitEvent", screen);
+            Assert.Contains("TextGold: 900", screen);
+            Assert.Equal(900, server.Accounts["tester01"].Roles[0].Player.Gold);
+            Assert.Contains("TextBtnVisit: 寻访（3）", screen);
             Assert.Empty(game.Errors);
         }
     }
