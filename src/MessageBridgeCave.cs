@@ -53,6 +53,9 @@ public partial class MessageBridge
             case NetCode_S.SetRaceChampionMsg:
                 prefs.CompensateAccessor.RaceChampionMsg = Read<S2C_SetRaceChampionMsg>(ios).Msg;
                 break;
+            default:
+                ApplyWorld(code, ios);
+                break;
         }
     }
 
@@ -106,6 +109,7 @@ public partial class MessageBridge
                 break;
             default:
                 ApplySectPullInfo(type, ios);
+                ApplyWorldPullInfo(type, ios);
                 break;
         }
     }

@@ -3,7 +3,7 @@
  * ally tab's soul, child and child-travel pages (Window_Soul.cs and Window_Child.cs stay out of
  * the build until the soul and children parts come), the formation's rune and ally pages
  * (Window_AssemRune.cs, Window_AssemChild.cs: the loadout part), the children's data (ChildData,
- * ChildAccessor, ChildDevelopAccessor), the rune bag's state and the player's partner data. Only
+ * ChildAccessor, ChildDevelopAccessor), and the rune bag's state. Only
  * the members the sect windows read are here; each piece goes when the part that owns it comes
  * into the build. Until then each page closes as it opens and the children show no badge.
  */
@@ -13,7 +13,6 @@ public partial class PlayerPrefsBridge
 {
     public ChildAccessor ChildAccessor = new ChildAccessor();
     public ChildDevelopAccessor ChildDevelopAccessor = new ChildDevelopAccessor();
-    public PartnerAccessor PartnerAccessor = new PartnerAccessor();
     public bool IsRuneInventoryInit = true;
 }
 

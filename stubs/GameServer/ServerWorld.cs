@@ -1,0 +1,402 @@
+// Stand-in for the game server: the world hub (see Server.cs). The fairy map's players are the
+// named roles that reached the fairy realm (module_fairy_map), with one NPC (uid 0, the default
+// hero) among them; a profile is a role's, or for uid 0 the default hero's. A fairy map
+// challenge fights the role's hero (the NPC's for uid 0). Idle travel: a role travels at one site
+// at a time; starting it meets the site's first event not yet done, at once. Doing a travel event
+// does its next small event: a Level condition holds from that level on, the others always hold;
+// one that holds gives its loot, and a site whose events are all done counts as finished.
+// Partners: a visit (one of max_recover_visit_num, one coming back each num_visit_recover_time)
+// meets the group's partner of least friendship below max_partner_score (the first of the group
+// on a tie) and adds num_min_score_visit to it; a partner met can be befriended from then on; the client gets
+// the partners again (a PartnerInfo pull) before the visit's reply. A partner with events meets
+// the player with its first event instead, and no other visit is made until the event is
+// finished: in the default way for num_default_score_visit, or in the event's way, paying its
+// wealth, for its friendship. A partner of full friendship gives its loot once.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NetPacket;
+
+public partial class GameServerStandIn
+{
+    public const int TravelLocked = 930150001;
+    public const int TravelEventNone = 930150002;
+    public const int VisitNone = 930150003;
+    public const int PartnerAwardUnable = 930150004;
+
+    /// <summary>A role's partners: its visits left (as of VisitFreshTime) and each partner's friendship.</summary>
+    private class PartnerState
+    {
+        public int VisitNum = GameConstUtils.max_recover_visit_num;
+        public long VisitFreshTime;
+        public int CurVisitNpc;
+        public int CurVisitEvent;
+        public Dictionary<int, PartnerInfo> Infos = new Dictionary<int, PartnerInfo>();
+    }
+
+    private readonly Dictionary<Role, PartnerState> mPartners = new Dictionary<Role, PartnerState>();
+
+    /// <summary>A role's travel: its site and start, the events met with the small events done, and the events done.</summary>
+    private class TravelState
+    {
+        public int TravelIdx;
+        public long StartTime;
+        public List<TravelEventProgress> Events = new List<TravelEventProgress>();
+        public List<int> DoneEvents = new List<int>();
+    }
+
+    private readonly Dictionary<Role, TravelState> mTravels = new Dictionary<Role, TravelState>();
+
+    private bool HandleWorld(Session s, NetCode_S code, BinaryReader ios)
+    {
+        switch (code)
+        {
+            case NetCode_S.PullOtherRoleInfo:
+            case NetCode_S.TravelStart:
+            case NetCode_S.FinishTravelEvent:
+            case NetCode_S.VisitPartner:
+            case NetCode_S.GetPartnerAward:
+            case NetCode_S.FinishVisitTask:
+                break;
+            default:
+                return false;
+        }
+        if (s.Role == null)
+        {
+            s.Refuse(code, NoAccount);
+            return true;
+        }
+        int status = 0;
+        switch (code)
+        {
+            case NetCode_S.PullOtherRoleInfo:
+                status = PullOtherRoleInfo(s, Read<C2S_PullOtherRoleInfo>(ios).PlayerUid);
+                break;
+            case NetCode_S.TravelStart:
+                status = StartTravel(s, Read<C2S_StartTravel>(ios).TravelId);
+                break;
+            case NetCode_S.FinishTravelEvent:
+                status = FinishTravelEvent(s, Read<C2S_FinishTravelEvent>(ios).EventId);
+                break;
+            case NetCode_S.VisitPartner:
+                status = VisitPartner(s, Read<C2S_VisitPartner>(ios).Level);
+                break;
+            case NetCode_S.GetPartnerAward:
+                status = GetPartnerAward(s, Read<C2S_GetPartnerAward>(ios).PartnerIdx);
+                break;
+            case NetCode_S.FinishVisitTask:
+                status = FinishVisitTask(s, Read<C2S_FinishVisitTask>(ios).FinishType);
+                break;
+        }
+        if (status != 0)
+        {
+            s.Refuse(code, status);
+        }
+        return true;
+    }
+
+    private bool PullWorldInfo(Session s, C2S_PullInfo req)
+    {
+        IPacket info;
+        switch (req.Type)
+        {
+            case PullInfoType.FairyMapPlayer:
+                info = new PullFairyMapPlayer { Players = FairyMapPlayers() };
+                break;
+            case PullInfoType.FinishedTravelMap:
+                info = new PullFinishedTravel { TravelList = FinishedTravels(s.Role) };
+                break;
+            case PullInfoType.PartnerInfo:
+                info = PartnerInfos(s.Role);
+                break;
+            default:
+                return false;
+        }
+        s.Send(new S2C_PullInfo { Type = req.Type, Info = info });
+        return true;
+    }
+
+    private static int RoleAge(GamePlayer p, long now)
+    {
+        return 16 + (int)((now - p.BirthTime) / (24L * 3600 * 1000));
+    }
+
+    private List<NetRankBotting.RankItem> FairyMapPlayers()
+    {
+        List<NetRankBotting.RankItem> list = new List<NetRankBotting.RankItem>();
+        foreach (Account a in Accounts.Values)
+        {
+            foreach (Role role in a.Roles)
+            {
+                GamePlayer p = role.Player;
+                if (!string.IsNullOrEmpty(p.Name) && p.Level >= GameConstUtils.module_fairy_map)
+                {
+                    list.Add(new NetRankBotting.RankItem
+                    {
+                        playerUid = p.PlayerUid, playerName = p.Name, level = p.Level, heroIdx = p.HeroIdx,
+                        sectType = p.MySect, playerIcon = p.HeadIconIdx, isVIP = p.VipTime > Now, num = RoleAge(p, Now),
+                    });
+                }
+            }
+        }
+        Hero npc = Config.GetHeroByCopy(GameConstUtils.id_sect_race_default_hero);
+        list.Add(new NetRankBotting.RankItem { playerUid = 0, level = npc.Level, heroIdx = npc.Idx, num = 120 });
+        return list;
+    }
+
+    private int PullOtherRoleInfo(Session s, int uid)
+    {
+        NetRankBotting.OtherRoleInfo info;
+        if (uid <= 0)
+        {
+            Hero npc = Config.GetHeroByCopy(GameConstUtils.id_sect_race_default_hero);
+            info = new NetRankBotting.OtherRoleInfo { Name = npc.Name, Sex = npc.MySex, Level = npc.Level, Age = 120 };
+        }
+        else
+        {
+            Role role = FindRole(uid);
+            if (role == null)
+            {
+                return NoEnemy;
+            }
+            GamePlayer p = role.Player;
+            info = new NetRankBotting.OtherRoleInfo
+            {
+                Name = p.Name, Sect = p.MySect, IconHead = p.HeadIconIdx, Sex = p.Sex, Godhood = p.Godhood, Level = p.Level,
+                Age = RoleAge(p, Now),
+            };
+        }
+        s.Send(new S2C_PullOtherRoleInfo { OtherRole = info });
+        return 0;
+    }
+
+    /// <summary>The enemy of a fairy map challenge: the role's hero, or the NPC's for uid 0 or less.</summary>
+    private int FairyMapEnemy(int uid, out Hero enemy, out Role rival)
+    {
+        rival = uid > 0 ? FindRole(uid) : null;
+        if (uid > 0 && rival == null)
+        {
+            enemy = null;
+            return NoEnemy;
+        }
+        enemy = Config.GetHeroByCopy(rival != null ? rival.Player.HeroIdx : GameConstUtils.id_sect_race_default_hero);
+        return enemy == null ? NoEnemy : 0;
+    }
+
+    private TravelState GetTravel(Role role)
+    {
+        TravelState travel;
+        if (!mTravels.TryGetValue(role, out travel))
+        {
+            travel = new TravelState();
+            mTravels[role] = travel;
+        }
+        return travel;
+    }
+
+    private List<int> FinishedTravels(Role role)
+    {
+        TravelState state = GetTravel(role);
+        List<int> list = new List<int>();
+        foreach (Travel travel in Config.GetTravelList())
+        {
+            if (travel.EventList.Count > 0 && travel.EventList.TrueForAll(e => state.DoneEvents.Contains(e)))
+            {
+                list.Add(travel.Idx);
+            }
+        }
+        return list;
+    }
+
+    private int StartTravel(Session s, int travelId)
+    {
+        Travel travel = Config.GetTravelByCopy(travelId);
+        if (travel == null || travel.Level > s.Role.Player.Level)
+        {
+            return TravelLocked;
+        }
+        TravelState state = GetTravel(s.Role);
+        state.TravelIdx = travelId;
+        state.StartTime = Now;
+        state.Events.Clear();
+        int next = travel.EventList.Find(e => !state.DoneEvents.Contains(e));
+        if (next > 0)
+        {
+            state.Events.Add(new TravelEventProgress { TravelEventID = next });
+        }
+        s.Send(new S2C_StartTravel { TravelId = travelId, StartTime = Now, NextEvent = 0, NextEventTime = 0, Events = state.Events });
+        return 0;
+    }
+
+    private int FinishTravelEvent(Session s, int eventId)
+    {
+        TravelState state = GetTravel(s.Role);
+        TravelEventProgress progress = state.Events.Find(e => e.TravelEventID == eventId);
+        TravelEvent travelEvent = Config.GetTravelEventByCopy(eventId);
+        if (progress == null || travelEvent == null || progress.FinishSmallEventNum >= travelEvent.EventList.Length)
+        {
+            return TravelEventNone;
+        }
+        TravelSmallEvent small = Config.GetTravelSmallEventByCopy(travelEvent.EventList[progress.FinishSmallEventNum]);
+        bool success = small.eventType != TravelSmallEvent.EventType.Level || s.Role.Player.Level >= small.EventTypeMisc[0];
+        S2C_FinishTravelEvent reply = new S2C_FinishTravelEvent { EventId = eventId, IsSucessed = success };
+        if (success)
+        {
+            progress.FinishSmallEventNum++;
+            List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { small.LootId });
+            foreach (GoodsDrop drop in drops)
+            {
+                AddGoods(s.Role, drop);
+            }
+            reply.GoodsDrops = drops.ToArray();
+            if (progress.FinishSmallEventNum >= travelEvent.EventList.Length)
+            {
+                state.DoneEvents.Add(eventId);
+            }
+        }
+        reply.EventIndex = progress.FinishSmallEventNum;
+        s.Send(reply);
+        return 0;
+    }
+
+    private PartnerState GetPartners(Role role)
+    {
+        PartnerState state;
+        if (!mPartners.TryGetValue(role, out state))
+        {
+            state = new PartnerState { VisitFreshTime = Now };
+            mPartners[role] = state;
+        }
+        return state;
+    }
+
+    /// <summary>The visits left now: those kept and one a recovery time since, up to the most.</summary>
+    private int VisitNum(PartnerState state)
+    {
+        if (state.VisitNum >= GameConstUtils.max_recover_visit_num)
+        {
+            return state.VisitNum;
+        }
+        int back = (int)Math.Max(0, (Now - state.VisitFreshTime) / GameConstUtils.num_visit_recover_time);
+        return Math.Min(state.VisitNum + back, GameConstUtils.max_recover_visit_num);
+    }
+
+    private PullPartnerInfo PartnerInfos(Role role)
+    {
+        PartnerState state = GetPartners(role);
+        return new PullPartnerInfo
+        {
+            VisitNum = state.VisitNum, VisitLastFreshTime = state.VisitFreshTime, CurVisitNpc = state.CurVisitNpc,
+            CurVisitEvent = state.CurVisitEvent, Infos = new List<PartnerInfo>(state.Infos.Values),
+        };
+    }
+
+    private int VisitPartner(Session s, int level)
+    {
+        PartnerState state = GetPartners(s.Role);
+        PartnerGroup group = Config.GetPartnerGroupByCopy(level);
+        int visitNum = VisitNum(state);
+        if (group == null || group.OpenLevel > s.Role.Player.Level || visitNum <= 0 || state.CurVisitEvent > 0)
+        {
+            return VisitNone;
+        }
+        PartnerInfo met = null;
+        foreach (int npc in group.NpcList)
+        {
+            PartnerInfo info;
+            if (!state.Infos.TryGetValue(npc, out info))
+            {
+                info = new PartnerInfo { NpcIdx = npc, MPartnerState = PartnerInfo.PartnerState.UnGot };
+            }
+            if (info.Score < GameConstUtils.max_partner_score && (met == null || info.Score < met.Score))
+            {
+                met = info;
+            }
+        }
+        if (met == null)
+        {
+            return VisitNone;
+        }
+        state.Infos[met.NpcIdx] = met;
+        Partner partner = Config.GetPartnerByCopy(met.NpcIdx);
+        if (partner.Events.Length > 0)
+        {
+            state.CurVisitNpc = met.NpcIdx;
+            state.CurVisitEvent = partner.Events[0];
+        }
+        else
+        {
+            met.Score = Math.Min(met.Score + GameConstUtils.num_min_score_visit, GameConstUtils.max_partner_score);
+        }
+        state.VisitNum = visitNum - 1;
+        state.VisitFreshTime = Now;
+        s.Send(new S2C_PullInfo { Type = PullInfoType.PartnerInfo, Info = PartnerInfos(s.Role) });
+        s.Send(new S2C_VisitPartner { NpcIdx = met.NpcIdx });
+        return 0;
+    }
+
+    private int GetPartnerAward(Session s, int partnerIdx)
+    {
+        PartnerState state = GetPartners(s.Role);
+        PartnerInfo info;
+        Partner partner = Config.GetPartnerByCopy(partnerIdx);
+        if (partner == null || !state.Infos.TryGetValue(partnerIdx, out info) || info.Score < GameConstUtils.max_partner_score
+            || info.MPartnerState != PartnerInfo.PartnerState.UnGot)
+        {
+            return PartnerAwardUnable;
+        }
+        info.MPartnerState = PartnerInfo.PartnerState.Got;
+        List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { partner.Loot });
+        foreach (GoodsDrop drop in drops)
+        {
+            AddGoods(s.Role, drop);
+        }
+        s.Send(new S2C_GetPartnerAward { PartnerIdx = partnerIdx, GoodsList = drops });
+        return 0;
+    }
+
+    /// <summary>Finishes the visit's event: 1 the default way, 2 the event's way, paying its wealth.</summary>
+    private int FinishVisitTask(Session s, int finishType)
+    {
+        PartnerState state = GetPartners(s.Role);
+        PartnerEvent partnerEvent = Config.GetPartnerEventByCopy(state.CurVisitEvent);
+        if (partnerEvent == null)
+        {
+            return VisitNone;
+        }
+        GamePlayer p = s.Role.Player;
+        int score = GameConstUtils.num_default_score_visit;
+        if (finishType == 2)
+        {
+            if (partnerEvent.Type == PartnerEvent.PartnerEventType.ToMoney)
+            {
+                GamePlayer.WealthType wealth = (GamePlayer.WealthType)partnerEvent.Misc;
+                long have = wealth == GamePlayer.WealthType.Gold ? p.Gold : wealth == GamePlayer.WealthType.Diamond ? (long)p.Diamond : p.Potential;
+                if (have < partnerEvent.Num)
+                {
+                    return wealth == GamePlayer.WealthType.Gold ? ServerStatusCode.GLOBAL_WARN_CODE_JIN_BI_BU_ZU
+                        : wealth == GamePlayer.WealthType.Diamond ? ServerStatusCode.GLOBAL_WARN_CODE_ZHUAN_SHI_BU_ZU : ServerStatusCode.GLOBAL_WARN_CODE_QIAN_NENG_BU_ZU;
+                }
+                if (wealth == GamePlayer.WealthType.Gold)
+                {
+                    p.Gold -= partnerEvent.Num;
+                }
+                else if (wealth == GamePlayer.WealthType.Diamond)
+                {
+                    p.Diamond -= partnerEvent.Num;
+                }
+                else
+                {
+                    p.Potential -= partnerEvent.Num;
+                }
+            }
+            score = partnerEvent.Score;
+        }
+        PartnerInfo info = state.Infos[state.CurVisitNpc];
+        info.Score = Math.Min(info.Score + score, GameConstUtils.max_partner_score);
+        state.CurVisitNpc = 0;
+        state.CurVisitEvent = 0;
+        s.Send(new S2C_FinishVisitTask { Score = score, Gold = p.Gold, Diamond = p.Diamond, Potential = p.Potential });
+        return 0;
+    }
+}
