@@ -1,6 +1,7 @@
 // Stand-in for the local notification plugin (Android and iOS): a device would show the message at
 // the time asked, with its icon colour, sound, vibration and light. There is no device here: a
-// notification asked for is written to the log, and a cancel is taken as done.
+// notification asked for is written to the log and kept among the pending ones until cancelled.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class LocalNotification
@@ -12,6 +13,9 @@ public static class LocalNotification
         ExactAndAllowWhileIdle,
     }
 
+    /// <summary>The notifications asked for and not cancelled, by id: "in N s: title message".</summary>
+    public static readonly Dictionary<int, string> Pending = new Dictionary<int, string>();
+
     public static void InitLocalNotification()
     {
     }
@@ -20,10 +24,13 @@ public static class LocalNotification
     public static void SendNotification(int id, long delaySeconds, string title, string message, Color32 bgColor,
         bool sound, bool vibrate, bool lights, string bigIcon, NotificationExecuteMode executeMode)
     {
-        Debug.Log(string.Format("notification {0} in {1}s: {2} {3}", id, delaySeconds, title, message));
+        string text = string.Format("in {0}s: {1} {2}", delaySeconds, title, message);
+        Pending[id] = text;
+        Debug.Log("notification " + id + " " + text);
     }
 
     public static void CancelNotification(int id)
     {
+        Pending.Remove(id);
     }
 }
