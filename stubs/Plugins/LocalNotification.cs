@@ -1,6 +1,7 @@
 // Stand-in for the local notification plugin (Android and iOS): a device would show the message at
 // the time asked, with its icon colour, sound, vibration and light. There is no device here: a
-// notification asked for is written to the log and kept among the pending ones until cancelled.
+// notification asked for is kept among the pending ones until cancelled, and written to standard
+// error when the host is not quiet (GAME_LOG set), whatever the game's own log setting.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,7 +27,10 @@ public static class LocalNotification
     {
         string text = string.Format("in {0}s: {1} {2}", delaySeconds, title, message);
         Pending[id] = text;
-        Debug.Log("notification " + id + " " + text);
+        if (!Debug.Quiet)
+        {
+            System.Console.Error.WriteLine("[notification] " + id + " " + text);
+        }
     }
 
     public static void CancelNotification(int id)
