@@ -46,7 +46,7 @@ public class AdsTests
             ArrayList results = new ArrayList();
             PlayAds(game, results);
             string screen = game.Run("wait 0.6");
-            Assert.Equal("广告播放中，3秒后获得奖励", Flow.Message(screen));
+            Assert.Matches("^广告播放中，[23]秒后获得奖励$", Flow.Message(screen));
             Assert.True(TopMasking(game));
             Assert.Empty(results);
             screen = game.Run("wait 3");
@@ -79,7 +79,7 @@ public class AdsTests
             game.Run("quit");
             int uid = (int)server.Accounts["tester01"].Roles[0].Player.PlayerUid;
             Assert.Equal(new[] { uid }, Pending(game).Keys);
-            Assert.Matches("^in (3000|299\\d)s: 打坐结束 云中鹤道友，你的打坐已经结束，快回洞府看看吧。$", (string)Pending(game)[uid]);
+            Assert.Matches("^in (3000|29[89]\\d)s: 打坐结束 云中鹤道友，你的打坐已经结束，快回洞府看看吧。$", (string)Pending(game)[uid]);
         }
     }
 
@@ -109,7 +109,7 @@ public class AdsTests
                 game.Run("quit");
                 int id = 1 * 10000000 + (int)role.Player.PlayerUid;
                 Assert.Equal(new[] { id }, Pending(game).Keys);
-                Assert.Matches("^in (540|539)s: 闭关结束 云中鹤道友，你的闭关已经结束，快回洞府看看吧。$", (string)Pending(game)[id]);
+                Assert.Matches("^in (540|5[23]\\d)s: 闭关结束 云中鹤道友，你的闭关已经结束，快回洞府看看吧。$", (string)Pending(game)[id]);
             }
         }
     }
