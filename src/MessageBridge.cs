@@ -45,6 +45,7 @@ public partial class MessageBridge
                 break;
             default:
                 ApplyCave(code, ios);
+                ApplyAvatar(code, ios);
                 break;
         }
     }

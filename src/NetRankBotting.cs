@@ -16,6 +16,7 @@ public class NetRankBotting
         public int playerIcon;
         public bool isVIP;
         public int num;
+        public int weaponQuality;
 
         public RankItem()
         {
@@ -31,6 +32,7 @@ public class NetRankBotting
             playerIcon = ios.ReadInt32();
             isVIP = ios.ReadBoolean();
             num = ios.ReadInt32();
+            weaponQuality = ios.ReadByte();
         }
 
         public void WriteTo(BinaryWriter ios)
@@ -43,6 +45,7 @@ public class NetRankBotting
             ios.Write(playerIcon);
             ios.Write(isVIP);
             ios.Write(num);
+            ios.Write((byte)weaponQuality);
         }
     }
 

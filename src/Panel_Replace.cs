@@ -15,14 +15,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-using CSProtocol;
-
-using AppDto;
-
-using ClientDataModel;
-using Spell;
-using Pet;
-using Attr;
 
 public class Panel_Replace : MonoBehaviour
 {
@@ -144,7 +136,7 @@ public class Panel_Replace : MonoBehaviour
         int SpIndex;
         for(int i = 0; i < mOldSpellPart_AvatarInfo.Count; ++i)
         {
-            Spell.Spell spell = Spell.Spell.SpellFetcher.GetSpellByNoCopy(oldData.SpellList[i]);
+            Spell spell = Spell.SpellFetcher.GetSpellByNoCopy(oldData.SpellList[i]);
 
             if (spell.Type == Spell.SpellTypeEnum.Atk)
             {
@@ -178,7 +170,7 @@ public class Panel_Replace : MonoBehaviour
         for(int i = 0; i < mOldPetPart_AvatarInfo.Count; ++i)
         {
             // The modulo wraps the row index onto the pet list.
-            Pet.Pet pet = Pet.Pet.PetFetcher.GetPetByCopy(oldData.PetList[i % oldData.PetList.Count]);
+            Pet pet = Pet.PetFetcher.GetPetByCopy(oldData.PetList[i % oldData.PetList.Count]);
 
             mOldPetPart_AvatarInfo[i].IconItem.gameObject.SetActive(true);
             mOldPetPart_AvatarInfo[i].IconItem.sprite = mIconAtlas.GetSprite(TUtility.TryGetPetIcon(pet.Type));
@@ -197,7 +189,7 @@ public class Panel_Replace : MonoBehaviour
         defIndex = 3;
         for (int i = 0; i < mNewSpellPart_AvatarInfo.Count; ++i)
         {
-            Spell.Spell spell = Spell.Spell.SpellFetcher.GetSpellByNoCopy(newData.SpellList[i]);
+            Spell spell = Spell.SpellFetcher.GetSpellByNoCopy(newData.SpellList[i]);
 
             if (spell.Type == Spell.SpellTypeEnum.Atk)
             {
@@ -226,7 +218,7 @@ public class Panel_Replace : MonoBehaviour
 
         for (int i = 0; i < mNewPetPart_AvatarInfo.Count; ++i)
         {
-            Pet.Pet pet = Pet.Pet.PetFetcher.GetPetByCopy(newData.PetList[i % newData.PetList.Count]);
+            Pet pet = Pet.PetFetcher.GetPetByCopy(newData.PetList[i % newData.PetList.Count]);
             mNewPetPart_AvatarInfo[i].IconItem.gameObject.SetActive(true);
             mNewPetPart_AvatarInfo[i].IconItem.sprite = mIconAtlas.GetSprite(TUtility.TryGetPetIcon(pet.Type));
             mNewPetPart_AvatarInfo[i].NameText.text = pet.ColorName;
@@ -250,7 +242,7 @@ public class Panel_Replace : MonoBehaviour
         });
     }
 
-    void BtnEvt_ShowSpellDes(Transform parent, int idx, Spell.Spell spell)
+    void BtnEvt_ShowSpellDes(Transform parent, int idx, Spell spell)
     {
         UIRootMgr.Instance.SetRootInTopLobby(WinName.Window_AvatarStageOne, mViewObj.InfoDesc.transform, true);
         mViewObj.InfoDesc.SetActive(true);
@@ -278,7 +270,7 @@ public class Panel_Replace : MonoBehaviour
 
     }
 
-    void BtnEvt_ShowPetDes(Transform parent, int idx, Pet.Pet pet)
+    void BtnEvt_ShowPetDes(Transform parent, int idx, Pet pet)
     {
         UIRootMgr.Instance.SetRootInTopLobby(WinName.Window_AvatarStageOne, mViewObj.InfoDesc.transform, true);
         mViewObj.InfoDesc.SetActive(true);
@@ -303,7 +295,7 @@ public class Panel_Replace : MonoBehaviour
         string desc = string.Empty;
         for (int i = 0; i < pet.Skill.Length; ++i)
         {
-            Spell.Spell spell = Spell.Spell.SpellFetcher.GetSpellByCopy(pet.Skill[i]);
+            Spell spell = Spell.SpellFetcher.GetSpellByCopy(pet.Skill[i]);
             if (desc != string.Empty)
             {
                 desc += "\r\n";

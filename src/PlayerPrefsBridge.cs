@@ -84,5 +84,6 @@ public partial class PlayerPrefsBridge
         GodhoodAccessor = new GodhoodAccessor();
         CompensateAccessor = new CompensateAccessor();
         DailyRefreshTime = 0;
+        ClearAvatar();
     }
 }

@@ -1,7 +1,8 @@
 /*
  * Makes list rows from a template: AddViewInstantiate grows the list to the count with copies of
  * the template under root, binds each new row, and shows the first count rows. The rows past the
- * count are hidden, or destroyed with isClean; adjust lays the root out again to fit the rows.
+ * count are hidden, or destroyed with isClean; adjust lays the root out again to fit the rows. The
+ * list returned holds the count rows shown, as the callers read it (row i for entry i).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -58,6 +59,6 @@ public class TAppUtility
         {
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(root as RectTransform);
         }
-        return list;
+        return list.Count > count ? list.GetRange(0, count) : list;
     }
 }

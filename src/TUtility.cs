@@ -58,6 +58,12 @@ public static class TUtility
         return "Icon_Equip_" + pos;
     }
 
+    /// <summary>The icon sprite of a companion of a kind, as the avatar and loadout lists show it.</summary>
+    public static string TryGetPetIcon(Pet.PetTypeEnum type)
+    {
+        return "Icon_Pet_" + type;
+    }
+
     /// <summary>The icon sprite of a kind of companion.</summary>
     public static string TryGetPetTypeString(Pet.PetTypeEnum type)
     {
@@ -243,5 +249,22 @@ public static class TUtility
     public static int ToInt(this Enum value)
     {
         return Convert.ToInt32(value);
+    }
+
+    /// <summary>The start (0:00, local) of the given day of this week (1 Monday … 7 Sunday) on the game clock, in ms.</summary>
+    public static long GetCurrWeekOfDay(long ms, int dayOfWeek)
+    {
+        DateTime now = ConvertToDateTime(ms);
+        int today = now.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)now.DayOfWeek;
+        DateTime day = now.Date.AddDays(dayOfWeek - today);
+        return new DateTimeOffset(day).ToUnixTimeMilliseconds();
+    }
+
+    /// <summary>Seconds as a countdown text: "1天02:03:04", or "02:03:04" under a day.</summary>
+    public static string GetStringTime(this long seconds)
+    {
+        seconds = Math.Max(0, seconds);
+        string time = string.Format("{0:D2}:{1:D2}:{2:D2}", seconds % 86400 / 3600, seconds % 3600 / 60, seconds % 60);
+        return seconds >= 86400 ? string.Format("{0}天{1}", seconds / 86400, time) : time;
     }
 }

@@ -273,7 +273,7 @@ public class Window_AvatarChampionWall : WindowBase {
     }
 
     private void BtnEvt_ShowSpellDetail(int idx, Spell spellData) {
-        UIRootMgr.Instance.SetRootInTopLobby(WinName.Window_AvatarDetial, mViewObj.InfoDesc.transform, true);
+        UIRootMgr.Instance.SetRootInTopLobby(WinName.Window_AvatarChampionWall, mViewObj.InfoDesc.transform, true);
         mViewObj.InfoDesc.SetActive(true);
         int temp = idx % 3;
         if (idx < 3) {
@@ -290,7 +290,7 @@ public class Window_AvatarChampionWall : WindowBase {
     }
 
     private void BtnEvt_ShowPetDetail(int idx, Pet pet) {
-        UIRootMgr.Instance.SetRootInTopLobby(WinName.Window_AvatarDetial, mViewObj.InfoDesc.transform, true);
+        UIRootMgr.Instance.SetRootInTopLobby(WinName.Window_AvatarChampionWall, mViewObj.InfoDesc.transform, true);
         mViewObj.InfoDesc.SetActive(true);
         int temp = idx / 2;
         if (idx % 2 == 0) {

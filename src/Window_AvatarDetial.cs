@@ -248,8 +248,8 @@ public class Window_AvatarDetial : WindowBase
         else
             value = hero.Mind;
         mViewObj.TextMind.text = string.Format("神识: {0}", value);
-        if (av.PromDic.ContainsKey(PromType.Physique))
-            value = av.PromDic[PromType.Physique] + hero.Con;
+        if (av.PromDic.ContainsKey(PromType.Con))
+            value = av.PromDic[PromType.Con] + hero.Con;
         else
             value = hero.Con;
         mViewObj.TextCon.text = string.Format("体魄: {0}", value);
@@ -284,8 +284,8 @@ public class Window_AvatarDetial : WindowBase
         else
             str = hero.Crit.ToFloat_100().ToString("f1");
         mViewObj.CritText.text = string.Format("暴击: {0}%", str);
-        if (av.PromDic.ContainsKey(PromType.Parry))
-            str = (av.PromDic[PromType.Parry] + hero.Resilience).ToFloat_100().ToString("f1");
+        if (av.PromDic.ContainsKey(PromType.Resilience))
+            str = (av.PromDic[PromType.Resilience] + hero.Resilience).ToFloat_100().ToString("f1");
         else
             str = hero.Resilience.ToFloat_100().ToString("f1");
        

@@ -158,7 +158,7 @@ public class Window_AvatarRacePoint : WindowBase
         }
 
         var playerData = PlayerPrefsBridge.Instance.PlayerData;
-        mViewObj.TexturePlayer.gameObject.CheckAddComponent<Part_NpcTex>().Init(this, playerData.HeadIconIdx, playerData.Sex, playerData.MySect);
+        mViewObj.TexturePlayer.gameObject.CheckAddComponent<Part_NpcTex>().Init(this, playerData.HeadIconIdx, playerData.Sex, playerData.MySect, 0);
 
         mViewObj.ChallengeInfo.SetActive(false);
         mViewObj.Enemy.SetActive(false);

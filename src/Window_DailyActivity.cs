@@ -2,7 +2,8 @@
  * The daily activities, the first tab of the activity window: an entry for each activity, with its
  * badge. The arena (论剑) opens once its state is known: it is pulled from the server first when it
  * was not yet, or when the day turned since (ArenaNextFreshTime). The arena's entry shows its badge
- * until the arena is first visited, and while its win reward waits to be claimed.
+ * until the arena is first visited, and while its win reward waits to be claimed. The avatar race
+ * (化身) opens on its stage's window (AvatarRaceEntry).
  */
 using System.IO;
 using UnityEngine;
@@ -21,6 +22,7 @@ public class Window_DailyActivity : WindowBase
         OpenWin();
         mViewObj.TextArenaDesc.text = string.Format("每日可挑战{0}次，胜{1}场可领取奖励", GameConstUtils.max_pvp_challenge_num, GameConstUtils.max_pvp_reward_win_num);
         mViewObj.BtnArena.SetOnAduioClick(BtnEvt_Arena);
+        mViewObj.BtnAvatar.SetOnAduioClick(AvatarRaceEntry.Open);
         FreshBadge();
     }
 
@@ -66,11 +68,13 @@ public class Window_DailyActivity : WindowBase
     {
         public Text TextArenaDesc;
         public Button BtnArena;
+        public Button BtnAvatar;
 
         public ViewObj(UIViewBase view)
         {
             TextArenaDesc = view.GetCommon<Text>("TextArenaDesc");
             BtnArena = view.GetCommon<Button>("BtnArena");
+            BtnAvatar = view.GetCommon<Button>("BtnAvatar");
         }
     }
 }

@@ -8,7 +8,8 @@
 // arena (PvpActivity) the defier is the role's arena opponent (ServerActivity.cs): another role at
 // its level, or an NPC hero; the challenge counts there before the reply. In the worm nest
 // (NimbusWorm) the defier is the role's next worm and the challenge is paid for there
-// (ServerCave.cs); godhood battles are fought there too and sent after the challenge's reply.
+// (ServerCave.cs); godhood battles are fought there too and sent after the challenge's reply. The
+// avatar's training step and points race opponent come from ServerAvatar.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -81,6 +82,15 @@ public partial class GameServerStandIn
                 return;
             }
         }
+        else if (req.SceneType == PVESceneType.AvatarDevelop || req.SceneType == PVESceneType.AvatarRacePoint)
+        {
+            int status = req.SceneType == PVESceneType.AvatarDevelop ? AvatarDevelopEnemy(s.Role, out enemy) : AvatarPointEnemy(s.Role, out enemy);
+            if (status != 0)
+            {
+                s.Refuse(NetCode_S.EnterPVE, status);
+                return;
+            }
+        }
         else
         {
             enemy = config.GetHeroByCopy(req.EnemyId);
@@ -99,6 +109,14 @@ public partial class GameServerStandIn
         else if (req.SceneType == PVESceneType.NimbusWorm)
         {
             WormBattleEnd(s, record.Winner == 0);
+        }
+        else if (req.SceneType == PVESceneType.AvatarDevelop)
+        {
+            AvatarDevelopBattleEnd(s, record.Winner == 0);
+        }
+        else if (req.SceneType == PVESceneType.AvatarRacePoint)
+        {
+            AvatarPointBattleEnd(s, record.Winner == 0);
         }
         S2C_EnterPVE reply = new S2C_EnterPVE { Career = p.Career };
         reply.Records.Add(record);

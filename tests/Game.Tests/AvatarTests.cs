@@ -1,0 +1,200 @@
+// Tests of the avatar training (p3 J20-J21, p2 J1-J3) and the avatar race (p1 J1-J5, p3 J14-J19),
+// from the daily activities' avatar entry, then the rules they rest on.
+using System.Collections.Generic;
+using Xunit;
+
+public class AvatarTests
+{
+    /// <summary>A new player in the lobby, with the server's race at the stage; returns the player's avatar state on the server.</summary>
+    private static GameServerStandIn.AvatarRoleState NewPlayer(GameServerStandIn server, GameSession game, AvatarRaceStage stage)
+    {
+        server.AvatarStage = stage;
+        Flow.NewPlayer(game, "tester01", "云中鹤");
+        return server.GetAvatar(server.Accounts["tester01"].Roles[0]);
+    }
+
+    /// <summary>A finished avatar: three attack spells, two defence spells, a mind spell and three companions.</summary>
+    private static AvatarData Avatar(params int[] spells)
+    {
+        AvatarData avatar = new AvatarData();
+        avatar.SpellList.AddRange(spells.Length > 0 ? spells : new[] { 1010, 1040, 1050, 1020, 1060, 1030 });
+        avatar.PetList.AddRange(new[] { 3001, 3002, 3003 });
+        avatar.PromDic[PromType.Str] = 5;
+        return avatar;
+    }
+
+    private static string OpenAvatar(GameSession game)
+    {
+        game.Run("click BtnActivity");
+        return game.Run("click BtnAvatar");
+    }
+
+    /// <summary>Plays the battle just started to its end and leaves it; returns the screen after.</summary>
+    private static string Fight(GameSession game)
+    {
+        string screen = game.Screen;
+        for (int i = 0; i < 80 && !screen.Contains("TextEnd: "); i++)
+        {
+            screen = game.Run("wait 0.5");
+        }
+        Assert.Contains("TextEnd: 胜 利", screen);
+        return game.Run("click EndTBtn");
+    }
+
+    // p3 J20
+    [Fact]
+    public void ATrainingRunStartsFromTheIntroductionAndCountsAgainstTheDay()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            NewPlayer(server, game, AvatarRaceStage.Develop);
+            string screen = OpenAvatar(game);
+            Assert.Contains("TextRemainNum: 剩余次数：2", screen);
+            Assert.Contains("TextBtnBegin: 开始培养", screen);
+            screen = game.Run("click BtnBegin");
+            Assert.DoesNotContain("Panel_Introduce", screen);
+            Assert.Contains("TextProgress: 第一重", screen);
+            Assert.Contains("TextDes1: 野狼", screen);
+            screen = game.Run("click BtnDetailedInfo");
+            Assert.Equal("尚无已培养完成的化身", Flow.Message(screen));
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p2 J1, p3 J21
+    [Fact]
+    public void AWonStepOffersTheStepsRewardsAndThePickedPairGoesToTheNewAvatar()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            OpenAvatar(game);
+            game.Run("click BtnBegin");
+            game.Run("click BtnChallenge");
+            string screen = Fight(game);
+            Assert.Contains("TextTile: 可选功法", screen);
+            Assert.Contains("NameText: 惊雷指", screen);
+            screen = game.Run("click BtnAffirm@3");
+            Assert.Contains("TextTile: 可选属性", screen);
+            Assert.Contains("NameText: 力量:5", screen);
+            screen = game.Run("click BtnAffirm@1");
+            Assert.DoesNotContain("Panel_ChoiceReward", screen);
+            Assert.Contains("TextProgress: 第二重", screen);
+            Assert.Equal(new List<int> { 1050 }, state.Develop.DevelopAvatarData.SpellList);
+            Assert.Equal(5, state.Develop.DevelopAvatarData.PromDic[PromType.Str]);
+
+            // The next step offers only the spells the new avatar lacks.
+            game.Run("click BtnChallenge");
+            screen = Fight(game);
+            Assert.DoesNotContain("NameText: 惊雷指", screen);
+            Assert.Contains("NameText: 烈焰掌", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p2 J2
+    [Fact]
+    public void AbandoningARunAsksFirstAndReturnsToTheIntroduction()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            OpenAvatar(game);
+            game.Run("click BtnBegin");
+            string screen = game.Run("click BtnReset");
+            Assert.Equal("是否放弃本次培养？", Flow.Message(screen));
+            screen = game.Run("click MessageBox/BtnCancel");
+            Assert.Contains("TextProgress: 第一重", screen);
+            Assert.Equal(1, state.Develop.CurStep);
+
+            game.Run("click BtnReset");
+            screen = game.Run("click MessageBox/BtnOk");
+            Assert.DoesNotContain("Panel_Challenge", screen);
+            Assert.Contains("TextRemainNum: 剩余次数：1", screen);
+            Assert.Equal(0, state.Develop.CurStep);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p2 J3
+    [Fact]
+    public void AtTheEndOfARunTheNewAvatarReplacesTheOldOneOrNot()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            state.Avatar = Avatar(1040, 1010, 1050, 1060, 1020, 1030);
+            state.Develop.CurStep = 10;
+            state.Develop.DevelopAvatarData = Avatar();
+            state.Develop.DevelopAvatarData.PromDic[PromType.Mana] = 5;
+            string screen = OpenAvatar(game);
+            Assert.Contains("Panel_Replace", screen);
+            Assert.Contains("NameText: 惊雷指", screen);
+            Assert.Contains("NameText: 无名剑魂", screen);
+
+            screen = game.Run("click BtnReplace");
+            Assert.DoesNotContain("Panel_Replace", screen);
+            Assert.Contains("TextBtnBegin: 再次培养", screen);
+            Assert.Equal(5, state.Avatar.PromDic[PromType.Mana]);
+            Assert.Equal(0, state.Develop.CurStep);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void AFirstAvatarIsTakenAtTheLastPick()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            state.Develop.CurStep = 9;
+            state.Develop.DevelopAvatarData = Avatar();
+            state.Develop.DevelopAvatarData.PetList.RemoveAt(2);
+            OpenAvatar(game);
+            game.Run("click BtnChallenge");
+            string screen = Fight(game);
+            Assert.Contains("TextTile: 可选伙伴", screen);
+            game.Run("click BtnAffirm@1");
+            screen = game.Run("click BtnAffirm@1");
+            Assert.Equal("完成培养", Flow.Message(screen));
+            Assert.Equal(3, state.Avatar.PetList.Count);
+
+            screen = game.Run("click MessageBox/BtnOk");
+            Assert.Contains("TextBtnBegin: 再次培养", screen);
+            Assert.Equal(0, state.Develop.CurStep);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p1 J1, p3 J15
+    [Fact]
+    public void TheAvatarsDetailsShowItsSpellsCompanionsAndAttributes()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            state.Avatar = Avatar();
+            OpenAvatar(game);
+            string screen = game.Run("click BtnDetailedInfo");
+            Assert.Contains("TextBtnTab: 化身培养", screen);
+            Assert.Contains("NameText: 金刚罩", screen);
+            Assert.Contains("NameText: 木甲傀儡", screen);
+            screen = game.Run("click BgBtn@4");
+            Assert.Contains("TextDesc: 凝冰护体", screen);
+            game.Run("click BtnMask");
+            screen = game.Run("click BtnShowDetial");
+            Assert.Contains("TextStr: 力量: 15", screen);
+            Assert.Contains("TextMana: 法力: 10", screen);
+            Assert.Contains("HitText: 命中: 95.0%", screen);
+            screen = game.Run("click BtnReturn");
+            Assert.Contains("Window_AvatarStageOne", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+}
