@@ -7,7 +7,8 @@
 // takes it at once). Points race: each role meets the NPCs below in turn, num_point_challenge_win
 // points a win, num_challenge_max_avatar_race_point challenges a day. Knockout: the roles with an
 // avatar and then the NPCs make the final eight, paired in order, at the quarter-finals' first
-// round; the rewards (training, qualifying, final eight, champion) are claimed once the race ends.
+// round; once the race ends the first of the eight is the champion and the rewards (training,
+// qualifying, final eight, champion) are claimed.
 // The champions of past seasons are NPCs. The avatar's state the client reads after a battle is
 // pushed as a PullInfo reply before the battle's reply.
 using System;
@@ -371,7 +372,7 @@ public partial class GameServerStandIn
         int me = eight.FindIndex(p => p.PlayerUid == role.Player.PlayerUid);
         PullAvatarRaceMatch match = new PullAvatarRaceMatch
         {
-            RaceMatchNextBattleTime = Now + HourMs, RaceMatchTodayBattleRound = 1, RaceMatchGradeIndex = AvatarGradeIndex,
+            RaceMatchNextBattleTime = Now + HourMs, RaceMatchTodayBattleRound = 0, RaceMatchGradeIndex = AvatarGradeIndex,
             MyRaceGrade = me >= 0 ? AvatarGradeIndex : -1, MyRaceGroupState = (int)(me >= 0 ? RaceMatchGroupState.MATCH : RaceMatchGroupState.LOST),
             MyRaceMatchBattleTime = Now + HourMs, GotRewardCode = state.GotRewardCode, EightPlayerList = eight,
         };
@@ -381,8 +382,17 @@ public partial class GameServerStandIn
             match.MyRaceEnemyName = enemy.Name;
             match.MyRaceEnemySect = enemy.Sect;
         }
+        if (AvatarStage == AvatarRaceStage.RaceMatchEnd)
+        {
+            // The race is over: the first of the eight won it.
+            match.RaceMatchGradeIndex = 7;
+            match.ChampionName = eight[0].Name;
+            match.ChampionSect = eight[0].Sect;
+            match.IsSelfChampion = me == 0;
+            match.MyRaceGrade = me == 0 ? 7 : match.MyRaceGrade;
+        }
         // Bits from the highest: training, qualifying, final eight, champion (IsGotReward's order).
-        match.CanGetRewardCode = (state.Avatar.SpellList.Count > 0 ? 8 : 0) | (me >= 0 ? 4 | 2 : 0);
+        match.CanGetRewardCode = (state.Avatar.SpellList.Count > 0 ? 8 : 0) | (me >= 0 ? 4 | 2 : 0) | (match.IsSelfChampion ? 1 : 0);
         return match;
     }
 

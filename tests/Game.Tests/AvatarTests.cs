@@ -197,4 +197,139 @@ public class AvatarTests
             Assert.Empty(game.Errors);
         }
     }
+
+    // p1 J2, p3 J14
+    [Fact]
+    public void TheChampionWallListsPastChampionsAndShowsTheLastOnesAvatar()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            NewPlayer(server, game, AvatarRaceStage.Develop);
+            OpenAvatar(game);
+            string screen = game.Run("click BtnEnterChampionWall");
+            Assert.Contains("Window_AvatarChampionWall", screen);
+            Assert.Contains("TextSession: 第2届冠军", screen);
+            Assert.Contains("TextName: 散修柳青", screen);
+            Assert.Contains("TextName: 散修苏瑶", screen);
+            Assert.Contains("TextPageNum: 1/1", screen);
+            screen = game.Run("click BtnCurrentChampion");
+            Assert.Contains("TextBtnCurrentChampion: 上届冠军", screen);
+            Assert.DoesNotContain("TextName: 散修苏瑶", screen);
+            Assert.Contains("NameText: 金刚罩", screen);
+            screen = game.Run("click Panel_CurrentChampoion/BgBtn@7");
+            Assert.Contains("TextDesc: 掌心聚火", screen);
+            game.Run("click BtnMask");
+            screen = game.Run("click BtnReturn");
+            Assert.Contains("Window_AvatarStageOne", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J18
+    [Fact]
+    public void APointsRaceWinEarnsPointsAndMeetsTheNextOpponent()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RacePoint);
+            state.Avatar = Avatar();
+            string screen = OpenAvatar(game);
+            Assert.Contains("TextBtnTab0: 化身排位", screen);
+            Assert.Contains("TextName: 名称：散修柳青", screen);
+            Assert.Contains("TextEnemyPoint: 积分：30", screen);
+            Assert.Contains("TextPoints: 积分：0", screen);
+            Assert.Contains("TextPointRank: 排行：未入榜", screen);
+            Assert.Contains("TextChangeNum: 剩余次数：5", screen);
+            game.Run("click BtnChallenge");
+            screen = Fight(game);
+            Assert.Contains("你击败了对手，获得了10点积分", screen);
+            Assert.Contains("TextPoints: 积分：10", screen);
+            Assert.Contains("TextPointRank: 排行：3", screen);
+            Assert.Contains("TextChangeNum: 剩余次数：4", screen);
+            Assert.Contains("TextName: 名称：散修苏瑶", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void APointsRaceChallengeNeedsAnAvatar()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RacePoint);
+            OpenAvatar(game);
+            string screen = game.Run("click BtnChallenge");
+            Assert.Equal("无可参赛的化身", Flow.Message(screen));
+            Assert.Equal(0, state.ChallengeNum);
+        }
+    }
+
+    // p3 J19
+    [Fact]
+    public void TheRaceRewardsAreClaimedOnceEachWhenEarned()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RaceMatchEnd);
+            state.Avatar = Avatar();
+            string screen = OpenAvatar(game);
+            Assert.Contains("TextMyGrade: 我的成绩：冠军", screen);
+            Assert.Contains("TextChampionName:     云中鹤", screen);
+            Assert.Contains("TextDiamond: 1000仙玉", screen);
+            screen = game.Run("click Part_ItemAvatarRaceReward3/BtnGetAward");
+            Assert.Contains("TextDiamond: 1100", screen);
+            Assert.Contains("TextBtnGetAward: 已领取", screen);
+            Assert.Equal(1100, server.Accounts["tester01"].Roles[0].Player.Diamond);
+            Assert.Equal(1, state.GotRewardCode);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J16, p1 J5, p1 J4, p1 J3
+    [Fact]
+    public void TheFinalEightShowsTheBracketThePairingAndTheRoundsBattles()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RaceMatch);
+            state.Avatar = Avatar();
+            string screen = OpenAvatar(game);
+            Assert.Contains("Window_AvatarRaceEight", screen);
+            Assert.Contains("TextName0: 云中鹤", screen);
+            Assert.Contains("TextName0: 散修石坚", screen);
+            Assert.Contains("TextName1: 散修柳青", screen);
+            Assert.DoesNotContain("TextName1: 散修石坚", screen);
+            screen = game.Run("wait 1");
+            Assert.Contains("TextNextRoundTime: 剩余时间：00:59:", screen);
+            screen = game.Run("click BtnInquire");
+            Assert.Contains("TextPageNum: 第一轮", screen);
+            Assert.Contains("TextNull: 暂无战绩", screen);
+            game.Run("click Panel_BattlePlayBack/BtnMask");
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J17
+    [Fact]
+    public void TheKnockoutShowsTheGradeAndThePlayersOwnPairing()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            server.AvatarGradeIndex = 3;
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RaceMatch);
+            state.Avatar = Avatar();
+            string screen = OpenAvatar(game);
+            Assert.Contains("TextTitle: 16强赛", screen);
+            Assert.Contains("TextNextRound: 下一场次：1/1", screen);
+            Assert.Contains("TextMyRank: 当前成绩：16强", screen);
+            Assert.Contains("TextPlayer1: 散修柳青", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
 }
