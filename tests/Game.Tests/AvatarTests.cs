@@ -219,9 +219,10 @@ public class AvatarTests
             Assert.Contains("NameText: 金刚罩", screen);
             screen = game.Run("click Panel_CurrentChampoion/BgBtn@7");
             Assert.Contains("TextDesc: 掌心聚火", screen);
-            game.Run("click BtnMask");
+            // The popup leaves with the window.
             screen = game.Run("click BtnReturn");
             Assert.Contains("Window_AvatarStageOne", screen);
+            Assert.DoesNotContain("掌心聚火", screen);
             Assert.Empty(game.Errors);
         }
     }
