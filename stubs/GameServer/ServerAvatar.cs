@@ -1,6 +1,7 @@
 // Stand-in for the game server: the avatar training and the avatar race (see Server.cs). The race
 // runs in stages (AvatarStage, the training at first; a test may set it): the current stage began
-// an hour ago and each stage lasts a day. Training: a role starts a run a few times a day
+// an hour ago (an End stage a day less half an hour ago: its battles are over) and each stage lasts
+// a day, its battles ending an hour before its end. Training: a role starts a run a few times a day
 // (num_max_avatar_develop), fights the nine steps of AvatarResult in order (its Monster), and after
 // each win picks one of the step's spells or companions it does not have yet and one of three
 // attributes; after the ninth it keeps its avatar or takes the new one (a role without an avatar
@@ -137,8 +138,10 @@ public partial class GameServerStandIn
     private PullAvatarData AvatarDataInfo(Role role)
     {
         AvatarRoleState state = GetAvatar(role);
-        int stageIndex = ((int)AvatarStage - 1) / 2;
-        long developStart = Now - HourMs - Math.Max(0, stageIndex) * DayMs;
+        // A stage began an hour ago; an End stage's battles ended half an hour ago.
+        int stageIndex = Math.Max(0, ((int)AvatarStage - 1) / 2);
+        long stageStart = (int)AvatarStage % 2 == 0 && AvatarStage != AvatarRaceStage.None ? Now - DayMs + HourMs / 2 : Now - HourMs;
+        long developStart = stageStart - stageIndex * DayMs;
         long pointStart = developStart + DayMs;
         long matchStart = pointStart + DayMs;
         PullAvatarData data = new PullAvatarData { RaceStage = AvatarStage, Develop = state.Develop, Avatar = state.Avatar };
