@@ -85,5 +85,6 @@ public partial class PlayerPrefsBridge
         CompensateAccessor = new CompensateAccessor();
         DailyRefreshTime = 0;
         ClearWorld();
+        ClearAvatar();
     }
 }

@@ -1,7 +1,8 @@
 /*
  * Makes list rows from a template: AddViewInstantiate grows the list to the count with copies of
  * the template under root, binds each new row, and shows the first count rows. The rows past the
- * count are hidden, or destroyed with isClean; adjust lays the root out again to fit the rows.
+ * count are hidden, or destroyed with isClean; adjust lays the root out again to fit the rows. The
+ * list returned holds the count rows shown, as the callers read it (row i for entry i).
  * AddMonoInstantiate does the same for rows bound by a behaviour on the row itself.
  */
 using System.Collections.Generic;
@@ -59,7 +60,7 @@ public class TAppUtility
         {
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(root as RectTransform);
         }
-        return list;
+        return list.Count > count ? list.GetRange(0, count) : list;
     }
 
     public List<T> AddMonoInstantiate<T>(List<T> list, GameObject prefab, Transform root, int count, bool adjust = false) where T : MonoBehaviour

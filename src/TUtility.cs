@@ -58,6 +58,12 @@ public static class TUtility
         return "Icon_Equip_" + pos;
     }
 
+    /// <summary>The icon sprite of a companion of a kind, as the avatar and loadout lists show it.</summary>
+    public static string TryGetPetIcon(Pet.PetTypeEnum type)
+    {
+        return "Icon_Pet_" + type;
+    }
+
     /// <summary>The icon sprite of a kind of companion.</summary>
     public static string TryGetPetTypeString(Pet.PetTypeEnum type)
     {
