@@ -33,7 +33,27 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnBattleRecord.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_BattleRecord>(WinName.Window_BattleRecord).OpenWindow());
         mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
         mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
+        mViewObj.BtnRace.SetOnAduioClick(OpenRace);
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
+    }
+
+    /// <summary>Opens the races on the first one; the race's stage is pulled first, the first time.</summary>
+    private void OpenRace()
+    {
+        if (PlayerPrefsBridge.Instance.RaceAccessor.isInit)
+        {
+            UIRootMgr.Instance.OpenWindow<WindowBig_Race>(WinName.WindowBig_Race).OpenWindow(RaceType.Race0);
+            return;
+        }
+        UIRootMgr.Instance.IsLoading = true;
+        GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullRaceInfo, ios =>
+        {
+            UIRootMgr.Instance.IsLoading = false;
+            GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullRaceInfo, null);
+            MessageBridge.Instance.S2C_PullRaceInfo(ios);
+            UIRootMgr.Instance.OpenWindow<WindowBig_Race>(WinName.WindowBig_Race).OpenWindow(RaceType.Race0);
+        });
+        GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullRaceInfo(RaceInfoType.None));
     }
 
     /// <summary>The server's announcements scroll by in the banner, one after another.</summary>
@@ -198,6 +218,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnInventory;
         public Button BtnActivity;
         public Button BtnCave;
+        public Button BtnRace;
         public Button BtnBattleRecord;
         public Text TextMsg;
         public Text TextTips;
@@ -218,6 +239,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnInventory = view.GetCommon<Button>("BtnInventory");
             BtnActivity = view.GetCommon<Button>("BtnActivity");
             BtnCave = view.GetCommon<Button>("BtnCave");
+            BtnRace = view.GetCommon<Button>("BtnRace");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");

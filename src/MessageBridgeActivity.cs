@@ -33,6 +33,7 @@ public partial class MessageBridge
                 break;
             default:
                 ApplyCavePullInfo(info.Type, ios);
+                ApplyRacePullInfo(info.Type, ios);
                 break;
         }
     }

@@ -83,6 +83,7 @@ public partial class PlayerPrefsBridge
         LevelLimitAccessor = new LevelLimitAccessor();
         GodhoodAccessor = new GodhoodAccessor();
         CompensateAccessor = new CompensateAccessor();
+        RaceAccessor = new RaceAccessor();
         DailyRefreshTime = 0;
     }
 }

@@ -134,7 +134,7 @@ public partial class PlayerPrefsBridge
 /// The role's nimbus beasts (their levels, by kind), how many worms of the worm nest it has cut
 /// down, and its spirit roots (each kind's value).
 /// </summary>
-public class FormatAccessor
+public partial class FormatAccessor
 {
     public static readonly NimbusType[] NimbusTypes = { NimbusType.QingLong, NimbusType.ZhuQue, NimbusType.BaiHu, NimbusType.XuanWu };
 

@@ -70,6 +70,12 @@ public static class TUtility
         return DateTimeOffset.FromUnixTimeMilliseconds(ms).LocalDateTime;
     }
 
+    /// <summary>A time stamp in ms as the device's local time.</summary>
+    public static DateTime ConvertToLocalDateTime(long ms)
+    {
+        return ConvertToDateTime(ms);
+    }
+
     /// <summary>Seconds as days and hours, e.g. "2天5小时".</summary>
     public static string GetDayHourTime(int seconds)
     {

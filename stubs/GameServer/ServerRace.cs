@@ -1,0 +1,396 @@
+// Stand-in for the game server: the races (大赛, see Server.cs). One race runs on the server, in
+// the stage RaceStageNow (the sect race unless a test sets another); the breakout and the
+// eight-player races have had a session once the stage has reached them.
+// The sect race (精英选拔赛): five arena spots, held at first by guardian disciples (uid < 0, the
+// default race hero) whose strength is 5 less the spot's place; a role's strength is its level. A
+// challenge is three rounds; the challenger wins round r when its strength plus r reaches the
+// defender's, and the spot is its with two rounds won. A win gives 2 points, a loss 1. A role may
+// challenge max_sect_race_challenge_num times a day free, then up to max_sect_race_challenge_cost_buy
+// for jade (array_sect_race_challenge_cost: the first paid one, then one step more each), and not
+// while it holds a spot. The daily reward is its level's PVPDailyReward loot, once a day.
+// After the sect race the spots are the chosen disciples, the breakout groups' winners and the
+// eight players (the spots, then guardians to fill eight). Guesses cost jade; the battle
+// histories and the champions' list are empty: no breakout or eight-player battle is fought here.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NetPacket;
+
+public partial class GameServerStandIn
+{
+    public const int RaceNotRunning = 930080001;
+    public const int RaceHoldsSpot = 930080002;
+    public const int RaceRewardTaken = 930080003;
+    public const int RaceNoSuchSpot = 930080004;
+    public const int RaceNoGuessReward = 930080005;
+
+    public const int RaceSpotNum = 5;
+
+    /// <summary>The race's stage; a test may set another.</summary>
+    public RaceStage RaceStageNow = RaceStage.RaceSect;
+
+    private class RaceRole
+    {
+        public int ChallengeNum;
+        public int Point;
+        public bool DailyRewarded;
+        public long NextFreshTime;
+        public Dictionary<PrepareSpellType, int[]> Presets = new Dictionary<PrepareSpellType, int[]>();
+    }
+
+    /// <summary>A spot of the sect race: a role's uid, or a guardian's (below 0), and its points.</summary>
+    private class RaceSpot
+    {
+        public int Uid;
+        public int Point;
+    }
+
+    private readonly Dictionary<Role, RaceRole> mRaceRoles = new Dictionary<Role, RaceRole>();
+    private List<RaceSpot> mRaceSpots;
+
+    private bool HandleRace(Session s, NetCode_S code, BinaryReader ios)
+    {
+        if (!IsRaceCode(code))
+        {
+            return false;
+        }
+        if (s.Role == null)
+        {
+            s.Refuse(code, NoAccount);
+            return true;
+        }
+        switch (code)
+        {
+            case NetCode_S.PullRaceInfo:
+                PullRaceInfo(s, Read<C2S_PullRaceInfo>(ios));
+                break;
+            case NetCode_S.RaceEnterPVE:
+                RaceEnterPVE(s, Read<C2S_RaceEnterPVE>(ios));
+                break;
+            case NetCode_S.RaceSectDailyReward:
+                RaceSectDailyReward(s);
+                break;
+            case NetCode_S.PrepareSpell:
+                C2S_PrepareSpell preset = Read<C2S_PrepareSpell>(ios);
+                GetRaceRole(s.Role).Presets[preset.Type] = preset.Spells;
+                s.Send(new S2C_PrepareSpell { Type = preset.Type, Spells = preset.Spells });
+                break;
+            case NetCode_S.PullBreakoutSingleGroup:
+                s.Send(new S2C_PullBreakoutSingleGroup());
+                break;
+            case NetCode_S.PullBreakoutHistory:
+                C2S_PullBreakoutHistory breakout = Read<C2S_PullBreakoutHistory>(ios);
+                s.Send(new S2C_PullBreakoutHistory { Group = breakout.Group, Round = breakout.Round });
+                break;
+            case NetCode_S.PullEightHistory:
+                s.Send(new S2C_PullEightHistory { Day = Read<C2S_PullEightHistory>(ios).Day });
+                break;
+            case NetCode_S.GuessBreakoutWinner:
+            case NetCode_S.GuessEightRaceWinner:
+                GuessRaceWinner(s, code, Read<C2S_GuessRaceWinner>(ios));
+                break;
+            default:
+                s.Refuse(code, RaceNoGuessReward);
+                break;
+        }
+        return true;
+    }
+
+    private static bool IsRaceCode(NetCode_S code)
+    {
+        switch (code)
+        {
+            case NetCode_S.PullRaceInfo:
+            case NetCode_S.RaceEnterPVE:
+            case NetCode_S.RaceSectDailyReward:
+            case NetCode_S.PrepareSpell:
+            case NetCode_S.PullBreakoutSingleGroup:
+            case NetCode_S.PullBreakoutHistory:
+            case NetCode_S.PullEightHistory:
+            case NetCode_S.GuessBreakoutWinner:
+            case NetCode_S.GuessEightRaceWinner:
+            case NetCode_S.GetBreakoutGuessReward:
+            case NetCode_S.GetEightRaceGuessReward:
+            case NetCode_S.GetBreakoutReward:
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>The race kinds of PullInfo: the saved spell presets and the champions (none yet).</summary>
+    private bool PullRaceKind(Session s, C2S_PullInfo req)
+    {
+        switch (req.Type)
+        {
+            case PullInfoType.PrepareSpell:
+                PullPrepareSpell presets = new PullPrepareSpell();
+                foreach (KeyValuePair<PrepareSpellType, int[]> pair in GetRaceRole(s.Role).Presets)
+                {
+                    presets.Presets.Add(new C2S_PrepareSpell { Type = pair.Key, Spells = pair.Value });
+                }
+                s.Send(new S2C_PullInfo { Type = req.Type, Info = presets });
+                return true;
+            case PullInfoType.GetEightChampionList:
+                s.Send(new S2C_PullInfo { Type = req.Type, Info = new PullEightChampions { NextTime = Now + 60000 } });
+                return true;
+        }
+        return false;
+    }
+
+    private RaceRole GetRaceRole(Role role)
+    {
+        RaceRole race;
+        if (!mRaceRoles.TryGetValue(role, out race))
+        {
+            race = new RaceRole();
+            mRaceRoles[role] = race;
+        }
+        if (Now >= race.NextFreshTime)
+        {
+            race.ChallengeNum = 0;
+            race.DailyRewarded = false;
+            race.NextFreshTime = NextMidnight;
+        }
+        return race;
+    }
+
+    private List<RaceSpot> RaceSpots
+    {
+        get
+        {
+            if (mRaceSpots == null)
+            {
+                mRaceSpots = new List<RaceSpot>();
+                for (int i = 0; i < RaceSpotNum; i++)
+                {
+                    mRaceSpots.Add(new RaceSpot { Uid = -(i + 1), Point = 2 * (RaceSpotNum - i) });
+                }
+            }
+            return mRaceSpots;
+        }
+    }
+
+    private RaceState RaceStateOf(Role role)
+    {
+        RaceRole race = GetRaceRole(role);
+        List<NetRankBotting.RankItem> points = RacePointList();
+        int rank = points.FindIndex(item => item.playerUid == role.Player.PlayerUid);
+        return new RaceState
+        {
+            CurStage = RaceStageNow,
+            SectSessionNum = 1,
+            BreakoutSessionNum = RaceStageNow >= RaceStage.RaceBreakout ? 1 : 0,
+            EightRaceSession = RaceStageNow >= RaceStage.EightRace ? 1 : 0,
+            SectChallengeNum = race.ChallengeNum,
+            SectDailyRewarded = race.DailyRewarded,
+            RankNum = rank < 0 ? 1001 : rank,
+            Point = race.Point,
+            SectRaceBattleEndTime = RaceStageNow == RaceStage.RaceSect ? NextMidnight : 0,
+            SectRaceEndTime = NextMidnight,
+            BreakoutRaceBattleEndTime = RaceStageNow == RaceStage.RaceBreakout ? NextMidnight : 0,
+            BreakoutRaceEndTime = NextMidnight,
+            BreakoutRaceNextTime = NextMidnight,
+            EightRaceBattleEndTime = RaceStageNow == RaceStage.EightRace ? NextMidnight : 0,
+            EightRaceEndTime = NextMidnight,
+            EightRaceDay = RaceStageNow >= RaceStage.EightRace ? 1 : 0,
+            EightRaceNextTime = NextMidnight,
+            Diamond = role.Player.Diamond,
+        };
+    }
+
+    /// <summary>A spot's holder as a rank row: a role as it is, a guardian as the default race hero.</summary>
+    private NetRankBotting.RankItem RaceRankItem(int uid, int num)
+    {
+        NetRankBotting.RankItem item = new NetRankBotting.RankItem { playerUid = uid, num = num };
+        Role role = uid > 0 ? FindRole(uid) : null;
+        if (role != null)
+        {
+            GamePlayer p = role.Player;
+            item.playerName = p.Name;
+            item.level = (int)p.Level;
+            item.heroIdx = p.HeroIdx;
+            item.sectType = p.MySect;
+            item.playerIcon = (int)p.HeadIconIdx;
+        }
+        else
+        {
+            Hero hero = Config.GetHeroByCopy(GameConstUtils.id_sect_race_default_hero);
+            item.playerName = hero.Name;
+            item.level = hero.Level;
+            item.heroIdx = hero.Idx;
+        }
+        return item;
+    }
+
+    private List<NetRankBotting.RankItem> RaceSpotList()
+    {
+        return RaceSpots.ConvertAll(spot => RaceRankItem(spot.Uid, spot.Point));
+    }
+
+    /// <summary>Every role that has fought in the sect race and every guardian still on a spot, by points.</summary>
+    private List<NetRankBotting.RankItem> RacePointList()
+    {
+        List<NetRankBotting.RankItem> list = new List<NetRankBotting.RankItem>();
+        foreach (KeyValuePair<Role, RaceRole> pair in mRaceRoles)
+        {
+            if (pair.Value.Point > 0)
+            {
+                list.Add(RaceRankItem((int)pair.Key.Player.PlayerUid, pair.Value.Point));
+            }
+        }
+        foreach (RaceSpot spot in RaceSpots)
+        {
+            if (spot.Uid < 0)
+            {
+                list.Add(RaceRankItem(spot.Uid, spot.Point));
+            }
+        }
+        list.Sort((a, b) => b.num.CompareTo(a.num));
+        return list;
+    }
+
+    private void PullRaceInfo(Session s, C2S_PullRaceInfo req)
+    {
+        S2C_PullRaceInfo reply = new S2C_PullRaceInfo { Type = req.Type, State = RaceStateOf(s.Role), HasList = true };
+        List<NetRankBotting.RankItem> spots = RaceSpotList();
+        switch (req.Type)
+        {
+            case RaceInfoType.RaceSectPos:
+            case RaceInfoType.RaceSectEndRank:
+                reply.List = spots;
+                break;
+            case RaceInfoType.RaceSectPointRank:
+                reply.List = RacePointList();
+                break;
+            case RaceInfoType.RaceBreakoutEndWinner:
+                reply.List = spots;
+                for (int i = 0; i < spots.Count; i++)
+                {
+                    reply.Keys.Add(i + 1);
+                }
+                break;
+            case RaceInfoType.EightRace:
+            case RaceInfoType.EightRaceEndWinner:
+                for (int i = 0; i < 8; i++)
+                {
+                    reply.List.Add(i < spots.Count ? spots[i] : RaceRankItem(-(i + 1), 0));
+                    reply.List[i].num = 0;
+                    reply.Keys.Add(0);
+                }
+                break;
+            default:
+                reply.HasList = false;
+                break;
+        }
+        s.Send(reply);
+    }
+
+    private void RaceEnterPVE(Session s, C2S_RaceEnterPVE req)
+    {
+        RaceRole race = GetRaceRole(s.Role);
+        GamePlayer p = s.Role.Player;
+        List<RaceSpot> spots = RaceSpots;
+        if (RaceStageNow != RaceStage.RaceSect)
+        {
+            s.Refuse(NetCode_S.RaceEnterPVE, RaceNotRunning);
+            return;
+        }
+        if (req.Index >= spots.Count)
+        {
+            s.Refuse(NetCode_S.RaceEnterPVE, RaceNoSuchSpot);
+            return;
+        }
+        if (spots.Exists(spot => spot.Uid == p.PlayerUid))
+        {
+            s.Refuse(NetCode_S.RaceEnterPVE, RaceHoldsSpot);
+            return;
+        }
+        if (race.ChallengeNum >= GameConstUtils.max_sect_race_challenge_cost_buy)
+        {
+            s.Refuse(NetCode_S.RaceEnterPVE, ServerStatusCode.LOBBY_WARN_JIN_RI_CI_SHU_YONG_WAN);
+            return;
+        }
+        if (race.ChallengeNum >= GameConstUtils.max_sect_race_challenge_num)
+        {
+            int cost = GameConstUtils.array_sect_race_challenge_cost[0] + (race.ChallengeNum - GameConstUtils.max_sect_race_challenge_num) * GameConstUtils.array_sect_race_challenge_cost[1];
+            if (!req.UseDiamond || p.Diamond < cost)
+            {
+                s.Refuse(NetCode_S.RaceEnterPVE, ServerStatusCode.GLOBAL_WARN_CODE_ZHUAN_SHI_BU_ZU);
+                return;
+            }
+            p.Diamond -= cost;
+        }
+        RaceSpot target = spots[req.Index];
+        Role rival = target.Uid > 0 ? FindRole(target.Uid) : null;
+        int strength = rival != null ? (int)rival.Player.Level : RaceSpotNum - req.Index;
+        int winLayer = 0;
+        int wins = 0;
+        for (int round = 0; round < 3; round++)
+        {
+            if ((int)p.Level + round >= strength)
+            {
+                winLayer |= 1 << round;
+                wins++;
+            }
+        }
+        race.ChallengeNum++;
+        race.Point += wins >= 2 ? 2 : 1;
+        S2C_RaceEnterPVE reply = new S2C_RaceEnterPVE { WinLayer = winLayer };
+        NetRankBotting.RankItem enemy = RaceRankItem(target.Uid, target.Point);
+        reply.HeroIdx = enemy.heroIdx;
+        reply.HeadIcon = rival != null ? enemy.playerIcon : 0;
+        reply.Sect = enemy.sectType;
+        reply.Enemy = enemy.playerName;
+        if (wins >= 2)
+        {
+            target.Uid = (int)p.PlayerUid;
+            target.Point = race.Point;
+        }
+        reply.State = RaceStateOf(s.Role);
+        reply.PosList = RaceSpotList();
+        s.Send(reply);
+    }
+
+    private void RaceSectDailyReward(Session s)
+    {
+        RaceRole race = GetRaceRole(s.Role);
+        if (RaceStageNow != RaceStage.RaceSect && RaceStageNow != RaceStage.RaceSectEnd)
+        {
+            s.Refuse(NetCode_S.RaceSectDailyReward, RaceNotRunning);
+            return;
+        }
+        if (race.DailyRewarded)
+        {
+            s.Refuse(NetCode_S.RaceSectDailyReward, RaceRewardTaken);
+            return;
+        }
+        HeroLevelUp levelUp = Config.GetLevelUpByCopy((int)s.Role.Player.Level);
+        List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { levelUp == null ? 0 : levelUp.PVPDailyReward });
+        foreach (GoodsDrop drop in drops)
+        {
+            AddGoods(s.Role, drop);
+        }
+        race.DailyRewarded = true;
+        s.Send(new S2C_RaceSectDailyReward { GoodsList = drops, State = RaceStateOf(s.Role) });
+    }
+
+    private void GuessRaceWinner(Session s, NetCode_S code, C2S_GuessRaceWinner req)
+    {
+        bool isEight = code == NetCode_S.GuessEightRaceWinner;
+        int cost = isEight ? GameConstUtils.num_eight_guess_cost : GameConstUtils.num_breakout_guess_cost;
+        GamePlayer p = s.Role.Player;
+        if (p.Diamond < cost)
+        {
+            s.Refuse(code, ServerStatusCode.GLOBAL_WARN_CODE_ZHUAN_SHI_BU_ZU);
+            return;
+        }
+        p.Diamond -= cost;
+        NetRankBotting.RankItem guessed = RaceRankItem(req.PlayerUid, 0);
+        S2C_GuessRaceWinner reply = isEight ? (S2C_GuessRaceWinner)new S2C_GuessEightRaceWinner() : new S2C_GuessBreakoutWinner();
+        reply.Key = req.Key;
+        reply.GuessUid = req.PlayerUid;
+        reply.GuessName = guessed.playerName;
+        reply.Diamond = p.Diamond;
+        s.Send(reply);
+    }
+}
