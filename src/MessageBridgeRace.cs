@@ -1,7 +1,8 @@
 /*
  * MessageBridge's requests and replies of the races (大赛). Each race reply carries the player's
  * race state, applied to RaceAccessor as it is read, and then its list: the sect race's spots, its
- * points ranking or its chosen disciples, the breakout winners or the eight players.
+ * points ranking or its chosen disciples, the breakout winners (by group, from 0; BreakoutDic holds
+ * each group's winner) or the eight players.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -40,9 +41,11 @@ public partial class MessageBridge
                     break;
                 }
                 race.BreakoutEndList = new Dictionary<int, NetRankBotting.RankItem>();
+                race.BreakoutDic = new Dictionary<int, BreakoutPlayer>();
                 for (int i = 0; i < list.Count; i++)
                 {
                     race.BreakoutEndList[packet.Keys[i]] = list[i];
+                    race.BreakoutDic[packet.Keys[i]] = new BreakoutPlayer { PlayerUid = list[i].playerUid, Name = list[i].playerName, Sect = list[i].sectType, Point = list[i].num };
                 }
                 break;
             case RaceInfoType.RaceBreakout:
@@ -67,10 +70,6 @@ public partial class MessageBridge
         foreach (RaceBreakoutGroup group in packet.Groups)
         {
             race.BreakoutGroupDic[group.GroupNum] = group;
-            foreach (BreakoutPlayer player in group.PlayerList)
-            {
-                race.BreakoutDic[player.PlayerUid] = player;
-            }
         }
     }
 

@@ -9,8 +9,10 @@
 // for jade (array_sect_race_challenge_cost: the first paid one, then one step more each), and not
 // while it holds a spot. The daily reward is its level's PVPDailyReward loot, once a day.
 // After the sect race the spots are the chosen disciples, the breakout groups' winners and the
-// eight players (the spots, then guardians to fill eight). Guesses cost jade; the battle
-// histories and the champions' list are empty: no breakout or eight-player battle is fought here.
+// eight players (the spots, then guardians to fill eight). The breakout stage reward (the level's
+// PVPDailyReward loot) is given once after the breakout battles. Guesses cost jade; the battle
+// histories and the champions' list are empty and no guess wins: no breakout or eight-player
+// battle is fought here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +36,7 @@ public partial class GameServerStandIn
         public int ChallengeNum;
         public int Point;
         public bool DailyRewarded;
+        public bool BreakoutRewarded;
         public long NextFreshTime;
         public Dictionary<PrepareSpellType, int[]> Presets = new Dictionary<PrepareSpellType, int[]>();
     }
@@ -89,11 +92,33 @@ public partial class GameServerStandIn
             case NetCode_S.GuessEightRaceWinner:
                 GuessRaceWinner(s, code, Read<C2S_GuessRaceWinner>(ios));
                 break;
+            case NetCode_S.GetBreakoutReward:
+                GetBreakoutReward(s);
+                break;
             default:
                 s.Refuse(code, RaceNoGuessReward);
                 break;
         }
         return true;
+    }
+
+    /// <summary>The breakout stage's reward, once its battles are over: the level's PVPDailyReward loot.</summary>
+    private void GetBreakoutReward(Session s)
+    {
+        RaceRole race = GetRaceRole(s.Role);
+        if (RaceStageNow < RaceStage.RaceBreakoutEnd || race.BreakoutRewarded)
+        {
+            s.Refuse(NetCode_S.GetBreakoutReward, RaceNoGuessReward);
+            return;
+        }
+        HeroLevelUp levelUp = Config.GetLevelUpByCopy((int)s.Role.Player.Level);
+        List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { levelUp == null ? 0 : levelUp.PVPDailyReward });
+        foreach (GoodsDrop drop in drops)
+        {
+            AddGoods(s.Role, drop);
+        }
+        race.BreakoutRewarded = true;
+        s.Send(new S2C_GetBreakoutReward { GoodsList = drops, Diamond = s.Role.Player.Diamond });
     }
 
     private static bool IsRaceCode(NetCode_S code)
@@ -183,6 +208,7 @@ public partial class GameServerStandIn
             EightRaceSession = RaceStageNow >= RaceStage.EightRace ? 1 : 0,
             SectChallengeNum = race.ChallengeNum,
             SectDailyRewarded = race.DailyRewarded,
+            BreakoutRewarded = race.BreakoutRewarded,
             RankNum = rank < 0 ? 1001 : rank,
             Point = race.Point,
             SectRaceBattleEndTime = RaceStageNow == RaceStage.RaceSect ? NextMidnight : 0,
@@ -266,7 +292,7 @@ public partial class GameServerStandIn
                 reply.List = spots;
                 for (int i = 0; i < spots.Count; i++)
                 {
-                    reply.Keys.Add(i + 1);
+                    reply.Keys.Add(i);
                 }
                 break;
             case RaceInfoType.EightRace:

@@ -62,4 +62,29 @@ public class RaceTests
             Assert.Empty(game.Errors);
         }
     }
+
+    // p5 J22, p2 J21
+    [Fact]
+    public void AfterTheSectRaceTheResultsShowTheChosenDisciplesAndTheBlessing()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            server.RaceStageNow = RaceStage.RaceBreakoutEnd;
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            string screen = game.Run("click BtnRace");
+            Assert.Contains("TextTitle: 第1届精英突围入选名单", screen);
+            Assert.Contains("TextTitle: 首席弟子", screen);
+            Assert.Contains("BtnBless [button, disabled]", screen);
+
+            screen = game.Run("click BtnRace1");
+            Assert.Contains("TextTitle: 第1届精英争霸入选名单", screen);
+            Assert.Contains("TextTitle: 第五组", screen);
+            Assert.Contains("TextNum: 无人上榜", screen);
+            screen = game.Run("click BtnGetAward");
+            Assert.Contains("获得 仙玉×20", screen);
+            Assert.Contains("TextBtnGetAward: 已领取", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
 }
