@@ -87,4 +87,66 @@ public class RaceTests
             Assert.Empty(game.Errors);
         }
     }
+
+    // p5 J25, p2 J18, p5 J27, p2 J19, p5 J29, p5 J28
+    [Fact]
+    public void TheEightPlayerRaceShowsItsBracketTakesAGuessAndPresetsSkills()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            game.Run("click BtnRace");
+            Challenge(game, 5);
+            game.Run("click BtnEnter");
+            server.RaceStageNow = RaceStage.EightRace;
+            game.Run("wait 31");
+            game.Run("click WindowBig_Race/BtnExit");
+            game.Run("click BtnRace");
+            game.Run("click WindowBig_Race/BtnExit");
+            string screen = game.Run("click BtnRace");
+            Assert.Contains("Window_RaceResult", screen);
+
+            screen = game.Run("click BtnRace2");
+            Assert.Contains("TextTitle: 第1届精英争霸赛", screen);
+            Assert.Contains("TextRound: 八进四", screen);
+            Assert.Contains("TextName0: 云中鹤", screen);
+            Assert.Contains("TextName: 未预测", screen);
+
+            screen = game.Run("click PanelGuessEight/BtnGetAward@1");
+            Assert.Contains("Window_RaceGuess", screen);
+            screen = game.Run("click BtnGuess");
+            Assert.Contains("你还未选择预测的目标", Flow.Message(screen));
+            game.Run("click BtnOk");
+            game.Run("click BtnBg@1");
+            screen = game.Run("click BtnGuess");
+            Assert.Contains("是否花费10仙玉", Flow.Message(screen));
+            screen = game.Run("click BtnOk");
+            Assert.DoesNotContain("Window_RaceGuess", screen);
+            Assert.Contains("TextDiamond: 90", screen);
+            Assert.Contains("TextState: 未开始", screen);
+
+            screen = game.Run("click PanelGuessEight/BtnInquire");
+            Assert.Contains("Window_RaceChampion", screen);
+            Assert.Contains("TextNull: 暂无至尊", screen);
+            Assert.DoesNotContain("Window_RaceChampion", game.Run("click Window_RaceChampion/BtnMask"));
+
+            screen = game.Run("click BtnSetSkill");
+            Assert.Contains("Window_PrepareSpell", screen);
+            Assert.Contains("NoPrepare0: 未配置", screen);
+            screen = game.Run("click BtnPrepareStart");
+            Assert.Contains("TitleText: 预设首回合技能", screen);
+            Assert.Contains("需要将技能选择完", game.Run("click TBtnOk"));
+            for (int i = 1; i <= 6; i++)
+            {
+                screen = game.Run("click BtnBg@" + i);
+            }
+            Assert.Contains("TextName: 调息\n", screen.Substring(screen.IndexOf("RootSelectItem")));
+            screen = game.Run("click TBtnOk");
+            Assert.Contains("TitleText: 技能预设", screen);
+            Assert.DoesNotContain("NoPrepare0", screen);
+            Assert.Contains("NoPrepare1: 未配置", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
 }
