@@ -8,6 +8,8 @@
 // challenge max_sect_race_challenge_num times a day free, then up to max_sect_race_challenge_cost_buy
 // for jade (array_sect_race_challenge_cost: the first paid one, then one step more each), and not
 // while it holds a spot. The daily reward is its level's PVPDailyReward loot, once a day.
+// The breakout race runs its first day (groups 0 and 1 of eight, six players each), no round fought
+// yet, its next battle within the hour.
 // After the sect race the spots are the chosen disciples, the breakout groups' winners and the
 // eight players (the spots, then guardians to fill eight). The breakout stage reward (the level's
 // PVPDailyReward loot) is given once after the breakout battles. Guesses cost jade; the battle
@@ -79,7 +81,7 @@ public partial class GameServerStandIn
                 s.Send(new S2C_PrepareSpell { Type = preset.Type, Spells = preset.Spells });
                 break;
             case NetCode_S.PullBreakoutSingleGroup:
-                s.Send(new S2C_PullBreakoutSingleGroup());
+                s.Send(BreakoutGroups(Read<C2S_PullBreakoutSingleGroup>(ios).Groups));
                 break;
             case NetCode_S.PullBreakoutHistory:
                 C2S_PullBreakoutHistory breakout = Read<C2S_PullBreakoutHistory>(ios);
@@ -119,6 +121,34 @@ public partial class GameServerStandIn
         }
         race.BreakoutRewarded = true;
         s.Send(new S2C_GetBreakoutReward { GoodsList = drops, Diamond = s.Role.Player.Diamond });
+    }
+
+    public const int BreakoutGroupNum = 8;
+    public const int BreakoutGroupSize = 6;
+
+    /// <summary>
+    /// Breakout groups: the first holds the sect race's spots and a guardian, the others
+    /// guardians (each its own uid below 0).
+    /// </summary>
+    private S2C_PullBreakoutSingleGroup BreakoutGroups(List<int> groups)
+    {
+        S2C_PullBreakoutSingleGroup reply = new S2C_PullBreakoutSingleGroup();
+        List<NetRankBotting.RankItem> spots = RaceSpotList();
+        foreach (int g in groups)
+        {
+            if (g < 0 || g >= BreakoutGroupNum)
+            {
+                continue;
+            }
+            RaceBreakoutGroup group = new RaceBreakoutGroup { GroupNum = g };
+            for (int i = 0; i < BreakoutGroupSize; i++)
+            {
+                NetRankBotting.RankItem item = g == 0 && i < spots.Count ? spots[i] : RaceRankItem(-(100 + g * 10 + i), 0);
+                group.PlayerList.Add(new BreakoutPlayer { PlayerUid = item.playerUid, Name = item.playerName, Sect = item.sectType });
+            }
+            reply.Groups.Add(group);
+        }
+        return reply;
     }
 
     private static bool IsRaceCode(NetCode_S code)
@@ -215,7 +245,7 @@ public partial class GameServerStandIn
             SectRaceEndTime = NextMidnight,
             BreakoutRaceBattleEndTime = RaceStageNow == RaceStage.RaceBreakout ? NextMidnight : 0,
             BreakoutRaceEndTime = NextMidnight,
-            BreakoutRaceNextTime = NextMidnight,
+            BreakoutRaceNextTime = Math.Min(Now + 3600000, NextMidnight - 120000),
             EightRaceBattleEndTime = RaceStageNow == RaceStage.EightRace ? NextMidnight : 0,
             EightRaceEndTime = NextMidnight,
             EightRaceDay = RaceStageNow >= RaceStage.EightRace ? 1 : 0,
@@ -294,6 +324,10 @@ public partial class GameServerStandIn
                 {
                     reply.Keys.Add(i);
                 }
+                break;
+            case RaceInfoType.RaceBreakout:
+                reply.HasList = false;
+                reply.Groups = BreakoutGroups(new List<int> { 0, 1 });
                 break;
             case RaceInfoType.EightRace:
             case RaceInfoType.EightRaceEndWinner:

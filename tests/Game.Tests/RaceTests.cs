@@ -149,4 +149,38 @@ public class RaceTests
             Assert.Empty(game.Errors);
         }
     }
+
+    // p5 J23, p2 J20, p5 J27
+    [Fact]
+    public void TheBreakoutRaceShowsEachDaysGroupsAndTakesAGroupGuess()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            server.RaceStageNow = RaceStage.RaceBreakout;
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            game.Run("click BtnRace");
+            string screen = game.Run("click BtnRace1");
+            Assert.Contains("TextTitle: 第1届精英突围赛", screen);
+            Assert.Contains("BtnDay0 [button, disabled]", screen);
+            Assert.Contains("TextGroup: 第1组", screen);
+            Assert.Contains("TextGroup: 第2组", screen);
+            Assert.Contains("TextCurTurn: 下一轮次(1/5)", screen);
+
+            screen = game.Run("click BtnDay1");
+            Assert.Contains("TextGroup: 第3组", screen);
+            Assert.Contains("TextCurTurn: 星期三开启", screen);
+
+            screen = game.Run("click PanelGetReward/BtnGetAward@1");
+            Assert.Contains("Window_RaceGuess", screen);
+            game.Run("click BtnBg@2");
+            screen = game.Run("click BtnGuess");
+            Assert.Contains("是否花费10仙玉预测该玩家为本组头名", Flow.Message(screen));
+            screen = game.Run("click BtnOk");
+            Assert.DoesNotContain("Window_RaceGuess", screen);
+            Assert.Contains("TextDiamond: 90", screen);
+            Assert.Contains("TextState: 未开始", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
 }
