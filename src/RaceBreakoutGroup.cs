@@ -124,6 +124,7 @@ public class RaceBreakoutGroup
             BreakoutResultElement ele = new BreakoutResultElement();
             ele.BattleIdx = battleIdx;
             ele.WinUid = winUid;
+            ResultList.Add(ele);
         }
 
         public void ReadFrom(BinaryReader ios)

@@ -287,7 +287,7 @@ public class Window_PrepareSpell : WindowBase {
 				this.BtnEvt_PrepareOk();
 			});
 
-			mWaitObjList = TAppUtility.Instance.AddViewInstantiate<SpellItemObj>(mWaitObjList, mViewObj.Part_BattleSpellSelect, mViewObj.RootSelectItem, MaxSpellBarNum, adjust:true);
+			mWaitObjList = TAppUtility.Instance.AddViewInstantiate<SpellItemObj>(mWaitObjList, mViewObj.Part_BattleSpellSelect, mViewObj.RootWaitSelectItem, MaxSpellBarNum, adjust:true);
 			int[] arr = (int[])PlayerPrefsBridge.Instance.PlayerData.SpellList.Clone();
 			arr[5] = -1; //clone数组的最后一位为-1
 			mWaitSeletSpellList = this.GetSpellList(arr, true);

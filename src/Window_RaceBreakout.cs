@@ -512,7 +512,7 @@ public class Window_RaceBreakout : WindowBase
     {
         UIRootMgr.Instance.IsLoading = false;
         NetPacket.S2C_PullBreakoutHistory packet = MessageBridge.Instance.S2C_PullBreakoutHistory(ios);
-        var historyList = PlayerPrefsBridge.Instance.RaceAccessor.GetGroupHistory(curGroup, curRound);
+        var historyList = PlayerPrefsBridge.Instance.RaceAccessor.GetGroupHistory(curGroup, curPage - 1);
         if (historyList == null)
         {
             UIRootMgr.Instance.MessageBox.ShowInfo_OnlyOk("信息拉取失败，请稍后重试", Color.black);

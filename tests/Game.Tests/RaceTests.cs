@@ -88,7 +88,7 @@ public class RaceTests
         }
     }
 
-    // p5 J25, p2 J18, p5 J27, p2 J19, p5 J29, p5 J28
+    // p5 J25, p2 J18, p5 J27, p5 J26, p2 J19, p5 J29, p5 J28
     [Fact]
     public void TheEightPlayerRaceShowsItsBracketTakesAGuessAndPresetsSkills()
     {
@@ -125,6 +125,11 @@ public class RaceTests
             Assert.DoesNotContain("Window_RaceGuess", screen);
             Assert.Contains("TextDiamond: 90", screen);
             Assert.Contains("TextState: 未开始", screen);
+
+            screen = game.Run("click Window_RaceEight/BtnInquire@1");
+            Assert.Contains("TextPageNum: 第1天", screen);
+            Assert.Contains("TextNull: 暂无战报", screen);
+            game.Run("click Panel_BattlePlayBack/BtnMask");
 
             screen = game.Run("click PanelGuessEight/BtnInquire");
             Assert.Contains("Window_RaceChampion", screen);
@@ -180,6 +185,34 @@ public class RaceTests
             Assert.DoesNotContain("Window_RaceGuess", screen);
             Assert.Contains("TextDiamond: 90", screen);
             Assert.Contains("TextState: 未开始", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p5 J20: free challenges first, then paid ones at a rising price
+    [Fact]
+    public void SectRaceChallengesBeyondTheFreeOnesCostJade()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            game.Run("click BtnRace");
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Contains("TextScore0: 0胜", Challenge(game, 1));
+                game.Run("click BtnEnter");
+            }
+            string screen = game.Run("click BtnState@1");
+            Assert.Contains("剩余挑战次数不足，是否花费10仙玉挑战？", Flow.Message(screen));
+            Assert.DoesNotContain("BattleAni", game.Run("click BtnCancel"));
+            Assert.Contains("TextChallenge: 可花费仙玉挑战", game.Screen);
+            game.Run("click BtnState@1");
+            game.Run("click BtnOk");
+            game.Run("wait 5");
+            screen = game.Run("click BtnEnter");
+            Assert.Contains("TextDiamond: 90", screen);
+            Assert.Contains("是否花费15仙玉挑战？", Flow.Message(game.Run("click BtnState@1")));
             Assert.Empty(game.Errors);
         }
     }
