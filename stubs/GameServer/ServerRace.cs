@@ -22,11 +22,11 @@ using NetPacket;
 
 public partial class GameServerStandIn
 {
-    public const int RaceNotRunning = 930080001;
-    public const int RaceHoldsSpot = 930080002;
-    public const int RaceRewardTaken = 930080003;
-    public const int RaceNoSuchSpot = 930080004;
-    public const int RaceNoGuessReward = 930080005;
+    public const int RaceNotRunning = 930120001;
+    public const int RaceHoldsSpot = 930120002;
+    public const int RaceRewardTaken = 930120003;
+    public const int RaceNoSuchSpot = 930120004;
+    public const int RaceNoGuessReward = 930120005;
 
     public const int RaceSpotNum = 5;
 
