@@ -35,9 +35,29 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
         mViewObj.BtnSectHub.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Sect>(WinName.WindowBig_Sect).OpenWindow());
         mViewObj.BtnWorld.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_WorldChoose>(WinName.WindowBig_WorldChoose).OpenWindow());
+        mViewObj.BtnRace.SetOnAduioClick(OpenRace);
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
+    }
+
+    /// <summary>Opens the races on the first one; the race's stage is pulled first, the first time.</summary>
+    private void OpenRace()
+    {
+        if (PlayerPrefsBridge.Instance.RaceAccessor.isInit)
+        {
+            UIRootMgr.Instance.OpenWindow<WindowBig_Race>(WinName.WindowBig_Race).OpenWindow(RaceType.Race0);
+            return;
+        }
+        UIRootMgr.Instance.IsLoading = true;
+        GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullRaceInfo, ios =>
+        {
+            UIRootMgr.Instance.IsLoading = false;
+            GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullRaceInfo, null);
+            MessageBridge.Instance.S2C_PullRaceInfo(ios);
+            UIRootMgr.Instance.OpenWindow<WindowBig_Race>(WinName.WindowBig_Race).OpenWindow(RaceType.Race0);
+        });
+        GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullRaceInfo(RaceInfoType.None));
     }
 
     /// <summary>The server's announcements scroll by in the banner, one after another.</summary>
@@ -205,6 +225,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnStore;
         public Button BtnSectHub;
         public Button BtnWorld;
+        public Button BtnRace;
         public Button BtnBattleRecord;
         public Text TextMsg;
         public Text TextTips;
@@ -228,6 +249,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnStore = view.GetCommon<Button>("BtnStore");
             BtnSectHub = view.GetCommon<Button>("BtnSectHub");
             BtnWorld = view.GetCommon<Button>("BtnWorld");
+            BtnRace = view.GetCommon<Button>("BtnRace");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");

@@ -34,6 +34,7 @@ public partial class MessageBridge
             default:
                 ApplyCavePullInfo(info.Type, ios);
                 ApplyAvatarPullInfo(info.Type, ios);
+                ApplyRacePullInfo(info.Type, ios);
                 break;
         }
     }
