@@ -34,6 +34,8 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
         mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
         mViewObj.BtnSectHub.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Sect>(WinName.WindowBig_Sect).OpenWindow());
+        mViewObj.BtnSpellLearnEntry.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_SpellLearn>(WinName.Window_SpellLearn).OpenWindow());
+        mViewObj.BtnRuleEntry.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_Rule>(WinName.Window_Rule).OpenWindow());
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
@@ -203,6 +205,8 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnCave;
         public Button BtnStore;
         public Button BtnSectHub;
+        public Button BtnSpellLearnEntry;
+        public Button BtnRuleEntry;
         public Button BtnBattleRecord;
         public Text TextMsg;
         public Text TextTips;
@@ -225,6 +229,8 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnCave = view.GetCommon<Button>("BtnCave");
             BtnStore = view.GetCommon<Button>("BtnStore");
             BtnSectHub = view.GetCommon<Button>("BtnSectHub");
+            BtnSpellLearnEntry = view.GetCommon<Button>("BtnSpellLearnEntry");
+            BtnRuleEntry = view.GetCommon<Button>("BtnRuleEntry");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");

@@ -26,6 +26,9 @@ public partial class MessageBridge
                 activity.pvpResMapNum = points.EnterNum;
                 activity.ResetPVPResSectFreshTime();
                 break;
+            default:
+                ApplySoulPullInfo(type, ios);
+                break;
         }
     }
 

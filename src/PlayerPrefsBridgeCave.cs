@@ -179,6 +179,7 @@ public partial class FormatAccessor
             SoulDic[type] = ios.ReadInt32();
         }
         ReadFormation(ios);
+        ReadSoul(ios);
     }
 
     public void WriteTo(System.IO.BinaryWriter ios)
@@ -195,6 +196,7 @@ public partial class FormatAccessor
             ios.Write(pair.Value);
         }
         WriteFormation(ios);
+        WriteSoul(ios);
     }
 }
 

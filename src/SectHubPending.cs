@@ -38,16 +38,6 @@ public class ChildDevelopAccessor
     public bool IsInit;
 }
 
-/// <summary>The soul page of the ally tab (not in this build: it closes as it opens).</summary>
-public class Window_Soul : WindowBase
-{
-    public void OpenWindow()
-    {
-        Debug.Log("Window_Soul is not in this build");
-        CloseWindow();
-    }
-}
-
 /// <summary>The allies page of the ally tab (not in this build: it closes as it opens).</summary>
 public class Window_Child : WindowBase
 {

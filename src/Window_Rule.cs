@@ -1,4 +1,3 @@
-using Config;
 using NetPacket;
 using System;
 using System.Collections.Generic;
@@ -422,7 +421,7 @@ public class Window_Rule : WindowBase
             return;
         }
         int[] sortPos = RulePosSelectList.ToArray();
-        long posKey = Rule.GetRulePosKey(sortPos);
+        int posKey = Rule.GetRulePosKey(sortPos);
         Rule rule = Rule.RuleFetcher.GetRuleCopyByPosKey(posKey);
         if (rule == null)
         {

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
-using Apprentice;
-using Apprentice.Message;
-using DarkTonic.MasterAudio;
 
 
 public class Window_Soul : WindowBase

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Apprentice;
-using Apprentice.Message;
 
 
 public class Window_SoulBodyList : WindowBase

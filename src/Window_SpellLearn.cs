@@ -161,7 +161,7 @@ public class Window_SpellLearn : WindowBase
     {
         if (isClear)
         {
-            mViewObj.TextScrollView.AppendText(string.Empty);
+            mViewObj.TextScrollView.AppendText(string.Empty, true);
         }
         mViewObj.TextScrollView.AppendTextNewLine(msg);
         mViewObj.TextScrollView.MoveBottom();

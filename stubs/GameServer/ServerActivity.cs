@@ -70,7 +70,7 @@ public partial class GameServerStandIn
                 s.Send(new S2C_PullInfo { Type = req.Type, Info = PrestigeTasks() });
                 break;
             default:
-                if (!PullCaveInfo(s, req) && !PullSectInfo(s, req))
+                if (!PullCaveInfo(s, req) && !PullSectInfo(s, req) && !PullSoulInfo(s, req))
                 {
                     Log("no answer for PullInfo " + req.Type);
                 }
