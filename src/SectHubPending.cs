@@ -1,7 +1,7 @@
 /*
  * What the sect hub (WindowBig_Sect) names from parts of the game not yet in this build: the
- * ally tab's soul, child and child-travel pages (Window_Soul.cs and Window_Child.cs stay out of
- * the build until the soul and children parts come), the formation's rune and ally pages
+ * ally tab's child and child-travel pages (Window_Child.cs stays out of the build until the
+ * children part comes), the formation's rune and ally pages
  * (Window_AssemRune.cs, Window_AssemChild.cs: the loadout part), the children's data (ChildData,
  * ChildAccessor, ChildDevelopAccessor), the rune bag's state and the player's partner data. Only
  * the members the sect windows read are here; each piece goes when the part that owns it comes
