@@ -36,6 +36,8 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnSectHub.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Sect>(WinName.WindowBig_Sect).OpenWindow());
         mViewObj.BtnWorld.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_WorldChoose>(WinName.WindowBig_WorldChoose).OpenWindow());
         mViewObj.BtnRace.SetOnAduioClick(OpenRace);
+        mViewObj.BtnSpellLearnEntry.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_SpellLearn>(WinName.Window_SpellLearn).OpenWindow());
+        mViewObj.BtnRuleEntry.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_Rule>(WinName.Window_Rule).OpenWindow());
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
@@ -226,6 +228,8 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnSectHub;
         public Button BtnWorld;
         public Button BtnRace;
+        public Button BtnSpellLearnEntry;
+        public Button BtnRuleEntry;
         public Button BtnBattleRecord;
         public Text TextMsg;
         public Text TextTips;
@@ -250,6 +254,8 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnSectHub = view.GetCommon<Button>("BtnSectHub");
             BtnWorld = view.GetCommon<Button>("BtnWorld");
             BtnRace = view.GetCommon<Button>("BtnRace");
+            BtnSpellLearnEntry = view.GetCommon<Button>("BtnSpellLearnEntry");
+            BtnRuleEntry = view.GetCommon<Button>("BtnRuleEntry");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");
