@@ -10,6 +10,7 @@ public class Child : DescObject
     {
         UnDevelop,  // 未培养
         Develop,    // 培养中
+        Lock,       // 未解锁
     }
 
     private static IChildFetcher mFetcher;

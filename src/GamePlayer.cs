@@ -73,6 +73,7 @@ public partial class GamePlayer
         Career.ReadFrom(ios);
         ReadCaveFrom(ios);
         ReadStoreFrom(ios);
+        ReadChildFrom(ios);
     }
 
     public void WriteTo(BinaryWriter ios)
@@ -103,5 +104,6 @@ public partial class GamePlayer
         Career.WriteTo(ios);
         WriteCaveTo(ios);
         WriteStoreTo(ios);
+        WriteChildTo(ios);
     }
 }

@@ -33,6 +33,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnBattleRecord.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_BattleRecord>(WinName.Window_BattleRecord).OpenWindow());
         mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
         mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
+        mViewObj.BtnChild.SetOnAduioClick(ChildLobbyEntry.Open);
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
@@ -200,6 +201,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnInventory;
         public Button BtnActivity;
         public Button BtnCave;
+        public Button BtnChild;
         public Button BtnStore;
         public Button BtnBattleRecord;
         public Text TextMsg;
@@ -221,6 +223,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnInventory = view.GetCommon<Button>("BtnInventory");
             BtnActivity = view.GetCommon<Button>("BtnActivity");
             BtnCave = view.GetCommon<Button>("BtnCave");
+            BtnChild = view.GetCommon<Button>("BtnChild");
             BtnStore = view.GetCommon<Button>("BtnStore");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");

@@ -31,6 +31,10 @@ public partial class MessageBridge
             case PullInfoType.PrestigeTaskDailyFresh:
                 ApplyPrestigeTask(Read<PullPrestigeTask>(ios));
                 break;
+            case PullInfoType.ChildDevelopInfo:
+            case PullInfoType.ChildTravelInfo:
+                ApplyChildPullInfo(info.Type, ios);
+                break;
             default:
                 ApplyCavePullInfo(info.Type, ios);
                 break;

@@ -244,4 +244,12 @@ public static class TUtility
     {
         return Convert.ToInt32(value);
     }
+
+    /// <summary>An ally's attribute as its grade (every 25 points one grade up, from 极差 to 卓绝); level is the grade's rank.</summary>
+    public static string GetAttrDesc(int value, out int level)
+    {
+        string[] names = { "极差", "较差", "普通", "良好", "优秀", "卓绝" };
+        level = Math.Max(0, Math.Min(names.Length - 1, value / 25));
+        return names[level];
+    }
 }

@@ -54,6 +54,19 @@ public class TextScroller : MonoBehaviour
         last.text += str;
     }
 
+    /// <summary>Adds the text as a new line; needClear empties the view first.</summary>
+    public void AddNewTextLine(string str, bool needClear = false)
+    {
+        Transform root = RootTextItem;
+        bool isEmpty = needClear || (root.childCount == 1 && root.GetChild(0).GetComponent<Text>().text.Length == 0);
+        AddTextCheckCanNewText(isEmpty ? str : "\n" + str, needClear);
+    }
+
+    public ScrollRect MyScrollView
+    {
+        get { return GetComponent<ScrollRect>(); }
+    }
+
     public void MoveBottom()
     {
         GetComponent<ScrollRect>().verticalNormalizedPosition = 0f;

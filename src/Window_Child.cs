@@ -71,7 +71,7 @@ public class Window_Child : WindowBase
             else
                 this.TextFate.text = "未知";
 
-            if (data.mState == Child.DevelopState.Develop)
+            if (data.State == Child.DevelopState.Develop)
             {
                 this.BtnDetial.enabled = true;
                 this.BtnDevelop.enabled = true;
@@ -79,7 +79,7 @@ public class Window_Child : WindowBase
                 this.TextBtnDevelop.color = Color.white;
                 this.TextBtnDetial.color = Color.white; 
             }
-            else if (data.mState == Child.DevelopState.UnDevelop)
+            else if (data.State == Child.DevelopState.UnDevelop)
             {
                 this.BtnDetial.enabled = false;
                 this.BtnDevelop.enabled = true;
@@ -242,6 +242,10 @@ public class Window_Child : WindowBase
         if(main != null )
         {
             main.OpenChildInfoWindow(childIdx);
+        }
+        else
+        {
+            UIRootMgr.Instance.OpenWindow<Window_ChildInfo>(WinName.Window_ChildInfo).OpenWindow(childIdx);
         }
     }
     void OpenCostPanel(int childIdx, bool isFirst)
@@ -492,6 +496,10 @@ public class Window_ChildCompare : WindowBase
         if( main != null )
         {
             main.OpenChildWindow();
+        }
+        else
+        {
+            UIRootMgr.Instance.OpenWindow<Window_Child>(WinName.Window_Child).OpenWindow();
         }
     }
 }

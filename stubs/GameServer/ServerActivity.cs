@@ -69,6 +69,10 @@ public partial class GameServerStandIn
             case PullInfoType.PrestigeTaskDailyFresh:
                 s.Send(new S2C_PullInfo { Type = req.Type, Info = PrestigeTasks() });
                 break;
+            case PullInfoType.ChildDevelopInfo:
+            case PullInfoType.ChildTravelInfo:
+                PullChildInfo(s, req);
+                break;
             default:
                 if (!PullCaveInfo(s, req))
                 {

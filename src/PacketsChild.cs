@@ -1,0 +1,262 @@
+/*
+ * The packets of the allies (盟友): the development (start, each choice, keeping or discarding the
+ * result), comprehending and forgetting spells. A reply that changes the role carries the role's
+ * values after the change (jade, potential, the ally, the development). The "Pull" classes are the
+ * data of a PullInfo reply of their kind.
+ */
+using System.Collections.Generic;
+using System.IO;
+
+namespace NetPacket
+{
+    /// <summary>PullInfo ChildDevelopInfo: the development, then (when asked) the partners' data the allies unlock from.</summary>
+    public class PullChildDevelop : PacketBase
+    {
+        public ChildDevelopAccessor Develop = new ChildDevelopAccessor();
+        public PartnerAccessor Partner;
+        public override short NetCode { get { return (short)NetCode_S.PullInfo; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            Develop.ReadFrom(ios);
+            if (ios.ReadBoolean())
+            {
+                Partner = new PartnerAccessor();
+                Partner.Read(ios);
+            }
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            Develop.WriteTo(ios);
+            ios.Write(Partner != null);
+            if (Partner != null)
+            {
+                ios.Write((byte)Partner.VisitNum);
+                ios.Write(Partner.isBattleEventFinished);
+                ios.Write(Partner.CurVisitNpc);
+                ios.Write(Partner.CurVisitEvent);
+                ios.Write(Partner.VisitLastFreshTime);
+                ios.Write((byte)Partner.PartnerInfos.Count);
+                foreach (PartnerInfo info in Partner.PartnerInfos.Values)
+                {
+                    ios.Write((byte)info.Score);
+                    ios.Write((byte)info.MPartnerState);
+                    ios.Write(info.NpcIdx);
+                }
+            }
+        }
+    }
+
+    public class C2S_ChildDevelopStart : PacketBase
+    {
+        public int ChildIdx;
+        public bool UseDiamond;
+        public override short NetCode { get { return (short)NetCode_S.ChildDevelopStart; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            ChildIdx = ios.ReadInt32();
+            UseDiamond = ios.ReadBoolean();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(ChildIdx);
+            ios.Write(UseDiamond);
+        }
+    }
+
+    /// <summary>The jade and potential left, and the development begun.</summary>
+    public class S2C_ChildDevelopStart : PacketBase
+    {
+        public long Diamond;
+        public long Potential;
+        public ChildDevelopAccessor Develop = new ChildDevelopAccessor();
+        public override short NetCode { get { return (short)NetCode_S.ChildDevelopStart; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            Diamond = ios.ReadInt64();
+            Potential = ios.ReadInt64();
+            Develop.ReadFrom(ios);
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(Diamond);
+            ios.Write(Potential);
+            Develop.WriteTo(ios);
+        }
+    }
+
+    public class C2S_ChildDevelop : PacketBase
+    {
+        public int ResultIdx;
+        public override short NetCode { get { return (short)NetCode_S.ChildDevelop; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            ResultIdx = ios.ReadInt32();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(ResultIdx);
+        }
+    }
+
+    /// <summary>The attributes the choice changed (their values less num_child_prom_start), the development after it, and the ally a first development made (or none).</summary>
+    public class S2C_ChildDevelop : PacketBase
+    {
+        public Dictionary<PromType, int> ChangePromType = new Dictionary<PromType, int>();
+        public ChildDevelopAccessor Develop = new ChildDevelopAccessor();
+        public ChildData Child;
+        public override short NetCode { get { return (short)NetCode_S.ChildDevelop; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            ChangePromType = ChildData.ReadPromDic(ios);
+            Develop.ReadFrom(ios);
+            if (ios.ReadBoolean())
+            {
+                Child = new ChildData();
+                Child.ReadFrom(ios);
+            }
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ChildData.WritePromDic(ios, ChangePromType);
+            Develop.WriteTo(ios);
+            ios.Write(Child != null);
+            if (Child != null)
+            {
+                Child.WriteTo(ios);
+            }
+        }
+    }
+
+    public class C2S_ChildEndChoose : PacketBase
+    {
+        public bool IsReplace;
+        public override short NetCode { get { return (short)NetCode_S.ChildEndChoose; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            IsReplace = ios.ReadBoolean();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(IsReplace);
+        }
+    }
+
+    /// <summary>The ally as it is after the choice, and the development (ended).</summary>
+    public class S2C_ChildEndChoose : PacketBase
+    {
+        public ChildData Child = new ChildData();
+        public ChildDevelopAccessor Develop = new ChildDevelopAccessor();
+        public override short NetCode { get { return (short)NetCode_S.ChildEndChoose; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            Child.ReadFrom(ios);
+            Develop.ReadFrom(ios);
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            Child.WriteTo(ios);
+            Develop.WriteTo(ios);
+        }
+    }
+
+    public class C2S_ObtainChildSpell : PacketBase
+    {
+        public int ChildIdx;
+        public override short NetCode { get { return (short)NetCode_S.ObtainChildSpell; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            ChildIdx = ios.ReadInt32();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(ChildIdx);
+        }
+    }
+
+    /// <summary>Whether a new spell was learnt, the spell drawn, the jade left, the day's count, and the ally after it.</summary>
+    public class S2C_ObtainChildSpell : PacketBase
+    {
+        public bool IsSucess;
+        public int SpellIdx;
+        public long Diamond;
+        public int ObtainSpellNum;
+        public ChildData Child = new ChildData();
+        public override short NetCode { get { return (short)NetCode_S.ObtainChildSpell; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            IsSucess = ios.ReadBoolean();
+            SpellIdx = ios.ReadInt32();
+            Diamond = ios.ReadInt64();
+            ObtainSpellNum = ios.ReadByte();
+            Child.ReadFrom(ios);
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(IsSucess);
+            ios.Write(SpellIdx);
+            ios.Write(Diamond);
+            ios.Write((byte)ObtainSpellNum);
+            Child.WriteTo(ios);
+        }
+    }
+
+    public class C2S_DiscardChildSpell : PacketBase
+    {
+        public int ChildIdx;
+        public bool All;
+        public int SpellIdx;
+        public override short NetCode { get { return (short)NetCode_S.DiscardChildSpell; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            ChildIdx = ios.ReadInt32();
+            All = ios.ReadBoolean();
+            SpellIdx = ios.ReadInt32();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(ChildIdx);
+            ios.Write(All);
+            ios.Write(SpellIdx);
+        }
+    }
+
+    /// <summary>The jade left and the ally after it.</summary>
+    public class S2C_DiscardChildSpell : PacketBase
+    {
+        public long Diamond;
+        public ChildData Child = new ChildData();
+        public override short NetCode { get { return (short)NetCode_S.DiscardChildSpell; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            Diamond = ios.ReadInt64();
+            Child.ReadFrom(ios);
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(Diamond);
+            Child.WriteTo(ios);
+        }
+    }
+}

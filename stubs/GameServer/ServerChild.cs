@@ -1,0 +1,359 @@
+// Stand-in for the game server: the allies (盟友) (see Server.cs). An ally of the Child table is
+// unlocked when it needs no companion's friendship (this stand-in keeps no friendships), and the
+// partners' data a pull asks for is empty. A development costs jade or potential by the day's
+// count (array_diamond/potential_child_develop_cost); it meets the table's events in turn, one a
+// round (ChildEvent 1, 2, ... from the first row, again from the first when they run out). Every
+// option of an event goes well but its last, which is the risky one: choosing it ends the
+// development in death. An option that goes well raises one attribute (by the option's Idx, over
+// the eleven an ally has) by OptionGain; the first round's option is the ally's birth, the last
+// round's its fate, the others its disposition. A finished first development makes the ally at
+// level 1 with the first nature; a later one waits for the player to keep or discard it. An ally
+// comprehends the spells of SpellPool in turn (the day's first num_free_child_obtain_spell free,
+// then for jade); one it knows already, or of a kind it has no room for, is not learnt.
+// Forgetting one spell costs jade, forgetting all is free.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using NetPacket;
+
+public partial class GameServerStandIn
+{
+    public const int ChildLocked = 930160001;
+    public const int ChildDeveloping = 930160002;
+    public const int ChildNotDeveloping = 930160003;
+    public const int ChildOptionInvalid = 930160004;
+    public const int ChildNone = 930160005;
+    public const int ChildSpellNone = 930160006;
+    public const int PotentialShort = 930010006;
+    public const int DiamondShort = 930010009;
+
+    public const int OptionGain = 25;
+    public static readonly int[] SpellPool = { 1010, 1020, 1030, 1040 };
+    public static readonly PromType[] ChildProms = { PromType.Str, PromType.Mana, PromType.Con, PromType.Vit, PromType.Mind,
+        PromType.Hit, PromType.Dodge, PromType.Crit, PromType.Resilience, PromType.Broken, PromType.Block };
+
+    /// <summary>A role's development and the day's counts of its allies.</summary>
+    public class ChildState
+    {
+        public ChildDevelopAccessor Develop = new ChildDevelopAccessor();
+        public long DayEnd;
+        /// <summary>The spells each ally drew so far, by ally.</summary>
+        public Dictionary<int, int> Draws = new Dictionary<int, int>();
+    }
+
+    private readonly Dictionary<Role, ChildState> mChildren = new Dictionary<Role, ChildState>();
+
+    public ChildState GetChildState(Role role)
+    {
+        ChildState state;
+        if (!mChildren.TryGetValue(role, out state))
+        {
+            state = new ChildState();
+            mChildren[role] = state;
+        }
+        if (Now >= state.DayEnd)
+        {
+            state.DayEnd = MidnightAfter(Now);
+            state.Develop.DevelopNum = 0;
+            state.Develop.ObtainSpellNum = 0;
+        }
+        return state;
+    }
+
+    private bool HandleChild(Session s, NetCode_S code, BinaryReader ios)
+    {
+        switch (code)
+        {
+            case NetCode_S.ChildDevelopStart:
+            case NetCode_S.ChildDevelop:
+            case NetCode_S.ChildEndChoose:
+            case NetCode_S.ObtainChildSpell:
+            case NetCode_S.DiscardChildSpell:
+                break;
+            default:
+                return false;
+        }
+        if (s.Role == null)
+        {
+            s.Refuse(code, NoAccount);
+            return true;
+        }
+        int status = ChildRequest(s, code, ios);
+        if (status != 0)
+        {
+            s.Refuse(code, status);
+        }
+        return true;
+    }
+
+    private int ChildRequest(Session s, NetCode_S code, BinaryReader ios)
+    {
+        switch (code)
+        {
+            case NetCode_S.ChildDevelopStart:
+                C2S_ChildDevelopStart start = Read<C2S_ChildDevelopStart>(ios);
+                return ChildDevelopStart(s, start.ChildIdx, start.UseDiamond);
+            case NetCode_S.ChildDevelop:
+                return ChildDevelop(s, Read<C2S_ChildDevelop>(ios).ResultIdx);
+            case NetCode_S.ChildEndChoose:
+                return ChildEndChoose(s, Read<C2S_ChildEndChoose>(ios).IsReplace);
+            case NetCode_S.ObtainChildSpell:
+                return ObtainChildSpell(s, Read<C2S_ObtainChildSpell>(ios).ChildIdx);
+            case NetCode_S.DiscardChildSpell:
+                C2S_DiscardChildSpell discard = Read<C2S_DiscardChildSpell>(ios);
+                return DiscardChildSpell(s, discard.ChildIdx, discard.All, discard.SpellIdx);
+        }
+        return 0;
+    }
+
+    /// <summary>The PullInfo kinds of the allies; false for another kind.</summary>
+    private bool PullChildInfo(Session s, C2S_PullInfo req)
+    {
+        ChildState state = GetChildState(s.Role);
+        switch (req.Type)
+        {
+            case PullInfoType.ChildDevelopInfo:
+                PullChildDevelop develop = new PullChildDevelop { Develop = state.Develop };
+                if (req.Param == 1)
+                {
+                    develop.Partner = new PartnerAccessor();
+                }
+                s.Send(new S2C_PullInfo { Type = req.Type, Info = develop });
+                return true;
+        }
+        return false;
+    }
+
+    private static int Cost(int[] costs, int num)
+    {
+        return costs.Length == 0 ? 0 : costs[Math.Min(num, costs.Length - 1)];
+    }
+
+    private static ChildEvent EventOfStep(int step)
+    {
+        List<ChildEvent> events = new List<ChildEvent>();
+        for (int idx = 1; ChildEvent.ChildEventFetcher.GetChildEventByCopy(idx) != null; idx++)
+        {
+            events.Add(ChildEvent.ChildEventFetcher.GetChildEventByCopy(idx));
+        }
+        return events.Count == 0 ? null : events[step % events.Count];
+    }
+
+    private int ChildDevelopStart(Session s, int childIdx, bool useDiamond)
+    {
+        GamePlayer player = s.Role.Player;
+        ChildState state = GetChildState(s.Role);
+        Child child = Child.ChildFetcher.GetChildByCopy(childIdx);
+        if (child == null || child.Condition.Length > 0 || child.StepCount <= 1)
+        {
+            return ChildLocked;
+        }
+        ChildDevelopAccessor develop = state.Develop;
+        if (develop.ChildIdx > 0 && (develop.OverType == DevelopOverType.Not || develop.OverType == DevelopOverType.WaitFinish))
+        {
+            return ChildDeveloping;
+        }
+        ChildEvent first = EventOfStep(0);
+        if (first == null)
+        {
+            return ChildLocked;
+        }
+        if (useDiamond)
+        {
+            int cost = Cost(GameConstUtils.array_diamond_child_develop_cost, develop.DevelopNum);
+            if (player.Diamond < cost)
+            {
+                return DiamondShort;
+            }
+            player.Diamond -= cost;
+        }
+        else
+        {
+            int cost = Cost(GameConstUtils.array_potential_child_develop_cost, develop.DevelopNum);
+            if (player.Potential < cost)
+            {
+                return PotentialShort;
+            }
+            player.Potential -= cost;
+        }
+        ChildDevelopAccessor next = new ChildDevelopAccessor
+        {
+            ChildIdx = childIdx,
+            CurEventIdx = first.Idx,
+            OverType = DevelopOverType.Not,
+            DevelopNum = develop.DevelopNum + 1,
+            ObtainSpellNum = develop.ObtainSpellNum,
+        };
+        foreach (PromType prom in ChildProms)
+        {
+            next.PromDic[prom] = GameConstUtils.num_child_prom_start;
+        }
+        state.Develop = next;
+        s.Send(new S2C_ChildDevelopStart { Diamond = player.Diamond, Potential = player.Potential, Develop = next });
+        return 0;
+    }
+
+    private int ChildDevelop(Session s, int resultIdx)
+    {
+        ChildState state = GetChildState(s.Role);
+        ChildDevelopAccessor develop = state.Develop;
+        if (develop.ChildIdx <= 0 || develop.OverType != DevelopOverType.Not)
+        {
+            return ChildNotDeveloping;
+        }
+        ChildEvent evt = ChildEvent.ChildEventFetcher.GetChildEventByCopy(develop.CurEventIdx);
+        int option = evt == null ? -1 : Array.IndexOf(evt.Result, resultIdx);
+        if (option < 0)
+        {
+            return ChildOptionInvalid;
+        }
+        Child child = Child.ChildFetcher.GetChildByCopy(develop.ChildIdx);
+        bool success = option < evt.Result.Length - 1;
+        S2C_ChildDevelop reply = new S2C_ChildDevelop();
+        develop.EventList.Add(evt.Idx);
+        develop.ResultList.Add(resultIdx);
+        develop.SuccessList.Add(success);
+        if (!success)
+        {
+            develop.OverType = DevelopOverType.Dead;
+            reply.Develop = develop;
+            s.Send(reply);
+            return 0;
+        }
+        PromType prom = ChildProms[resultIdx % ChildProms.Length];
+        develop.PromDic[prom] += OptionGain;
+        reply.ChangePromType[prom] = develop.PromDic[prom] - GameConstUtils.num_child_prom_start;
+        if (develop.Step == 0)
+        {
+            develop.BirthIdx = resultIdx;
+        }
+        else if (develop.Step == child.StepCount - 1)
+        {
+            develop.FateIdx = resultIdx;
+        }
+        else
+        {
+            develop.DispostionIdx = resultIdx;
+        }
+        develop.Step++;
+        if (develop.Step >= child.StepCount)
+        {
+            ChildAccessor children = s.Role.Player.Child;
+            if (children.ChildDic.ContainsKey(develop.ChildIdx))
+            {
+                develop.OverType = DevelopOverType.WaitFinish;
+            }
+            else
+            {
+                develop.OverType = DevelopOverType.Finish;
+                ChildData data = new ChildData(develop.ChildIdx, Child.DevelopState.Develop) { NatureIdx = 1 };
+                SetDeveloped(data, develop);
+                children.SetChild(data);
+                reply.Child = data;
+            }
+        }
+        else
+        {
+            develop.CurEventIdx = EventOfStep(develop.Step).Idx;
+        }
+        reply.Develop = develop;
+        s.Send(reply);
+        return 0;
+    }
+
+    private static void SetDeveloped(ChildData data, ChildDevelopAccessor develop)
+    {
+        data.BirthIdx = develop.BirthIdx;
+        data.DispositionIdx = develop.DispostionIdx;
+        data.FateIdx = develop.FateIdx;
+        data.PromDic = new Dictionary<PromType, int>(develop.PromDic);
+    }
+
+    private int ChildEndChoose(Session s, bool isReplace)
+    {
+        ChildDevelopAccessor develop = GetChildState(s.Role).Develop;
+        ChildData data;
+        if (develop.OverType != DevelopOverType.WaitFinish || !s.Role.Player.Child.ChildDic.TryGetValue(develop.ChildIdx, out data))
+        {
+            return ChildNotDeveloping;
+        }
+        if (isReplace)
+        {
+            SetDeveloped(data, develop);
+        }
+        develop.OverType = DevelopOverType.Finish;
+        s.Send(new S2C_ChildEndChoose { Child = data, Develop = develop });
+        return 0;
+    }
+
+    private int ObtainChildSpell(Session s, int childIdx)
+    {
+        GamePlayer player = s.Role.Player;
+        ChildState state = GetChildState(s.Role);
+        ChildData data;
+        if (!player.Child.ChildDic.TryGetValue(childIdx, out data))
+        {
+            return ChildNone;
+        }
+        if (state.Develop.ObtainSpellNum >= GameConstUtils.num_free_child_obtain_spell)
+        {
+            if (player.Diamond < GameConstUtils.num_diamond_child_obtain_spell_cost)
+            {
+                return DiamondShort;
+            }
+            player.Diamond -= GameConstUtils.num_diamond_child_obtain_spell_cost;
+        }
+        state.Develop.ObtainSpellNum++;
+        int draws;
+        state.Draws.TryGetValue(childIdx, out draws);
+        state.Draws[childIdx] = draws + 1;
+        int spellIdx = SpellPool[draws % SpellPool.Length];
+        Spell spell = Spell.SpellFetcher.GetSpellByCopy(spellIdx);
+        bool learnt = !data.SpellList.Contains(spellIdx) && CountOfKind(data, spell.Type) < KindRoom(spell.Type);
+        if (learnt)
+        {
+            data.SpellList.Add(spellIdx);
+        }
+        s.Send(new S2C_ObtainChildSpell { IsSucess = learnt, SpellIdx = spellIdx, Diamond = player.Diamond, ObtainSpellNum = state.Develop.ObtainSpellNum, Child = data });
+        return 0;
+    }
+
+    private static int CountOfKind(ChildData data, Spell.SpellTypeEnum type)
+    {
+        return data.SpellList.FindAll(idx => Spell.SpellFetcher.GetSpellByCopy(idx).Type == type).Count;
+    }
+
+    private static int KindRoom(Spell.SpellTypeEnum type)
+    {
+        return type == Spell.SpellTypeEnum.Atk ? 3 : type == Spell.SpellTypeEnum.Def ? 2 : 1;
+    }
+
+    private int DiscardChildSpell(Session s, int childIdx, bool all, int spellIdx)
+    {
+        GamePlayer player = s.Role.Player;
+        ChildData data;
+        if (!player.Child.ChildDic.TryGetValue(childIdx, out data))
+        {
+            return ChildNone;
+        }
+        if (all)
+        {
+            data.SpellList.Clear();
+        }
+        else
+        {
+            if (!data.SpellList.Contains(spellIdx))
+            {
+                return ChildSpellNone;
+            }
+            if (player.Diamond < GameConstUtils.num_diamond_discard_child_spell_cost)
+            {
+                return DiamondShort;
+            }
+            player.Diamond -= GameConstUtils.num_diamond_discard_child_spell_cost;
+            data.SpellList.Remove(spellIdx);
+        }
+        s.Send(new S2C_DiscardChildSpell { Diamond = player.Diamond, Child = data });
+        return 0;
+    }
+}

@@ -1,0 +1,269 @@
+// Tests of the allies (盟友) (JOBS group H), from the lobby's ally entry: the development list and
+// its start, the development's events, keeping or discarding a later development, the ally's
+// information tabs, comprehending and forgetting spells; then the rules and refusals they rest on.
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class ChildTests
+{
+    /// <summary>A new player in the lobby; with setup, the server changes the new role first and the player enters again.</summary>
+    private static GameSession NewGame(GameServerStandIn server, Action<GameServerStandIn.Role> setup = null)
+    {
+        GameSession game = new GameSession(server.Port);
+        Flow.NewPlayer(game, "tester01", "云中鹤");
+        if (setup != null)
+        {
+            game.Dispose();
+            setup(server.Accounts["tester01"].Roles[0]);
+            game = new GameSession(server.Port);
+            Flow.AccountLogin(game, "tester01", "secret99");
+            game.Run("click BtnEnter");
+        }
+        server.FollowClock(game.EngineSeconds);
+        return game;
+    }
+
+    /// <summary>An ally already raised: 青竹 (Child 1) at level 1 with every attribute at 60.</summary>
+    private static void RaisedAlly(GameServerStandIn.Role role)
+    {
+        ChildData data = new ChildData(1, Child.DevelopState.Develop) { BirthIdx = 101, DispositionIdx = 201, FateIdx = 301, NatureIdx = 1 };
+        foreach (PromType prom in GameServerStandIn.ChildProms)
+        {
+            data.PromDic[prom] = 60;
+        }
+        role.Player.Child.SetChild(data);
+    }
+
+    /// <summary>The element's lines, down to the next element at its depth or above.</summary>
+    private static string Element(string screen, string name)
+    {
+        Match m = Regex.Match(screen, "(?m)^( *)" + Regex.Escape(name) + "(?!\\w).*\n((\\1  .*\n)*)");
+        Assert.True(m.Success, name + " not shown:\n" + screen);
+        return m.Value;
+    }
+
+    /// <summary>Chooses the event's first option and goes on, for each of the rounds.</summary>
+    private static string ChooseFirstOptions(GameSession game, int rounds)
+    {
+        string screen = null;
+        for (int i = 0; i < rounds; i++)
+        {
+            screen = game.Run("click Part_ChildDevepOption(Clone)@1");
+            if (i < rounds - 1)
+            {
+                screen = game.Run("click BtnContinue");
+            }
+        }
+        return screen;
+    }
+
+    // p3 J32
+    [Fact]
+    public void TheAllyListShowsEachAllysStateAndADevelopmentStartsForJade()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            string screen = game.Run("click BtnChild");
+            string first = Element(screen, "Part_ItemChild(Clone)");
+            Assert.Contains("TextName: 青竹", first);
+            Assert.Contains("TextFate: 未知", first);
+            Assert.Contains("BtnDetial [button, disabled]", first);
+            Assert.Contains("TextBtnDevelop: 开始培养", first);
+            Assert.Contains("TextBtnDevelop: 暂未解锁", screen);
+
+            screen = game.Run("click BtnDevelop@1");
+            Assert.Contains("TextMsg: 是否花费仙玉或潜能培养盟友？", screen);
+            Assert.Contains("TextPotential: 100", screen);
+            Assert.Contains("TextDiamond: 20", screen);
+            screen = game.Run("click BtnUseDiamond");
+            Assert.DoesNotContain("PanelChildList", screen);
+            Assert.Contains("TextTurn: 当前轮次：1/3", screen);
+            Assert.Contains("事件：降生", screen);
+            Assert.Contains("TextDiamond: 80", screen);
+            Assert.Equal(80, server.Accounts["tester01"].Roles[0].Player.Diamond);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p2 J12
+    [Fact]
+    public void TheDevelopmentStoryGoesThroughItsEventsAndMakesTheAlly()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnChild");
+            game.Run("click BtnDevelop@1");
+            game.Run("click BtnUseDiamond");
+            string screen = game.Run("click Part_ChildDevepOption(Clone)@1");
+            Assert.Contains("抉择：灵气入体", screen);
+            Assert.Contains("TextBirth: 灵气入体", screen);
+            Assert.Contains("TextAttr2: 良好", screen);
+            Assert.Contains("BtnContinue [button]", screen);
+            screen = game.Run("click BtnContinue");
+            Assert.Contains("TextTurn: 当前轮次：2/3", screen);
+            Assert.Contains("事件：拜师", screen);
+
+            screen = ChooseFirstOptions(game, 2);
+            Assert.Equal("已完成培养", Flow.Message(screen));
+            screen = game.Run("click MessageBox/BtnOk");
+            string first = Element(screen, "Part_ItemChild(Clone)");
+            Assert.Contains("TextFate: 顺天而行", first);
+            Assert.Contains("TextBtnDevelop: 再次培养", first);
+            Assert.True(server.Accounts["tester01"].Roles[0].Player.Child.ChildDic.ContainsKey(1));
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J33
+    [Fact]
+    public void ALaterDevelopmentIsComparedAndReplacesTheAllysAttributes()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, RaisedAlly))
+        {
+            game.Run("click BtnChild");
+            Assert.Contains("TextMsg: 是否花费仙玉或潜能再次培养盟友？", game.Run("click BtnDevelop@1"));
+            game.Run("click BtnUseDiamond");
+            game.Run("click Part_ChildDevepOption(Clone)@1");
+            game.Run("click BtnContinue");
+            string screen = ChooseFirstOptions(game, 2);
+            string compare = Element(screen, "Window_ChildCompare");
+            Assert.Contains("TextAttr02: 体魄:  普通                 良好", compare);
+            Assert.Contains("TextAttr00: 力量:  普通                 普通", compare);
+
+            Assert.Equal("替换后盟友原有资质将被新的资质取代，是否替换？", Flow.Message(game.Run("click BtnReplace")));
+            screen = game.Run("click MessageBox/BtnOk");
+            Assert.DoesNotContain("Window_ChildCompare", screen);
+            Assert.Contains("TextBtnDevelop: 再次培养", Element(screen, "Part_ItemChild(Clone)"));
+            ChildData ally = server.Accounts["tester01"].Roles[0].Player.Child.ChildDic[1];
+            Assert.Equal(75, ally.GetPromValue(PromType.Con));
+            Assert.Equal(50, ally.GetPromValue(PromType.Str));
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J34, p2 J10, p2 J11
+    [Fact]
+    public void TheAllysInformationShowsItsBaseAttributesAndCombatStatsByTab()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, RaisedAlly))
+        {
+            game.Run("click BtnChild");
+            string screen = game.Run("click BtnDetial@1");
+            string info = Element(screen, "Window_ChildInfo");
+            Assert.Contains("TextName: 青竹【炼气】", info);
+            Assert.Contains("TextPoint: 评分：660", info);
+            Assert.Contains("TextBirth: 出生：灵气入体", info);
+            Assert.Contains("TextDisposition: 心性：勤学苦练", info);
+            Assert.Contains("TextNature: 性格：沉稳", info);
+            Assert.Contains("TextAttr10: 命中: 普通", info);
+
+            info = Element(game.Run("click BtnDetailAttr"), "Window_ChildInfo");
+            Assert.DoesNotContain("PanelBaseAttr", info);
+            Assert.Contains("TextStr: 力量: 69", info);
+            Assert.Contains("TextHp: 生命: 400", info);
+
+            screen = game.Run("click Window_ChildInfo/BtnBack");
+            Assert.DoesNotContain("Window_ChildInfo", screen);
+            Assert.Contains("PanelChildList", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p2 J13
+    [Fact]
+    public void TheAllyComprehendsASpellFreeThenForJade()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, RaisedAlly))
+        {
+            game.Run("click BtnChild");
+            game.Run("click BtnDetial@1");
+            string screen = game.Run("click BtnSkill");
+            Assert.Contains("TextFreeCount: 今日免费领悟次数：1", screen);
+            screen = game.Run("click BtnObtainSpell");
+            Assert.Equal("青竹成功领悟了功法：烈焰掌", Flow.Message(screen));
+            screen = game.Run("click MessageBox/BtnOk");
+            Assert.Contains("TextName: 烈焰掌", Element(screen, "RootSpellItem"));
+            Assert.Contains("Text: 仙玉领悟", Element(screen, "BtnObtainSpell"));
+            Assert.Contains("TextCostDiamond: 20", screen);
+
+            Assert.Equal("是否花费20仙玉领悟盟友技能？", Flow.Message(game.Run("click BtnObtainSpell")));
+            screen = game.Run("click MessageBox/BtnOk");
+            Assert.Equal("青竹成功领悟了功法：玄冰诀", Flow.Message(screen));
+            Assert.Equal(80, server.Accounts["tester01"].Roles[0].Player.Diamond);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p2 J14
+    [Fact]
+    public void TheAllyForgetsOneSpellForJadeOrAllOfThem()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, role =>
+        {
+            RaisedAlly(role);
+            role.Player.Child.ChildDic[1].SpellList.AddRange(new[] { 1010, 1020, 1030 });
+        }))
+        {
+            game.Run("click BtnChild");
+            game.Run("click BtnDetial@1");
+            game.Run("click BtnSkill");
+            string screen = game.Run("click Btn@1");
+            Assert.Contains("TextSpellDesc: 掌心聚火", screen);
+            Assert.Contains("TextDiscardCost: 10", screen);
+            Assert.Equal("是否花费10仙玉遗忘该技能？", Flow.Message(game.Run("click BtnDiscard")));
+            screen = game.Run("click MessageBox/BtnOk");
+            Assert.DoesNotContain("烈焰掌", Element(screen, "RootSpellItem"));
+            Assert.Contains("TextName: 玄冰诀", Element(screen, "RootSpellItem"));
+            Assert.Equal(90, server.Accounts["tester01"].Roles[0].Player.Diamond);
+
+            Assert.Equal("是否全部遗忘盟友技能？", Flow.Message(game.Run("click BtnDiscardAll")));
+            screen = game.Run("click MessageBox/BtnOk");
+            Assert.DoesNotContain("TextName:", Element(screen, "RootSpellItem"));
+            Assert.Contains("BtnDiscardAll [button, disabled]", screen);
+            Assert.Empty(server.Accounts["tester01"].Roles[0].Player.Child.ChildDic[1].SpellList);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheRiskyOptionEndsTheDevelopmentInDeathAndBackGoesToTheList()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnChild");
+            game.Run("click BtnDevelop@1");
+            game.Run("click BtnUseDiamond");
+            string screen = game.Run("click Part_ChildDevepOption(Clone)@2");
+            Assert.Contains("TextDesc: 　　一道天雷落下，婴孩未能熬过此劫。", Element(screen, "PanelFailed"));
+            screen = game.Run("click PanelFailed/BtnBack");
+            Assert.DoesNotContain("PanelFailed", screen);
+            Assert.Contains("TextBtnDevelop: 开始培养", Element(screen, "Part_ItemChild(Clone)"));
+            Assert.Empty(server.Accounts["tester01"].Roles[0].Player.Child.ChildDic);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void AnAllyOfOneRoundIsNotOpenAndPotentialShortIsRefused()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnChild");
+            Assert.Equal("暂未开放", Flow.Message(game.Run("click BtnDevelop@2")));
+            game.Run("click MessageBox/BtnOk");
+            game.Run("click BtnDevelop@1");
+            Assert.Equal("潜能不足", Flow.Message(game.Run("click BtnUsePotential")));
+            Assert.Equal(100, server.Accounts["tester01"].Roles[0].Player.Diamond);
+        }
+    }
+}
