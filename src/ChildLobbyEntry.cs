@@ -1,7 +1,7 @@
 /*
- * The lobby's entry to the allies' page (盟友), beside the sect hub's ally tab: as that tab does,
- * it pulls the development (and the partners' data, when not yet pulled) the first time, then
- * opens the page.
+ * The lobby's entries to the allies' pages, beside the sect hub's ally tabs: as those tabs do, the
+ * allies' page (盟友) pulls the development (and the partners' data, when not yet pulled) the first
+ * time, and the level-up and expedition page (历练) the allies' travel data, then opens.
  */
 using System.IO;
 
@@ -27,5 +27,27 @@ public static class ChildLobbyEntry
         MessageBridge.Instance.S2C_PullInfo(ios);
         GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullInfo, null);
         UIRootMgr.Instance.OpenWindow<Window_Child>(WinName.Window_Child).OpenWindow();
+    }
+
+    public static void OpenTravel()
+    {
+        if (!PlayerPrefsBridge.Instance.ChildAccessor.IsTravelInfoInit)
+        {
+            UIRootMgr.Instance.IsLoading = true;
+            GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullInfo, S2C_PullChildTravelInfo);
+            GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullInfo(PullInfoType.ChildTravelInfo, 0));
+        }
+        else
+        {
+            UIRootMgr.Instance.OpenWindow<Window_ChildTravel>(WinName.Window_ChildTravel).OpenWindow();
+        }
+    }
+
+    private static void S2C_PullChildTravelInfo(BinaryReader ios)
+    {
+        UIRootMgr.Instance.IsLoading = false;
+        MessageBridge.Instance.S2C_PullInfo(ios);
+        GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullInfo, null);
+        UIRootMgr.Instance.OpenWindow<Window_ChildTravel>(WinName.Window_ChildTravel).OpenWindow();
     }
 }

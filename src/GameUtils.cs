@@ -47,4 +47,19 @@ public static class GameUtils
     {
         return Math.Abs(offset) * 10;
     }
+
+    /// <summary>An expedition's income per minute: the base, with a tenth more for each 10 luck, doubled in the jade site, and a fifth more for VIP.</summary>
+    public static int GetChildTravelIncome(int baseIncome, int luk, bool useDiamond, bool isVip)
+    {
+        float income = baseIncome * (1 + luk / 10 * 0.1f);
+        if (useDiamond)
+        {
+            income *= 2;
+        }
+        if (isVip)
+        {
+            income *= 1.2f;
+        }
+        return (int)income;
+    }
 }

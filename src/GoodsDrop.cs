@@ -33,7 +33,7 @@ public class GoodsDrop
         return string.Format("{0}×{1}", GetGoodsName(), mAmount);
     }
 
-    private string GetGoodsName()
+    public string GetGoodsName()
     {
         string name = null;
         switch (mType)

@@ -34,6 +34,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
         mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
         mViewObj.BtnChild.SetOnAduioClick(ChildLobbyEntry.Open);
+        mViewObj.BtnChildTravel.SetOnAduioClick(ChildLobbyEntry.OpenTravel);
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
@@ -202,6 +203,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnActivity;
         public Button BtnCave;
         public Button BtnChild;
+        public Button BtnChildTravel;
         public Button BtnStore;
         public Button BtnBattleRecord;
         public Text TextMsg;
@@ -224,6 +226,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnActivity = view.GetCommon<Button>("BtnActivity");
             BtnCave = view.GetCommon<Button>("BtnCave");
             BtnChild = view.GetCommon<Button>("BtnChild");
+            BtnChildTravel = view.GetCommon<Button>("BtnChildTravel");
             BtnStore = view.GetCommon<Button>("BtnStore");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");

@@ -23,7 +23,22 @@ public partial class MessageBridge
                     prefs.PartnerAccessor.IsInit = true;
                 }
                 break;
+            case PullInfoType.ChildTravelInfo:
+                ApplyChildTravel(Read<PullChildTravel>(ios));
+                break;
         }
+    }
+
+    private void ApplyChildTravel(PullChildTravel travel)
+    {
+        ChildAccessor accessor = PlayerPrefsBridge.Instance.ChildAccessor;
+        accessor.CurLevelUpChild = travel.CurLevelUpChild;
+        accessor.LevelUpFinishTime = travel.LevelUpFinishTime;
+        accessor.TravelStartTime = travel.TravelStartTime;
+        accessor.TravelCostDiamond = travel.TravelCostDiamond;
+        accessor.TravelIncomeExp = travel.TravelIncomeExp;
+        accessor.TravelIncomPotential = travel.TravelIncomPotential;
+        accessor.IsTravelInfoInit = true;
     }
 
     public IPacket C2S_ChildDevelopStart(int childIdx, bool useDiamond)
@@ -93,6 +108,75 @@ public partial class MessageBridge
         S2C_DiscardChildSpell packet = Read<S2C_DiscardChildSpell>(ios);
         PlayerPrefsBridge.Instance.PlayerData.Diamond = packet.Diamond;
         PlayerPrefsBridge.Instance.ChildAccessor.SetChild(packet.Child);
+        return packet;
+    }
+
+    public IPacket C2S_StartChildTravel(bool useDiamond)
+    {
+        return new C2S_StartChildTravel { UseDiamond = useDiamond };
+    }
+
+    public S2C_StartChildTravel S2C_StartChildTravel(BinaryReader ios)
+    {
+        S2C_StartChildTravel packet = Read<S2C_StartChildTravel>(ios);
+        PlayerPrefsBridge.Instance.PlayerData.Diamond = packet.Diamond;
+        ApplyChildTravel(packet.Travel);
+        return packet;
+    }
+
+    public IPacket C2S_FinishChildTravel()
+    {
+        return new C2S_FinishChildTravel();
+    }
+
+    public S2C_FinishChildTravel S2C_FinishChildTravel(BinaryReader ios)
+    {
+        S2C_FinishChildTravel packet = Read<S2C_FinishChildTravel>(ios);
+        GamePlayer player = PlayerPrefsBridge.Instance.PlayerData;
+        player.Level = packet.Level;
+        player.Exp = packet.RoleExp;
+        player.Potential = packet.RolePotential;
+        ChildAccessor accessor = PlayerPrefsBridge.Instance.ChildAccessor;
+        accessor.TravelStartTime = 0;
+        accessor.TravelIncomeExp = 0;
+        accessor.TravelIncomPotential = 0;
+        return packet;
+    }
+
+    public IPacket C2S_StartChildLevelUp(int childIdx)
+    {
+        return new C2S_StartChildLevelUp { ChildIdx = childIdx };
+    }
+
+    public S2C_StartChildLevelUp S2C_StartChildLevelUp(BinaryReader ios)
+    {
+        S2C_StartChildLevelUp packet = Read<S2C_StartChildLevelUp>(ios);
+        GamePlayer player = PlayerPrefsBridge.Instance.PlayerData;
+        player.Gold = packet.Gold;
+        player.Diamond = packet.Diamond;
+        player.Potential = packet.Potential;
+        PlayerPrefsBridge.Instance.ChildAccessor.CurLevelUpChild = packet.ChildIdx;
+        PlayerPrefsBridge.Instance.ChildAccessor.LevelUpFinishTime = packet.FinishTime;
+        return packet;
+    }
+
+    public IPacket C2S_FinishChildLevelUp(bool useDiamond)
+    {
+        return new C2S_FinishChildLevelUp { UseDiamond = useDiamond };
+    }
+
+    public S2C_FinishChildLevelUp S2C_FinishChildLevelUp(BinaryReader ios)
+    {
+        S2C_FinishChildLevelUp packet = Read<S2C_FinishChildLevelUp>(ios);
+        PlayerPrefsBridge.Instance.PlayerData.Diamond = packet.Diamond;
+        ChildAccessor accessor = PlayerPrefsBridge.Instance.ChildAccessor;
+        ChildData data;
+        if (accessor.ChildDic.TryGetValue(packet.ChilIdx, out data))
+        {
+            data.Level = packet.Level;
+        }
+        accessor.CurLevelUpChild = 0;
+        accessor.LevelUpFinishTime = 0;
         return packet;
     }
 }

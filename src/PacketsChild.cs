@@ -1,6 +1,6 @@
 /*
  * The packets of the allies (盟友): the development (start, each choice, keeping or discarding the
- * result), comprehending and forgetting spells. A reply that changes the role carries the role's
+ * result), comprehending and forgetting spells, the level-ups and the expedition. A reply that changes the role carries the role's
  * values after the change (jade, potential, the ally, the development). The "Pull" classes are the
  * data of a PullInfo reply of their kind.
  */
@@ -257,6 +257,200 @@ namespace NetPacket
         {
             ios.Write(Diamond);
             Child.WriteTo(ios);
+        }
+    }
+
+    /// <summary>PullInfo ChildTravelInfo: the ally levelling up and when it is done, and the expedition.</summary>
+    public class PullChildTravel : PacketBase
+    {
+        public int CurLevelUpChild;
+        public long LevelUpFinishTime;
+        public long TravelStartTime;
+        public bool TravelCostDiamond;
+        public int TravelIncomeExp;
+        public int TravelIncomPotential;
+        public override short NetCode { get { return (short)NetCode_S.PullInfo; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            CurLevelUpChild = ios.ReadInt32();
+            LevelUpFinishTime = ios.ReadInt64();
+            TravelStartTime = ios.ReadInt64();
+            TravelCostDiamond = ios.ReadBoolean();
+            TravelIncomeExp = ios.ReadInt32();
+            TravelIncomPotential = ios.ReadInt32();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(CurLevelUpChild);
+            ios.Write(LevelUpFinishTime);
+            ios.Write(TravelStartTime);
+            ios.Write(TravelCostDiamond);
+            ios.Write(TravelIncomeExp);
+            ios.Write(TravelIncomPotential);
+        }
+    }
+
+    public class C2S_StartChildTravel : PacketBase
+    {
+        public bool UseDiamond;
+        public override short NetCode { get { return (short)NetCode_S.StartChildTravel; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            UseDiamond = ios.ReadBoolean();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(UseDiamond);
+        }
+    }
+
+    /// <summary>The jade left and the expedition begun.</summary>
+    public class S2C_StartChildTravel : PacketBase
+    {
+        public long Diamond;
+        public PullChildTravel Travel = new PullChildTravel();
+        public override short NetCode { get { return (short)NetCode_S.StartChildTravel; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            Diamond = ios.ReadInt64();
+            Travel.ReadFrom(ios);
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(Diamond);
+            Travel.WriteTo(ios);
+        }
+    }
+
+    public class C2S_FinishChildTravel : PacketBase
+    {
+        public override short NetCode { get { return (short)NetCode_S.FinishChildTravel; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+        }
+    }
+
+    /// <summary>The exp and potential the expedition gave, the role's level, exp and potential after it.</summary>
+    public class S2C_FinishChildTravel : PacketBase
+    {
+        public int Exp;
+        public int Potential;
+        public int Level;
+        public long RoleExp;
+        public long RolePotential;
+        public override short NetCode { get { return (short)NetCode_S.FinishChildTravel; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            Exp = ios.ReadInt32();
+            Potential = ios.ReadInt32();
+            Level = ios.ReadInt16();
+            RoleExp = ios.ReadInt64();
+            RolePotential = ios.ReadInt64();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(Exp);
+            ios.Write(Potential);
+            ios.Write((short)Level);
+            ios.Write(RoleExp);
+            ios.Write(RolePotential);
+        }
+    }
+
+    public class C2S_StartChildLevelUp : PacketBase
+    {
+        public int ChildIdx;
+        public override short NetCode { get { return (short)NetCode_S.StartChildLevelUp; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            ChildIdx = ios.ReadInt32();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(ChildIdx);
+        }
+    }
+
+    /// <summary>The ally levelling up and when it is done, and the role's goods after the cost.</summary>
+    public class S2C_StartChildLevelUp : PacketBase
+    {
+        public int ChildIdx;
+        public long FinishTime;
+        public long Gold;
+        public long Diamond;
+        public long Potential;
+        public override short NetCode { get { return (short)NetCode_S.StartChildLevelUp; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            ChildIdx = ios.ReadInt32();
+            FinishTime = ios.ReadInt64();
+            Gold = ios.ReadInt64();
+            Diamond = ios.ReadInt64();
+            Potential = ios.ReadInt64();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(ChildIdx);
+            ios.Write(FinishTime);
+            ios.Write(Gold);
+            ios.Write(Diamond);
+            ios.Write(Potential);
+        }
+    }
+
+    public class C2S_FinishChildLevelUp : PacketBase
+    {
+        public bool UseDiamond;
+        public override short NetCode { get { return (short)NetCode_S.FinishChildLevelUp; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            UseDiamond = ios.ReadBoolean();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(UseDiamond);
+        }
+    }
+
+    /// <summary>The ally that levelled up (ChilIdx) at its new level, and the jade left.</summary>
+    public class S2C_FinishChildLevelUp : PacketBase
+    {
+        public int ChilIdx;
+        public int Level;
+        public long Diamond;
+        public override short NetCode { get { return (short)NetCode_S.FinishChildLevelUp; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            ChilIdx = ios.ReadInt32();
+            Level = ios.ReadInt16();
+            Diamond = ios.ReadInt64();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(ChilIdx);
+            ios.Write((short)Level);
+            ios.Write(Diamond);
         }
     }
 }

@@ -60,4 +60,17 @@ public class TAppUtility
         }
         return list;
     }
+
+    /// <summary>The row at index, or null when there is none.</summary>
+    public T GetIndexItemByIndex<T>(List<T> list, int index) where T : class
+    {
+        return index >= 0 && index < list.Count ? list[index] : null;
+    }
+
+    /// <summary>The row kept under index, or null when there is none.</summary>
+    public T GetIndexItemByIndex<T>(Dictionary<int, T> dic, int index) where T : class
+    {
+        T item;
+        return dic.TryGetValue(index, out item) ? item : null;
+    }
 }

@@ -137,6 +137,18 @@ public static class TUtility
     private static readonly string[] StateNames = { "", "炼气", "筑基", "结丹", "元婴", "化神", "炼虚", "合体", "大乘", "渡劫" };
 
     /// <summary>The name of a realm (境界), e.g. 1 "炼气", 2 "筑基".</summary>
+    /// <summary>The name of a good of the loot type, 未知物品 when it has no row.</summary>
+    public static string TryGetLootGoodsName(Loot.LootType type, int idx)
+    {
+        return new GoodsDrop(idx, 0, type).GetGoodsName();
+    }
+
+    /// <summary>The text without its rich-text tags.</summary>
+    public static string GetTagStr(string str)
+    {
+        return string.IsNullOrEmpty(str) ? string.Empty : System.Text.RegularExpressions.Regex.Replace(str, "<[^>]*>", string.Empty);
+    }
+
     public static string TryGetStateName(int state)
     {
         return state > 0 && state < StateNames.Length ? StateNames[state] : string.Empty;

@@ -1,8 +1,5 @@
-using AppStores;
 using System.Collections.Generic;
 using System.IO;
-using Res;
-using SubFestivity;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -10,7 +10,11 @@
 // level 1 with the first nature; a later one waits for the player to keep or discard it. An ally
 // comprehends the spells of SpellPool in turn (the day's first num_free_child_obtain_spell free,
 // then for jade); one it knows already, or of a kind it has no room for, is not learnt.
-// Forgetting one spell costs jade, forgetting all is free.
+// Forgetting one spell costs jade, forgetting all is free. A level-up takes its level's time and
+// cost (ChildLevelUp) and needs the role ten levels above the ally; one ally levels up at a time,
+// and jade ends it early (GameUtils.GetAccelerateCost). An expedition (one at a time) locks in the
+// income per minute of its site (the jade site's doubled) and pays it for the minutes gone, up to
+// num_time_child_travel_cost; it can end once time_child_travel_can_finish has passed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +30,15 @@ public partial class GameServerStandIn
     public const int ChildSpellNone = 930160006;
     public const int PotentialShort = 930010006;
     public const int DiamondShort = 930010009;
+    public const int ChildLevelUpRunning = 930160007;
+    public const int ChildLevelUpNone = 930160008;
+    public const int ChildLevelUpNotOver = 930160009;
+    public const int ChildLevelTooHigh = 930160010;
+    public const int ChildLevelMax = 930160011;
+    public const int ChildTravelRunning = 930160012;
+    public const int ChildTravelNone = 930160013;
+    public const int ChildTravelNotOver = 930160014;
+    public const int ChildCostShort = 930160015;
 
     public const int OptionGain = 25;
     public static readonly int[] SpellPool = { 1010, 1020, 1030, 1040 };
@@ -39,6 +52,7 @@ public partial class GameServerStandIn
         public long DayEnd;
         /// <summary>The spells each ally drew so far, by ally.</summary>
         public Dictionary<int, int> Draws = new Dictionary<int, int>();
+        public PullChildTravel Travel = new PullChildTravel();
     }
 
     private readonly Dictionary<Role, ChildState> mChildren = new Dictionary<Role, ChildState>();
@@ -69,6 +83,10 @@ public partial class GameServerStandIn
             case NetCode_S.ChildEndChoose:
             case NetCode_S.ObtainChildSpell:
             case NetCode_S.DiscardChildSpell:
+            case NetCode_S.StartChildTravel:
+            case NetCode_S.FinishChildTravel:
+            case NetCode_S.StartChildLevelUp:
+            case NetCode_S.FinishChildLevelUp:
                 break;
             default:
                 return false;
@@ -102,6 +120,14 @@ public partial class GameServerStandIn
             case NetCode_S.DiscardChildSpell:
                 C2S_DiscardChildSpell discard = Read<C2S_DiscardChildSpell>(ios);
                 return DiscardChildSpell(s, discard.ChildIdx, discard.All, discard.SpellIdx);
+            case NetCode_S.StartChildTravel:
+                return StartChildTravel(s, Read<C2S_StartChildTravel>(ios).UseDiamond);
+            case NetCode_S.FinishChildTravel:
+                return FinishChildTravel(s);
+            case NetCode_S.StartChildLevelUp:
+                return StartChildLevelUp(s, Read<C2S_StartChildLevelUp>(ios).ChildIdx);
+            case NetCode_S.FinishChildLevelUp:
+                return FinishChildLevelUp(s, Read<C2S_FinishChildLevelUp>(ios).UseDiamond);
         }
         return 0;
     }
@@ -119,6 +145,9 @@ public partial class GameServerStandIn
                     develop.Partner = new PartnerAccessor();
                 }
                 s.Send(new S2C_PullInfo { Type = req.Type, Info = develop });
+                return true;
+            case PullInfoType.ChildTravelInfo:
+                s.Send(new S2C_PullInfo { Type = req.Type, Info = state.Travel });
                 return true;
         }
         return false;
@@ -354,6 +383,155 @@ public partial class GameServerStandIn
             data.SpellList.Remove(spellIdx);
         }
         s.Send(new S2C_DiscardChildSpell { Diamond = player.Diamond, Child = data });
+        return 0;
+    }
+
+    private int StartChildTravel(Session s, bool useDiamond)
+    {
+        GamePlayer player = s.Role.Player;
+        PullChildTravel travel = GetChildState(s.Role).Travel;
+        if (travel.TravelStartTime > 0)
+        {
+            return ChildTravelRunning;
+        }
+        int luk = player.Hero.MyHero.Luk;
+        bool vip = player.VipTime > Now;
+        int exp = GameUtils.GetChildTravelIncome(player.Child.GetTravelIncom(0), luk, useDiamond, vip);
+        int potential = GameUtils.GetChildTravelIncome(player.Child.GetTravelIncom(1), luk, useDiamond, vip);
+        if (exp == 0 || potential == 0)
+        {
+            return ChildNone;
+        }
+        if (useDiamond)
+        {
+            if (player.Diamond < GameConstUtils.num_diamond_child_travel_cost)
+            {
+                return DiamondShort;
+            }
+            player.Diamond -= GameConstUtils.num_diamond_child_travel_cost;
+        }
+        travel.TravelStartTime = Now;
+        travel.TravelCostDiamond = useDiamond;
+        travel.TravelIncomeExp = exp;
+        travel.TravelIncomPotential = potential;
+        s.Send(new S2C_StartChildTravel { Diamond = player.Diamond, Travel = travel });
+        return 0;
+    }
+
+    private int FinishChildTravel(Session s)
+    {
+        GamePlayer player = s.Role.Player;
+        PullChildTravel travel = GetChildState(s.Role).Travel;
+        if (travel.TravelStartTime <= 0)
+        {
+            return ChildTravelNone;
+        }
+        long gone = Now - travel.TravelStartTime;
+        if (gone < GameConstUtils.time_child_travel_can_finish)
+        {
+            return ChildTravelNotOver;
+        }
+        long minutes = Math.Min(gone, GameConstUtils.num_time_child_travel_cost) / 60000;
+        int exp = (int)(minutes * travel.TravelIncomeExp);
+        int potential = (int)(minutes * travel.TravelIncomPotential);
+        AddExp(player, exp);
+        player.Potential = Math.Min(player.Potential + potential, Math.Max(player.Potential, GameConstUtils.max_potential));
+        travel.TravelStartTime = 0;
+        travel.TravelCostDiamond = false;
+        travel.TravelIncomeExp = 0;
+        travel.TravelIncomPotential = 0;
+        s.Send(new S2C_FinishChildTravel { Exp = exp, Potential = potential, Level = player.Level, RoleExp = player.Exp, RolePotential = player.Potential });
+        return 0;
+    }
+
+    private int StartChildLevelUp(Session s, int childIdx)
+    {
+        GamePlayer player = s.Role.Player;
+        PullChildTravel travel = GetChildState(s.Role).Travel;
+        ChildData data;
+        if (!player.Child.ChildDic.TryGetValue(childIdx, out data))
+        {
+            return ChildNone;
+        }
+        if (travel.CurLevelUpChild != 0)
+        {
+            return ChildLevelUpRunning;
+        }
+        ChildLevelUp levelUp = data.ChildLevelUp;
+        if (levelUp == null || ChildLevelUp.ChildLevelUpFetcher.GetChildLevelUpByCopy(data.Level + 1) == null)
+        {
+            return ChildLevelMax;
+        }
+        if (player.Level < levelUp.Level + 10)
+        {
+            return ChildLevelTooHigh;
+        }
+        for (int i = 0; i < levelUp.CostType.Length; i++)
+        {
+            if (!PayMoney(player, levelUp.CostType[i], levelUp.CostID[i], levelUp.CostNum[i], true))
+            {
+                return ChildCostShort;
+            }
+        }
+        for (int i = 0; i < levelUp.CostType.Length; i++)
+        {
+            PayMoney(player, levelUp.CostType[i], levelUp.CostID[i], levelUp.CostNum[i], false);
+        }
+        travel.CurLevelUpChild = childIdx;
+        travel.LevelUpFinishTime = Now + levelUp.Time;
+        s.Send(new S2C_StartChildLevelUp { ChildIdx = childIdx, FinishTime = travel.LevelUpFinishTime, Gold = player.Gold, Diamond = player.Diamond, Potential = player.Potential });
+        return 0;
+    }
+
+    /// <summary>Whether the role has the money (check), or takes it.</summary>
+    private static bool PayMoney(GamePlayer player, Loot.LootType type, int id, int num, bool check)
+    {
+        if (type != Loot.LootType.Money)
+        {
+            return false;
+        }
+        switch ((GamePlayer.WealthType)id)
+        {
+            case GamePlayer.WealthType.Gold:
+                if (!check) player.Gold -= num;
+                return player.Gold >= num || !check;
+            case GamePlayer.WealthType.Diamond:
+                if (!check) player.Diamond -= num;
+                return player.Diamond >= num || !check;
+            case GamePlayer.WealthType.Potentail:
+                if (!check) player.Potential -= num;
+                return player.Potential >= num || !check;
+        }
+        return false;
+    }
+
+    private int FinishChildLevelUp(Session s, bool useDiamond)
+    {
+        GamePlayer player = s.Role.Player;
+        PullChildTravel travel = GetChildState(s.Role).Travel;
+        ChildData data;
+        if (travel.CurLevelUpChild == 0 || !player.Child.ChildDic.TryGetValue(travel.CurLevelUpChild, out data))
+        {
+            return ChildLevelUpNone;
+        }
+        long remain = travel.LevelUpFinishTime - Now;
+        if (remain > 0)
+        {
+            if (!useDiamond)
+            {
+                return ChildLevelUpNotOver;
+            }
+            int cost = GameUtils.GetAccelerateCost(remain);
+            if (player.Diamond < cost)
+            {
+                return DiamondShort;
+            }
+            player.Diamond -= cost;
+        }
+        data.Level++;
+        travel.CurLevelUpChild = 0;
+        travel.LevelUpFinishTime = 0;
+        s.Send(new S2C_FinishChildLevelUp { ChilIdx = data.Idx, Level = data.Level, Diamond = player.Diamond });
         return 0;
     }
 }

@@ -266,4 +266,136 @@ public class ChildTests
             Assert.Equal(100, server.Accounts["tester01"].Roles[0].Player.Diamond);
         }
     }
+
+    /// <summary>A raised ally and a role at level 11, whom the ally may level up under.</summary>
+    private static void RaisedAllyAtLevel11(GameServerStandIn.Role role)
+    {
+        RaisedAlly(role);
+        role.Player.Level = 11;
+    }
+
+    // p2 J16
+    [Fact]
+    public void AnExpeditionStartsAtTheFreeSiteWithItsIncomeLockedIn()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, RaisedAlly))
+        {
+            game.Run("click BtnChildTravel");
+            string screen = game.Run("click BtnTavel");
+            string free = Element(screen, "Part_ItemChildTravel(Clone)");
+            Assert.Contains("TextSiteName: 枯木林", free);
+            Assert.Contains("TextExp: 经验：2/分钟", free);
+            Assert.Contains("TextPotential: 潜能：1/分钟", free);
+            Assert.Contains("TextExp: 经验：4/分钟", screen);
+
+            Assert.Equal("开始探险后收益不会变化，是否开始探险?", Flow.Message(game.Run("click BtnStart@1")));
+            screen = game.Run("click MessageBox/BtnOk");
+            free = Element(screen, "Part_ItemChildTravel(Clone)");
+            Assert.Contains("RemainTime", free);
+            Assert.Matches("TextFinishTime: 00:(10:00|09:5\\d)", free);
+            Assert.Contains("BtnStart [button, disabled]", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p2 J17
+    [Fact]
+    public void AFinishedExpeditionPaysItsExpAndPotential()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, RaisedAlly))
+        {
+            game.Run("click BtnChildTravel");
+            game.Run("click BtnTavel");
+            game.Run("click BtnStart@1");
+            game.Run("click MessageBox/BtnOk");
+            game.Run("wait 3600");
+            game.Run("click BtnLevel");
+            string screen = game.Run("click BtnTavel");
+            Assert.Contains("BadgeTips", Element(screen, "BtnFinish"));
+            Assert.Contains("BadgeTips", Element(screen, "BtnTavel"));
+            screen = game.Run("click BtnFinish");
+            Assert.Contains("获得 潜能×60", screen);
+            Assert.DoesNotContain("RemainTime", Element(screen, "Part_ItemChildTravel(Clone)"));
+            Assert.Equal(60, server.Accounts["tester01"].Roles[0].Player.Potential);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p4 J6
+    [Fact]
+    public void ALevelUpStartsForItsCostAndCountsDown()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, RaisedAllyAtLevel11))
+        {
+            string screen = game.Run("click BtnChildTravel");
+            string item = Element(screen, "Part_ItemChildLevelUp(Clone)");
+            Assert.Contains("TextName: 青竹 / 炼气", item);
+            Assert.Contains("TextCost: 灵石×200", item);
+            screen = game.Run("click BtnLevelUp@1");
+            item = Element(screen, "Part_ItemChildLevelUp(Clone)");
+            Assert.Contains("BtnFinish [button]", item);
+            Assert.Contains("剩余时间：", item);
+            Assert.Contains("TextGold: 800", screen);
+            Assert.Equal(800, server.Accounts["tester01"].Roles[0].Player.Gold);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p4 J7
+    [Fact]
+    public void ALevelUpIsSpedUpForJade()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, RaisedAllyAtLevel11))
+        {
+            game.Run("click BtnChildTravel");
+            game.Run("click BtnLevelUp@1");
+            string message = Flow.Message(game.Run("click BtnFinish"));
+            Assert.StartsWith("是否花费", message);
+            Assert.EndsWith("仙玉加速完成盟友升级？", message);
+            string screen = game.Run("click MessageBox/BtnOk");
+            Assert.Contains("青竹境界提升至筑基", screen);
+            Assert.Contains("TextName: 青竹 / 筑基", Element(screen, "Part_ItemChildLevelUp(Clone)"));
+            Assert.Equal(2, server.Accounts["tester01"].Roles[0].Player.Child.ChildDic[1].Level);
+            Assert.True(server.Accounts["tester01"].Roles[0].Player.Diamond < 100);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p4 J41
+    [Fact]
+    public void AFinishedLevelUpShowsItsBadgeAndEndsFree()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, RaisedAllyAtLevel11))
+        {
+            game.Run("click BtnChildTravel");
+            game.Run("click BtnLevelUp@1");
+            game.Run("wait 600");
+            game.Run("click BtnTavel");
+            string screen = game.Run("click BtnLevel");
+            string item = Element(screen, "Part_ItemChildLevelUp(Clone)");
+            Assert.Contains("Text: 完成", item);
+            Assert.Contains("BadgeTips", item);
+            screen = game.Run("click BtnFinish");
+            Assert.Contains("青竹境界提升至筑基", screen);
+            Assert.Equal(100, server.Accounts["tester01"].Roles[0].Player.Diamond);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void AnAllyMayNotLevelUpWithinTenLevelsOfTheRole()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, RaisedAlly))
+        {
+            game.Run("click BtnChildTravel");
+            Assert.Equal("盟友境界不能超过玩家境界", Flow.Message(game.Run("click BtnLevelUp@1")));
+            Assert.Equal(1000, server.Accounts["tester01"].Roles[0].Player.Gold);
+        }
+    }
 }
