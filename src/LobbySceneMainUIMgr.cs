@@ -35,6 +35,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
         mViewObj.BtnChild.SetOnAduioClick(ChildLobbyEntry.Open);
         mViewObj.BtnChildTravel.SetOnAduioClick(ChildLobbyEntry.OpenTravel);
+        mViewObj.BtnChildTower.SetOnAduioClick(ChildLobbyEntry.OpenTower);
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
@@ -204,6 +205,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnCave;
         public Button BtnChild;
         public Button BtnChildTravel;
+        public Button BtnChildTower;
         public Button BtnStore;
         public Button BtnBattleRecord;
         public Text TextMsg;
@@ -227,6 +229,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnCave = view.GetCommon<Button>("BtnCave");
             BtnChild = view.GetCommon<Button>("BtnChild");
             BtnChildTravel = view.GetCommon<Button>("BtnChildTravel");
+            BtnChildTower = view.GetCommon<Button>("BtnChildTower");
             BtnStore = view.GetCommon<Button>("BtnStore");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");

@@ -43,6 +43,9 @@ public partial class MessageBridge
             case NetCode_S.SnaphotPVPActivity:
                 S2C_SnaphotPVPActivity(ios);
                 break;
+            case NetCode_S.ChildTowerStartChallenge:
+                ApplyChildTower(Read<S2C_ChildTowerStartChallenge>(ios).Tower);
+                break;
             default:
                 ApplyCave(code, ios);
                 break;

@@ -33,6 +33,7 @@ public partial class MessageBridge
                 break;
             case PullInfoType.ChildDevelopInfo:
             case PullInfoType.ChildTravelInfo:
+            case PullInfoType.ChildTowerInfo:
                 ApplyChildPullInfo(info.Type, ios);
                 break;
             default:

@@ -26,6 +26,9 @@ public partial class MessageBridge
             case PullInfoType.ChildTravelInfo:
                 ApplyChildTravel(Read<PullChildTravel>(ios));
                 break;
+            case PullInfoType.ChildTowerInfo:
+                ApplyChildTower(Read<PullChildTower>(ios).Tower);
+                break;
         }
     }
 
@@ -177,6 +180,49 @@ public partial class MessageBridge
         }
         accessor.CurLevelUpChild = 0;
         accessor.LevelUpFinishTime = 0;
+        return packet;
+    }
+
+    private void ApplyChildTower(ChildTowerAccessor tower)
+    {
+        PlayerPrefsBridge.Instance.ChildTowerAccessor = tower;
+        PlayerPrefsBridge.Instance.OnSnapShot(PrefsSnapShotEventType.SnapshotChildTowerEquip);
+    }
+
+    public IPacket C2S_ChildTowerSetTeam(int index, int childIdx)
+    {
+        return new C2S_ChildTowerSetTeam { Index = index, ChildIdx = childIdx };
+    }
+
+    public S2C_ChildTowerSetTeam S2C_ChildTowerSetTeam(BinaryReader ios)
+    {
+        S2C_ChildTowerSetTeam packet = Read<S2C_ChildTowerSetTeam>(ios);
+        ApplyChildTower(packet.Tower);
+        return packet;
+    }
+
+    public IPacket C2S_ChildTowerStartChallenge()
+    {
+        return new C2S_ChildTowerStartChallenge();
+    }
+
+    public IPacket C2S_ChildTowerEnterPVP(bool useDiamond, int rankPos)
+    {
+        return new C2S_ChildTowerEnterPVP { UseDiamond = useDiamond, RankPos = rankPos };
+    }
+
+    public IPacket C2S_ChildTowerPVPReward()
+    {
+        return new C2S_ChildTowerPVPReward();
+    }
+
+    public S2C_ChildTowerPVPReward S2C_ChildTowerPVPReward(BinaryReader ios)
+    {
+        S2C_ChildTowerPVPReward packet = Read<S2C_ChildTowerPVPReward>(ios);
+        PlayerPrefsBridge.Instance.PlayerData.Gold = packet.Gold;
+        PlayerPrefsBridge.Instance.PlayerData.Diamond = packet.Diamond;
+        ApplyChildTower(packet.Tower);
+        PlayerPrefsBridge.Instance.OnSnapShot(PrefsSnapShotEventType.SnapshotChildTowerRank);
         return packet;
     }
 }

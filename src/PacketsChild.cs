@@ -1,6 +1,6 @@
 /*
  * The packets of the allies (盟友): the development (start, each choice, keeping or discarding the
- * result), comprehending and forgetting spells, the level-ups and the expedition. A reply that changes the role carries the role's
+ * result), comprehending and forgetting spells, the level-ups and the expedition, and the tower. A reply that changes the role carries the role's
  * values after the change (jade, potential, the ally, the development). The "Pull" classes are the
  * data of a PullInfo reply of their kind.
  */
@@ -450,6 +450,124 @@ namespace NetPacket
         {
             ios.Write(ChilIdx);
             ios.Write((short)Level);
+            ios.Write(Diamond);
+        }
+    }
+
+    /// <summary>PullInfo ChildTowerInfo: the tower.</summary>
+    public class PullChildTower : PacketBase
+    {
+        public ChildTowerAccessor Tower = new ChildTowerAccessor();
+        public override short NetCode { get { return (short)NetCode_S.PullInfo; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            Tower.ReadFrom(ios);
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            Tower.WriteTo(ios);
+        }
+    }
+
+    public class C2S_ChildTowerSetTeam : PacketBase
+    {
+        public int Index;
+        public int ChildIdx;
+        public override short NetCode { get { return (short)NetCode_S.ChildTowerSetTeam; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            Index = ios.ReadByte();
+            ChildIdx = ios.ReadInt32();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write((byte)Index);
+            ios.Write(ChildIdx);
+        }
+    }
+
+    /// <summary>The tower with its new team.</summary>
+    public class S2C_ChildTowerSetTeam : PullChildTower
+    {
+        public override short NetCode { get { return (short)NetCode_S.ChildTowerSetTeam; } }
+    }
+
+    public class C2S_ChildTowerStartChallenge : PacketBase
+    {
+        public override short NetCode { get { return (short)NetCode_S.ChildTowerStartChallenge; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+        }
+    }
+
+    /// <summary>The tower with its expedition begun.</summary>
+    public class S2C_ChildTowerStartChallenge : PullChildTower
+    {
+        public override short NetCode { get { return (short)NetCode_S.ChildTowerStartChallenge; } }
+    }
+
+    public class C2S_ChildTowerEnterPVP : PacketBase
+    {
+        public bool UseDiamond;
+        public int RankPos;
+        public override short NetCode { get { return (short)NetCode_S.ChildTowerEnterPVP; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            UseDiamond = ios.ReadBoolean();
+            RankPos = ios.ReadInt32();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(UseDiamond);
+            ios.Write(RankPos);
+        }
+    }
+
+    public class C2S_ChildTowerPVPReward : PacketBase
+    {
+        public override short NetCode { get { return (short)NetCode_S.ChildTowerPVPReward; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+        }
+    }
+
+    /// <summary>The season reward's goods, the role's money after it, and the tower.</summary>
+    public class S2C_ChildTowerPVPReward : PullChildTower
+    {
+        public List<GoodsDrop> Drops = new List<GoodsDrop>();
+        public long Gold;
+        public long Diamond;
+        public override short NetCode { get { return (short)NetCode_S.ChildTowerPVPReward; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            base.ReadFrom(ios);
+            Drops = StorePackets.ReadDrops(ios);
+            Gold = ios.ReadInt64();
+            Diamond = ios.ReadInt64();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            base.WriteTo(ios);
+            StorePackets.WriteDrops(ios, Drops);
+            ios.Write(Gold);
             ios.Write(Diamond);
         }
     }

@@ -1,12 +1,13 @@
 /*
  * The player's data of the allies: the allies raised (with the role's data) and the development
- * under way (pulled when the allies' page first opens); and what the allies' pages ask of the
+ * under way (pulled when the allies' page first opens), the tower (pulled when it opens); and what the allies' pages ask of the
  * role: its hero with its attributes, and whether it has what a cost asks (CheckConsume, which
  * tells what is short unless asked not to).
  */
 public partial class PlayerPrefsBridge
 {
     public ChildDevelopAccessor ChildDevelopAccessor = new ChildDevelopAccessor();
+    public ChildTowerAccessor ChildTowerAccessor = new ChildTowerAccessor();
 
     public ChildAccessor ChildAccessor
     {

@@ -71,6 +71,7 @@ public partial class GameServerStandIn
                 break;
             case PullInfoType.ChildDevelopInfo:
             case PullInfoType.ChildTravelInfo:
+            case PullInfoType.ChildTowerInfo:
                 PullChildInfo(s, req);
                 break;
             default:

@@ -81,11 +81,20 @@ public partial class GameServerStandIn
                 return;
             }
         }
-        else
+        else if (req.SceneType != PVESceneType.ChildTowerPVE)
         {
             enemy = config.GetHeroByCopy(req.EnemyId);
         }
         Hero fighter = req.MyBattleType == BattleType.My_Auto_Fight ? config.GetHeroByCopy(req.Param) : config.GetHeroByCopy(p.HeroIdx);
+        if (req.SceneType == PVESceneType.ChildTowerPVE)
+        {
+            int status = TowerFighter(s.Role, out fighter, out enemy);
+            if (status != 0)
+            {
+                s.Refuse(NetCode_S.EnterPVE, status);
+                return;
+            }
+        }
         if (enemy == null || fighter == null)
         {
             s.Refuse(NetCode_S.EnterPVE, NoEnemy);
@@ -99,6 +108,10 @@ public partial class GameServerStandIn
         else if (req.SceneType == PVESceneType.NimbusWorm)
         {
             WormBattleEnd(s, record.Winner == 0);
+        }
+        else if (req.SceneType == PVESceneType.ChildTowerPVE)
+        {
+            TowerBattleEnd(s, record);
         }
         S2C_EnterPVE reply = new S2C_EnterPVE { Career = p.Career };
         reply.Records.Add(record);

@@ -14,7 +14,13 @@
 // cost (ChildLevelUp) and needs the role ten levels above the ally; one ally levels up at a time,
 // and jade ends it early (GameUtils.GetAccelerateCost). An expedition (one at a time) locks in the
 // income per minute of its site (the jade site's doubled) and pays it for the minutes gone, up to
-// num_time_child_travel_cost; it can end once time_child_travel_can_finish has passed.
+// num_time_child_travel_cost; it can end once time_child_travel_can_finish has passed. The tower
+// takes a team of three; once it sets out, each battle is fought by the team's first ally standing
+// (its level's hero with its attributes) against the wave's enemy (the hero TowerHero, every
+// wave): a win pays the wave's money (ChildTower's loot) and leaves the ally the life it kept, a
+// loss leaves it fallen. After the last wave (max_child_tower_index) the expedition is over. The
+// season's ranking holds the roles in the order they first set a team; the season reward waits
+// for a role that has none of this season yet (the season being SeasonOfTower).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +45,13 @@ public partial class GameServerStandIn
     public const int ChildTravelNone = 930160013;
     public const int ChildTravelNotOver = 930160014;
     public const int ChildCostShort = 930160015;
+    public const int TowerTeamNotFull = 930160016;
+    public const int TowerStarted = 930160017;
+    public const int TowerNotStarted = 930160018;
+    public const int TowerRewardTaken = 930160019;
+    public const int TowerHero = 20003;
+    public const int SeasonOfTower = 1;
+    public const int TowerSeasonReward = 1604;
 
     public const int OptionGain = 25;
     public static readonly int[] SpellPool = { 1010, 1020, 1030, 1040 };
@@ -53,7 +66,10 @@ public partial class GameServerStandIn
         /// <summary>The spells each ally drew so far, by ally.</summary>
         public Dictionary<int, int> Draws = new Dictionary<int, int>();
         public PullChildTravel Travel = new PullChildTravel();
+        public ChildTowerAccessor Tower = new ChildTowerAccessor { CurRewardSession = SeasonOfTower };
     }
+
+    private readonly List<Role> mTowerRanks = new List<Role>();
 
     private readonly Dictionary<Role, ChildState> mChildren = new Dictionary<Role, ChildState>();
 
@@ -87,6 +103,9 @@ public partial class GameServerStandIn
             case NetCode_S.FinishChildTravel:
             case NetCode_S.StartChildLevelUp:
             case NetCode_S.FinishChildLevelUp:
+            case NetCode_S.ChildTowerSetTeam:
+            case NetCode_S.ChildTowerStartChallenge:
+            case NetCode_S.ChildTowerPVPReward:
                 break;
             default:
                 return false;
@@ -128,6 +147,13 @@ public partial class GameServerStandIn
                 return StartChildLevelUp(s, Read<C2S_StartChildLevelUp>(ios).ChildIdx);
             case NetCode_S.FinishChildLevelUp:
                 return FinishChildLevelUp(s, Read<C2S_FinishChildLevelUp>(ios).UseDiamond);
+            case NetCode_S.ChildTowerSetTeam:
+                C2S_ChildTowerSetTeam team = Read<C2S_ChildTowerSetTeam>(ios);
+                return ChildTowerSetTeam(s, team.Index, team.ChildIdx);
+            case NetCode_S.ChildTowerStartChallenge:
+                return ChildTowerStartChallenge(s);
+            case NetCode_S.ChildTowerPVPReward:
+                return ChildTowerPVPReward(s);
         }
         return 0;
     }
@@ -148,6 +174,9 @@ public partial class GameServerStandIn
                 return true;
             case PullInfoType.ChildTravelInfo:
                 s.Send(new S2C_PullInfo { Type = req.Type, Info = state.Travel });
+                return true;
+            case PullInfoType.ChildTowerInfo:
+                s.Send(new S2C_PullInfo { Type = req.Type, Info = new PullChildTower { Tower = TowerOf(s.Role) } });
                 return true;
         }
         return false;
@@ -532,6 +561,154 @@ public partial class GameServerStandIn
         travel.CurLevelUpChild = 0;
         travel.LevelUpFinishTime = 0;
         s.Send(new S2C_FinishChildLevelUp { ChilIdx = data.Idx, Level = data.Level, Diamond = player.Diamond });
+        return 0;
+    }
+
+    /// <summary>The role's tower with the season's ranking as it stands.</summary>
+    private ChildTowerAccessor TowerOf(Role role)
+    {
+        ChildTowerAccessor tower = GetChildState(role).Tower;
+        tower.CurRank = mTowerRanks.Contains(role) ? mTowerRanks.IndexOf(role) : mTowerRanks.Count;
+        tower.RankList = new List<NetRankBotting.RankItem>();
+        for (int i = 0; i < mTowerRanks.Count && i < 10; i++)
+        {
+            GamePlayer p = mTowerRanks[i].Player;
+            tower.RankList.Add(new NetRankBotting.RankItem { playerUid = (int)p.PlayerUid, playerName = p.Name, level = p.Level, heroIdx = p.HeroIdx, sectType = p.MySect, playerIcon = (int)p.HeadIconIdx, isVIP = p.VipTime > Now, num = i });
+        }
+        tower.ChampionRankItem = tower.RankList.Count > 0 ? tower.RankList[0] : new NetRankBotting.RankItem();
+        tower.OldRank = tower.CurRank;
+        return tower;
+    }
+
+    private int ChildTowerSetTeam(Session s, int index, int childIdx)
+    {
+        ChildTowerAccessor tower = GetChildState(s.Role).Tower;
+        if (!s.Role.Player.Child.ChildDic.ContainsKey(childIdx) || index < 0 || index > 2)
+        {
+            return ChildNone;
+        }
+        if (tower.IsStartChallenge)
+        {
+            return TowerStarted;
+        }
+        foreach (KeyValuePair<int, ChildTowerData> item in new Dictionary<int, ChildTowerData>(tower.ChildTeamDic))
+        {
+            if (item.Value.Id == childIdx)
+            {
+                tower.ChildTeamDic.Remove(item.Key);
+            }
+        }
+        tower.ChildTeamDic[index] = new ChildTowerData { Id = childIdx };
+        if (!mTowerRanks.Contains(s.Role))
+        {
+            mTowerRanks.Add(s.Role);
+        }
+        s.Send(new S2C_ChildTowerSetTeam { Tower = TowerOf(s.Role) });
+        return 0;
+    }
+
+    private int ChildTowerStartChallenge(Session s)
+    {
+        ChildTowerAccessor tower = GetChildState(s.Role).Tower;
+        if (tower.IsStartChallenge)
+        {
+            return TowerStarted;
+        }
+        if (tower.ChildTeamDic.Count < 3)
+        {
+            return TowerTeamNotFull;
+        }
+        tower.IsStartChallenge = true;
+        tower.CurTowerIndex = 0;
+        foreach (ChildTowerData data in tower.ChildTeamDic.Values)
+        {
+            data.Hp = 10000;
+            data.Mp = 10000;
+        }
+        s.Send(new S2C_ChildTowerStartChallenge { Tower = TowerOf(s.Role) });
+        return 0;
+    }
+
+    /// <summary>A tower battle's fighter: the team's first ally standing, as its level's hero with its attributes; or a refusal.</summary>
+    private int TowerFighter(Role role, out Hero fighter, out Hero enemy)
+    {
+        fighter = null;
+        enemy = null;
+        ChildTowerAccessor tower = GetChildState(role).Tower;
+        if (!tower.IsStartChallenge || tower.CurTowerIndex > GameConstUtils.max_child_tower_index)
+        {
+            return TowerNotStarted;
+        }
+        for (int i = 0; i < 3 && fighter == null; i++)
+        {
+            ChildTowerData member;
+            ChildData data;
+            if (tower.ChildTeamDic.TryGetValue(i, out member) && member.Hp > 0 && role.Player.Child.ChildDic.TryGetValue(member.Id, out data))
+            {
+                fighter = Config.GetHeroByCopy(data.ChildLevelUp.HeroID);
+                fighter.PropertiesChild(data.PromDic);
+                fighter.Name = data.Name;
+            }
+        }
+        if (fighter == null)
+        {
+            return TowerNotStarted;
+        }
+        enemy = Config.GetHeroByCopy(TowerHero);
+        return 0;
+    }
+
+    /// <summary>After a tower battle: the wave passed and paid, or the fighter fallen; the tower is pushed before the battle's reply.</summary>
+    private void TowerBattleEnd(Session s, BattleRecordStr record)
+    {
+        GamePlayer player = s.Role.Player;
+        ChildTowerAccessor tower = GetChildState(s.Role).Tower;
+        foreach (ChildTowerData member in tower.ChildTeamDic.Values)
+        {
+            if (member.Hp > 0)
+            {
+                member.Hp = record.Winner == 0 ? (int)(10000L * Math.Max(1, record.ChallengerHp) / Math.Max(1, record.ChallengerMaxHp)) : 0;
+                member.Mp = (int)(10000L * Math.Max(0, record.ChallengerMp) / Math.Max(1, record.ChallengerMaxMp));
+                break;
+            }
+        }
+        if (record.Winner == 0)
+        {
+            ChildTower wave = Config.GetChildTowerByCopy(tower.CurTowerIndex);
+            if (wave != null)
+            {
+                foreach (GoodsDrop drop in Loot.GetGoodsDropList(new List<int> { wave.Reward }))
+                {
+                    if (drop.MyType == Loot.LootType.Money)
+                    {
+                        PayMoney(player, drop.MyType, drop.GoodsIdx, -drop.Amount, false);
+                    }
+                }
+            }
+            tower.CurTowerIndex++;
+        }
+        s.Send(new S2C_PullInfo { Type = PullInfoType.ChildTowerInfo, Info = new PullChildTower { Tower = TowerOf(s.Role) } });
+    }
+
+    private int ChildTowerPVPReward(Session s)
+    {
+        GamePlayer player = s.Role.Player;
+        ChildTowerAccessor tower = TowerOf(s.Role);
+        if (tower.MyRewardSession >= tower.CurRewardSession || tower.OldRank < 0)
+        {
+            return TowerRewardTaken;
+        }
+        S2C_ChildTowerPVPReward reply = new S2C_ChildTowerPVPReward();
+        foreach (GoodsDrop drop in Loot.GetGoodsDropList(new List<int> { TowerSeasonReward }))
+        {
+            PayMoney(player, drop.MyType, drop.GoodsIdx, -drop.Amount, false);
+            reply.Drops.Add(drop);
+        }
+        tower.MyRewardSession = tower.CurRewardSession;
+        reply.Tower = tower;
+        reply.Gold = player.Gold;
+        reply.Diamond = player.Diamond;
+        s.Send(reply);
         return 0;
     }
 }

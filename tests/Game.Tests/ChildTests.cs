@@ -398,4 +398,121 @@ public class ChildTests
             Assert.Equal(1000, server.Accounts["tester01"].Roles[0].Player.Gold);
         }
     }
+
+    /// <summary>Three strong allies (1, 4 and 5) raised; with team, they make the tower's team.</summary>
+    private static Action<GameServerStandIn.Role> TowerAllies(GameServerStandIn server, bool team)
+    {
+        return role =>
+        {
+            foreach (int idx in new[] { 1, 4, 5 })
+            {
+                ChildData data = new ChildData(idx, Child.DevelopState.Develop);
+                foreach (PromType prom in GameServerStandIn.ChildProms)
+                {
+                    data.PromDic[prom] = 3000;
+                }
+                role.Player.Child.SetChild(data);
+                if (team)
+                {
+                    server.GetChildState(role).Tower.ChildTeamDic[server.GetChildState(role).Tower.ChildTeamDic.Count] = new ChildTowerData { Id = idx };
+                }
+            }
+        };
+    }
+
+    private static string Battle(GameSession game, string button)
+    {
+        string screen = game.Run("click " + button);
+        for (int i = 0; i < 80 && !screen.Contains("TextEnd: "); i++)
+        {
+            screen = game.Run("wait 0.5");
+        }
+        Assert.Contains("TextEnd: ", screen);
+        return game.Run("click EndTBtn");
+    }
+
+    // p4 J1
+    [Fact]
+    public void TheTowerTeamTakesAnAllyInEachPlace()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, TowerAllies(server, false)))
+        {
+            string screen = game.Run("click BtnChildTower");
+            string first = Element(screen, "Part_ChildTowerState(Clone)");
+            Assert.Contains("TextTitle: 先锋", first);
+            Assert.Contains("TextNull: 空缺", first);
+            Assert.Contains("Text: 上阵", first);
+            Assert.Contains("BtnStart [button, disabled]", screen);
+
+            screen = game.Run("click BtnSet@1");
+            Assert.Contains("TextName: 青竹", Element(screen, "Window_ChildTowerList"));
+            screen = game.Run("click Window_ChildTowerList/BtnBattle@1");
+            Assert.DoesNotContain("Window_ChildTowerList", screen);
+            first = Element(screen, "Part_ChildTowerState(Clone)");
+            Assert.Contains("TextName: 青竹", first);
+            Assert.Contains("TextHP: 生命：100%", first);
+            Assert.Contains("Text: 更换", first);
+            screen = game.Run("click BtnSet@2");
+            Assert.DoesNotContain("青竹", Element(screen, "Window_ChildTowerList"));
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p4 J2
+    [Fact]
+    public void TheTowerExpeditionSetsOutWithAFullTeam()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, TowerAllies(server, true)))
+        {
+            game.Run("click BtnChildTower");
+            Assert.Equal("出征后不能更换阵容，是否出征？", Flow.Message(game.Run("click BtnStart")));
+            string screen = game.Run("click MessageBox/BtnOk");
+            Assert.Contains("TextTitle: 第一波", screen);
+            Assert.Contains("TextReward: 灵石×100", screen);
+            Assert.Contains("TextState: 出战中", screen);
+            Assert.DoesNotContain("BtnSet", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p4 J3
+    [Fact]
+    public void EachTowerBattleIsFoughtByTheTeamAndPassesTheWave()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, TowerAllies(server, true)))
+        {
+            game.Run("click BtnChildTower");
+            game.Run("click BtnStart");
+            game.Run("click MessageBox/BtnOk");
+            string screen = Battle(game, "BtnBattle");
+            Assert.Contains("TextTitle: 第二波", screen);
+            Assert.Contains("TextReward: 灵石×200", screen);
+            Assert.Equal(1100, server.Accounts["tester01"].Roles[0].Player.Gold);
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p4 J5
+    [Fact]
+    public void AfterTheLastWaveTheRankingShowsAndTheSeasonRewardIsTaken()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, TowerAllies(server, true)))
+        {
+            server.GetChildState(server.Accounts["tester01"].Roles[0]).Tower.IsStartChallenge = true;
+            server.GetChildState(server.Accounts["tester01"].Roles[0]).Tower.CurTowerIndex = 2;
+            game.Run("click BtnChildTower");
+            string screen = Battle(game, "BtnBattle");
+            string rank = Element(screen, "Window_ChildTowerRank");
+            Assert.Contains("TextMyRank: 我的排名：1", rank);
+            Assert.Contains("TextReward: 仙玉×50", rank);
+            screen = game.Run("click BtnGetReward");
+            Assert.Contains("TextReward: 无", Element(screen, "Window_ChildTowerRank"));
+            Assert.Equal(150, server.Accounts["tester01"].Roles[0].Player.Diamond);
+            Assert.Empty(game.Errors);
+        }
+    }
 }
