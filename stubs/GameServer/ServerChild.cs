@@ -20,7 +20,8 @@
 // wave): a win pays the wave's money (ChildTower's loot) and leaves the ally the life it kept, a
 // loss leaves it fallen. After the last wave (max_child_tower_index) the expedition is over. The
 // season's ranking holds the roles in the order they first set a team; the season reward waits
-// for a role that has none of this season yet (the season being SeasonOfTower).
+// for a role that has none of this season yet (the season being SeasonOfTower). Challenging a
+// role ranked higher is not played here: it is refused.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,6 +50,7 @@ public partial class GameServerStandIn
     public const int TowerStarted = 930160017;
     public const int TowerNotStarted = 930160018;
     public const int TowerRewardTaken = 930160019;
+    public const int TowerRivalNone = 930160020;
     public const int TowerHero = 20003;
     public const int SeasonOfTower = 1;
     public const int TowerSeasonReward = 1604;
@@ -106,6 +108,7 @@ public partial class GameServerStandIn
             case NetCode_S.ChildTowerSetTeam:
             case NetCode_S.ChildTowerStartChallenge:
             case NetCode_S.ChildTowerPVPReward:
+            case NetCode_S.ChildTowerEnterPVP:
                 break;
             default:
                 return false;
@@ -154,6 +157,9 @@ public partial class GameServerStandIn
                 return ChildTowerStartChallenge(s);
             case NetCode_S.ChildTowerPVPReward:
                 return ChildTowerPVPReward(s);
+            case NetCode_S.ChildTowerEnterPVP:
+                Read<C2S_ChildTowerEnterPVP>(ios);
+                return TowerRivalNone;
         }
         return 0;
     }
