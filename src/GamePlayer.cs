@@ -74,6 +74,7 @@ public partial class GamePlayer
         ReadCaveFrom(ios);
         ReadStoreFrom(ios);
         ReadSoulFrom(ios);
+        ReadChildFrom(ios);
     }
 
     public void WriteTo(BinaryWriter ios)
@@ -105,5 +106,6 @@ public partial class GamePlayer
         WriteCaveTo(ios);
         WriteStoreTo(ios);
         WriteSoulTo(ios);
+        WriteChildTo(ios);
     }
 }

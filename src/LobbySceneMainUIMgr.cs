@@ -38,6 +38,9 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnRace.SetOnAduioClick(OpenRace);
         mViewObj.BtnSpellLearnEntry.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_SpellLearn>(WinName.Window_SpellLearn).OpenWindow());
         mViewObj.BtnRuleEntry.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_Rule>(WinName.Window_Rule).OpenWindow());
+        mViewObj.BtnChild.SetOnAduioClick(ChildLobbyEntry.Open);
+        mViewObj.BtnChildTravel.SetOnAduioClick(ChildLobbyEntry.OpenTravel);
+        mViewObj.BtnChildTower.SetOnAduioClick(ChildLobbyEntry.OpenTower);
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
@@ -224,6 +227,9 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnInventory;
         public Button BtnActivity;
         public Button BtnCave;
+        public Button BtnChild;
+        public Button BtnChildTravel;
+        public Button BtnChildTower;
         public Button BtnStore;
         public Button BtnSectHub;
         public Button BtnWorld;
@@ -250,6 +256,9 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnInventory = view.GetCommon<Button>("BtnInventory");
             BtnActivity = view.GetCommon<Button>("BtnActivity");
             BtnCave = view.GetCommon<Button>("BtnCave");
+            BtnChild = view.GetCommon<Button>("BtnChild");
+            BtnChildTravel = view.GetCommon<Button>("BtnChildTravel");
+            BtnChildTower = view.GetCommon<Button>("BtnChildTower");
             BtnStore = view.GetCommon<Button>("BtnStore");
             BtnSectHub = view.GetCommon<Button>("BtnSectHub");
             BtnWorld = view.GetCommon<Button>("BtnWorld");

@@ -31,6 +31,11 @@ public partial class MessageBridge
             case PullInfoType.PrestigeTaskDailyFresh:
                 ApplyPrestigeTask(Read<PullPrestigeTask>(ios));
                 break;
+            case PullInfoType.ChildDevelopInfo:
+            case PullInfoType.ChildTravelInfo:
+            case PullInfoType.ChildTowerInfo:
+                ApplyChildPullInfo(info.Type, ios);
+                break;
             default:
                 ApplyCavePullInfo(info.Type, ios);
                 ApplyAvatarPullInfo(info.Type, ios);

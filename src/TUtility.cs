@@ -285,4 +285,12 @@ public static class TUtility
         string time = string.Format("{0:D2}:{1:D2}:{2:D2}", seconds % 86400 / 3600, seconds % 3600 / 60, seconds % 60);
         return seconds >= 86400 ? string.Format("{0}天{1}", seconds / 86400, time) : time;
     }
+
+    /// <summary>An ally's attribute as its grade (every 25 points one grade up, from 极差 to 卓绝); level is the grade's rank.</summary>
+    public static string GetAttrDesc(int value, out int level)
+    {
+        string[] names = { "极差", "较差", "普通", "良好", "优秀", "卓绝" };
+        level = Math.Max(0, Math.Min(names.Length - 1, value / 25));
+        return names[level];
+    }
 }

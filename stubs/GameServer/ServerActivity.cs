@@ -69,6 +69,11 @@ public partial class GameServerStandIn
             case PullInfoType.PrestigeTaskDailyFresh:
                 s.Send(new S2C_PullInfo { Type = req.Type, Info = PrestigeTasks() });
                 break;
+            case PullInfoType.ChildDevelopInfo:
+            case PullInfoType.ChildTravelInfo:
+            case PullInfoType.ChildTowerInfo:
+                PullChildInfo(s, req);
+                break;
             default:
                 if (!PullCaveInfo(s, req) && !PullSectInfo(s, req) && !PullWorldInfo(s, req) && !PullAvatarInfo(s, req) && !PullRaceKind(s, req) && !PullSoulInfo(s, req))
                 {
