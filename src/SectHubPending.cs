@@ -1,11 +1,9 @@
 /*
- * What the sect hub (WindowBig_Sect) names from parts of the game not yet in this build: the
- * ally tab's child and child-travel pages (Window_Child.cs stays out of the build until the
- * children part comes), the formation's rune and ally pages
- * (Window_AssemRune.cs, Window_AssemChild.cs: the loadout part), the children's data (ChildData,
- * ChildAccessor, ChildDevelopAccessor), and the rune bag's state. Only
- * the members the sect windows read are here; each piece goes when the part that owns it comes
- * into the build. Until then each page closes as it opens and the children show no badge.
+ * What the sect hub (WindowBig_Sect) and the allies' pages name from the loadout part, not yet in
+ * this build: the formation's rune and ally pages (Window_AssemRune.cs, Window_AssemChild.cs), an
+ * ally's companion picker (Window_AssemPetMini.cs) and the rune bag's state. Only the members
+ * their callers use are here; each piece goes when its first-commit window comes into the build.
+ * Until then each page closes as it opens.
  */
 using UnityEngine;
 
