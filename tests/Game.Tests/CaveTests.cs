@@ -6,29 +6,10 @@
 using System;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Flow;
 
 public class CaveTests
 {
-    /// <summary>
-    /// A new player in the lobby, on a server that follows the game's clock; with setup, the server
-    /// changes the new role first and the player enters the game again in a new run.
-    /// </summary>
-    private static GameSession NewGame(GameServerStandIn server, Action<GameServerStandIn.Role> setup = null, string account = "tester01", string name = "云中鹤")
-    {
-        GameSession game = new GameSession(server.Port);
-        Flow.NewPlayer(game, account, name);
-        if (setup != null)
-        {
-            game.Dispose();
-            setup(server.Accounts[account].Roles[0]);
-            game = new GameSession(server.Port);
-            Flow.AccountLogin(game, account, "secret99");
-            game.Run("click BtnEnter");
-        }
-        server.FollowClock(game.EngineSeconds);
-        return game;
-    }
-
     private static GamePlayer Role(GameServerStandIn server, string account = "tester01")
     {
         return server.Accounts[account].Roles[0].Player;

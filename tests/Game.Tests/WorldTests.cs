@@ -4,26 +4,10 @@
 using System;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Flow;
 
 public class WorldTests
 {
-    /// <summary>A new player in the lobby; with setup, the server changes the new role first and the player enters the game again.</summary>
-    private static GameSession NewGame(GameServerStandIn server, Action<GameServerStandIn.Role> setup = null, string account = "tester01", string name = "云中鹤")
-    {
-        GameSession game = new GameSession(server.Port);
-        Flow.NewPlayer(game, account, name);
-        if (setup != null)
-        {
-            game.Dispose();
-            setup(server.Accounts[account].Roles[0]);
-            game = new GameSession(server.Port);
-            Flow.AccountLogin(game, account, "secret99");
-            game.Run("click BtnEnter");
-        }
-        server.FollowClock(game.EngineSeconds);
-        return game;
-    }
-
     /// <summary>Visits a partner and waits for the visit's roulette to end; returns the screen then.</summary>
     private static string Visit(GameSession game, string until)
     {
