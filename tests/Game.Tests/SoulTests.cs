@@ -14,18 +14,7 @@ public class SoulTests
     /// </summary>
     private static GameSession NewGame(GameServerStandIn server, Action<GamePlayer> setup = null)
     {
-        GameSession game = new GameSession(server.Port);
-        Flow.NewPlayer(game, "tester01", "云中鹤");
-        if (setup != null)
-        {
-            game.Dispose();
-            setup(Role(server));
-            game = new GameSession(server.Port);
-            Flow.AccountLogin(game, "tester01", "secret99");
-            game.Run("click BtnEnter");
-        }
-        server.FollowClock(game.EngineSeconds);
-        return game;
+        return Flow.NewGame(server, setup == null ? null : (Action<GameServerStandIn.Role>)(r => setup(r.Player)));
     }
 
     private static GamePlayer Role(GameServerStandIn server)
