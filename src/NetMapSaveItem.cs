@@ -23,5 +23,8 @@ public class NetMapSaveItem : DescObject
 
     public NetMapSaveItem(NetMapSaveItem origin)
     {
+        this.SaveType = origin.SaveType;
+        this.SaveId = origin.SaveId;
+        this.SaveValue = origin.SaveValue;
     }
 }

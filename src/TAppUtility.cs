@@ -2,7 +2,8 @@
  * Makes list rows from a template: AddViewInstantiate grows the list to the count with copies of
  * the template under root, binds each new row, and shows the first count rows. The rows past the
  * count are hidden, or destroyed with isClean; adjust lays the root out again to fit the rows.
- * AddMonoInstantiate does the same for rows bound by a behaviour on the row itself.
+ * AddMonoInstantiate does the same for rows bound by a behaviour on the row itself;
+ * AddItemIndexInstantiate does it for rows that know their index (ItemIndexObj).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -58,6 +59,16 @@ public class TAppUtility
         if (adjust)
         {
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(root as RectTransform);
+        }
+        return list;
+    }
+
+    public List<T> AddItemIndexInstantiate<T>(List<T> list, GameObject prefab, Transform root, int count, bool adjust = false) where T : ItemIndexObj, new()
+    {
+        list = AddViewInstantiate<T>(list, prefab, root, count, adjust);
+        for (int i = 0; i < list.Count; i++)
+        {
+            list[i].Index = i;
         }
         return list;
     }

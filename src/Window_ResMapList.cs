@@ -111,7 +111,7 @@ public class Window_ResMapList : WindowBase
         UIExtend.SetOnAduioClick(this.mViewObj.BtnClose, new UnityAction(this.CloseWin));
         List<MapData> list = new List<MapData>();
         List<MapData> mapDataListNoCopy = MapData.MapDataFetcher.GetMapDataListNoCopy(MapData.MapType.ResMap);
-        if (PlayerPrefsBridge.Instance.PlayerData.MySect == Gods.none)
+        if (PlayerPrefsBridge.Instance.PlayerData.MySect == Sect.SectType.None)
         {
             return;
         }

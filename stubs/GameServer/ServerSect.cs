@@ -2,8 +2,8 @@
 // own map is open at its level and gets the sect's joining gift; each sect keeps one notice, which
 // only the holder of the sect's first title (id_race_sect_first_title) may publish; the formation
 // climbs its Formation rows, each step at the row's role level and for the next row's spirit
-// stones. The sacred-land contest has not started on this server (session 0): every sect holds
-// its starting points and there is no sect reward to take.
+// stones. The sacred-land contest's points, session and entries come from ServerResMap.cs; the
+// contest has not started on this server (session 0), so there is no sect reward to take.
 using System.Collections.Generic;
 using System.IO;
 using NetPacket;
@@ -55,12 +55,7 @@ public partial class GameServerStandIn
                 s.Send(new S2C_PullInfo { Type = req.Type, Info = SectNotice(s.Role.Player.MySect) });
                 return true;
             case PullInfoType.PVPResMapSectPoint:
-                PullPVPResSectPoint points = new PullPVPResSectPoint();
-                for (int i = 1; i < (int)Sect.SectType.HunDun; i++)
-                {
-                    points.SectPoints.Add(GameConstUtils.num_pvp_res_map_start_point);
-                }
-                s.Send(new S2C_PullInfo { Type = req.Type, Info = points });
+                s.Send(new S2C_PullInfo { Type = req.Type, Info = PVPResSectPoints(s.Role) });
                 return true;
         }
         return false;
