@@ -3,7 +3,8 @@
  * the template under root, binds each new row, and shows the first count rows. The rows past the
  * count are hidden, or destroyed with isClean; adjust lays the root out again to fit the rows. The
  * list returned holds the count rows shown, as the callers read it (row i for entry i).
- * AddMonoInstantiate does the same for rows bound by a behaviour on the row itself.
+ * AddMonoInstantiate does the same for rows bound by a behaviour on the row itself;
+ * AddItemIndexInstantiate does it for rows that know their index (ItemIndexObj).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -61,6 +62,16 @@ public class TAppUtility
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(root as RectTransform);
         }
         return list.Count > count ? list.GetRange(0, count) : list;
+    }
+
+    public List<T> AddItemIndexInstantiate<T>(List<T> list, GameObject prefab, Transform root, int count, bool adjust = false) where T : ItemIndexObj, new()
+    {
+        list = AddViewInstantiate<T>(list, prefab, root, count, adjust);
+        for (int i = 0; i < list.Count; i++)
+        {
+            list[i].Index = i;
+        }
+        return list;
     }
 
     public List<T> AddMonoInstantiate<T>(List<T> list, GameObject prefab, Transform root, int count, bool adjust = false) where T : MonoBehaviour
