@@ -49,6 +49,7 @@ public partial class MessageBridge
             default:
                 ApplyCave(code, ios);
                 ApplyAvatar(code, ios);
+                ApplyFormation(code, ios);
                 break;
         }
     }

@@ -40,6 +40,7 @@ public partial class MessageBridge
                 ApplyCavePullInfo(info.Type, ios);
                 ApplyAvatarPullInfo(info.Type, ios);
                 ApplyRacePullInfo(info.Type, ios);
+                ApplyFormationPullInfo(info.Type, ios);
                 break;
         }
     }

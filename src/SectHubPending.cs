@@ -7,31 +7,6 @@
  */
 using UnityEngine;
 
-public partial class PlayerPrefsBridge
-{
-    public bool IsRuneInventoryInit = true;
-}
-
-/// <summary>The rune page of the formation (not in this build: it closes as it opens).</summary>
-public class Window_AssemRune : WindowBase
-{
-    public void OpenWindow(Rune.RuneSubType type)
-    {
-        Debug.Log("Window_AssemRune is not in this build");
-        CloseWindow();
-    }
-}
-
-/// <summary>The ally page of the formation (not in this build: it closes as it opens).</summary>
-public class Window_AssemChild : WindowBase
-{
-    public void OpenWindow()
-    {
-        Debug.Log("Window_AssemChild is not in this build");
-        CloseWindow();
-    }
-}
-
 /// <summary>The companion picker of an ally (not in this build: it closes as it opens).</summary>
 public class Window_AssemPetMini : WindowBase
 {

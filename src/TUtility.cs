@@ -214,6 +214,12 @@ public static class TUtility
         return type == PromType.CritRate || type >= PromType.DmgInc ? string.Format("{0}%", value / 100f) : value.ToString();
     }
 
+    /// <summary>The value of a spell's base attribute at index, as shown.</summary>
+    public static string TryGetAttrVal(Spell spell, int index)
+    {
+        return index < spell.BaseAttType.Length && index < spell.BaseAttVal.Length ? TryGetValOfAttr(spell.BaseAttType[index], spell.BaseAttVal[index]) : string.Empty;
+    }
+
     /// <summary>The name of a crafting skill.</summary>
     public static string TryGetAuxSkillTypeStr(AuxSkillLevel.SkillType type)
     {

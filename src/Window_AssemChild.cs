@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.IO;
 using NetPacket;
-using DataContractROOT;
-using LuaAsset;
 
 
 public class Window_AssemChild : WindowBase

@@ -1,7 +1,8 @@
 /*
  * The panel of one NPC on a map (a sect building's people): its name, what it says (the dialog of
  * its setDesc node) and a button for each interaction it offers (its mod nodes, captioned by kind).
- * Opened over the map, which it hides; BtnClose brings the map back.
+ * Opened over the map, which it hides; BtnClose brings the map back. A master's teaching (modObtain)
+ * opens the techniques of its SpellObtain row over the panel.
  */
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -37,6 +38,11 @@ public class Window_NpcInteract : WindowBase
             BtnInteract = view.GetCommon<Button>("BtnInteract");
             TextInteract = view.GetCommon<Text>("TextInteract");
         }
+    }
+
+    public enum TabType
+    {
+        Interact,
     }
 
     private ViewObj mViewObj;
@@ -85,6 +91,25 @@ public class Window_NpcInteract : WindowBase
 
     private void BtnEvt_Interact(MindTreeNode mod)
     {
-        TDebug.Log(string.Format("交互未开放:[{0}]", mod.Type));
+        switch (mod.Type)
+        {
+            case MindTreeNodeType.modObtain:
+                // 上古功法传授: the mod's parameter is the SpellObtain row
+                UIRootMgr.Instance.OpenWindowWithHide<Window_ObtainSpell>(WinName.Window_ObtainSpell, WinName.Window_NpcInteract).OpenWindow(mod.TryGetInt(0));
+                break;
+            default:
+                TDebug.Log(string.Format("交互未开放:[{0}]", mod.Type));
+                break;
+        }
+    }
+
+    /// <summary>Shows the panel's tab again (its interactions, when a window it opened closes).</summary>
+    public void SwitchTab(TabType tab)
+    {
+        gameObject.SetActive(true);
+        if (tab == TabType.Interact)
+        {
+            Init();
+        }
     }
 }
