@@ -6,7 +6,7 @@
 // ally goes into the formation when the role has raised it and a slot is free (PartnerSlot). A
 // technique of a SpellObtain row is learned once the role's level and the spell before it (of the
 // row's PreSpellId, that state or a later one of its book) are reached; a book already learned is
-// refused. The learned spells are kept here, as the role's spell bag is not sent at login.
+// refused. A learned technique goes into the role's spell bag (its hero's SpellList).
 using System.Collections.Generic;
 using System.IO;
 using NetPacket;
@@ -28,11 +28,10 @@ public partial class GameServerStandIn
     public const int StartRuneNum = 2;
     public static readonly int[] RuneIdx = { 2501, 2502, 2503, 2504, 2505 };
 
-    /// <summary>A role's rune bag (counts by rune Idx) and the spells it learned from the masters.</summary>
+    /// <summary>A role's rune bag: counts by rune Idx.</summary>
     public class FormationState
     {
         public Dictionary<int, int> Runes = new Dictionary<int, int>();
-        public List<int> Spells = new List<int>();
     }
 
     private readonly Dictionary<Role, FormationState> mFormations = new Dictionary<Role, FormationState>();
@@ -171,9 +170,14 @@ public partial class GameServerStandIn
         {
             return SpellObtainNone;
         }
-        List<int> spells = GetFormation(s.Role).Spells;
+        List<Spell> spells = s.Role.Player.Hero.SpellList;
         int spellIdx = row.Spell[col];
-        if (spells.Exists(idx => idx / 10 == spellIdx / 10))
+        Spell spell = Config.GetSpellByCopy(spellIdx);
+        if (spell == null)
+        {
+            return SpellObtainNone;
+        }
+        if (spells.Exists(learned => learned.Idx / 10 == spellIdx / 10))
         {
             return SpellObtained;
         }
@@ -182,11 +186,11 @@ public partial class GameServerStandIn
             return SpellObtainLevelShort;
         }
         int pre = row.PreSpellId[col];
-        if (pre > 0 && !spells.Exists(idx => idx / 10 == pre / 10 && idx >= pre))
+        if (pre > 0 && !spells.Exists(learned => learned.Idx / 10 == pre / 10 && learned.Idx >= pre))
         {
             return SpellObtainPreShort;
         }
-        spells.Add(spellIdx);
+        spells.Add(spell);
         s.Send(new S2C_SpellObtain { SpellIdx = spellIdx });
         return 0;
     }

@@ -16,10 +16,10 @@ public class FormationTests
         return server.Accounts["tester01"].Roles[0].Player;
     }
 
-    /// <summary>The techniques the role learned from the masters.</summary>
+    /// <summary>The spells of the role's spell bag.</summary>
     private static string Learned(GameServerStandIn server)
     {
-        return string.Join(",", server.GetFormation(server.Accounts["tester01"].Roles[0]).Spells);
+        return string.Join(",", Role(server).Hero.SpellList.ConvertAll(s => s.Idx));
     }
 
     // p3 J13
