@@ -133,27 +133,37 @@ public class FormationTests
         }
     }
 
-    // p5 J9: the technique before it
+    // p5 J9: the technique before it, and the spell bag at the next login
     [Fact]
-    public void ATechniqueWaitsForTheOneBeforeItAndTheListEmptiesWhenAllAreLearned()
+    public void ATechniqueWaitsForTheOneBeforeItAndTheLearnedOnesStayLearned()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = NewGame(server, p => { p.MySect = Sect.SectType.TianJi; p.Level = 11; }))
         {
-            game.Run("click BtnSectHub");
-            game.Run("click NpcBtn");
-            game.Run("click BtnInteract@2");
-            game.Run("click BgBtn@2");
-            string screen = game.Run("click ObtainBtn");
-            Assert.Equal("尚未习得前置功法", Flow.Message(screen));
-            game.Run("click MessageBox/BtnOk");
+            using (GameSession game = NewGame(server, p => { p.MySect = Sect.SectType.TianJi; p.Level = 11; }))
+            {
+                game.Run("click BtnSectHub");
+                game.Run("click NpcBtn");
+                game.Run("click BtnInteract@2");
+                game.Run("click BgBtn@2");
+                string screen = game.Run("click ObtainBtn");
+                Assert.Equal("尚未习得前置功法", Flow.Message(screen));
+                game.Run("click MessageBox/BtnOk");
 
-            game.Run("click BgBtn@1");
-            game.Run("click ObtainBtn");
-            screen = game.Run("click ObtainBtn");
-            Assert.Equal("2510,2520", Learned(server));
-            Assert.Contains("TextNull: 长老所传功法你已尽数习得", screen);
-            Assert.DoesNotContain("RightBg", screen);
+                game.Run("click BgBtn@1");
+                game.Run("click ObtainBtn");
+                game.Run("click ObtainBtn");
+                Assert.Equal("2510,2520", Learned(server));
+            }
+            using (GameSession game = new GameSession(server.Port))
+            {
+                Flow.AccountLogin(game, "tester01", "secret99");
+                game.Run("click BtnEnter");
+                game.Run("click BtnSectHub");
+                game.Run("click NpcBtn");
+                string screen = game.Run("click BtnInteract@2");
+                Assert.Contains("TextNull: 长老所传功法你已尽数习得", screen);
+                Assert.DoesNotContain("RightBg", screen);
+            }
         }
     }
 }
