@@ -75,6 +75,7 @@ public partial class GamePlayer
         ReadStoreFrom(ios);
         ReadSoulFrom(ios);
         ReadChildFrom(ios);
+        ReadPetsFrom(ios);
     }
 
     public void WriteTo(BinaryWriter ios)
@@ -107,5 +108,6 @@ public partial class GamePlayer
         WriteStoreTo(ios);
         WriteSoulTo(ios);
         WriteChildTo(ios);
+        WritePetsTo(ios);
     }
 }

@@ -33,6 +33,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnBattleRecord.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_BattleRecord>(WinName.Window_BattleRecord).OpenWindow());
         mViewObj.BtnActivity.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Activity>(WinName.WindowBig_Activity).OpenWindow(WindowBig_Activity.ChildTab.DailyActivity));
         mViewObj.BtnCave.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose).OpenWindow());
+        mViewObj.BtnRoleInfo.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_RoleInfo>(WinName.WindowBig_RoleInfo).OpenWindow(WindowBig_RoleInfo.ChildTab.Assem));
         mViewObj.BtnSectHub.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Sect>(WinName.WindowBig_Sect).OpenWindow());
         mViewObj.BtnWorld.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_WorldChoose>(WinName.WindowBig_WorldChoose).OpenWindow());
         mViewObj.BtnRace.SetOnAduioClick(OpenRace);
@@ -227,6 +228,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnInventory;
         public Button BtnActivity;
         public Button BtnCave;
+        public Button BtnRoleInfo;
         public Button BtnChild;
         public Button BtnChildTravel;
         public Button BtnChildTower;
@@ -256,6 +258,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnInventory = view.GetCommon<Button>("BtnInventory");
             BtnActivity = view.GetCommon<Button>("BtnActivity");
             BtnCave = view.GetCommon<Button>("BtnCave");
+            BtnRoleInfo = view.GetCommon<Button>("BtnRoleInfo");
             BtnChild = view.GetCommon<Button>("BtnChild");
             BtnChildTravel = view.GetCommon<Button>("BtnChildTravel");
             BtnChildTower = view.GetCommon<Button>("BtnChildTower");

@@ -86,4 +86,9 @@ public partial class MessageBridge
     {
         return new C2S_PVPResMapEnd();
     }
+
+    public S2C_PVPResMapEnd S2C_PVPResMapEnd(BinaryReader ios)
+    {
+        return Read<S2C_PVPResMapEnd>(ios);
+    }
 }

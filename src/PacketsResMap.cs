@@ -3,7 +3,7 @@
  * contest's map of another sect, raided node by node), a dice move with what the steps gave, a raid
  * on the next node's holder (its battle comes after as an EnterPVE report), and leaving. The
  * replies carry the walk's state, which MessageBridge puts into ActivityData. The reply to leaving a
- * contest map (S2C_PVPResMapEnd) comes with Window_PVPResourceMap, whose enum it carries.
+ * contest map (S2C_PVPResMapEnd) carries Window_PVPResourceMap's enum of how the walk ended.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -189,5 +189,28 @@ namespace NetPacket
     public class C2S_PVPResMapEnd : PacketBase
     {
         public override short NetCode { get { return (short)NetCode_S.PVPResMapEnd; } }
+    }
+
+    /// <summary>How a contest walk ended, the sect's points gained and the points the role took.</summary>
+    public class S2C_PVPResMapEnd : PacketBase
+    {
+        public Window_PVPResourceMap.PVPResEndType EndType;
+        public int SectPoint;
+        public int GetPoint;
+        public override short NetCode { get { return (short)NetCode_S.PVPResMapEnd; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            EndType = (Window_PVPResourceMap.PVPResEndType)ios.ReadByte();
+            SectPoint = ios.ReadInt32();
+            GetPoint = ios.ReadInt32();
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write((byte)EndType);
+            ios.Write(SectPoint);
+            ios.Write(GetPoint);
+        }
     }
 }

@@ -31,13 +31,3 @@ public class Window_AssemChild : WindowBase
         CloseWindow();
     }
 }
-
-/// <summary>The companion picker of an ally (not in this build: it closes as it opens).</summary>
-public class Window_AssemPetMini : WindowBase
-{
-    public void OpenWindowChildEquip(Pet.PetTypeEnum type, int childIdx)
-    {
-        Debug.Log("Window_AssemPetMini is not in this build");
-        CloseWindow();
-    }
-}

@@ -68,6 +68,11 @@ public class Window_AssemPetMini : WindowBase
         this.mCurChildIdx = childIdx;
         this.curPetType = type;
         this.mIsChildEquip = true;
+        if (mIconAtlas == null)
+        {
+            GameObject go = SharedAsset.Instance.LoadSpritePrefabObj("IconAtlas") as GameObject;
+            mIconAtlas = go.GetComponent<SpritePrefab>();
+        }
         FreshPetItem(mIsChildEquip, true);
         UIExtend.SetOnClick(mViewObj.BtnMask, () =>
         {

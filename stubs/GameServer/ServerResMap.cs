@@ -9,9 +9,8 @@
 // sect or the contest's guard hero (array_pvp_res_map_monster by TypeValue) at every further node;
 // a raid fights the next node's holder (its EnterPVE report comes after the reply), a win takes the
 // node and its Reward points, a loss leaves the role defeated, to be revived free once and then for
-// num_pvp_res_map_fail_cost jade. The contest stays closed while time_pvp_res_map_start is -1, as
-// in the GameConst table now; leaving a contest map (PVPResMapEnd, whose reply carries
-// Window_PVPResourceMap's enum) is answered once that window is in the build.
+// num_pvp_res_map_fail_cost jade. Leaving a contest map adds the points taken to the role's sect
+// (the walk ends TimeOver when the contest closed meanwhile, else Success).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,6 +57,9 @@ public partial class GameServerStandIn
                 break;
             case NetCode_S.ResMapEnd:
                 status = s.Role == null ? NoAccount : ResMapEnd(s);
+                break;
+            case NetCode_S.PVPResMapEnd:
+                status = s.Role == null ? NoAccount : PVPResMapEnd(s);
                 break;
             case NetCode_S.PVPResMapEnterPVE:
                 status = s.Role == null ? NoAccount : PVPResMapEnterPVE(s, Read<C2S_PVPResMapEnterPVE>(ios).UseDiamond);
@@ -336,6 +338,27 @@ public partial class GameServerStandIn
         S2C_EnterPVE battle = new S2C_EnterPVE { Career = p.Career };
         battle.Records.Add(record);
         s.Send(battle);
+        return 0;
+    }
+
+    private int PVPResMapEnd(Session s)
+    {
+        ResMapState state = ResMap(s.Role);
+        if (state.MapId == 0 || !state.IsPVP)
+        {
+            return ResMapNotIn;
+        }
+        Sect.SectType sect = s.Role.Player.MySect;
+        int point;
+        mPVPResSectPoints.TryGetValue(sect, out point);
+        mPVPResSectPoints[sect] = point + state.Point;
+        state.MapId = 0;
+        s.Send(new S2C_PVPResMapEnd
+        {
+            EndType = PVPResMapOpen() ? Window_PVPResourceMap.PVPResEndType.Success : Window_PVPResourceMap.PVPResEndType.TimeOver,
+            SectPoint = state.Point,
+            GetPoint = state.Point,
+        });
         return 0;
     }
 }

@@ -81,6 +81,7 @@ public partial class GameServerStandIn
         p.BirthTime = Now;
         role.Items.Add(new NetSnapshotItem { Pos = 0, Idx = 101, Num = 1 });
         NewCaveRole(p);
+        NewPetRole(p);
         return role;
     }
 
