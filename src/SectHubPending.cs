@@ -1,9 +1,8 @@
 /*
- * What the sect hub (WindowBig_Sect) and the allies' pages name from the loadout part, not yet in
- * this build: the formation's rune and ally pages (Window_AssemRune.cs, Window_AssemChild.cs), an
- * ally's companion picker (Window_AssemPetMini.cs) and the rune bag's state. Only the members
- * their callers use are here; each piece goes when its first-commit window comes into the build.
- * Until then each page closes as it opens.
+ * What the sect hub (WindowBig_Sect) and the loadout page name from the formation part, not yet in
+ * this build: the formation's rune and ally pages (Window_AssemRune.cs, Window_AssemChild.cs) and
+ * the rune bag's state. Only the members their callers use are here; each piece goes when its
+ * first-commit window comes into the build. Until then each page closes as it opens.
  */
 using UnityEngine;
 

@@ -2,7 +2,7 @@
  * The role window's loadout page (配置): the companion carried in each of the three slots (a slot
  * opens the companions of its kind, Window_AssemPetMini), the formation's runes and allies
  * (Window_AssemRune, Window_AssemChild) and the presets of the whole loadout (Panel_AssemScheme).
- * The slots are shown again each time the page shows.
+ * The slots follow the role's companions as they change (a companion picked, a preset switched).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -52,6 +52,11 @@ public class Window_AssemInfo : WindowBase
     }
 
     private void OnEnable()
+    {
+        Update();
+    }
+
+    private void Update()
     {
         if (mViewObj != null && IsOpened)
         {

@@ -85,6 +85,14 @@ public class Window_NpcInteract : WindowBase
 
     private void BtnEvt_Interact(MindTreeNode mod)
     {
-        TDebug.Log(string.Format("交互未开放:[{0}]", mod.Type));
+        switch (mod.Type)
+        {
+            case MindTreeNodeType.modPVPResMap:
+                UIRootMgr.Instance.OpenWindow<Window_PVPResourceMap>(WinName.Window_PVPResourceMap, CloseUIEvent.CloseAll).OpenWindow(false, mod.TryGetInt(0));
+                break;
+            default:
+                TDebug.Log(string.Format("交互未开放:[{0}]", mod.Type));
+                break;
+        }
     }
 }

@@ -1,18 +1,19 @@
 // Tests of the sacred lands, from the sect map's elder (Window_NpcInteract): the contest's map,
 // raided node by node and left with its result (p5 J16, p5 J17), and the sect's own sacred lands,
 // listed (p6 J2) and walked by dice (p6 J5, p2 J24) to their end (p6 J6).
-// Skipped while the map windows are out of the build: Window_PVPResourceMap needs WindowBig_RoleInfo
-// (loadout), Window_ResourceMap needs FestivityAccessor and WindowBig_Festivity (festival).
+// The contest runs whatever the time (PVPResMapOpenNow). The sect's own sacred lands are skipped while
+// Window_ResourceMap is out of the build: it needs FestivityAccessor and WindowBig_Festivity (festival).
 using System;
 using Xunit;
 
 public class ResMapTests
 {
-    private const string WaitsForOtherClusters = "the sacred-land windows wait for WindowBig_RoleInfo (loadout) and FestivityAccessor (festival)";
+    private const string WaitsForOtherClusters = "the sect's sacred-land windows wait for FestivityAccessor (festival)";
 
     /// <summary>A member of QingQiu at level 10 in the lobby, before the elder of its sect's hall.</summary>
     private static GameSession NewGame(GameServerStandIn server)
     {
+        server.PVPResMapOpenNow = true;
         GameSession game = new GameSession(server.Port);
         Flow.NewPlayer(game, "tester01", "云中鹤");
         game.Dispose();
@@ -34,7 +35,7 @@ public class ResMapTests
     }
 
     // p5 J16, p5 J17
-    [Fact(Skip = WaitsForOtherClusters)]
+    [Fact]
     public void AMemberRaidsTheContestMapAndLeavesWithThePointsTaken()
     {
         using (GameServerStandIn server = Flow.Server())
@@ -105,7 +106,7 @@ public class ResMapTests
     }
 
     // A defeated raider revives free once, then for jade.
-    [Fact(Skip = WaitsForOtherClusters)]
+    [Fact]
     public void ADefeatedRaiderRevivesFreeOnceThenForJade()
     {
         using (GameServerStandIn server = Flow.Server())

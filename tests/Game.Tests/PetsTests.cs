@@ -1,0 +1,145 @@
+// Tests of the loadout, from the lobby's role entry (角色, WindowBig_RoleInfo on its loadout page):
+// a companion fed (p3 J11) and evolved with its result (p5 J14), sent to battle and let rest
+// (p3 J12), and the loadout's presets saved, renamed and switched (p1 J9-J11).
+using Xunit;
+using static Flow;
+
+public class PetsTests
+{
+    private static GamePlayer Role(GameServerStandIn server)
+    {
+        return server.Accounts["tester01"].Roles[0].Player;
+    }
+
+    // p3 J11
+    [Fact]
+    public void AHeroFeedsItsSpiritBeastUntilItsMaterialRunsOut()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnRoleInfo");
+            string screen = game.Run("click BtnPet0");
+            Assert.Contains("TextName: 赤焰狐", screen);
+            Assert.Contains("TextLevel: 一级", screen);
+            Assert.Contains("TextCostMa1: 聚气丹: 1/1", screen);
+            Assert.Contains("TextBtnLvUp: 喂养", screen);
+
+            screen = game.Run("click BtnLearn");
+            Assert.Contains("赤焰狐升级成功 / 消耗聚气丹×1 / 消耗灵石×100", screen);
+            Assert.Contains("TextLevel: 二级", screen);
+            Assert.Contains("TextGold: 900", screen);
+            Assert.Equal(1, Role(server).PetInventory[0].CurLevel);
+
+            screen = game.Run("click BtnLearn");
+            Assert.Equal("道具不足", Message(screen));
+            Assert.Equal(1, Role(server).PetInventory[0].CurLevel);
+        }
+    }
+
+    // p5 J14 (and the evolution of p3 J11)
+    [Fact]
+    public void ABeastAtItsStagesLastLevelEvolvesOnceTheRoleHasTheRealm()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, r =>
+        {
+            r.Player.PetInventory[0].CurLevel = 10;
+            r.Player.Gold = 6000;
+            r.Items[0].Num = 5;
+        }))
+        {
+            game.Run("click BtnRoleInfo");
+            string screen = game.Run("click BtnPet0");
+            Assert.Contains("TextBtnLvUp: 进化", screen);
+            Assert.Contains("TextCostMa0: 灵石: 5000", screen);
+            Assert.Contains("TextCostMa1: 聚气丹: 5/5", screen);
+            Assert.Contains("进化条件: 炼气二层", screen);
+
+            screen = game.Run("click BtnLearn");
+            Assert.Equal("等级不足", Message(screen));
+            game.Run("click MessageBox/BtnOk");
+
+            Role(server).Level = 2;
+            screen = game.Run("click BtnLearn");
+            Assert.Contains("赤焰狐成功进化为赤焰灵狐！", screen);
+            Assert.Contains("TextNameOld: 赤焰狐", screen);
+            Assert.Contains("TextNameNew: 赤焰灵狐", screen);
+            Assert.Contains("TextSpellDesc: 太清心法：", screen);
+            screen = game.Run("click Window_PetLevelUp/BtnOk");
+            Assert.DoesNotContain("Window_PetLevelUp", screen);
+            Assert.Contains("TextName: 赤焰灵狐", screen);
+            Assert.Contains("TextLevel: 十一级", screen);
+            Assert.Equal(3101, Role(server).PetInventory[0].Idx);
+            Assert.Equal(1000, Role(server).Gold);
+        }
+    }
+
+    // p3 J12
+    [Fact]
+    public void AHeroSendsItsBeastToBattleAndLetsItRest()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            string screen = game.Run("click BtnRoleInfo");
+            Assert.Contains("TextPet0: 灵兽：未携带", screen);
+            screen = game.Run("click BtnPet0");
+            Assert.DoesNotContain("Window_AssemInfo", screen);
+            Assert.Contains("TextBtnEquip: 参战", screen);
+
+            screen = game.Run("click BtnEquip");
+            Assert.DoesNotContain("Window_AssemPetMini", screen);
+            Assert.Contains("TextPet0: 灵兽：赤焰狐", screen);
+            Assert.Equal(0, Role(server).PetList[0]);
+
+            screen = game.Run("click BtnPet0");
+            Assert.Contains("IconEquipMark", screen);
+            Assert.Contains("TextBtnEquip: 休息", screen);
+            screen = game.Run("click BtnEquip");
+            Assert.Contains("Window_AssemPetMini", screen);
+            Assert.Contains("TextBtnEquip: 参战", screen);
+            Assert.Equal(-1, Role(server).PetList[0]);
+            screen = game.Run("click BtnMask");
+            Assert.Contains("TextPet0: 灵兽：未携带", screen);
+        }
+    }
+
+    // p1 J9, p1 J10, p1 J11
+    [Fact]
+    public void AHeroSavesRenamesAndSwitchesItsLoadoutPresets()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnRoleInfo");
+            game.Run("click BtnPet1");
+            game.Run("click BtnEquip");
+            string screen = game.Run("click BtnSaveScheme");
+            Assert.Equal("保存成功", Message(screen));
+            game.Run("click MessageBox/BtnOk");
+
+            screen = game.Run("click BtnCurScheme");
+            Assert.Contains("BtnSwitch [button, disabled]", screen);
+            game.Run("click BtnChangeName@1");
+            screen = game.Run("type NameInput@1 斗法之备");
+            Assert.Contains("TextBtn: 斗法之备", screen);
+            game.Run("click BtnChangeName@2");
+            screen = game.Run("type NameInput@2 五个字的名");
+            Assert.Equal("命名范围1-4个字", Message(screen));
+            game.Run("click MessageBox/BtnOk");
+
+            screen = game.Run("click BtnSwitch@2");
+            Assert.Contains("切换方案成功", screen);
+            Assert.Contains("TextBtn: 方案二", screen);
+            Assert.Contains("TextPet1: 傀儡：未携带", screen);
+            Assert.Equal(-1, Role(server).PetList[1]);
+
+            game.Run("click BtnCurScheme");
+            screen = game.Run("click BtnSwitch@1");
+            Assert.Contains("TextBtn: 斗法之备", screen);
+            Assert.Contains("TextPet1: 傀儡：木甲傀儡", screen);
+            Assert.Equal(1, Role(server).PetList[1]);
+        }
+    }
+}
