@@ -1,7 +1,7 @@
 /*
  * MessageBridge's requests and replies of the loadout's companions and presets: each reply puts
  * the change into the role's data (slots, allies' slots, the bag, gold and goods) before the
- * window reads it.
+ * window reads it; an ally's slot changed is told to the pages showing it (SnapShotChildPetEquip).
  */
 using System.IO;
 using NetPacket;
@@ -33,6 +33,7 @@ public partial class MessageBridge
         {
             data.PetList[packet.EquipPos] = packet.PetIdx;
         }
+        PlayerPrefsBridge.Instance.OnSnapShot(PrefsSnapShotEventType.SnapShotChildPetEquip);
         return packet;
     }
 

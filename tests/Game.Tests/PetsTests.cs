@@ -142,4 +142,31 @@ public class PetsTests
             Assert.Equal(1, Role(server).PetList[1]);
         }
     }
+
+    // p2 J15
+    [Fact]
+    public void AnAllyCarriesABeastAndLetsItRest()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, r => r.Player.Child.SetChild(new ChildData(1, Child.DevelopState.Develop) { BirthIdx = 101, DispositionIdx = 201, FateIdx = 301, NatureIdx = 1 })))
+        {
+            game.Run("click BtnChild");
+            game.Run("click BtnDetial@1");
+            game.Run("click BtnSkill");
+            string screen = game.Run("click RootPetItem/Btn@1");
+            Assert.Contains("NameText: 赤焰狐", screen);
+            Assert.DoesNotContain("IconEquipMark", screen);
+            Assert.Contains("TextBtnEquip: 参战", screen);
+            screen = game.Run("click BtnEquip");
+            Assert.DoesNotContain("Window_AssemPetMini", screen);
+            Assert.Contains("TextName: 赤焰狐", screen);
+            Assert.Equal(3001, Role(server).Child.ChildDic[1].PetList[0]);
+
+            screen = game.Run("click RootPetItem/Btn@1");
+            Assert.Contains("TextBtnEquip: 休息", screen);
+            screen = game.Run("click BtnEquip");
+            Assert.Contains("TextBtnEquip: 参战", screen);
+            Assert.Equal(-1, Role(server).Child.ChildDic[1].PetList[0]);
+        }
+    }
 }

@@ -56,6 +56,12 @@ public class ResMapTests
             Assert.Contains("你战胜了对手", screen);
             Assert.Contains("PointText: 本次抢夺分:100", screen);
 
+            screen = game.Run("click AssemBtn");
+            Assert.Contains("Window_AssemInfo", screen);
+            Assert.DoesNotContain("MapNameText", screen);
+            screen = game.Run("click WindowBig_RoleInfo/BtnExit");
+            Assert.Contains("MapNameText: 灵脉争夺", screen);
+
             game.Run("click ExitBtn");
             screen = game.Run("click MessageBox/BtnOk");
             Assert.Contains("TextEndDesc: 你离开了圣地，所夺之分已记入本门。", screen);
