@@ -1,6 +1,7 @@
 // Tests of the loadout, from the lobby's role entry (角色, WindowBig_RoleInfo on its loadout page):
 // a companion fed (p3 J11) and evolved with its result (p5 J14), sent to battle and let rest
-// (p3 J12), and the loadout's presets saved, renamed and switched (p1 J9-J11).
+// (p3 J12), and the loadout's presets saved, renamed and switched (p1 J9-J11); then the same
+// companion picker from an ally's page (p2 J15).
 using Xunit;
 using static Flow;
 
