@@ -76,6 +76,7 @@ public partial class GamePlayer
         ReadSoulFrom(ios);
         ReadChildFrom(ios);
         ReadFormationFrom(ios);
+        ReadPetsFrom(ios);
     }
 
     public void WriteTo(BinaryWriter ios)
@@ -109,5 +110,6 @@ public partial class GamePlayer
         WriteSoulTo(ios);
         WriteChildTo(ios);
         WriteFormationTo(ios);
+        WritePetsTo(ios);
     }
 }

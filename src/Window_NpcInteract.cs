@@ -97,6 +97,9 @@ public class Window_NpcInteract : WindowBase
                 // 上古功法传授: the mod's parameter is the SpellObtain row
                 UIRootMgr.Instance.OpenWindowWithHide<Window_ObtainSpell>(WinName.Window_ObtainSpell, WinName.Window_NpcInteract).OpenWindow(mod.TryGetInt(0));
                 break;
+            case MindTreeNodeType.modPVPResMap:
+                UIRootMgr.Instance.OpenWindow<Window_PVPResourceMap>(WinName.Window_PVPResourceMap, CloseUIEvent.CloseAll).OpenWindow(false, mod.TryGetInt(0));
+                break;
             default:
                 TDebug.Log(string.Format("交互未开放:[{0}]", mod.Type));
                 break;
