@@ -44,6 +44,25 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
+        mViewObj.BtnFestivity.SetOnAduioClick(OpenFestivity);
+    }
+
+    /// <summary>Opens the festival on its first tab; the festival that runs is pulled first, the first time.</summary>
+    private void OpenFestivity()
+    {
+        if (PlayerPrefsBridge.Instance.FestivityAccessor.IsInit)
+        {
+            UIRootMgr.Instance.OpenWindow<WindowBig_Festivity>(WinName.WindowBig_Festivity).OpenWindow();
+            return;
+        }
+        UIRootMgr.Instance.IsLoading = true;
+        GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullInfo, ios =>
+        {
+            UIRootMgr.Instance.IsLoading = false;
+            GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullInfo, null);
+            UIRootMgr.Instance.OpenWindow<WindowBig_Festivity>(WinName.WindowBig_Festivity).OpenWindow();
+        });
+        GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullInfo(PullInfoType.Festivity, 0));
     }
 
     /// <summary>Opens the races on the first one; the race's stage is pulled first, the first time.</summary>
@@ -231,6 +250,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnChildTravel;
         public Button BtnChildTower;
         public Button BtnStore;
+        public Button BtnFestivity;
         public Button BtnSectHub;
         public Button BtnWorld;
         public Button BtnRace;
@@ -260,6 +280,7 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnChildTravel = view.GetCommon<Button>("BtnChildTravel");
             BtnChildTower = view.GetCommon<Button>("BtnChildTower");
             BtnStore = view.GetCommon<Button>("BtnStore");
+            BtnFestivity = view.GetCommon<Button>("BtnFestivity");
             BtnSectHub = view.GetCommon<Button>("BtnSectHub");
             BtnWorld = view.GetCommon<Button>("BtnWorld");
             BtnRace = view.GetCommon<Button>("BtnRace");

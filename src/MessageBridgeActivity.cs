@@ -40,6 +40,7 @@ public partial class MessageBridge
                 ApplyCavePullInfo(info.Type, ios);
                 ApplyAvatarPullInfo(info.Type, ios);
                 ApplyRacePullInfo(info.Type, ios);
+                ApplyFestivalPullInfo(info.Type, ios);
                 break;
         }
     }

@@ -27,6 +27,12 @@ public partial class MessageBridge
             activity.pvpResMapPlayer = packet.Players.ToArray();
             activity.pvpResMapUid = packet.Players.ConvertAll(p => p.playerUid).ToArray();
         }
+        else if (MapData.MapDataFetcher.GetMapDataByCopy(packet.MapId)?.Type == MapData.MapType.FestivitySearchMap)
+        {
+            PlayerPrefsBridge.Instance.FestivityAccessor.SearchMapNum = packet.EnterNum;
+            activity.resMapAction = packet.ActionNum;
+            activity.resMapEvent = packet.Event;
+        }
         else
         {
             activity.resMapNum = packet.EnterNum;

@@ -138,6 +138,12 @@ public static class TUtility
         return num >= 100000 ? string.Format("{0}万", num / 10000) : num.ToString();
     }
 
+    /// <summary>GetLargerNumStr of a long amount, e.g. a world boss's life: 1230000 "123万".</summary>
+    public static string GetLargerNumStrLong(long num)
+    {
+        return num >= 100000 ? string.Format("{0}万", num / 10000) : num.ToString();
+    }
+
     /// <summary>Seconds as a clock, e.g. 3725 "01:02:05", with the days before it past a day: "1天 01:02:05".</summary>
     public static string TimeSecondsToDayStr_LCD(int seconds)
     {

@@ -1,6 +1,3 @@
-using AppStores;
-using Res;
-using SubFestivity;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -68,7 +65,7 @@ public class Window_ChildWorldBoss : WindowBase
 
     private ViewObj mViewObj;
 
-    private SubFestivity.SubFestivity mCurSubFestivity;
+    private SubFestivity mCurSubFestivity;
     private int mCurBossStage;
 
 
@@ -100,7 +97,7 @@ public class Window_ChildWorldBoss : WindowBase
         FestivityAccessor accessor = PlayerPrefsBridge.Instance.FestivityAccessor;
        
         //以活动状态为主，防止时限性活动领取出bug
-        mCurSubFestivity = SubFestivity.SubFestivity.SubFestivityFetcher.GetSubFestivityCopyByType(SubFestivity.SubFestivityType.ChildWorldBoss,accessor.FestivityId);
+        mCurSubFestivity = SubFestivity.SubFestivityFetcher.GetSubFestivityCopyByType(SubFestivity.SubFestivityType.ChildWorldBoss,accessor.FestivityId);
         mViewObj.TextTitle.text = mCurSubFestivity.Name;
 
         mViewObj.BtnQA.SetOnAduioClick(() => {

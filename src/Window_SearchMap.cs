@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using NetCmd;
 using NetPacket;
 using UnityEngine;
 using UnityEngine.UI;

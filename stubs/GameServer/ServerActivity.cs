@@ -75,7 +75,7 @@ public partial class GameServerStandIn
                 PullChildInfo(s, req);
                 break;
             default:
-                if (!PullCaveInfo(s, req) && !PullSectInfo(s, req) && !PullWorldInfo(s, req) && !PullAvatarInfo(s, req) && !PullRaceKind(s, req) && !PullSoulInfo(s, req))
+                if (!PullCaveInfo(s, req) && !PullSectInfo(s, req) && !PullWorldInfo(s, req) && !PullAvatarInfo(s, req) && !PullRaceKind(s, req) && !PullSoulInfo(s, req) && !PullFestivalInfo(s, req))
                 {
                     Log("no answer for PullInfo " + req.Type);
                 }

@@ -100,7 +100,7 @@ public partial class GameServerStandIn
                 return;
             }
         }
-        else if (req.SceneType != PVESceneType.ChildTowerPVE)
+        else if (req.SceneType != PVESceneType.ChildTowerPVE && req.SceneType != PVESceneType.ChildWorldBoss)
         {
             enemy = config.GetHeroByCopy(req.EnemyId);
         }
@@ -108,6 +108,15 @@ public partial class GameServerStandIn
         if (req.SceneType == PVESceneType.ChildTowerPVE)
         {
             int status = TowerFighter(s.Role, out fighter, out enemy);
+            if (status != 0)
+            {
+                s.Refuse(NetCode_S.EnterPVE, status);
+                return;
+            }
+        }
+        if (req.SceneType == PVESceneType.ChildWorldBoss)
+        {
+            int status = WorldBossFighter(s.Role, req.Param, out fighter, out enemy);
             if (status != 0)
             {
                 s.Refuse(NetCode_S.EnterPVE, status);
@@ -139,6 +148,10 @@ public partial class GameServerStandIn
         else if (req.SceneType == PVESceneType.ChildTowerPVE)
         {
             TowerBattleEnd(s, record);
+        }
+        else if (req.SceneType == PVESceneType.ChildWorldBoss)
+        {
+            WorldBossBattleEnd(s, req.Param, record);
         }
         S2C_EnterPVE reply = new S2C_EnterPVE { Career = p.Career };
         reply.Records.Add(record);

@@ -11,7 +11,9 @@
 // node and its Reward points, a loss leaves the role defeated, to be revived free once and then for
 // num_pvp_res_map_fail_cost jade. The contest stays closed while time_pvp_res_map_start is -1, as
 // in the GameConst table now; leaving a contest map (PVPResMapEnd, whose reply carries
-// Window_PVPResourceMap's enum) is answered once that window is in the build.
+// Window_PVPResourceMap's enum) is answered once that window is in the build. The festival's mining
+// map (a FestivitySearchMap row) is walked as a sacred land, its entries and free moves counted by
+// the festival (ServerFestival.cs), without paid moves.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -113,12 +115,13 @@ public partial class GameServerStandIn
     {
         GamePlayer p = s.Role.Player;
         MapData map = Config.GetMapDataByCopy(req.MapId);
-        if (map == null || map.Type != MapData.MapType.ResMap)
+        bool isFestival = map != null && map.Type == MapData.MapType.FestivitySearchMap;
+        if (map == null || (map.Type != MapData.MapType.ResMap && !isFestival))
         {
             return ResMapNotIn;
         }
         ResMapState state = ResMap(s.Role);
-        bool isPVP = map.TypeValue != (int)p.MySect;
+        bool isPVP = !isFestival && map.TypeValue != (int)p.MySect;
         if (state.MapId != req.MapId)
         {
             if (p.Level < map.OpenLevel)
@@ -133,9 +136,14 @@ public partial class GameServerStandIn
             {
                 return PVPResMapNoEntry;
             }
-            if (!isPVP && state.ResMapNum >= GameConstUtils.num_res_map_enter)
+            if (!isPVP && !isFestival && state.ResMapNum >= GameConstUtils.num_res_map_enter)
             {
                 return ResMapNoEntry;
+            }
+            int festivalStatus = isFestival ? FestivalSearchMapEnter(s.Role) : 0;
+            if (festivalStatus != 0)
+            {
+                return festivalStatus;
             }
             state.MapId = req.MapId;
             state.IsPVP = isPVP;
@@ -150,7 +158,7 @@ public partial class GameServerStandIn
             }
             else
             {
-                state.ResMapNum++;
+                state.ResMapNum += isFestival ? 0 : 1;
                 state.ActionNum = 0;
                 state.Event = 0;
             }
@@ -160,7 +168,7 @@ public partial class GameServerStandIn
             MapId = state.MapId,
             IsPVP = isPVP,
             MoveIndex = state.MoveIndex,
-            EnterNum = isPVP ? state.PVPResMapNum : state.ResMapNum,
+            EnterNum = isPVP ? state.PVPResMapNum : isFestival ? Festival(s.Role).SearchMapNum : state.ResMapNum,
             ActionNum = state.ActionNum,
             Event = state.Event,
             Point = state.Point,
@@ -215,8 +223,9 @@ public partial class GameServerStandIn
         {
             return ResMapNotIn;
         }
-        int[] costs = GameConstUtils.array_res_map_action_cost;
-        int paid = state.ActionNum - GameConstUtils.num_res_map_action;
+        bool isFestival = map.Type == MapData.MapType.FestivitySearchMap;
+        int[] costs = isFestival ? new int[0] : GameConstUtils.array_res_map_action_cost;
+        int paid = state.ActionNum - (isFestival ? FestivalSearchMapActions() : GameConstUtils.num_res_map_action);
         if (paid >= 0)
         {
             if (!useDiamond || paid >= costs.Length)

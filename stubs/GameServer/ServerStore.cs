@@ -53,7 +53,11 @@ public partial class GameServerStandIn
             s.Refuse(NetCode_S.BuyProduct, GoodsUnknown);
             return;
         }
-        int status = PayCost(s.Role, goods, req.Num);
+        int status = FestivalExchangeCheck(s.Role, req.StoreId, req.GoodsId, req.Num);
+        if (status == 0)
+        {
+            status = PayCost(s.Role, goods, req.Num);
+        }
         if (status != 0)
         {
             s.Refuse(NetCode_S.BuyProduct, status);
@@ -67,6 +71,7 @@ public partial class GameServerStandIn
             drops.Add(bought);
         }
         GamePlayer p = s.Role.Player;
+        FestivalExchangeBought(s, req.StoreId, req.GoodsId, req.Num);
         s.Send(new S2C_BuyProduct { TranslateList = drops, Gold = p.Gold, Diamond = p.Diamond });
     }
 
