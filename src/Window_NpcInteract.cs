@@ -85,6 +85,14 @@ public class Window_NpcInteract : WindowBase
 
     private void BtnEvt_Interact(MindTreeNode mod)
     {
-        TDebug.Log(string.Format("交互未开放:[{0}]", mod.Type));
+        switch (mod.Type)
+        {
+            case MindTreeNodeType.modResMap:
+                UIRootMgr.Instance.OpenWindow<Window_ResMapList>(WinName.Window_ResMapList).OpenWindow();
+                break;
+            default:
+                TDebug.Log(string.Format("交互未开放:[{0}]", mod.Type));
+                break;
+        }
     }
 }

@@ -1,14 +1,14 @@
 // Tests of the sacred lands, from the sect map's elder (Window_NpcInteract): the contest's map,
 // raided node by node and left with its result (p5 J16, p5 J17), and the sect's own sacred lands,
 // listed (p6 J2) and walked by dice (p6 J5, p2 J24) to their end (p6 J6).
-// Skipped while the map windows are out of the build: Window_PVPResourceMap needs WindowBig_RoleInfo
-// (loadout), Window_ResourceMap needs FestivityAccessor and WindowBig_Festivity (festival).
+// The contest's tests are skipped while Window_PVPResourceMap is out of the build: it needs
+// WindowBig_RoleInfo (loadout).
 using System;
 using Xunit;
 
 public class ResMapTests
 {
-    private const string WaitsForOtherClusters = "the sacred-land windows wait for WindowBig_RoleInfo (loadout) and FestivityAccessor (festival)";
+    private const string WaitsForOtherClusters = "the contest map window waits for WindowBig_RoleInfo (loadout)";
 
     /// <summary>A member of QingQiu at level 10 in the lobby, before the elder of its sect's hall.</summary>
     private static GameSession NewGame(GameServerStandIn server)
@@ -66,7 +66,7 @@ public class ResMapTests
     }
 
     // p6 J2, p6 J5, p2 J24, p6 J6
-    [Fact(Skip = WaitsForOtherClusters)]
+    [Fact]
     public void AMemberWalksItsSectsSacredLandByDiceToItsEnd()
     {
         using (GameServerStandIn server = Flow.Server())
