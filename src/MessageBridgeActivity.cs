@@ -41,6 +41,7 @@ public partial class MessageBridge
                 ApplyAvatarPullInfo(info.Type, ios);
                 ApplyRacePullInfo(info.Type, ios);
                 ApplyFormationPullInfo(info.Type, ios);
+                ApplyFestivalPullInfo(info.Type, ios);
                 break;
         }
     }

@@ -1,14 +1,12 @@
 // Tests of the sacred lands, from the sect map's elder (Window_NpcInteract): the contest's map,
 // raided node by node and left with its result (p5 J16, p5 J17), and the sect's own sacred lands,
 // listed (p6 J2) and walked by dice (p6 J5, p2 J24) to their end (p6 J6).
-// The contest runs whatever the time (PVPResMapOpenNow). The sect's own sacred lands are skipped while
-// Window_ResourceMap is out of the build: it needs FestivityAccessor and WindowBig_Festivity (festival).
+// The contest runs whatever the time (PVPResMapOpenNow).
 using System;
 using Xunit;
 
 public class ResMapTests
 {
-    private const string WaitsForOtherClusters = "the sect's sacred-land windows wait for FestivityAccessor (festival)";
 
     /// <summary>A member of QingQiu at level 10 in the lobby, before the elder of its sect's hall.</summary>
     private static GameSession NewGame(GameServerStandIn server)
@@ -73,7 +71,7 @@ public class ResMapTests
     }
 
     // p6 J2, p6 J5, p2 J24, p6 J6
-    [Fact(Skip = WaitsForOtherClusters)]
+    [Fact]
     public void AMemberWalksItsSectsSacredLandByDiceToItsEnd()
     {
         using (GameServerStandIn server = Flow.Server())
