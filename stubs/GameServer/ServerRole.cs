@@ -57,11 +57,12 @@ public partial class GameServerStandIn
 
     /// <summary>
     /// Runs the server's clock on the game's: from now on it moves as seconds() moves (the engine's
-    /// real-time clock of the player it serves), so the game time the player lets pass passes here too.
+    /// real-time clock of the player it serves), so the game time the player lets pass passes here too;
+    /// from startMs when given (a test's fixed time), else from now.
     /// </summary>
-    public void FollowClock(Func<double> seconds)
+    public void FollowClock(Func<double> seconds, long? startMs = null)
     {
-        long start = Now;
+        long start = startMs ?? Now;
         double at = seconds();
         mClock = () => start + (long)((seconds() - at) * 1000);
     }

@@ -160,22 +160,25 @@ public class SectTests
     public void TheSectActivitiesShowTheSacredLandStandingsAndNoRewardBeforeTheContest()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = NewGame(server, p => { p.MySect = Sect.SectType.QingQiu; p.Level = 10; }))
         {
-            game.Run("click BtnSectHub");
-            game.Run("click BtnSectNotice");
-            string screen = game.Run("click BtnSectBattle");
-            Assert.Contains("Window_PVPResMapInfo", screen);
-            Assert.DoesNotContain("Window_SectNotice", screen);
-            Assert.Contains("TextName: 谪仙楼", screen);
-            Assert.Contains("TextNum: 100.00%", screen);
-            Assert.Contains("TextEnterNum: 本周剩余进入次数：3", screen);
-            Assert.Contains("Text: 未开启", screen);
-            screen = game.Run("wait 1");
-            Assert.Contains("TextActivityTime: 离下次活动开始还剩", screen);
+            server.FollowClock(() => 0, 1797249600000L); // a Monday noon, far from the weekend's contest
+            using (GameSession game = NewGame(server, p => { p.MySect = Sect.SectType.QingQiu; p.Level = 10; }))
+            {
+                game.Run("click BtnSectHub");
+                game.Run("click BtnSectNotice");
+                string screen = game.Run("click BtnSectBattle");
+                Assert.Contains("Window_PVPResMapInfo", screen);
+                Assert.DoesNotContain("Window_SectNotice", screen);
+                Assert.Contains("TextName: 谪仙楼", screen);
+                Assert.Contains("TextNum: 100.00%", screen);
+                Assert.Contains("TextEnterNum: 本周剩余进入次数：3", screen);
+                Assert.Contains("Text: 未开启", screen);
+                screen = game.Run("wait 1");
+                Assert.Contains("TextActivityTime: 离下次活动开始还剩", screen);
 
-            screen = game.Run("click TBtnReward");
-            Assert.Equal("活动尚未开启", Flow.Message(screen));
+                screen = game.Run("click TBtnReward");
+                Assert.Equal("活动尚未开启", Flow.Message(screen));
+            }
         }
     }
 }
