@@ -129,6 +129,11 @@ public class FormationTests
             screen = game.Run("click ExitBtn");
             Assert.DoesNotContain("Window_ObtainSpell", screen);
             Assert.Contains("TextName: 传功长老", screen);
+
+            game.Run("click BtnInteract@2");
+            screen = game.Run("click BtnAssem");
+            Assert.Contains("WindowBig_RoleInfo", screen);
+            Assert.DoesNotContain("Window_ObtainSpell", screen);
             Assert.Empty(game.Errors);
         }
     }
