@@ -45,7 +45,7 @@ public partial class FormatAccessor
         int pages = ios.ReadByte();
         for (int i = 0; i < pages; i++)
         {
-            SoulBodyList.Add(NetPacket.SoulPacketUtils.ReadInts(ios));
+            SoulBodyList.Add(NetUtils.ReadInts(ios));
         }
         RulePageList = new List<PageInfo>();
         int num = ios.ReadByte();
@@ -62,7 +62,7 @@ public partial class FormatAccessor
         ios.Write((byte)SoulBodyList.Count);
         foreach (List<int> page in SoulBodyList)
         {
-            NetPacket.SoulPacketUtils.WriteInts(ios, page);
+            NetUtils.WriteInts(ios, page);
         }
         ios.Write((byte)RulePageList.Count);
         foreach (PageInfo info in RulePageList)

@@ -32,41 +32,21 @@ namespace NetPacket
             ios.Write((byte)develop.CurStep);
             ios.Write((byte)develop.DevelopNum);
             ios.Write(develop.NextRefreshTime);
-            WriteIntList(ios, develop.FirstRandomList);
-            WriteIntList(ios, develop.SecondRandomList);
+            NetUtils.WriteInts(ios, develop.FirstRandomList);
+            NetUtils.WriteInts(ios, develop.SecondRandomList);
             WriteAvatar(ios, develop.DevelopAvatarData ?? new AvatarData());
         }
 
         public static void WriteAvatar(BinaryWriter ios, AvatarData avatar)
         {
-            WriteIntList(ios, avatar.PetList);
-            WriteIntList(ios, avatar.SpellList);
+            NetUtils.WriteInts(ios, avatar.PetList);
+            NetUtils.WriteInts(ios, avatar.SpellList);
             ios.Write((byte)avatar.PromDic.Count);
             foreach (KeyValuePair<PromType, int> pair in avatar.PromDic)
             {
                 ios.Write((byte)pair.Key);
                 ios.Write(pair.Value);
             }
-        }
-
-        public static void WriteIntList(BinaryWriter ios, List<int> list)
-        {
-            ios.Write((byte)list.Count);
-            foreach (int v in list)
-            {
-                ios.Write(v);
-            }
-        }
-
-        public static List<int> ReadIntList(BinaryReader ios)
-        {
-            List<int> list = new List<int>();
-            int count = ios.ReadByte();
-            for (int i = 0; i < count; i++)
-            {
-                list.Add(ios.ReadInt32());
-            }
-            return list;
         }
     }
 
@@ -226,8 +206,8 @@ namespace NetPacket
                 item.ReadFrom(ios);
                 ChampionItem.Add(item);
             }
-            ChampionSpell = AvatarWire.ReadIntList(ios);
-            ChampionPet = AvatarWire.ReadIntList(ios);
+            ChampionSpell = NetUtils.ReadInts(ios);
+            ChampionPet = NetUtils.ReadInts(ios);
         }
 
         public override void WriteTo(BinaryWriter ios)
@@ -237,8 +217,8 @@ namespace NetPacket
             {
                 item.WriteTo(ios);
             }
-            AvatarWire.WriteIntList(ios, ChampionSpell);
-            AvatarWire.WriteIntList(ios, ChampionPet);
+            NetUtils.WriteInts(ios, ChampionSpell);
+            NetUtils.WriteInts(ios, ChampionPet);
         }
     }
 

@@ -39,13 +39,13 @@ namespace NetPacket
         public override void ReadFrom(BinaryReader ios)
         {
             Place = (Rune.RuneSubType)ios.ReadByte();
-            Runes = FormationPacketUtils.ReadInts(ios);
+            Runes = NetUtils.ReadInts(ios);
         }
 
         public override void WriteTo(BinaryWriter ios)
         {
             ios.Write((byte)Place);
-            FormationPacketUtils.WriteInts(ios, Runes);
+            NetUtils.WriteInts(ios, Runes);
         }
     }
 
@@ -73,8 +73,8 @@ namespace NetPacket
     {
         public List<int> ChildList = new List<int>();
         public override short NetCode { get { return (short)NetCode_S.AssemChild; } }
-        public override void ReadFrom(BinaryReader ios) { ChildList = FormationPacketUtils.ReadInts(ios); }
-        public override void WriteTo(BinaryWriter ios) { FormationPacketUtils.WriteInts(ios, ChildList); }
+        public override void ReadFrom(BinaryReader ios) { ChildList = NetUtils.ReadInts(ios); }
+        public override void WriteTo(BinaryWriter ios) { NetUtils.WriteInts(ios, ChildList); }
     }
 
     /// <summary>The rune bag: each rune's count, by rune Idx.</summary>
@@ -131,28 +131,5 @@ namespace NetPacket
         public override short NetCode { get { return (short)NetCode_S.SpellObtain; } }
         public override void ReadFrom(BinaryReader ios) { SpellIdx = ios.ReadInt32(); }
         public override void WriteTo(BinaryWriter ios) { ios.Write(SpellIdx); }
-    }
-
-    public static class FormationPacketUtils
-    {
-        public static List<int> ReadInts(BinaryReader ios)
-        {
-            List<int> list = new List<int>();
-            int num = ios.ReadByte();
-            for (int i = 0; i < num; i++)
-            {
-                list.Add(ios.ReadInt32());
-            }
-            return list;
-        }
-
-        public static void WriteInts(BinaryWriter ios, List<int> list)
-        {
-            ios.Write((byte)list.Count);
-            foreach (int value in list)
-            {
-                ios.Write(value);
-            }
-        }
     }
 }

@@ -182,14 +182,14 @@ namespace NetPacket
         public override void ReadFrom(BinaryReader ios)
         {
             Page = ios.ReadByte();
-            SoulBodys = SoulPacketUtils.ReadInts(ios);
+            SoulBodys = NetUtils.ReadInts(ios);
             Diamond = ios.ReadInt64();
         }
 
         public override void WriteTo(BinaryWriter ios)
         {
             ios.Write((byte)Page);
-            SoulPacketUtils.WriteInts(ios, SoulBodys);
+            NetUtils.WriteInts(ios, SoulBodys);
             ios.Write(Diamond);
         }
     }
@@ -234,7 +234,7 @@ namespace NetPacket
             SoulDic = SoulPacketUtils.ReadSouls(ios);
             RuneIdx = ios.ReadInt32();
             RuneNum = ios.ReadInt32();
-            GetSoulBodys = SoulPacketUtils.ReadInts(ios).ToArray();
+            GetSoulBodys = NetUtils.ReadInts(ios).ToArray();
         }
 
         public override void WriteTo(BinaryWriter ios)
@@ -242,7 +242,7 @@ namespace NetPacket
             SoulPacketUtils.WriteSouls(ios, SoulDic);
             ios.Write(RuneIdx);
             ios.Write(RuneNum);
-            SoulPacketUtils.WriteInts(ios, new List<int>(GetSoulBodys));
+            NetUtils.WriteInts(ios, new List<int>(GetSoulBodys));
         }
     }
 
@@ -295,26 +295,6 @@ namespace NetPacket
             {
                 ios.Write((byte)pair.Key);
                 ios.Write(pair.Value);
-            }
-        }
-
-        public static List<int> ReadInts(BinaryReader ios)
-        {
-            List<int> list = new List<int>();
-            int num = ios.ReadByte();
-            for (int i = 0; i < num; i++)
-            {
-                list.Add(ios.ReadInt32());
-            }
-            return list;
-        }
-
-        public static void WriteInts(BinaryWriter ios, List<int> list)
-        {
-            ios.Write((byte)list.Count);
-            foreach (int value in list)
-            {
-                ios.Write(value);
             }
         }
 

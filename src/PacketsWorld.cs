@@ -64,8 +64,8 @@ namespace NetPacket
     {
         public List<int> TravelList = new List<int>();
         public override short NetCode { get { return (short)NetCode_S.PullInfo; } }
-        public override void ReadFrom(BinaryReader ios) { TravelList = WorldPackets.ReadInts(ios); }
-        public override void WriteTo(BinaryWriter ios) { WorldPackets.WriteInts(ios, TravelList); }
+        public override void ReadFrom(BinaryReader ios) { TravelList = NetUtils.ReadInts(ios); }
+        public override void WriteTo(BinaryWriter ios) { NetUtils.WriteInts(ios, TravelList); }
     }
 
     public class C2S_StartTravel : PacketBase
@@ -258,26 +258,6 @@ namespace NetPacket
     /// <summary>The lists the world's packets share.</summary>
     public static class WorldPackets
     {
-        public static List<int> ReadInts(BinaryReader ios)
-        {
-            List<int> list = new List<int>();
-            int num = ios.ReadByte();
-            for (int i = 0; i < num; i++)
-            {
-                list.Add(ios.ReadInt32());
-            }
-            return list;
-        }
-
-        public static void WriteInts(BinaryWriter ios, List<int> list)
-        {
-            ios.Write((byte)list.Count);
-            foreach (int id in list)
-            {
-                ios.Write(id);
-            }
-        }
-
         public static List<TravelEventProgress> ReadProgress(BinaryReader ios)
         {
             List<TravelEventProgress> list = new List<TravelEventProgress>();
