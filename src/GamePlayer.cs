@@ -38,10 +38,17 @@ public partial class GamePlayer
     public long VipTime;
     public int MobileMonth;
     public long RebirthFromUid;
+    public int[] PrestigeLevels = new int[(int)PrestigeLevel.PrestigeType.Max];
 
     public bool IsVip()
     {
         return VipTime > AppTimer.CurTimeStampMsSecond;
+    }
+
+    /// <summary>The role's prestige level with the faction.</summary>
+    public int GetPrestigeLevel(PrestigeLevel.PrestigeType type)
+    {
+        return PrestigeLevels[(int)type];
     }
 
     public void ReadFrom(BinaryReader ios)

@@ -1,7 +1,7 @@
 /*
  * The player's rune-water bag (水符, pulled with PullInfo RuneWaterInventory when the spirit-root
  * window first needs it) and the counts of what the client counts for the achievements
- * (AchievementAccessor).
+ * (AchievementAccessor), and the counts of the role's data that the achievements read.
  */
 using System.Collections.Generic;
 
@@ -48,6 +48,39 @@ public partial class PlayerPrefsBridge
         FreshPromAchieve();
     }
 
+    /// <summary>The role's spells of the level or above.</summary>
+    public int GetSpellNumByLevel(int level)
+    {
+        return PlayerData.Hero.SpellList.FindAll(s => s.Level >= level).Count;
+    }
+
+    /// <summary>The recipes of the type that the role can make, as Window_RecipeDetial lists them.</summary>
+    public int GetRecipeNumByType(Recipe.RecipeType type)
+    {
+        AuxSkillLevel.SkillType skillType = (AuxSkillLevel.SkillType)type;
+        return Recipe.RecipeFetcher.GetRecipeAll(skillType, PlayerData.AuxSkillList[(int)skillType].Level, PlayerData.MySect).Count;
+    }
+
+    /// <summary>The partners at full score, as Window_Relationship checks them.</summary>
+    public int GetPartnerFullScoreNum()
+    {
+        int num = 0;
+        foreach (PartnerInfo info in PartnerAccessor.PartnerInfos.Values)
+        {
+            if (info.Score >= GameConstUtils.max_partner_score && info.MPartnerState != PartnerInfo.PartnerState.Lock)
+            {
+                num++;
+            }
+        }
+        return num;
+    }
+
+    /// <summary>The companions of the bag of the kind, at the stage of the level or above.</summary>
+    public int GetPetNumByType(Pet.PetTypeEnum type, int level)
+    {
+        return PlayerData.PetInventory.FindAll(p => p.Type == type && p.Level >= level).Count;
+    }
+
     /// <summary>The achievements may have moved on: the open windows show their badges again.</summary>
     public void FreshPromAchieve()
     {
@@ -55,25 +88,42 @@ public partial class PlayerPrefsBridge
     }
 }
 
-/// <summary>The achievements' progress that the client counts itself, by kind.</summary>
+/// <summary>
+/// The achievements' progress: the counts that only the server knows, as plain fields, and the
+/// counts that the client keeps itself, by the achievement's condition.
+/// </summary>
 public class AchievementAccessor
 {
+    /// <summary>What the client counts itself: each kind is the achievement condition it counts for.</summary>
     public enum ClientCountType
     {
-        None,
-        UseRuneWater,
+        None = Achievement.ConType.None,
+        UseRuneWater = Achievement.ConType.UseRuneWater,
     }
 
-    private readonly Dictionary<ClientCountType, int> mClientCounts = new Dictionary<ClientCountType, int>();
+    public long ZazenTime;
+    public long AddGold;
+    public long ConsumeGold;
+    public long ConsumeDiamond;
+    public int AdvertNum;
+    public int MarketPurchase;
+    public int[] ProduceEquip = new int[0];
+    public int ProduceDrug;
+    public int GetMine;
+    public int GetHerb;
+    public int VisitPartner;
+    public int LevelUpPet;
+    public int EvolvePet;
+    public int[] FinishPrestigeTask = new int[0];
+
+    private readonly Dictionary<Achievement.ConType, int> mClientCounts = new Dictionary<Achievement.ConType, int>();
 
     public void AddClientCount(ClientCountType type, int num)
     {
-        int count;
-        mClientCounts.TryGetValue(type, out count);
-        mClientCounts[type] = count + num;
+        mClientCounts[(Achievement.ConType)type] = GetAchievementCount((Achievement.ConType)type) + num;
     }
 
-    public int GetClientCount(ClientCountType type)
+    public int GetAchievementCount(Achievement.ConType type)
     {
         int count;
         mClientCounts.TryGetValue(type, out count);

@@ -2,7 +2,6 @@
  * Timer kinds: none at 0, travel at 1, SDK logout at 2.
  */
 using UnityEngine;
-using TEngine.Core;
 
 public enum TimeCountType
 {

@@ -3,10 +3,8 @@
  * EnumDesc attribute. States run from inactive through acceptable, in progress, finished and
  * rewarded, with rejected last.
  */
-using TEngine.Core;
 using System.Net.Sockets;
 using UnityEngine;
-using GIException;
 
 
 public enum TaskType : byte

@@ -1,7 +1,7 @@
 // Stand-in for the Android payment plugins the game reaches through AndroidJavaObject: the Alipay
-// and WeChat Pay Java classes. There is no payment service here: each payment is answered unpaid,
-// as the Java side answers, by UnitySendMessage to the game's start object (AppBridge) with the
-// result, on the next frame. No order is signed or checked.
+// and WeChat Pay Java classes, each a class of the Java class's last name. There is no payment
+// service here: each payment is answered unpaid, as the Java side answers, by UnitySendMessage to
+// the game's start object (AppBridge) with the result, on the next frame. No order is signed or checked.
 using UnityEngine;
 
 public static class AndroidPayAnswer
@@ -20,35 +20,29 @@ public static class AndroidPayAnswer
     }
 }
 
-namespace com.alipay.sdk.pay.demo
+public class MyAliPay
 {
-    public class MyAliPay
+    public void Pay(string orderInfo)
     {
-        public void Pay(string orderInfo)
-        {
-            Debug.Log("Alipay order: " + orderInfo + " (unpaid)");
-            AndroidPayAnswer.Send("AlipayResult");
-        }
+        Debug.Log("Alipay order: " + orderInfo + " (unpaid)");
+        AndroidPayAnswer.Send("AlipayResult");
+    }
 
-        public void SetSandbox()
-        {
-        }
+    public void SetSandbox()
+    {
     }
 }
 
-namespace com.sylevia.PocketImmortal.wxapi
+public class MyWeChatPay
 {
-    public class MyWeChatPay
+    public void weChatPay(string orderInfo)
     {
-        public void weChatPay(string orderInfo)
-        {
-            Debug.Log("WeChat Pay order: " + orderInfo + " (unpaid)");
-            AndroidPayAnswer.Send("WeChatResult");
-        }
+        Debug.Log("WeChat Pay order: " + orderInfo + " (unpaid)");
+        AndroidPayAnswer.Send("WeChatResult");
+    }
 
-        public void createActivity(string orderInfo)
-        {
-            weChatPay(orderInfo);
-        }
+    public void createActivity(string orderInfo)
+    {
+        weChatPay(orderInfo);
     }
 }

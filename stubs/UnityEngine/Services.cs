@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Time, Application, Debug, PlayerPrefs (kept in a file under the
 // data folder), Screen, SystemInfo, the asset types (blank placeholders) and the Android bridge,
-// which has no Java behind it: a Java class a plugin stand-in stands in for (a class of the same
-// full name, loaded with the game) gets its calls; any other class's calls do nothing.
+// which has no Java behind it: a Java class a plugin stand-in stands in for (a class of the Java
+// class's last name, loaded with the game) gets its calls; any other class's calls do nothing.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -350,7 +350,7 @@ namespace UnityEngine
 
     /// <summary>
     /// No Java here: objects are made, calls do nothing and return defaults, unless a plugin
-    /// stand-in of the game's load context has a class of the Java class's full name; then the
+    /// stand-in of the game's load context has a class of the Java class's last name; then the
     /// object is one of that class and calls go to its public methods.
     /// </summary>
     public class AndroidJavaObject : IDisposable
@@ -362,7 +362,7 @@ namespace UnityEngine
             ClassName = className;
             foreach (Assembly a in AssemblyLoadContext.GetLoadContext(typeof(AndroidJavaObject).Assembly).Assemblies)
             {
-                Type t = a.GetType(className);
+                Type t = a.GetType(className.Substring(className.LastIndexOf('.') + 1));
                 if (t != null)
                 {
                     mStandIn = Activator.CreateInstance(t, args);

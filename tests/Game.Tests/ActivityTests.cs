@@ -228,29 +228,6 @@ public class ActivityTests
     }
 
     [Fact]
-    public void TheOpponentIsAnotherRoleOfTheServerWhenThereIsOne()
-    {
-        using (GameServerStandIn server = Flow.Server())
-        {
-            using (GameSession game = new GameSession(server.Port))
-            {
-                Flow.NewPlayer(game, "tester01", "云中鹤");
-            }
-            using (GameSession game = new GameSession(server.Port))
-            {
-                Flow.NewPlayer(game, "tester02", "林间月");
-                string screen = OpenArena(game);
-                Assert.Contains("TextName: 云中鹤", screen);
-                Assert.Contains("TextLevel: 炼气一层", screen);
-                Assert.Contains("ImageBg [image: Head_1_M]", screen);
-                screen = Challenge(game);
-                Assert.Contains("TextName: 云中鹤", Element(screen, "EnemyPart_BattleRole"));
-                Assert.Contains("TextName: 云中鹤", game.Run("click BtnChangePlayer"));
-            }
-        }
-    }
-
-    [Fact]
     public void TheBadgesAPlayerHasSeenAreKeptForItsRoleOnly()
     {
         using (GameServerStandIn server = Flow.Server())

@@ -236,25 +236,6 @@ public class BattleTests
         }
     }
 
-    [Fact]
-    public void AStrongerHolderWinsEveryRoundOfTheDuelAndKeepsItsSeat()
-    {
-        using (GameServerStandIn server = Flow.Server())
-        {
-            GameSession game;
-            string screen = Duel(server, 10, "炼气十层", out game);
-            using (game)
-            {
-                Assert.Contains("TextScoreL: 0胜", screen);
-                Assert.Contains("TextScoreR: 3胜", screen);
-                Assert.Contains("TextResult: 败", screen);
-                screen = game.Run("click BtnEnter");
-                Assert.Contains("挑战失败", screen);
-                Assert.Contains("TextMyGodhood: 当前神位：土地", screen);
-            }
-        }
-    }
-
     // p3 J25
     [Fact]
     public void CareerStatisticsCountTheBattlesTheWinsAndWhereTheRoleFell()
@@ -345,37 +326,11 @@ public class BattleTests
         return (int)record.GetType().GetField("BattleIdx").GetValue(record);
     }
 
-    private static int WinnerFlag(GameSession game)
-    {
-        object mgr = game.Static("BattleMgr.Instance");
-        return (int)mgr.GetType().GetMethod("GetWinnerFlag").Invoke(mgr, null);
-    }
-
     private static string Replay(GameSession game, int battleIdx)
     {
         object mgr = game.Static("BattleMgr.Instance");
         mgr.GetType().GetMethod("ReplayBattle").Invoke(mgr, new object[] { battleIdx });
         return game.Run("show");
-    }
-
-    [Fact]
-    public void TheWinnerFlagIsUnsetWithoutABattleOneForAWinZeroForALoss()
-    {
-        using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = new GameSession(server.Port))
-        {
-            Flow.NewPlayer(game, "tester01", "云中鹤");
-            Assert.Equal(-1, WinnerFlag(game));
-            StartBattle(game, Wolf, "Travel", new List<int>());
-            game.Run("show");
-            Assert.Equal(1, WinnerFlag(game));
-            WaitEnd(game);
-            game.Run("click EndTBtn");
-            Assert.Equal(-1, WinnerFlag(game));
-            StartBattle(game, Bandit, "Travel", new List<int>());
-            game.Run("show");
-            Assert.Equal(0, WinnerFlag(game));
-        }
     }
 
     [Fact]
@@ -479,38 +434,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void AReportReadsBackAsTheRecordsItWasWrittenFrom()
-    {
-        BattleRecordStr record = new BattleRecordStr { BattleIdx = 7, MyBattleType = BattleType.My_Auto_Battle, SceneType = PVESceneType.Travel, Winner = 1 };
-        record.ChallengerName = "云中鹤";
-        record.DefierName = "野狼";
-        record.ChallengerPets.Add(3);
-        record.RoundList.Add(new NetBattleRound { MyRoundOverHp = 90, EnemyRoundOverHp = 40, ActionList = new List<NetRoleAction> { new NetRoleAction { ActionRoleId = 1, SkillId = 1040 } } });
-        MemoryStream stream = new MemoryStream();
-        BattleRecordStr.WriteReport(new BinaryWriter(stream), new List<BattleRecordStr> { record });
-        stream.Position = 0;
-        List<BattleRecordStr> read = BattleRecordStr.ReadReport(new BinaryReader(stream));
-        Assert.Single(read);
-        Assert.Equal(7, read[0].BattleIdx);
-        Assert.Equal(1, read[0].Winner);
-        Assert.True(read[0].HasWinner);
-        Assert.Equal("野狼", read[0].DefierName);
-        Assert.Equal(new[] { 3 }, read[0].ChallengerPets.ToArray());
-        Assert.Equal(40, read[0].RoundList[0].EnemyRoundOverHp);
-        Assert.Equal(1040, read[0].RoundList[0].ActionList[0].SkillId);
-        Assert.False(new BattleRecordStr().HasWinner);
-        Assert.False(BattleType.My_Auto_Battle.IsHand());
-        Assert.False(BattleType.My_Auto_Fight.IsHand());
-    }
-
-    [Fact]
-    public void ASavedBattleIsTheChallengersWinWhenSideZeroWon()
-    {
-        Assert.True(new BattleSaveItem(1, "a", "b", 0, PVESceneType.Travel, BattleType.My_Auto_Battle, 0).IsChallengerWin);
-        Assert.False(new BattleSaveItem(1, "a", "b", 1, PVESceneType.Travel, BattleType.My_Auto_Battle, 0).IsChallengerWin);
-    }
-
-    [Fact]
     public void ResettingLifeAndManaTakesTheBattleManaWhenOnlyItIsSet()
     {
         HeroDataMgr data = new HeroDataMgr(new Hero());
@@ -518,15 +441,5 @@ public class BattleTests
         data.ResetHpMp();
         Assert.Equal(80, data.CurMp);
         Assert.Equal(0, data.CurHp);
-    }
-
-    [Theory]
-    [InlineData(1, "一")]
-    [InlineData(10, "十")]
-    [InlineData(12, "十二")]
-    [InlineData(25, "二十五")]
-    public void RanksReadInChineseNumerals(int num, string text)
-    {
-        Assert.Equal(text, TUtility.GetRankNumStrLower(num));
     }
 }

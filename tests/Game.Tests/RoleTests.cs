@@ -90,4 +90,18 @@ public class RoleTests
             Assert.Empty(game.Errors);
         }
     }
+
+    [Fact]
+    public void ALevelAchievementShowsTheRolesProgress()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            Flow.NewPlayer(game, "tester01", "云中鹤");
+            object fetcher = game.Static("Achievement.AchievementFetcher");
+            object achievement = fetcher.GetType().GetMethod("GetAchievementByCopy").Invoke(fetcher, new object[] { 1 });
+            object achieve = System.Activator.CreateInstance(achievement.GetType().Assembly.GetType("Achieve"), achievement, 1, false, "");
+            Assert.Equal("修为达到炼气十层(1/10)", achieve.GetType().GetField("Desc").GetValue(achieve));
+        }
+    }
 }
