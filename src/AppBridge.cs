@@ -1,6 +1,7 @@
 /*
  * The start: the object the host loads first. Awake sets up the game's parts in order (config
- * tables, audio, the UI root, the network client, the main UI, the local notifications); Start
+ * tables, audio, the UI root, the network client, the main UI, the local notifications, the
+ * rewarded ads); Start
  * readies the SDK bridge and opens the login window. The back key asks to exit. Leaving the game
  * or going to the background asks the device to tell of a meditation or retreat that ends.
  */
@@ -21,6 +22,7 @@ public class AppBridge : MonoBehaviour
         GameClient.Instance.SetAppMode();
         MainUIMgrContainer.Init();
         LocalNotificationMgr.CreateInstance();
+        gameObject.AddComponent<AdsMgr>().Init();
     }
 
     private void Start()

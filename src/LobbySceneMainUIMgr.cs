@@ -36,12 +36,6 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         mViewObj.BtnRoleInfo.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_RoleInfo>(WinName.WindowBig_RoleInfo).OpenWindow(WindowBig_RoleInfo.ChildTab.Assem));
         mViewObj.BtnSectHub.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Sect>(WinName.WindowBig_Sect).OpenWindow());
         mViewObj.BtnWorld.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_WorldChoose>(WinName.WindowBig_WorldChoose).OpenWindow());
-        mViewObj.BtnRace.SetOnAduioClick(OpenRace);
-        mViewObj.BtnSpellLearnEntry.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_SpellLearn>(WinName.Window_SpellLearn).OpenWindow());
-        mViewObj.BtnRuleEntry.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_Rule>(WinName.Window_Rule).OpenWindow());
-        mViewObj.BtnChild.SetOnAduioClick(ChildLobbyEntry.Open);
-        mViewObj.BtnChildTravel.SetOnAduioClick(ChildLobbyEntry.OpenTravel);
-        mViewObj.BtnChildTower.SetOnAduioClick(ChildLobbyEntry.OpenTower);
         mViewObj.BtnAddGold.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<Window_ExchangeGold>(WinName.Window_ExchangeGold).OpenWindow());
         mViewObj.BtnAddDiamond.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Charge));
         mViewObj.BtnStore.SetOnAduioClick(() => UIRootMgr.Instance.OpenWindow<WindowBig_Store>(WinName.WindowBig_Store).OpenWindow(WindowBig_Store.ChildTab.Goods));
@@ -64,25 +58,6 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             UIRootMgr.Instance.OpenWindow<WindowBig_Festivity>(WinName.WindowBig_Festivity).OpenWindow();
         });
         GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullInfo(PullInfoType.Festivity, 0));
-    }
-
-    /// <summary>Opens the races on the first one; the race's stage is pulled first, the first time.</summary>
-    private void OpenRace()
-    {
-        if (PlayerPrefsBridge.Instance.RaceAccessor.isInit)
-        {
-            UIRootMgr.Instance.OpenWindow<WindowBig_Race>(WinName.WindowBig_Race).OpenWindow(RaceType.Race0);
-            return;
-        }
-        UIRootMgr.Instance.IsLoading = true;
-        GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullRaceInfo, ios =>
-        {
-            UIRootMgr.Instance.IsLoading = false;
-            GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullRaceInfo, null);
-            MessageBridge.Instance.S2C_PullRaceInfo(ios);
-            UIRootMgr.Instance.OpenWindow<WindowBig_Race>(WinName.WindowBig_Race).OpenWindow(RaceType.Race0);
-        });
-        GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullRaceInfo(RaceInfoType.None));
     }
 
     /// <summary>The server's announcements scroll by in the banner, one after another.</summary>
@@ -185,27 +160,33 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
     }
 
     /// <summary>The tip line, shown for a moment.</summary>
-    public void AppendLobbyTips(string tips)
+    public void AppendLobbyTips(string tips, float seconds = TipSeconds)
     {
         mViewObj.TextTips.text = tips;
         mViewObj.TextTips.gameObject.SetActive(true);
         StopAllCoroutines();
-        StartCoroutine(HideTips());
+        StartCoroutine(HideTips(seconds));
     }
 
-    private IEnumerator HideTips()
+    private IEnumerator HideTips(float seconds)
     {
-        yield return new WaitForSeconds(TipSeconds);
+        yield return new WaitForSeconds(seconds);
         mViewObj.TextTips.gameObject.SetActive(false);
     }
 
     /// <summary>A message in the panel, and with isTips on the tip line too.</summary>
     public void ShowSystemMsg(string msg, LobbyUIMsgType type = LobbyUIMsgType.System, bool isTips = true)
     {
+        ShowSystemMsg(msg, TipSeconds, type, isTips);
+    }
+
+    /// <summary>A message in the panel, and with isTips on the tip line too, for the seconds given.</summary>
+    public void ShowSystemMsg(string msg, float tipSeconds, LobbyUIMsgType type, bool isTips)
+    {
         AppendTextNewLine(msg, type);
         if (isTips)
         {
-            AppendLobbyTips(msg);
+            AppendLobbyTips(msg, tipSeconds);
         }
     }
 
@@ -248,16 +229,10 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
         public Button BtnActivity;
         public Button BtnCave;
         public Button BtnRoleInfo;
-        public Button BtnChild;
-        public Button BtnChildTravel;
-        public Button BtnChildTower;
         public Button BtnStore;
         public Button BtnFestivity;
         public Button BtnSectHub;
         public Button BtnWorld;
-        public Button BtnRace;
-        public Button BtnSpellLearnEntry;
-        public Button BtnRuleEntry;
         public Button BtnBattleRecord;
         public Text TextMsg;
         public Text TextTips;
@@ -279,16 +254,10 @@ public class LobbySceneMainUIMgr : BaseMainUIMgr
             BtnActivity = view.GetCommon<Button>("BtnActivity");
             BtnCave = view.GetCommon<Button>("BtnCave");
             BtnRoleInfo = view.GetCommon<Button>("BtnRoleInfo");
-            BtnChild = view.GetCommon<Button>("BtnChild");
-            BtnChildTravel = view.GetCommon<Button>("BtnChildTravel");
-            BtnChildTower = view.GetCommon<Button>("BtnChildTower");
             BtnStore = view.GetCommon<Button>("BtnStore");
             BtnFestivity = view.GetCommon<Button>("BtnFestivity");
             BtnSectHub = view.GetCommon<Button>("BtnSectHub");
             BtnWorld = view.GetCommon<Button>("BtnWorld");
-            BtnRace = view.GetCommon<Button>("BtnRace");
-            BtnSpellLearnEntry = view.GetCommon<Button>("BtnSpellLearnEntry");
-            BtnRuleEntry = view.GetCommon<Button>("BtnRuleEntry");
             BtnBattleRecord = view.GetCommon<Button>("BtnBattleRecord");
             TextMsg = view.GetCommon<Text>("TextMsg");
             TextTips = view.GetCommon<Text>("TextTips");

@@ -1,7 +1,7 @@
 /*
  * MessageBridge's requests and replies of the world hub: another player's profile, the idle travel
  * and its events, and the partners. The pulls of the fairy map's players, the finished travel
- * sites and the partners, the travel started and the visit's state are applied to
+ * sites, the travel events met and the partners, the travel started and the visit's state are applied to
  * PlayerPrefsBridge (ApplyWorld, ApplyWorldPullInfo, run from ApplyToPrefs).
  */
 using System.IO;
@@ -72,6 +72,9 @@ public partial class MessageBridge
             case PullInfoType.FinishedTravelMap:
                 prefs.TravelAccessor.FinishedTravelList = Read<PullFinishedTravel>(ios).TravelList;
                 prefs.TravelAccessor.IsInitFinishTravel = true;
+                break;
+            case PullInfoType.TravelEventHistory:
+                prefs.TravelEventHistory = Read<PullTravelEventHistory>(ios).Events;
                 break;
             case PullInfoType.PartnerInfo:
                 prefs.PartnerAccessor.Read(ios);

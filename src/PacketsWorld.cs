@@ -68,6 +68,15 @@ namespace NetPacket
         public override void WriteTo(BinaryWriter ios) { NetUtils.WriteInts(ios, TravelList); }
     }
 
+    /// <summary>The travel events met, each with the small events done (all of them for an event done).</summary>
+    public class PullTravelEventHistory : PacketBase
+    {
+        public List<TravelEventProgress> Events = new List<TravelEventProgress>();
+        public override short NetCode { get { return (short)NetCode_S.PullInfo; } }
+        public override void ReadFrom(BinaryReader ios) { Events = WorldPackets.ReadProgress(ios); }
+        public override void WriteTo(BinaryWriter ios) { WorldPackets.WriteProgress(ios, Events); }
+    }
+
     public class C2S_StartTravel : PacketBase
     {
         public int TravelId;

@@ -14,6 +14,8 @@ public partial class PlayerPrefsBridge
     public List<int> CanRewardList = new List<int>();
     /// <summary>The travel events met and not yet done, with the small events done of each.</summary>
     public List<TravelEventProgress> TravelEventList = new List<TravelEventProgress>();
+    /// <summary>The travel events met, done or not (pulled as TravelEventHistory).</summary>
+    public List<TravelEventProgress> TravelEventHistory = new List<TravelEventProgress>();
 
     private void ClearWorld()
     {
@@ -22,6 +24,7 @@ public partial class PlayerPrefsBridge
         FairyMapPlayerList = new List<NetRankBotting.RankItem>();
         CanRewardList = new List<int>();
         TravelEventList = new List<TravelEventProgress>();
+        TravelEventHistory = new List<TravelEventProgress>();
     }
 
     public List<int> GetCanRewardList()
@@ -57,12 +60,12 @@ public partial class PlayerPrefsBridge
         return list;
     }
 
-    /// <summary>The progress of the events met of travel site travelId.</summary>
+    /// <summary>The progress of the events met of travel site travelId, done or not.</summary>
     public List<TravelEventProgress> GetTravelEventProgressCopy(int travelId)
     {
         Travel travel = Travel.TravelFetcher.GetTravelByCopy(travelId);
         List<TravelEventProgress> list = new List<TravelEventProgress>();
-        foreach (TravelEventProgress progress in TravelEventList)
+        foreach (TravelEventProgress progress in TravelEventHistory)
         {
             if (travel != null && travel.EventList.Contains(progress.TravelEventID))
             {

@@ -149,6 +149,14 @@ public class UIRootMgr : MonoBehaviour
                 }
             }
         }
+        // A window opened over this one, hiding it, closes with it.
+        foreach (KeyValuePair<WindowBase, List<WindowBase>> over in new List<KeyValuePair<WindowBase, List<WindowBase>>>(mHiddenBy))
+        {
+            if (over.Value.Contains(win) && over.Key.IsOpened)
+            {
+                over.Key.CloseWindow(CloseActionType.None);
+            }
+        }
         List<KeyValuePair<Transform, Transform>> roots;
         if (mTopRoots.TryGetValue(win.MyWinName, out roots))
         {

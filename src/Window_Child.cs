@@ -243,10 +243,6 @@ public class Window_Child : WindowBase
         {
             main.OpenChildInfoWindow(childIdx);
         }
-        else
-        {
-            UIRootMgr.Instance.OpenWindow<Window_ChildInfo>(WinName.Window_ChildInfo).OpenWindow(childIdx);
-        }
     }
     void OpenCostPanel(int childIdx, bool isFirst)
     {
@@ -496,10 +492,6 @@ public class Window_ChildCompare : WindowBase
         if( main != null )
         {
             main.OpenChildWindow();
-        }
-        else
-        {
-            UIRootMgr.Instance.OpenWindow<Window_Child>(WinName.Window_Child).OpenWindow();
         }
     }
 }

@@ -3,7 +3,9 @@
  * badge. The arena (论剑) opens once its state is known: it is pulled from the server first when it
  * was not yet, or when the day turned since (ArenaNextFreshTime). The arena's entry shows its badge
  * until the arena is first visited, and while its win reward waits to be claimed. The avatar race
- * (化身) opens on its stage's window (AvatarRaceEntry).
+ * (化身) opens on its stage's window (AvatarRaceEntry). The races (比武) open on the first race, and
+ * the allies' tower (远征) with its data: the race's stage is pulled the first time, the tower's
+ * data each time. Their exits lead back here.
  */
 using System.IO;
 using UnityEngine;
@@ -23,6 +25,8 @@ public class Window_DailyActivity : WindowBase
         mViewObj.TextArenaDesc.text = string.Format("每日可挑战{0}次，胜{1}场可领取奖励", GameConstUtils.max_pvp_challenge_num, GameConstUtils.max_pvp_reward_win_num);
         mViewObj.BtnArena.SetOnAduioClick(BtnEvt_Arena);
         mViewObj.BtnAvatar.SetOnAduioClick(AvatarRaceEntry.Open);
+        mViewObj.BtnRace.SetOnAduioClick(BtnEvt_Race);
+        mViewObj.BtnChildTower.SetOnAduioClick(BtnEvt_ChildTower);
         FreshBadge();
     }
 
@@ -64,17 +68,57 @@ public class Window_DailyActivity : WindowBase
         UIRootMgr.Instance.OpenWindow<Window_Arena>(WinName.Window_Arena, CloseUIEvent.CloseAll).OpenWindow();
     }
 
+    private void BtnEvt_Race()
+    {
+        if (PlayerPrefsBridge.Instance.RaceAccessor.isInit)
+        {
+            OpenRace();
+            return;
+        }
+        UIRootMgr.Instance.IsLoading = true;
+        RegisterNetCodeHandler(NetCode_S.PullRaceInfo, ios =>
+        {
+            UIRootMgr.Instance.IsLoading = false;
+            RegisterNetCodeHandler(NetCode_S.PullRaceInfo, null);
+            MessageBridge.Instance.S2C_PullRaceInfo(ios);
+            OpenRace();
+        });
+        GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullRaceInfo(RaceInfoType.None));
+    }
+
+    private void OpenRace()
+    {
+        UIRootMgr.Instance.OpenWindow<WindowBig_Race>(WinName.WindowBig_Race, CloseUIEvent.CloseAll).OpenWindow(RaceType.Race0);
+    }
+
+    private void BtnEvt_ChildTower()
+    {
+        UIRootMgr.Instance.IsLoading = true;
+        RegisterNetCodeHandler(NetCode_S.PullInfo, ios =>
+        {
+            UIRootMgr.Instance.IsLoading = false;
+            RegisterNetCodeHandler(NetCode_S.PullInfo, null);
+            MessageBridge.Instance.S2C_PullInfo(ios);
+            UIRootMgr.Instance.OpenWindow<Window_ChildTower>(WinName.Window_ChildTower, CloseUIEvent.CloseAll).OpenWindow();
+        });
+        GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullInfo(PullInfoType.ChildTowerInfo, 0));
+    }
+
     public class ViewObj
     {
         public Text TextArenaDesc;
         public Button BtnArena;
         public Button BtnAvatar;
+        public Button BtnRace;
+        public Button BtnChildTower;
 
         public ViewObj(UIViewBase view)
         {
             TextArenaDesc = view.GetCommon<Text>("TextArenaDesc");
             BtnArena = view.GetCommon<Button>("BtnArena");
             BtnAvatar = view.GetCommon<Button>("BtnAvatar");
+            BtnRace = view.GetCommon<Button>("BtnRace");
+            BtnChildTower = view.GetCommon<Button>("BtnChildTower");
         }
     }
 }

@@ -76,6 +76,7 @@ public class Window_HangUpDetial : WindowBase
         {
             BtnEvt_ButtonExitClick();
         });
+        UIExtend.SetOnAduioClick(mViewObj.ButtonSiteEvents, BtnEvt_SiteEventsClick);
 
         if (!Window_Guide.IsStepFinished(GuideStepNum._10.ToInt()))
         {
@@ -267,6 +268,13 @@ public class Window_HangUpDetial : WindowBase
             WindowBig_WorldChoose.ChildTab.Travel);
     }
 
+    public void BtnEvt_SiteEventsClick()
+    {
+        UIRootMgr.Instance.IsLoading = true;
+        RegisterNetCodeHandler(NetCode_S.PullInfo, S2C_PullInfo);
+        GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullInfo(PullInfoType.TravelEventHistory));
+    }
+
     public void S2C_PullInfo(BinaryReader ios)
     {
         S2C_PullInfo msg = MessageBridge.Instance.S2C_PullInfo(ios);
@@ -290,6 +298,8 @@ public class Window_HangUpDetial : WindowBase
 
         public Button ButtonExit;
 
+        public Button ButtonSiteEvents;
+
         public Text TextSiteDecs;
 
         public Text TimeText;
@@ -312,6 +322,8 @@ public class Window_HangUpDetial : WindowBase
             TimeText = view.GetCommon<Text>("TimeText");
 
             ButtonExit = view.GetCommon<Button>("ButtonExit");
+
+            ButtonSiteEvents = view.GetCommon<Button>("ButtonSiteEvents");
 
             TextSiteDecs = view.GetCommon<Text>("TextSiteDecs");
 

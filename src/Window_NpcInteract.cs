@@ -2,7 +2,8 @@
  * The panel of one NPC on a map (a sect building's people): its name, what it says (the dialog of
  * its setDesc node) and a button for each interaction it offers (its mod nodes, captioned by kind).
  * Opened over the map, which it hides; BtnClose brings the map back. A master's teaching (modObtain)
- * opens the techniques of its SpellObtain row over the panel.
+ * opens the techniques of its SpellObtain row over the panel; 仙法领悟 (modSpellLearn) the spell
+ * comprehension; 潜入 (modPVPResMap) the sacred-land contest, from its level and in its hours.
  */
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -101,7 +102,19 @@ public class Window_NpcInteract : WindowBase
                 UIRootMgr.Instance.OpenWindow<Window_ResMapList>(WinName.Window_ResMapList).OpenWindow();
                 break;
             case MindTreeNodeType.modPVPResMap:
+                if (PlayerPrefsBridge.Instance.PlayerData.Level < GameConstUtils.module_pvp_res_map
+                    && UIRootMgr.Instance.MessageBox.ShowStatus(string.Format("{0}开放", HeroLevelUp.GetStateName(GameConstUtils.module_pvp_res_map))))
+                {
+                    break;
+                }
+                if (!Window_PVPResMapInfo.IsInActivityTime() && UIRootMgr.Instance.MessageBox.ShowStatus("活动尚未开启"))
+                {
+                    break;
+                }
                 UIRootMgr.Instance.OpenWindow<Window_PVPResourceMap>(WinName.Window_PVPResourceMap, CloseUIEvent.CloseAll).OpenWindow(false, mod.TryGetInt(0));
+                break;
+            case MindTreeNodeType.modSpellLearn:
+                UIRootMgr.Instance.OpenWindow<Window_SpellLearn>(WinName.Window_SpellLearn).OpenWindow();
                 break;
             default:
                 TDebug.Log(string.Format("交互未开放:[{0}]", mod.Type));

@@ -179,7 +179,7 @@ public class Window_ZazenDetial : WindowBase
     {
         S2C_ZazenFinish packet = MessageBridge.Instance.S2C_ZazenFinish(ios);
         UIRootMgr.Instance.IsLoading = false;
-        MainUIMgrContainer.LobbyUI.ShowSystemMsg("打坐已结束", LobbyUIMsgType.System, false);
+        MainUIMgrContainer.LobbyUI.ShowSystemMsg("打坐已结束", 3, LobbyUIMsgType.System, false);
         UIRootMgr.Instance.OpenWindow<WindowBig_CaveChoose>(WinName.WindowBig_CaveChoose, CloseUIEvent.CloseCurrent).OpenWindow(WindowBig_CaveChoose.ChildTab.Zazen, false);
     }
 }

@@ -4,8 +4,7 @@
 // a move throws 1 to 4 (one more with the UpMove state) and each step walked gives the loot of its
 // Reward entry (twice with the UpIncome state); the state for the next move is drawn after each
 // move. Any other ResMap row is a map of the sacred-land contest, which runs while the game's week
-// is inside time_pvp_res_map_start..time_pvp_res_map_end (session 1; session 0 when it is closed),
-// unless a test sets PVPResMapOpenNow:
+// is inside time_pvp_res_map_start..time_pvp_res_map_end (session 1; session 0 when it is closed):
 // num_pvp_res_map_enter entries, each walk held by the role at its entry and by a role of another
 // sect or the contest's guard hero (array_pvp_res_map_monster by TypeValue) at every further node;
 // a raid fights the next node's holder (its EnterPVE report comes after the reply), a win takes the
@@ -43,9 +42,6 @@ public partial class GameServerStandIn
         public int ReviveNum;
         public List<NetRankBotting.RankItem> Players = new List<NetRankBotting.RankItem>();
     }
-
-    /// <summary>Whether the contest runs now, whatever the time (set by tests); null: by the week's window.</summary>
-    public bool? PVPResMapOpenNow;
 
     private readonly Dictionary<Role, ResMapState> mResMaps = new Dictionary<Role, ResMapState>();
     private readonly Dictionary<Sect.SectType, int> mPVPResSectPoints = new Dictionary<Sect.SectType, int>();
@@ -94,10 +90,6 @@ public partial class GameServerStandIn
     /// <summary>Whether the sacred-land contest runs now: the time of the week (from Monday 0:00) inside its window.</summary>
     private bool PVPResMapOpen()
     {
-        if (PVPResMapOpenNow.HasValue)
-        {
-            return PVPResMapOpenNow.Value;
-        }
         if (GameConstUtils.time_pvp_res_map_start == -1)
         {
             return false;

@@ -106,6 +106,9 @@ public partial class GameServerStandIn
             case PullInfoType.FinishedTravelMap:
                 info = new PullFinishedTravel { TravelList = FinishedTravels(s.Role) };
                 break;
+            case PullInfoType.TravelEventHistory:
+                info = new PullTravelEventHistory { Events = TravelEventHistory(s.Role) };
+                break;
             case PullInfoType.PartnerInfo:
                 info = PartnerInfos(s.Role);
                 break;
@@ -205,6 +208,19 @@ public partial class GameServerStandIn
                 list.Add(travel.Idx);
             }
         }
+        return list;
+    }
+
+    /// <summary>The travel events the role met: those done, with all their small events, then those of the travel now.</summary>
+    private List<TravelEventProgress> TravelEventHistory(Role role)
+    {
+        TravelState state = GetTravel(role);
+        List<TravelEventProgress> list = new List<TravelEventProgress>();
+        foreach (int done in state.DoneEvents)
+        {
+            list.Add(new TravelEventProgress { TravelEventID = done, FinishSmallEventNum = Config.GetTravelEventByCopy(done).EventList.Length });
+        }
+        list.AddRange(state.Events.FindAll(e => !state.DoneEvents.Contains(e.TravelEventID)));
         return list;
     }
 

@@ -1,6 +1,6 @@
 // Tests of the rewarded ad (p1 J20) and of the local notifications for a meditation or retreat that
-// ends while the player is away (p1 J21). No window of the game plays an ad: the test puts the ad
-// manager on the start object and asks it for an ad, as its missing caller would. The
+// ends while the player is away (p1 J21). No window of the game plays an ad: the test asks the ad
+// manager that the start made for an ad, as its missing caller would. The
 // notifications are asked for when the player leaves the game (quit).
 using System;
 using System.Collections;
@@ -10,15 +10,12 @@ using Xunit;
 
 public class AdsTests
 {
-    /// <summary>Adds AdsMgr to the start object, inits it and asks for an ad; each result is added to the list as "status message".</summary>
+    /// <summary>Asks the start's AdsMgr for an ad; each result is added to the list as "status message".</summary>
     private static void PlayAds(GameSession game, IList results)
     {
-        object app = game.Static("AppBridge.Instance");
-        Assembly asm = app.GetType().Assembly;
-        Type mgrType = asm.GetType("AdsMgr");
-        object go = app.GetType().GetProperty("gameObject").GetValue(app);
-        object mgr = go.GetType().GetMethod("AddComponent", new[] { typeof(Type) }).Invoke(go, new object[] { mgrType });
-        mgrType.GetMethod("Init").Invoke(mgr, null);
+        object mgr = game.Static("AdsMgr.Instance");
+        Type mgrType = mgr.GetType();
+        Assembly asm = mgrType.Assembly;
         Type status = asm.GetType("AdsStatus");
         ParameterExpression s = Expression.Parameter(status);
         ParameterExpression msg = Expression.Parameter(typeof(string));

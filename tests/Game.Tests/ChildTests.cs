@@ -1,4 +1,4 @@
-// Tests of the allies (盟友) (JOBS group H), from the lobby's ally entry: the development list and
+// Tests of the allies (盟友) (JOBS group H), from the sect hub's ally tab: the development list and
 // its start, the development's events, keeping or discarding a later development, the ally's
 // information tabs, comprehending and forgetting spells; then the rules and refusals they rest on.
 using System;
@@ -8,21 +8,33 @@ using Xunit;
 
 public class ChildTests
 {
-    /// <summary>A new player in the lobby; with setup, the server changes the new role first and the player enters again.</summary>
+    /// <summary>A new player of a sect at the formation's level (10: the sect hub's ally tab opens there), in the lobby; with setup, the server changes the new role further.</summary>
     private static GameSession NewGame(GameServerStandIn server, Action<GameServerStandIn.Role> setup = null)
     {
-        GameSession game = new GameSession(server.Port);
-        Flow.NewPlayer(game, "tester01", "云中鹤");
-        if (setup != null)
+        return Flow.NewGame(server, role =>
         {
-            game.Dispose();
-            setup(server.Accounts["tester01"].Roles[0]);
-            game = new GameSession(server.Port);
-            Flow.AccountLogin(game, "tester01", "secret99");
-            game.Run("click BtnEnter");
-        }
-        server.FollowClock(game.EngineSeconds);
-        return game;
+            role.Player.MySect = Sect.SectType.TianGong;
+            if (role.Player.Level < 10)
+            {
+                role.Player.Level = 10;
+            }
+            setup?.Invoke(role);
+        });
+    }
+
+    /// <summary>From the lobby through the sect hub's ally tab to its page (BtnChild or BtnChildTravel); returns the screen.</summary>
+    private static string Allies(GameSession game, string page)
+    {
+        game.Run("click BtnSectHub");
+        game.Run("click BtnAlly");
+        return game.Run("click " + page);
+    }
+
+    /// <summary>From the lobby through the daily activities to the allies' tower; returns the screen.</summary>
+    private static string Tower(GameSession game)
+    {
+        game.Run("click BtnActivity");
+        return game.Run("click BtnChildTower");
     }
 
     /// <summary>An ally already raised: 青竹 (Child 1) at level 1 with every attribute at 60.</summary>
@@ -66,7 +78,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
         {
-            string screen = game.Run("click BtnChild");
+            string screen = Allies(game, "BtnChild");
             string first = Element(screen, "Part_ItemChild(Clone)");
             Assert.Contains("TextName: 青竹", first);
             Assert.Contains("TextFate: 未知", first);
@@ -95,7 +107,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
         {
-            game.Run("click BtnChild");
+            Allies(game, "BtnChild");
             game.Run("click BtnDevelop@1");
             game.Run("click BtnUseDiamond");
             string screen = game.Run("click Part_ChildDevepOption(Clone)@1");
@@ -125,7 +137,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, RaisedAlly))
         {
-            game.Run("click BtnChild");
+            Allies(game, "BtnChild");
             Assert.Contains("TextMsg: 是否花费仙玉或潜能再次培养盟友？", game.Run("click BtnDevelop@1"));
             game.Run("click BtnUseDiamond");
             game.Run("click Part_ChildDevepOption(Clone)@1");
@@ -153,7 +165,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, RaisedAlly))
         {
-            game.Run("click BtnChild");
+            Allies(game, "BtnChild");
             string screen = game.Run("click BtnDetial@1");
             string info = Element(screen, "Window_ChildInfo");
             Assert.Contains("TextName: 青竹【炼气】", info);
@@ -182,7 +194,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, RaisedAlly))
         {
-            game.Run("click BtnChild");
+            Allies(game, "BtnChild");
             game.Run("click BtnDetial@1");
             string screen = game.Run("click BtnSkill");
             Assert.Contains("TextFreeCount: 今日免费领悟次数：1", screen);
@@ -212,7 +224,7 @@ public class ChildTests
             role.Player.Child.ChildDic[1].SpellList.AddRange(new[] { 1010, 1020, 1030 });
         }))
         {
-            game.Run("click BtnChild");
+            Allies(game, "BtnChild");
             game.Run("click BtnDetial@1");
             game.Run("click BtnSkill");
             string screen = game.Run("click Btn@1");
@@ -239,7 +251,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
         {
-            game.Run("click BtnChild");
+            Allies(game, "BtnChild");
             game.Run("click BtnDevelop@1");
             game.Run("click BtnUseDiamond");
             string screen = game.Run("click Part_ChildDevepOption(Clone)@2");
@@ -258,7 +270,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
         {
-            game.Run("click BtnChild");
+            Allies(game, "BtnChild");
             Assert.Equal("暂未开放", Flow.Message(game.Run("click BtnDevelop@2")));
             game.Run("click MessageBox/BtnOk");
             game.Run("click BtnDevelop@1");
@@ -281,7 +293,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, RaisedAlly))
         {
-            game.Run("click BtnChildTravel");
+            Allies(game, "BtnChildTravel");
             string screen = game.Run("click BtnTavel");
             string free = Element(screen, "Part_ItemChildTravel(Clone)");
             Assert.Contains("TextSiteName: 枯木林", free);
@@ -306,7 +318,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, RaisedAlly))
         {
-            game.Run("click BtnChildTravel");
+            Allies(game, "BtnChildTravel");
             game.Run("click BtnTavel");
             game.Run("click BtnStart@1");
             game.Run("click MessageBox/BtnOk");
@@ -330,7 +342,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, RaisedAllyAtLevel11))
         {
-            string screen = game.Run("click BtnChildTravel");
+            string screen = Allies(game, "BtnChildTravel");
             string item = Element(screen, "Part_ItemChildLevelUp(Clone)");
             Assert.Contains("TextName: 青竹 / 炼气", item);
             Assert.Contains("TextCost: 灵石×200", item);
@@ -351,7 +363,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, RaisedAllyAtLevel11))
         {
-            game.Run("click BtnChildTravel");
+            Allies(game, "BtnChildTravel");
             game.Run("click BtnLevelUp@1");
             string message = Flow.Message(game.Run("click BtnFinish"));
             Assert.StartsWith("是否花费", message);
@@ -372,7 +384,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, RaisedAllyAtLevel11))
         {
-            game.Run("click BtnChildTravel");
+            Allies(game, "BtnChildTravel");
             game.Run("click BtnLevelUp@1");
             game.Run("wait 600");
             game.Run("click BtnTavel");
@@ -393,7 +405,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, RaisedAlly))
         {
-            game.Run("click BtnChildTravel");
+            Allies(game, "BtnChildTravel");
             Assert.Equal("盟友境界不能超过玩家境界", Flow.Message(game.Run("click BtnLevelUp@1")));
             Assert.Equal(1000, server.Accounts["tester01"].Roles[0].Player.Gold);
         }
@@ -438,7 +450,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, TowerAllies(server, false)))
         {
-            string screen = game.Run("click BtnChildTower");
+            string screen = Tower(game);
             string first = Element(screen, "Part_ChildTowerState(Clone)");
             Assert.Contains("TextTitle: 先锋", first);
             Assert.Contains("TextNull: 空缺", first);
@@ -466,7 +478,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, TowerAllies(server, true)))
         {
-            game.Run("click BtnChildTower");
+            Tower(game);
             Assert.Equal("出征后不能更换阵容，是否出征？", Flow.Message(game.Run("click BtnStart")));
             string screen = game.Run("click MessageBox/BtnOk");
             Assert.Contains("TextTitle: 第一波", screen);
@@ -484,7 +496,7 @@ public class ChildTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, TowerAllies(server, true)))
         {
-            game.Run("click BtnChildTower");
+            Tower(game);
             game.Run("click BtnStart");
             game.Run("click MessageBox/BtnOk");
             string screen = Battle(game, "BtnBattle");
@@ -504,7 +516,7 @@ public class ChildTests
         {
             server.GetChildState(server.Accounts["tester01"].Roles[0]).Tower.IsStartChallenge = true;
             server.GetChildState(server.Accounts["tester01"].Roles[0]).Tower.CurTowerIndex = 2;
-            game.Run("click BtnChildTower");
+            Tower(game);
             string screen = Battle(game, "BtnBattle");
             string rank = Element(screen, "Window_ChildTowerRank");
             Assert.Contains("TextMyRank: 我的排名：1", rank);

@@ -106,7 +106,7 @@ public class FormationTests
             game.Run("click BtnSectHub");
             string screen = game.Run("click NpcBtn");
             Assert.Contains("TextInteract: 学习", screen);
-            screen = game.Run("click BtnInteract@2");
+            screen = game.Run("click BtnInteract@1");
             Assert.Contains("Window_ObtainSpell", screen);
             Assert.Contains("NameText: 太乙玄功", screen);
             Assert.Contains("NameText: 九转金身", screen);
@@ -130,7 +130,7 @@ public class FormationTests
             Assert.DoesNotContain("Window_ObtainSpell", screen);
             Assert.Contains("TextName: 传功长老", screen);
 
-            game.Run("click BtnInteract@2");
+            game.Run("click BtnInteract@1");
             screen = game.Run("click BtnAssem");
             Assert.Contains("WindowBig_RoleInfo", screen);
             Assert.DoesNotContain("Window_ObtainSpell", screen);
@@ -148,7 +148,7 @@ public class FormationTests
             {
                 game.Run("click BtnSectHub");
                 game.Run("click NpcBtn");
-                game.Run("click BtnInteract@2");
+                game.Run("click BtnInteract@1");
                 game.Run("click BgBtn@2");
                 string screen = game.Run("click ObtainBtn");
                 Assert.Equal("尚未习得前置功法", Flow.Message(screen));
@@ -165,7 +165,7 @@ public class FormationTests
                 game.Run("click BtnEnter");
                 game.Run("click BtnSectHub");
                 game.Run("click NpcBtn");
-                string screen = game.Run("click BtnInteract@2");
+                string screen = game.Run("click BtnInteract@1");
                 Assert.Contains("TextNull: 长老所传功法你已尽数习得", screen);
                 Assert.DoesNotContain("RightBg", screen);
             }

@@ -1,7 +1,7 @@
 // Tests of the loadout, from the lobby's role entry (角色, WindowBig_RoleInfo on its loadout page):
 // a companion fed (p3 J11) and evolved with its result (p5 J14), sent to battle and let rest
 // (p3 J12), and the loadout's presets saved, renamed and switched (p1 J9-J11); then the same
-// companion picker from an ally's page (p2 J15).
+// companion picker from an ally's page, in the sect hub's ally tab (p2 J15).
 using Xunit;
 using static Flow;
 
@@ -149,8 +149,15 @@ public class PetsTests
     public void AnAllyCarriesABeastAndLetsItRest()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = NewGame(server, r => r.Player.Child.SetChild(new ChildData(1, Child.DevelopState.Develop) { BirthIdx = 101, DispositionIdx = 201, FateIdx = 301, NatureIdx = 1 })))
+        using (GameSession game = NewGame(server, r =>
         {
+            r.Player.MySect = Sect.SectType.TianGong;
+            r.Player.Level = 10;
+            r.Player.Child.SetChild(new ChildData(1, Child.DevelopState.Develop) { BirthIdx = 101, DispositionIdx = 201, FateIdx = 301, NatureIdx = 1 });
+        }))
+        {
+            game.Run("click BtnSectHub");
+            game.Run("click BtnAlly");
             game.Run("click BtnChild");
             game.Run("click BtnDetial@1");
             game.Run("click BtnSkill");

@@ -1,9 +1,19 @@
-// Tests of the races (大赛) from the lobby's race entry: the hub and the sect race (p3 J3, p5 J20,
+// Tests of the races (大赛) from the daily activities' race entry: the hub and the sect race (p3 J3, p5 J20,
 // p5 J21), then the race result page, the later stages' tabs and the refusals the races guard.
 using Xunit;
 
 public class RaceTests
 {
+    /// <summary>Opens the races from the daily activities (from the lobby through the activities, or from the page their exit leads back to); returns the screen.</summary>
+    private static string Race(GameSession game)
+    {
+        if (!game.Screen.Contains("Window_DailyActivity"))
+        {
+            game.Run("click BtnActivity");
+        }
+        return game.Run("click BtnRace");
+    }
+
     /// <summary>Challenges the spot shown at place n (1-based) and waits for the three rounds to end.</summary>
     private static string Challenge(GameSession game, int place)
     {
@@ -24,7 +34,7 @@ public class RaceTests
         using (GameSession game = new GameSession(server.Port))
         {
             Flow.NewPlayer(game, "tester01", "云中鹤");
-            string screen = game.Run("click BtnRace");
+            string screen = Race(game);
             Assert.Contains("BtnRace0 [button, disabled]", screen);
             Assert.DoesNotContain("BtnRace1", screen);
             Assert.Contains("TextTitle: 第1届精英选拔赛", screen);
@@ -72,7 +82,7 @@ public class RaceTests
         {
             server.RaceStageNow = RaceStage.RaceBreakoutEnd;
             Flow.NewPlayer(game, "tester01", "云中鹤");
-            string screen = game.Run("click BtnRace");
+            string screen = Race(game);
             Assert.Contains("TextTitle: 第1届精英突围入选名单", screen);
             Assert.Contains("TextTitle: 首席弟子", screen);
             Assert.Contains("BtnBless [button, disabled]", screen);
@@ -96,15 +106,15 @@ public class RaceTests
         using (GameSession game = new GameSession(server.Port))
         {
             Flow.NewPlayer(game, "tester01", "云中鹤");
-            game.Run("click BtnRace");
+            Race(game);
             Challenge(game, 5);
             game.Run("click BtnEnter");
             server.RaceStageNow = RaceStage.EightRace;
             game.Run("wait 31");
             game.Run("click WindowBig_Race/BtnExit");
-            game.Run("click BtnRace");
+            Race(game);
             game.Run("click WindowBig_Race/BtnExit");
-            string screen = game.Run("click BtnRace");
+            string screen = Race(game);
             Assert.Contains("Window_RaceResult", screen);
 
             screen = game.Run("click BtnRace2");
@@ -164,7 +174,7 @@ public class RaceTests
         {
             server.RaceStageNow = RaceStage.RaceBreakout;
             Flow.NewPlayer(game, "tester01", "云中鹤");
-            game.Run("click BtnRace");
+            Race(game);
             string screen = game.Run("click BtnRace1");
             Assert.Contains("TextTitle: 第1届精英突围赛", screen);
             Assert.Contains("BtnDay0 [button, disabled]", screen);
@@ -197,7 +207,7 @@ public class RaceTests
         using (GameSession game = new GameSession(server.Port))
         {
             Flow.NewPlayer(game, "tester01", "云中鹤");
-            game.Run("click BtnRace");
+            Race(game);
             for (int i = 0; i < 3; i++)
             {
                 Assert.Contains("TextScore0: 0胜", Challenge(game, 1));

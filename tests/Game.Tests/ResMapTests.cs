@@ -1,23 +1,23 @@
 // Tests of the sacred lands, from the sect map's elder (Window_NpcInteract): the contest's map,
 // raided node by node and left with its result (p5 J16, p5 J17), and the sect's own sacred lands,
 // listed (p6 J2) and walked by dice (p6 J5, p2 J24) to their end (p6 J6).
-// The contest runs whatever the time (PVPResMapOpenNow).
+// The game's clock starts on a Saturday evening, inside the weekly contest, unless a test says otherwise.
 using System;
 using Xunit;
 
 public class ResMapTests
 {
 
-    /// <summary>A member of QingQiu at level 10 in the lobby, before the elder of its sect's hall.</summary>
-    private static GameSession NewGame(GameServerStandIn server)
+    /// <summary>A member of QingQiu at the level (10 unless given), at the game time (a Saturday 19:30 unless given), before the elder of its sect's hall.</summary>
+    private static GameSession NewGame(GameServerStandIn server, int level = 10, long startMs = 1797708600000L)
     {
-        server.PVPResMapOpenNow = true;
+        server.FollowClock(() => 0, startMs);
         GameSession game = new GameSession(server.Port);
         Flow.NewPlayer(game, "tester01", "云中鹤");
         game.Dispose();
         GamePlayer p = Role(server);
         p.MySect = Sect.SectType.QingQiu;
-        p.Level = 10;
+        p.Level = level;
         game = new GameSession(server.Port);
         Flow.AccountLogin(game, "tester01", "secret99");
         game.Run("click BtnEnter");
@@ -32,6 +32,25 @@ public class ResMapTests
         return server.Accounts["tester01"].Roles[0].Player;
     }
 
+    [Fact]
+    public void TheElderLeadsIntoTheContestOnlyFromItsLevelAndInItsHours()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, 9))
+        {
+            string screen = game.Run("click BtnInteract@3");
+            Assert.Equal("炼气十层开放", Flow.Message(screen));
+            Assert.DoesNotContain("Window_PVPResourceMap", screen);
+        }
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, 10, 1797249600000L)) // a Monday noon
+        {
+            string screen = game.Run("click BtnInteract@3");
+            Assert.Equal("活动尚未开启", Flow.Message(screen));
+            Assert.DoesNotContain("Window_PVPResourceMap", screen);
+        }
+    }
+
     // p5 J16, p5 J17
     [Fact]
     public void AMemberRaidsTheContestMapAndLeavesWithThePointsTaken()
@@ -39,7 +58,7 @@ public class ResMapTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
         {
-            game.Run("click BtnInteract@4");
+            game.Run("click BtnInteract@3");
             string screen = game.Run("wait 2");
             Assert.Contains("MapNameText: 灵脉争夺", screen);
             Assert.Contains("DayNumText: 可进入次数:2", screen);
@@ -77,7 +96,7 @@ public class ResMapTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
         {
-            string screen = game.Run("click BtnInteract@3");
+            string screen = game.Run("click BtnInteract@2");
             Assert.Contains("TextEnterNum: 今日可进入次数：2", screen);
             Assert.Contains("TextSiteName: 青丘灵泉", screen);
             Assert.Contains("TextOpenDemand: 开放境界：元婴一层", screen);
@@ -116,7 +135,7 @@ public class ResMapTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
         {
-            game.Run("click BtnInteract@4");
+            game.Run("click BtnInteract@3");
             game.Run("wait 2");
             Role(server).Level = 1;
             for (int i = 0; i < 2; i++)

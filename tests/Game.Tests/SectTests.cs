@@ -67,9 +67,12 @@ public class SectTests
             screen = game.Run("click NpcBtn");
             Assert.Contains("Window_NpcInteract", screen);
             Assert.Contains("TextDesc: 入我门来，当勤修不辍。门中诸事，可至大殿问询。", screen);
-            Assert.Contains("TextInteract: 交谈", screen);
+            Assert.Contains("TextInteract: 学习", screen);
             screen = game.Run("click BtnClose");
             Assert.Contains("Window_SectMap", screen);
+            game.Run("click NpcBtn");
+            Assert.DoesNotContain("Window_NpcInteract", game.Run("click WindowBig_Sect/BtnExit"));
+            game.Run("click BtnSectHub");
             screen = game.Run("click BtnSectNotice");
             Assert.Contains("BtnChange [button, disabled]", screen);
             game.Run("click BtnMask");

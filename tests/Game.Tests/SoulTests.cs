@@ -1,5 +1,5 @@
-// Tests of spell comprehension and the rules (from their lobby entries) and of the spirit roots
-// and soul bodies (from the sect hub's ally tab): comprehending a spell, comprehending rule
+// Tests of spell comprehension (守山弟子 on the sect map), the rules (the role window's tab) and
+// the spirit roots and soul bodies (the sect hub's ally tab): comprehending a spell, comprehending rule
 // positions and recombining a rule, awakening and feeding the spirit roots, the soul-body
 // catalogue and the soul-body pages; then the refusals they rest on. Game time passes with wait:
 // the server follows the game's clock.
@@ -17,6 +17,22 @@ public class SoulTests
         return Flow.NewGame(server, setup == null ? null : (Action<GameServerStandIn.Role>)(r => setup(r.Player)));
     }
 
+    /// <summary>From the lobby through the sect map to 守山弟子's 仙法领悟; returns the screen.</summary>
+    private static string SpellLearn(GameSession game)
+    {
+        game.Run("click BtnSectHub");
+        game.Run("click BgBtn@2");
+        game.Run("click NpcBtn");
+        return game.Run("click BtnInteract");
+    }
+
+    /// <summary>From the lobby through the role window to its rules tab; returns the screen.</summary>
+    private static string Rules(GameSession game)
+    {
+        game.Run("click BtnRoleInfo");
+        return game.Run("click BtnRule");
+    }
+
     private static GamePlayer Role(GameServerStandIn server)
     {
         return server.Accounts["tester01"].Roles[0].Player;
@@ -27,9 +43,9 @@ public class SoulTests
     public void APlayerComprehendsASpellAndCollectsItWhenTheTimeIsOver()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = NewGame(server))
+        using (GameSession game = NewGame(server, p => p.MySect = Sect.SectType.TianGong))
         {
-            string screen = game.Run("click BtnSpellLearnEntry");
+            string screen = SpellLearn(game);
             Assert.Contains("静坐参悟，心神归一。", screen);
             Assert.DoesNotContain("BtnFinish", screen);
 
@@ -60,7 +76,7 @@ public class SoulTests
         using (GameSession game = NewGame(server))
         {
             game.Run("click BtnOk");
-            string screen = game.Run("click BtnRuleEntry");
+            string screen = Rules(game);
             Assert.Contains("NameText: 天道法则页", screen);
             Assert.Contains("TextCurRule: 暂未获得法则", screen);
             Assert.Contains("Text: 领悟法则", screen);
@@ -98,7 +114,7 @@ public class SoulTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, p => p.Format.RulePageList.Add(new PageInfo { RuleUnlock = 2 + 4 + 8 + 16 })))
         {
-            game.Run("click BtnRuleEntry");
+            Rules(game);
             string screen = game.Run("click BtnPos@1");
             Assert.DoesNotContain("TextTips", screen);
 

@@ -77,7 +77,7 @@ public class WorldTests
         }
     }
 
-    // p6 J21, p4 J32, p4 J33, p6 J22, p4 J36
+    // p6 J21, p4 J32, p4 J33, p4 J34, p6 J22, p4 J36
     [Fact]
     public void ThePlayerTravelsAtASiteDoesItsEventAndThenRereadsTheSitesStory()
     {
@@ -104,6 +104,9 @@ public class WorldTests
             screen = game.Run("click ButtonOK");
             Assert.DoesNotContain("Window_HangEventDetial", screen);
             Assert.DoesNotContain("TextEventName: 山道遇险", screen);
+            screen = game.Run("click ButtonSiteEvents");
+            Assert.Matches("TextName: 山道遇险\n +TextResult: 已完成", Element(screen, "RootEventItem"));
+            Assert.DoesNotContain("Window_HangSiteEvents", game.Run("click ButtonClose"));
 
             screen = game.Run("click ButtonExit");
             Assert.Contains("历练中", Element(screen, "Part_ItemRiskSite"));
