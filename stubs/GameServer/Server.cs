@@ -2,8 +2,9 @@
 // framing (int32 body length, int16 net code, int32 status, body) with the client's own packet
 // classes, keeps accounts, passports, phone codes and roles in memory, and answers each request
 // with the reply the client expects, computed from the request and that state; a refused request
-// gets a status code instead. Phone codes are "sent" by writing them to the log. No game rules
-// beyond what lets the client run. Unknown codes are logged, not answered.
+// gets a status code instead, and so does a request whose handler failed (the fault is logged).
+// Phone codes are "sent" by writing them to the log. No game rules beyond what lets the client run.
+// Unknown codes are logged, not answered.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,13 +23,14 @@ public partial class GameServerStandIn : IDisposable
     public const int NameTaken = 930040001;
     public const int NameIllegal = 930040002;
     public const int NameTooLong = 930040003;
+    public const int ServerFault = 930000001;
 
     private readonly TcpListener mListener;
     private readonly object mLock = new object();
     private readonly Action<string> mLog;
     private bool mStopped;
 
-    /// <summary>How many players wait before each passport login (the login queue); one leaves a second.</summary>
+    /// <summary>How many players wait before each passport login (the login queue); one leaves each second of the game's clock.</summary>
     public int QueueLength;
 
     public int Port { get { return ((IPEndPoint)mListener.LocalEndpoint).Port; } }
@@ -153,9 +155,17 @@ public partial class GameServerStandIn : IDisposable
     {
         lock (mLock)
         {
-            if (!HandleLogin(s, code, ios) && !HandleRole(s, code, ios) && !HandleBattle(s, code, ios) && !HandleActivity(s, code, ios) && !HandleCave(s, code, ios) && !HandleStore(s, code, ios) && !HandleSect(s, code, ios) && !HandleWorld(s, code, ios) && !HandleAvatar(s, code, ios) && !HandleRace(s, code, ios) && !HandleSoul(s, code, ios) && !HandleChild(s, code, ios) && !HandleResMap(s, code, ios) && !HandleFormation(s, code, ios) && !HandlePets(s, code, ios) && !HandleFestival(s, code, ios))
+            try
             {
-                Log("no answer for " + code);
+                if (!HandleLogin(s, code, ios) && !HandleRole(s, code, ios) && !HandleBattle(s, code, ios) && !HandleActivity(s, code, ios) && !HandleCave(s, code, ios) && !HandleStore(s, code, ios) && !HandleSect(s, code, ios) && !HandleWorld(s, code, ios) && !HandleAvatar(s, code, ios) && !HandleRace(s, code, ios) && !HandleSoul(s, code, ios) && !HandleChild(s, code, ios) && !HandleResMap(s, code, ios) && !HandleFormation(s, code, ios) && !HandlePets(s, code, ios) && !HandleFestival(s, code, ios))
+                {
+                    Log("no answer for " + code);
+                }
+            }
+            catch (Exception e)
+            {
+                Log("fault in " + code + ": " + e);
+                s.Refuse(code, ServerFault);
             }
         }
     }

@@ -30,6 +30,7 @@ public partial class GameServerStandIn
         public string Phone;
         public string Account;
         public string Code;
+        public bool Passport;
     }
 
     public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
@@ -272,7 +273,7 @@ public partial class GameServerStandIn
         }
         int order = mSmsCodes.Count + 1;
         string sms = mRandom.Next(100000, 1000000).ToString();
-        mSmsCodes[order] = new SmsCode { Phone = req.Phone, Account = req.Account, Code = sms };
+        mSmsCodes[order] = new SmsCode { Phone = req.Phone, Account = req.Account, Code = sms, Passport = passport };
         LastSms[req.Phone] = sms;
         Log(string.Format("SMS to {0}: code {1}", req.Phone, sms));
         if (passport)
@@ -291,11 +292,12 @@ public partial class GameServerStandIn
         return mSmsCodes.TryGetValue(order, out sms) && sms.Code == code && (phone == null || sms.Phone == phone);
     }
 
+    /// <summary>A code fetched for the account in the same mode (game account or passport) resets its password.</summary>
     private void ResetPassword(Session s, C2S_ResetPassword req)
     {
         bool passport = req.Code == NetCode_S.PassportResetPasswd;
         SmsCode sms;
-        if (!mSmsCodes.TryGetValue(req.SmsOrder, out sms) || sms.Code != req.SmsCode || sms.Account != req.Account)
+        if (!mSmsCodes.TryGetValue(req.SmsOrder, out sms) || sms.Code != req.SmsCode || sms.Account != req.Account || sms.Passport != passport)
         {
             s.Refuse(req.Code, WrongSmsCode);
             return;

@@ -70,4 +70,30 @@ public class PhoneTests
             }
         }
     }
+
+    [Fact]
+    public void AResetRefusesACodeFetchedInTheOtherMode()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            server.Passports["passer01"] = new GameServerStandIn.Passport { Name = "passer01", Password = "secret99" };
+            game.Run("click LoginDiffer/BtnLoginNew");
+            game.Run("click LoginPassport/BtnFindAccount");
+            game.Run("click BtnResetPassword");
+            game.Run("type ResetPasswordAccountInput passer01");
+            game.Run("type ResetPasswordPhoneInput " + Phone);
+            game.Run("click RootPassword/GetCodeTBtn");
+            game.Run("click ResetPasswordExitBtn");
+            game.Run("click LoginDiffer/BtnLoginOld");
+            game.Run("click ChooseServerOld/BtnChoose@1");
+            game.Run("click LoginAccount/BtnFindAccount");
+            game.Run("click BtnResetPassword");
+            game.Run("type ResetPasswordCodeInput " + server.LastSms[Phone]);
+            game.Run("type ResetPasswordPasswordInput newpass1");
+            game.Run("type ResetPasswordConfirmPasswordInput newpass1");
+            Assert.Equal("验证码错误或已过期", Flow.Message(game.Run("click ResetPasswordBtn")));
+            Assert.Equal("secret99", server.Passports["passer01"].Password);
+        }
+    }
 }
