@@ -83,6 +83,7 @@ public partial class GameServerStandIn : IDisposable
         public Account Account;
         public Passport Passport;
         public Role Role;
+        public volatile bool Closed;
 
         public Session(GameServerStandIn server, TcpClient tcp)
         {
@@ -115,6 +116,7 @@ public partial class GameServerStandIn : IDisposable
             {
             }
             mTcp.Close();
+            Closed = true;
         }
 
         public void Send(IPacket packet)

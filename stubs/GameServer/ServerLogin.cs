@@ -161,16 +161,35 @@ public partial class GameServerStandIn
             EnterWithPassport(s, passport);
             return;
         }
+        long start = Now;
         Thread queue = new Thread(() =>
         {
-            for (int n = wait; n > 0; n--)
+            // The queue moves on the game's clock: it is looked at every few ms, and ends with the session.
+            try
             {
-                s.Send(new S2C_SnapshotLoginWait { WaitNum = n });
-                Thread.Sleep(1000);
+                for (int shown = 0; !s.Closed; Thread.Sleep(10))
+                {
+                    lock (mLock)
+                    {
+                        int left = wait - (int)((Now - start) / 1000);
+                        if (left <= 0)
+                        {
+                            EnterWithPassport(s, passport);
+                            return;
+                        }
+                        if (left != shown)
+                        {
+                            shown = left;
+                            s.Send(new S2C_SnapshotLoginWait { WaitNum = left });
+                        }
+                    }
+                }
             }
-            lock (mLock)
+            catch (IOException)
             {
-                EnterWithPassport(s, passport);
+            }
+            catch (ObjectDisposedException)
+            {
             }
         });
         queue.IsBackground = true;

@@ -70,10 +70,30 @@ public class PassportTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            server.QueueLength = 2;
-            string screen = Flow.RegisterAndLogin(game, "passer01");
-            Assert.Contains("排队", Flow.Message(screen));
+            server.FollowClock(game.EngineSeconds);
+            server.QueueLength = 30;
+            string queued = Flow.Message(Flow.RegisterAndLogin(game, "passer01"));
+            Assert.Contains("排队", queued);
+            Assert.NotEqual(queued, Flow.Message(game.Run("wait 10")));
+            game.Run("wait 20");
             Assert.DoesNotContain("TextMsg", game.WaitFor("BtnBlind"));
+        }
+    }
+
+    [Fact]
+    public void GivingUpTheQueueLeavesTheServerServing()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = new GameSession(server.Port))
+        {
+            server.FollowClock(game.EngineSeconds);
+            server.QueueLength = 3;
+            Flow.RegisterAndLogin(game, "passer01");
+            Assert.Contains("LoginPassport", game.Run("click MessageBox/BtnOk"));
+            game.Run("wait 5");
+            server.QueueLength = 0;
+            game.Run("click LoginPassport/BtnLogin");
+            Assert.Contains("BtnBlind", game.Run("click Scroller/BtnChoose@1"));
         }
     }
 }
