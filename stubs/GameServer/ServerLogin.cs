@@ -380,7 +380,7 @@ public partial class GameServerStandIn
         s.Send(reply);
     }
 
-    /// <summary>Binds the phone to the passport; the role gets its binding reward once a month.</summary>
+    /// <summary>Binds the phone to the passport; the role gets its binding reward once a month of the game's clock.</summary>
     private void BindPhone(Session s, C2S_AccountBind req)
     {
         Passport passport;
@@ -395,9 +395,10 @@ public partial class GameServerStandIn
             passport.Bound.Phone = req.Phone;
         }
         int reward = 0;
-        if (s.Role != null)
+        int month = DateTimeOffset.FromUnixTimeMilliseconds(Now).ToLocalTime().Month;
+        if (s.Role != null && s.Role.Player.MobileMonth != month)
         {
-            s.Role.Player.MobileMonth = DateTime.Now.Month;
+            s.Role.Player.MobileMonth = month;
             reward = BindPhoneReward;
             s.Role.Player.Diamond += reward;
         }

@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 public class PhoneTests
@@ -11,6 +12,12 @@ public class PhoneTests
         Flow.Bind(game, "gamer001");
         Flow.CreateRole(game, "云中鹤");
         game.Run("click BtnSystem");
+        return BindAgain(server, game);
+    }
+
+    /// <summary>Binds the phone from the open settings.</summary>
+    private static string BindAgain(GameServerStandIn server, GameSession game)
+    {
         game.Run("click TBtnBind");
         game.Run("type Window_BindPhone/PhoneInput " + Phone);
         game.Run("click GetCodeTBtn");
@@ -19,15 +26,27 @@ public class PhoneTests
     }
 
     [Fact]
-    public void BindingAPhoneGivesItsJade()
+    public void BindingAPhoneGivesItsJadeOnceAMonth()
     {
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
+            DateTime month = DateTime.Today.AddDays(1 - DateTime.Today.Day).AddMonths(7);
+            server.FollowClock(game.EngineSeconds, new DateTimeOffset(month.AddMinutes(-10)).ToUnixTimeMilliseconds());
             string screen = BindPhone(server, game);
             Assert.DoesNotContain("Window_BindPhone", screen);
             Assert.Contains("TextDiamond: " + (GameServerStandIn.StartDiamond + GameServerStandIn.BindPhoneReward), screen);
             Assert.Equal(Phone, server.Passports["passer01"].Phone);
+            game.Run("click BtnReLogin");
+            game.WaitFor("Window_ChooseServer");
+            game.Run("click Scroller/BtnChoose@1");
+            game.Run("click BtnEnter");
+            game.Run("click BtnSystem");
+            Assert.Equal("本月已进行过绑定", Flow.Message(game.Run("click TBtnBind")));
+            game.Run("click MessageBox/BtnOk");
+            game.Run("wait 600");
+            screen = BindAgain(server, game);
+            Assert.Contains("TextDiamond: " + (GameServerStandIn.StartDiamond + 2 * GameServerStandIn.BindPhoneReward), screen);
             Assert.Empty(game.Errors);
         }
     }
