@@ -12,11 +12,11 @@ public class PhoneTests
         Flow.Bind(game, "gamer001");
         Flow.CreateRole(game, "云中鹤");
         game.Run("click BtnSystem");
-        return BindAgain(server, game);
+        return BindInSettings(server, game);
     }
 
     /// <summary>Binds the phone from the open settings.</summary>
-    private static string BindAgain(GameServerStandIn server, GameSession game)
+    private static string BindInSettings(GameServerStandIn server, GameSession game)
     {
         game.Run("click TBtnBind");
         game.Run("type Window_BindPhone/PhoneInput " + Phone);
@@ -45,7 +45,7 @@ public class PhoneTests
             Assert.Equal("本月已进行过绑定", Flow.Message(game.Run("click TBtnBind")));
             game.Run("click MessageBox/BtnOk");
             game.Run("wait 600");
-            screen = BindAgain(server, game);
+            screen = BindInSettings(server, game);
             Assert.Contains("TextDiamond: " + (GameServerStandIn.StartDiamond + 2 * GameServerStandIn.BindPhoneReward), screen);
             Assert.Empty(game.Errors);
         }
