@@ -1,7 +1,8 @@
 /*
  * The record of one match of a battle, as the server sends it and as a report keeps it: the battle
  * and match, the winner, both fighters (the challenger, side 0, and the defier, side 1) as they
- * enter, and the rounds (NetBattleRound: both sides' life at the round's end and the actions).
+ * enter, and the rounds (NetBattleRound: both sides' life at the round's end and the actions, each
+ * under its side's uid, SideUid).
  * GetRoundActions turns a round into the actions the battle log narrates. A report is the records
  * of a battle's matches one after another, after their count (ReadReport, WriteReport).
  */
@@ -55,6 +56,15 @@ public class BattleRecordStr
         get { return Winner >= 0; }
     }
 
+    /// <summary>The uid an NPC or ally challenger acts under in the rounds: 0 is the player's own, which the battle calls 你.</summary>
+    public const int NpcChallengerUid = 2;
+
+    /// <summary>The uid a side (0 the challenger, 1 the defier) of the hero type acts under in the rounds.</summary>
+    public static int SideUid(int side, PVEHeroType heroType)
+    {
+        return side == 0 && heroType != PVEHeroType.Player ? NpcChallengerUid : side;
+    }
+
     /// <summary>
     /// The actions of round index. An action by one side strikes the other; what the struck side
     /// lost over the round is shared among the strikes on it. An action whose skill is no attack
@@ -71,7 +81,7 @@ public class BattleRecordStr
         {
             if (IsAttack(action))
             {
-                strikes[1 - action.ActionRoleId]++;
+                strikes[action.ActionRoleId == 1 ? 0 : 1]++;
             }
         }
         List<RecordActionStr> list = new List<RecordActionStr>();
@@ -79,7 +89,7 @@ public class BattleRecordStr
         foreach (NetRoleAction action in round.ActionList)
         {
             int self = action.ActionRoleId;
-            int aim = 1 - self;
+            int aim = self == 1 ? 0 : 1;
             RecordActionStr record = new RecordActionStr(IsAttack(action) ? PVELoggerType.DoAttackSpell : PVELoggerType.DoIdle);
             record.SetValue(BattleDescType.self, self);
             record.SetValue(BattleDescType.aim, aim);

@@ -1,7 +1,7 @@
 /*
  * One fighter on the battle window: portrait, name, life and mana, and the companions it brings.
- * RoleUid is its side (0 the challenger, 1 the defier) and MyData its battle stats. A strike lowers
- * the life shown and pops the damage above the fighter for a moment.
+ * RoleUid is the uid its side acts under (BattleRecordStr.SideUid) and MyData its battle stats. A
+ * strike lowers the life shown and pops the damage above the fighter for a moment.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,7 +25,7 @@ public class Part_BattleRole : MonoBehaviour
         }
         mWin = win;
         MyData = data;
-        RoleUid = side;
+        RoleUid = BattleRecordStr.SideUid(side, heroType);
         Part_NpcTex body = mViewObj.Body.gameObject.CheckAddComponent<Part_NpcTex>();
         if (heroType == PVEHeroType.Player && headIconIdx > 0)
         {

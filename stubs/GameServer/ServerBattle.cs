@@ -1,9 +1,16 @@
 // Stand-in for the game server: battles (see Server.cs). A battle is fought at once from both
-// sides' stats, in rounds of up to one strike a side: the challenger (the player's role at its
-// level, or for My_Auto_Fight the hero the request's Param names) strikes first with an attack
-// spell, then the defier (the hero the request names) with its own. A strike takes attack * 2 less
-// the physical defence, at least 1. The battle ends when one side falls, or after MaxBattleRounds,
-// when the side with the larger share of its life left wins (the challenger on a tie). The reply
+// sides' stats, in rounds of up to one action a side: the challenger (the player's role at its
+// level, or for My_Auto_Fight the hero the request's Param names) acts first, then the defier (the
+// hero the request names). A role acts with the spells it set, one a round in turn (BattleSpells):
+// the slots of its spell bar, or the presets of the battle's kind (the godhood presets in a godhood
+// battle, the race presets, first round's then later rounds', in the eight-player race); a slot
+// holds a spell of its spell bag, idle (-1) or normal attack (-2), and an empty one is a normal
+// attack in the first three slots and idle after, as the client reads them. An NPC or an ally makes
+// a normal attack each round. An attack spell strikes: it takes attack * 2 less the physical
+// defence, at least 1; any other spell is a pause. An NPC challenger acts under its own uid
+// (BattleRecordStr.SideUid), not the player's 0. The battle ends when one side falls, or after
+// MaxBattleRounds, when the side with the larger share of its life left wins (the challenger on a
+// tie). The reply
 // is the record and the role's career counts, which a battle of the player's own raises. In the
 // arena (PvpActivity) the defier is the role's arena opponent (ServerActivity.cs): another role at
 // its level, or an NPC hero; the challenge counts there before the reply. In the worm nest
@@ -19,9 +26,6 @@ public partial class GameServerStandIn
 {
     public const int NoEnemy = 930060001;
     public const int MaxBattleRounds = 10;
-    /// <summary>The attack spells of the challenger and of the defier.</summary>
-    public const int ChallengerSpell = 1010;
-    public const int DefierSpell = 1040;
 
     private static readonly object sConfigLock = new object();
     private int mNextBattleIdx;
@@ -204,7 +208,8 @@ public partial class GameServerStandIn
         }
         record.DefierMaxHp = record.DefierHp = defier.GetHp();
         record.DefierMaxMp = record.DefierMp = defier.GetMp();
-        Fight(record, challenger, defier);
+        bool ownHero = battleType == BattleType.My_Auto_Battle && fighter.Idx == p.HeroIdx;
+        Fight(record, challenger, defier, ownHero ? BattleSpells(role, sceneType) : null, rival == null ? null : BattleSpells(rival, sceneType));
 
         if (battleType == BattleType.My_Auto_Battle)
         {
@@ -227,20 +232,72 @@ public partial class GameServerStandIn
         return record;
     }
 
-    private static void Fight(BattleRecordStr record, HeroDataMgr challenger, HeroDataMgr defier)
+    /// <summary>
+    /// The spells a role fights with in a battle of the scene, one a round: its godhood presets in a
+    /// godhood battle (fought from ServerCave.cs with no scene), its race presets in the eight-player
+    /// race (the first round's six, then the later rounds'), else its spell bar; a kind's presets not
+    /// saved are the spell bar's.
+    /// </summary>
+    private int[] BattleSpells(Role role, PVESceneType sceneType)
+    {
+        GamePlayer p = role.Player;
+        List<int[]> slots = new List<int[]>();
+        if (sceneType == PVESceneType.None && GetCave(role).PrepareSpells.Length > 0)
+        {
+            slots.Add(GetCave(role).PrepareSpells);
+        }
+        else if (sceneType == PVESceneType.RaceEight)
+        {
+            foreach (PrepareSpellType type in new[] { PrepareSpellType.PlayerStart, PrepareSpellType.PlayerNext })
+            {
+                int[] preset;
+                slots.Add(GetRaceRole(role).Presets.TryGetValue(type, out preset) ? preset : p.SpellList);
+            }
+        }
+        else
+        {
+            slots.Add(p.SpellList);
+        }
+        List<int> spells = new List<int>();
+        List<Spell> bag = p.Hero.SpellList;
+        foreach (int[] six in slots)
+        {
+            for (int i = 0; i < GamePlayer.SpellBarNum; i++)
+            {
+                int slot = i < six.Length ? six[i] : 0;
+                spells.Add(slot > 0 && slot <= bag.Count ? bag[slot - 1].Idx
+                    : slot == -1 || (slot != -2 && i > 2) ? GameConstUtils.id_idle_spell : GameConstUtils.id_normal_attack_spell);
+            }
+        }
+        return spells.ToArray();
+    }
+
+    /// <summary>
+    /// Fights the rounds: each side acts with its spell of the round (spells in turn, the last six
+    /// again once all are used; null for a normal attack each round).
+    /// </summary>
+    private static void Fight(BattleRecordStr record, HeroDataMgr challenger, HeroDataMgr defier, int[] challengerSpells = null, int[] defierSpells = null)
     {
         int[] hp = { record.ChallengerHp, record.DefierHp };
         int[] maxHp = { record.ChallengerMaxHp, record.DefierMaxHp };
         int[] strike = { Strike(challenger, defier), Strike(defier, challenger) };
-        int[] spell = { ChallengerSpell, DefierSpell };
+        int[][] spells = { challengerSpells, defierSpells };
         for (int r = 0; r < MaxBattleRounds && hp[0] > 0 && hp[1] > 0; r++)
         {
             NetBattleRound round = new NetBattleRound();
             round.ActionList = new List<NetRoleAction>();
             for (int side = 0; side < 2 && hp[0] > 0 && hp[1] > 0; side++)
             {
-                round.ActionList.Add(new NetRoleAction { ActionRoleId = (byte)side, SkillId = spell[side] });
-                hp[1 - side] = Math.Max(0, hp[1 - side] - strike[side]);
+                int[] own = spells[side];
+                int spellIdx = own == null || own.Length == 0 ? GameConstUtils.id_normal_attack_spell
+                    : own[r < own.Length ? r : own.Length - GamePlayer.SpellBarNum + r % GamePlayer.SpellBarNum];
+                Spell spell = Config.GetSpellByCopy(spellIdx);
+                PVEHeroType heroType = side == 0 ? record.ChallengerHeroType : record.DefierHeroType;
+                round.ActionList.Add(new NetRoleAction { ActionRoleId = (byte)BattleRecordStr.SideUid(side, heroType), SkillId = spellIdx });
+                if (spell != null && spell.Type == Spell.SpellTypeEnum.Atk)
+                {
+                    hp[1 - side] = Math.Max(0, hp[1 - side] - strike[side]);
+                }
             }
             round.MyRoundOverHp = hp[0];
             round.EnemyRoundOverHp = hp[1];

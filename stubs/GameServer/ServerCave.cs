@@ -737,14 +737,14 @@ public partial class GameServerStandIn
     }
 
     /// <summary>Whether the role wins the duel's second round, in which the seat's holder strikes first.</summary>
-    private static bool WinsRound(GamePlayer p, Hero fighter, Role rival, Hero enemy)
+    private bool WinsRound(GamePlayer p, Hero fighter, Role rival, Hero enemy)
     {
         HeroDataMgr self = new HeroDataMgr(fighter, p.Level);
         HeroDataMgr holder = new HeroDataMgr(enemy, rival.Player.Level);
         BattleRecordStr round = new BattleRecordStr();
         round.ChallengerMaxHp = round.ChallengerHp = holder.GetHp();
         round.DefierMaxHp = round.DefierHp = self.GetHp();
-        Fight(round, holder, self);
+        Fight(round, holder, self, BattleSpells(rival, PVESceneType.None), BattleSpells(FindRole(p.PlayerUid), PVESceneType.None));
         return round.Winner == 1;
     }
 

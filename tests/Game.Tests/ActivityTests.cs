@@ -108,7 +108,7 @@ public class ActivityTests
             OpenArena(game);
             string screen = Challenge(game);
             Assert.Contains("TextEnd: 胜 利", screen);
-            Assert.Matches("你(施展烈焰掌，散修柳青受到|运起烈焰掌攻向散修柳青，造成)90点伤害。", screen);
+            Assert.Matches("你(施展普通攻击，散修柳青受到|运起普通攻击攻向散修柳青，造成)90点伤害。", screen);
             screen = game.Run("click EndTBtn");
             Assert.DoesNotContain("Window_Battle", screen);
             Assert.Contains("TextChangeNum: 剩余次数：4", screen);

@@ -13,7 +13,7 @@ using Xunit;
 
 public class BattleTests
 {
-    private const int Wolf = 20003;     // 野狼: the new role beats it in 4 rounds
+    private const int Wolf = 20003;     // 野狼: the new role beats it in 7 rounds
     private const int Bandit = 20002;   // 山贼头目: beats the new role in 6 rounds
     private const int Disciple = 20001; // 守山弟子: beats the new role in 7 rounds
 
@@ -81,9 +81,10 @@ public class BattleTests
             Assert.Contains("95点伤害", Log(screen));
             screen = WaitEnd(game);
             Assert.Contains("TextEnd: 胜 利", screen);
-            Assert.Contains("第4回合", Log(screen));
-            Assert.Contains("15点伤害", Log(screen));
-            Assert.Contains("TextHp: 生命 376/550", screen);
+            // The empty spell bar: normal attacks in its first three slots, then idle.
+            Assert.Contains("第4回合 / 你运功调息，暂不出手。", Log(screen));
+            Assert.Matches("第7回合 / 你[^/]*15点伤害。$", Log(screen));
+            Assert.Contains("TextHp: 生命 202/550", screen);
             Assert.Contains("TextHp: 生命 0/300", screen);
             Assert.Empty(results);
             screen = game.Run("click EndTBtn");
@@ -195,7 +196,7 @@ public class BattleTests
         return next;
     }
 
-    /// <summary>云中鹤 (tester01) holds the first seat of 山神; 林间月 (tester02, level 5) challenges it: the battle plays, then the duel. Returns the duel's end.</summary>
+    /// <summary>云中鹤 (tester01) holds the first seat of 山神; 林间月 (tester02, level 7) challenges it: the battle plays, then the duel. Returns the duel's end.</summary>
     private static string Duel(GameServerStandIn server, int holderLevel, string holderRealm, out GameSession challenger)
     {
         using (GameSession holder = GodhoodRole(server, "tester01", "云中鹤", holderLevel))
@@ -203,7 +204,7 @@ public class BattleTests
             holder.Run("click BtnChallenge@1");
             CaveTests.ChallengeSeat(holder, 1);
         }
-        challenger = GodhoodRole(server, "tester02", "林间月", 5);
+        challenger = GodhoodRole(server, "tester02", "林间月", 7);
         string screen = challenger.Run("click BtnChallenge@1");
         Assert.Matches("TextName: 云中鹤\n +TextLevel: " + holderRealm, screen);
         screen = CaveTests.ChallengeSeat(challenger, 1);
@@ -218,7 +219,7 @@ public class BattleTests
         using (GameServerStandIn server = Flow.Server())
         {
             GameSession game;
-            string screen = Duel(server, 5, "炼气五层", out game);
+            string screen = Duel(server, 7, "炼气七层", out game);
             using (game)
             {
                 Assert.Contains("TextNameL: 林间月", screen);

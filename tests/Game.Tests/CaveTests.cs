@@ -813,7 +813,8 @@ public class CaveTests
             Assert.Matches("RootSelectItem\n +Part_BattleSpellSelect\\(Clone\\)\n +BtnBg \\[button\\]\n +TextName: 普通攻击", screen);
             Assert.Equal("请先设置完预设技能", Flow.Message(game.Run("click Window_GodhoodSpell/BtnOk")));
             game.Run("click MessageBox/BtnOk");
-            for (int i = 2; i <= 6; i++)
+            game.Run("click RootSelectItem/BtnBg@1");
+            foreach (int i in new[] { 4, 1, 2, 3, 5, 6 })
             {
                 game.Run("click RootWaitSelectItem/BtnBg@" + i);
             }
@@ -821,6 +822,9 @@ public class CaveTests
             screen = game.Run("click MessageBox/BtnOk");
             Assert.DoesNotContain("Window_GodhoodSpell", screen);
             Assert.Equal("是否以预设配置挑战神位？", Flow.Message(game.Run("click BtnChallenge@1")));
+            game.Run("click MessageBox/BtnOk");
+            screen = WaitFor(game, "TextEnd: ", 0.5f);
+            Assert.Contains("第1回合 / 你运功调息，暂不出手。", screen);
             Assert.Empty(game.Errors);
         }
     }
@@ -857,7 +861,7 @@ public class CaveTests
     public void ChallengeASeatOfASpecialGodForJade()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = NewGame(server, r => r.Player.Level = 5))
+        using (GameSession game = NewGame(server, r => r.Player.Level = 7))
         {
             game.Run("click BtnCave");
             game.Run("click BtnGodhood");
