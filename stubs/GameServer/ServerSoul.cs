@@ -1,6 +1,7 @@
 // Stand-in for the game server: spell comprehension, the rules and the spirit roots (see
 // Server.cs). A comprehension takes time_spell_learn (time_spell_learn_vip with a month card) and
-// gives potential. A rule position is comprehended in time_rule_pos_unlock (or at once for the
+// gives the loot its 仙法领悟 names (the modSpellLearn node's parameter in the mind tree of the
+// role's sect map, where the comprehension is reached). A rule position is comprehended in time_rule_pos_unlock (or at once for the
 // jade GameUtils.GetAccelerateCost asks for the time left), always the lowest position of its page
 // not yet comprehended, and it always succeeds; a rule is made of comprehended positions that
 // match a Rule row. The spirit roots are found once, each kind's value from the role's uid; a new
@@ -28,7 +29,6 @@ public partial class GameServerStandIn
     public const int SoulBodyMissing = 930220011;
     public const int SoulBodyPageWrong = 930220012;
 
-    public const int SpellLearnPotential = 500;
     public const int StartRuneWaterNum = 5;
     public static readonly int[] RuneWaterIdx = { 201, 202, 203, 204, 205, 206 };
     private static readonly Soul.SoulType[] SoulTypes = { Soul.SoulType.JIN, Soul.SoulType.MU, Soul.SoulType.SHUI, Soul.SoulType.HUO, Soul.SoulType.TU };
@@ -108,9 +108,12 @@ public partial class GameServerStandIn
                     return SpellLearnNotOver;
                 }
                 p.SpellLearnTime = 0;
-                GoodsDrop drop = new GoodsDrop((int)GamePlayer.WealthType.Potentail, SpellLearnPotential, Loot.LootType.Money);
-                AddGoods(s.Role, drop);
-                s.Send(new S2C_SpellLearnFinish { GoodsList = new List<GoodsDrop> { drop } });
+                List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { SpellLearnLoot(p) });
+                foreach (GoodsDrop drop in drops)
+                {
+                    AddGoods(s.Role, drop);
+                }
+                s.Send(new S2C_SpellLearnFinish { GoodsList = drops });
                 return 0;
             case NetCode_S.RuleChange:
                 return RuleChange(s, Read<C2S_RuleChange>(ios));
@@ -236,6 +239,21 @@ public partial class GameServerStandIn
         info.RuleUnlock = info.RuleUnlock.SetTrueInLayer(pos);
         format.RuleUnlockTime = 0;
         s.Send(new S2C_RuleUnlockFinish { Page = page, RulePosition = pos, IsSuccess = true, RuleUnlock = info.RuleUnlock, Diamond = p.Diamond });
+        return 0;
+    }
+
+    /// <summary>The loot a comprehension gives: the one the 仙法领悟 of the role's sect map names, or none.</summary>
+    private static int SpellLearnLoot(GamePlayer p)
+    {
+        Sect sect = p.MySect == Sect.SectType.None ? null : Config.GetSectByCopy(p.MySect);
+        MindTreeMap tree = sect == null ? null : Config.GetMindTreeMapByCopy(sect.LimitMap);
+        for (int i = 0; tree != null && i < tree.NodeType.Length; i++)
+        {
+            if (tree.NodeType[i] == MindTreeNodeType.modSpellLearn)
+            {
+                return new MindTreeNode(tree.NodeType[i], i < tree.NodeParam.Length ? tree.NodeParam[i] : string.Empty).TryGetInt(0);
+            }
+        }
         return 0;
     }
 

@@ -62,9 +62,10 @@ public class SoulTests
             Assert.Contains("Text: 完成领悟", screen);
             screen = game.Run("click BtnFinish");
             Assert.Contains("你完成了领悟", screen);
+            Assert.Contains("潜能×300", screen);
             Assert.Contains("BtnSpellLearn [button]", screen);
             Assert.Equal(0, Role(server).SpellLearnTime);
-            Assert.Equal(500, Role(server).Potential);
+            Assert.Equal(300, Role(server).Potential);
         }
     }
 
