@@ -8,13 +8,18 @@
 // challenge max_sect_race_challenge_num times a day free, then up to max_sect_race_challenge_cost_buy
 // for jade (array_sect_race_challenge_cost: the first paid one, then one step more each), and not
 // while it holds a spot. The daily reward is its level's PVPDailyReward loot, once a day.
+// The role that takes the first spot becomes the sect race's first (首席弟子): it takes the title
+// id_race_sect_first_title from its former holder.
 // The breakout race runs its first day (groups 0 and 1 of eight, six players each), no round fought
 // yet, its next battle within the hour.
 // After the sect race the spots are the chosen disciples, the breakout groups' winners and the
 // eight players (the spots, then guardians to fill eight). The breakout stage reward (the level's
-// PVPDailyReward loot) is given once after the breakout battles. Guesses cost jade; the battle
-// histories and the champions' list are empty and no guess wins: no breakout or eight-player
-// battle is fought here.
+// PVPDailyReward loot) is given once after the breakout battles. When the stage reaches
+// EightRaceEnd the eight-player race is fought out at once, pair by pair (a role with its race
+// presets, a guardian as the default race hero), and its winner takes the champion's title
+// id_race_champion_title (a guardian's win leaves the title to no role). Guesses cost jade; the
+// battle histories and the champions' list are empty and no guess wins: no breakout battle is
+// fought here, and the eight-player battles are not kept.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,8 +35,26 @@ public partial class GameServerStandIn
 
     public const int RaceSpotNum = 5;
 
-    /// <summary>The race's stage; a test may set another.</summary>
-    public RaceStage RaceStageNow = RaceStage.RaceSect;
+    private RaceStage mRaceStage = RaceStage.RaceSect;
+
+    /// <summary>The race's stage; a test may set another. Reaching EightRaceEnd ends the eight-player race.</summary>
+    public RaceStage RaceStageNow
+    {
+        get { return mRaceStage; }
+        set
+        {
+            lock (mLock)
+            {
+                bool ends = mRaceStage < RaceStage.EightRaceEnd && value >= RaceStage.EightRaceEnd;
+                mRaceStage = value;
+                if (ends)
+                {
+                    int winner = EightRaceWinner();
+                    GiveTitle(GameConstUtils.id_race_champion_title, winner > 0 ? FindRole(winner) : null);
+                }
+            }
+        }
+    }
 
     private class RaceRole
     {
@@ -331,12 +354,8 @@ public partial class GameServerStandIn
                 break;
             case RaceInfoType.EightRace:
             case RaceInfoType.EightRaceEndWinner:
-                for (int i = 0; i < 8; i++)
-                {
-                    reply.List.Add(i < spots.Count ? spots[i] : RaceRankItem(-(i + 1), 0));
-                    reply.List[i].num = 0;
-                    reply.Keys.Add(0);
-                }
+                reply.List = EightPlayers();
+                reply.List.ForEach(item => reply.Keys.Add(0));
                 break;
             default:
                 reply.HasList = false;
@@ -405,10 +424,79 @@ public partial class GameServerStandIn
         {
             target.Uid = (int)p.PlayerUid;
             target.Point = race.Point;
+            if (req.Index == 0)
+            {
+                GiveTitle(GameConstUtils.id_race_sect_first_title, s.Role);
+            }
         }
         reply.State = RaceStateOf(s.Role);
         reply.PosList = RaceSpotList();
         s.Send(reply);
+    }
+
+    /// <summary>The eight players: the spots' holders, then guardians to fill eight.</summary>
+    private List<NetRankBotting.RankItem> EightPlayers()
+    {
+        List<NetRankBotting.RankItem> spots = RaceSpotList();
+        List<NetRankBotting.RankItem> players = new List<NetRankBotting.RankItem>();
+        for (int i = 0; i < 8; i++)
+        {
+            players.Add(i < spots.Count ? spots[i] : RaceRankItem(-(i + 1), 0));
+            players[i].num = 0;
+        }
+        return players;
+    }
+
+    /// <summary>The eight-player race fought out: in each round the players meet in pairs, in order, and the winners go on; the last one's uid.</summary>
+    private int EightRaceWinner()
+    {
+        List<int> uids = EightPlayers().ConvertAll(item => item.playerUid);
+        while (uids.Count > 1)
+        {
+            List<int> next = new List<int>();
+            for (int i = 0; i + 1 < uids.Count; i += 2)
+            {
+                next.Add(RaceBattleWinner(uids[i], uids[i + 1]));
+            }
+            uids = next;
+        }
+        return uids[0];
+    }
+
+    /// <summary>A battle of the eight-player race between two players (a role, or a guardian as the default race hero); the winner's uid.</summary>
+    private int RaceBattleWinner(int first, int second)
+    {
+        int[] uids = { first, second };
+        HeroDataMgr[] fighters = new HeroDataMgr[2];
+        int[][] spells = new int[2][];
+        for (int i = 0; i < 2; i++)
+        {
+            Role role = uids[i] > 0 ? FindRole(uids[i]) : null;
+            fighters[i] = role == null ? new HeroDataMgr(Config.GetHeroByCopy(GameConstUtils.id_sect_race_default_hero))
+                : new HeroDataMgr(Config.GetHeroByCopy(role.Player.HeroIdx), role.Player.Level);
+            spells[i] = role == null ? null : BattleSpells(role, PVESceneType.RaceEight);
+        }
+        BattleRecordStr record = new BattleRecordStr();
+        record.ChallengerMaxHp = record.ChallengerHp = fighters[0].GetHp();
+        record.DefierMaxHp = record.DefierHp = fighters[1].GetHp();
+        Fight(record, fighters[0], fighters[1], spells[0], spells[1]);
+        return uids[record.Winner];
+    }
+
+    /// <summary>Gives the title to the role (none for null), taking it from every other role that holds it.</summary>
+    private void GiveTitle(int title, Role to)
+    {
+        foreach (Account a in Accounts.Values)
+        {
+            foreach (Role r in a.Roles)
+            {
+                r.Player.TitleList.Remove(title);
+            }
+        }
+        if (to != null)
+        {
+            to.Player.TitleList.Add(title);
+        }
     }
 
     private void RaceSectDailyReward(Session s)

@@ -3,9 +3,11 @@
 // with num_res_map_action free moves and then one paid move a price of array_res_map_action_cost;
 // a move throws 1 to 4 (one more with the UpMove state) and each step walked gives the loot of its
 // Reward entry (twice with the UpIncome state); the state for the next move is drawn after each
-// move. Any other ResMap row is a map of the sacred-land contest, which runs while the game's week
-// is inside time_pvp_res_map_start..time_pvp_res_map_end (session 1; session 0 when it is closed):
-// num_pvp_res_map_enter entries, each walk held by the role at its entry and by a role of another
+// move; the entries come back at midnight of the game clock. Any other ResMap row is a map of the
+// sacred-land contest, which runs while the game's week is inside time_pvp_res_map_start..
+// time_pvp_res_map_end (its session counts the contests begun since the server first looked at it,
+// 0 before the first, and stays when it closes): num_pvp_res_map_enter entries a week (from Monday
+// 0:00), each walk held by the role at its entry and by a role of another
 // sect or the contest's guard hero (array_pvp_res_map_monster by TypeValue) at every further node;
 // a raid fights the next node's holder (its EnterPVE report comes after the reply), a win takes the
 // node and its Reward points, a loss leaves the role defeated, to be revived free once and then for
@@ -27,7 +29,7 @@ public partial class GameServerStandIn
     public const int ResMapNoAction = 930180005;
     public const long WeekMs = 604800000L;
 
-    /// <summary>A role's walks on the sacred lands: the map walked (0 for none) and its state, and the entries used.</summary>
+    /// <summary>A role's walks on the sacred lands: the map walked (0 for none) and its state, the entries used (of the day and of the week), and the contest session whose sect reward it took.</summary>
     private class ResMapState
     {
         public int MapId;
@@ -41,10 +43,14 @@ public partial class GameServerStandIn
         public bool IsDead;
         public int ReviveNum;
         public List<NetRankBotting.RankItem> Players = new List<NetRankBotting.RankItem>();
+        public long DayEnd;
+        public long Week;
+        public int RewardSession;
     }
 
     private readonly Dictionary<Role, ResMapState> mResMaps = new Dictionary<Role, ResMapState>();
     private readonly Dictionary<Sect.SectType, int> mPVPResSectPoints = new Dictionary<Sect.SectType, int>();
+    private long mPVPResFirstStart;
 
     private bool HandleResMap(Session s, NetCode_S code, BinaryReader ios)
     {
@@ -84,6 +90,17 @@ public partial class GameServerStandIn
             state = new ResMapState();
             mResMaps[role] = state;
         }
+        if (Now >= state.DayEnd)
+        {
+            state.DayEnd = MidnightAfter(Now);
+            state.ResMapNum = 0;
+        }
+        long week = TUtility.GetCurrWeekOfDay(Now, 1);
+        if (state.Week != week)
+        {
+            state.Week = week;
+            state.PVPResMapNum = 0;
+        }
         return state;
     }
 
@@ -98,7 +115,24 @@ public partial class GameServerStandIn
         return msCurrWeek > GameConstUtils.time_pvp_res_map_start && msCurrWeek < GameConstUtils.time_pvp_res_map_end;
     }
 
-    /// <summary>The contest's data of a PVPResMapSectPoint pull: each sect's points, the session and the role's entries.</summary>
+    /// <summary>The contest's session: the weekly contests begun since the server first looked at the contest (0 before the first).</summary>
+    private int PVPResMapSession()
+    {
+        if (GameConstUtils.time_pvp_res_map_start == -1)
+        {
+            return 0;
+        }
+        long weekStart = TUtility.GetCurrWeekOfDay(Now, 1);
+        long msCurrWeek = Now - weekStart;
+        if (mPVPResFirstStart == 0)
+        {
+            mPVPResFirstStart = weekStart + GameConstUtils.time_pvp_res_map_start + (msCurrWeek < GameConstUtils.time_pvp_res_map_end ? 0 : WeekMs);
+        }
+        long lastStart = weekStart + GameConstUtils.time_pvp_res_map_start - (msCurrWeek > GameConstUtils.time_pvp_res_map_start ? 0 : WeekMs);
+        return lastStart < mPVPResFirstStart ? 0 : (int)Math.Round((double)(lastStart - mPVPResFirstStart) / WeekMs) + 1;
+    }
+
+    /// <summary>The contest's data of a PVPResMapSectPoint pull: each sect's points, the session, the session whose sect reward the role took and its entries.</summary>
     private PullPVPResSectPoint PVPResSectPoints(Role role)
     {
         PullPVPResSectPoint points = new PullPVPResSectPoint();
@@ -108,7 +142,8 @@ public partial class GameServerStandIn
             mPVPResSectPoints.TryGetValue((Sect.SectType)i, out point);
             points.SectPoints.Add(GameConstUtils.num_pvp_res_map_start_point + point);
         }
-        points.Session = PVPResMapOpen() ? 1 : 0;
+        points.Session = PVPResMapSession();
+        points.RewardSession = ResMap(role).RewardSession;
         points.EnterNum = ResMap(role).PVPResMapNum;
         return points;
     }

@@ -2,8 +2,9 @@
 // own map is open at its level and gets the sect's joining gift; each sect keeps one notice, which
 // only the holder of the sect's first title (id_race_sect_first_title) may publish; the formation
 // climbs its Formation rows, each step at the row's role level and for the next row's spirit
-// stones. The sacred-land contest's points, session and entries come from ServerResMap.cs; the
-// contest has not started on this server (session 0), so there is no sect reward to take.
+// stones. The sacred-land contest's points, session and entries come from ServerResMap.cs; once a
+// session of the contest has closed, each member of a sect may take its sect reward
+// (PVPResSectRewardLoot, a constant of the stand-in, as no table names it) once.
 using System.Collections.Generic;
 using System.IO;
 using NetPacket;
@@ -18,6 +19,8 @@ public partial class GameServerStandIn
     public const int FormatLevelShort = 930170006;
     public const int FormatGoldShort = 930170007;
     public const int SectRewardNotOpen = 930170008;
+    public const int SectRewardTaken = 930170009;
+    public const int PVPResSectRewardLoot = 3121;
 
     private readonly Dictionary<Sect.SectType, S2C_SetSectNotice> mSectNotices = new Dictionary<Sect.SectType, S2C_SetSectNotice>();
 
@@ -35,12 +38,11 @@ public partial class GameServerStandIn
                 FormatLevelUp(s);
                 return true;
             case NetCode_S.PVPResMapSectReward:
-                if (s.Role == null)
+                int status = s.Role == null ? NoAccount : PVPResMapSectReward(s);
+                if (status != 0)
                 {
-                    s.Refuse(code, NoAccount);
-                    return true;
+                    s.Refuse(code, status);
                 }
-                s.Refuse(code, SectRewardNotOpen);
                 return true;
         }
         return false;
@@ -121,6 +123,29 @@ public partial class GameServerStandIn
         S2C_SetSectNotice notice = new S2C_SetSectNotice { PlayerName = p.Name, SetTime = Now, Content = content };
         mSectNotices[p.MySect] = notice;
         s.Send(notice);
+    }
+
+    /// <summary>The sect reward of the contest's last session, once it has closed, once a session.</summary>
+    private int PVPResMapSectReward(Session s)
+    {
+        int session = PVPResMapSession();
+        ResMapState state = ResMap(s.Role);
+        if (s.Role.Player.MySect == Sect.SectType.None || session == 0 || PVPResMapOpen())
+        {
+            return SectRewardNotOpen;
+        }
+        if (state.RewardSession == session)
+        {
+            return SectRewardTaken;
+        }
+        List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { PVPResSectRewardLoot });
+        foreach (GoodsDrop drop in drops)
+        {
+            AddGoods(s.Role, drop);
+        }
+        state.RewardSession = session;
+        s.Send(new S2C_PVPResMapSectReward { RewardSession = session, GoodsList = drops });
+        return 0;
     }
 
     private void FormatLevelUp(Session s)

@@ -1,5 +1,6 @@
 // Tests of the races (大赛) from the daily activities' race entry: the hub and the sect race (p3 J3, p5 J20,
-// p5 J21), then the race result page, the later stages' tabs and the refusals the races guard.
+// p5 J21), then the race result page, the later stages' tabs, the titles of the races' winners and
+// the refusals the races guard.
 using Xunit;
 
 public class RaceTests
@@ -224,6 +225,37 @@ public class RaceTests
             Assert.Contains("TextDiamond: 90", screen);
             Assert.Contains("是否花费15仙玉挑战？", Flow.Message(game.Run("click BtnState@1")));
             Assert.Empty(game.Errors);
+        }
+    }
+
+    // p5 J20, p6 J19, p5 J25, p4 J18: the races' winners take their titles
+    [Fact]
+    public void TheSectRacesFirstMayPublishTheSectNoticeAndTheEightPlayerRacesWinnerBecomesTheChampion()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            using (GameSession game = Flow.NewGame(server, r => { r.Player.Level = 10; r.Player.MySect = Sect.SectType.BaiCao; }))
+            {
+                Race(game);
+                Assert.Contains("TextScore0: 3胜", Challenge(game, 1));
+            }
+            server.RaceStageNow = RaceStage.EightRaceEnd;
+            using (GameSession game = new GameSession(server.Port))
+            {
+                Flow.AccountLogin(game, "tester01", "secret99");
+                game.Run("click BtnEnter");
+                game.Run("click BtnSectHub");
+                string screen = game.Run("click BtnSectNotice");
+                Assert.Contains("BtnChange [button]\n", screen);
+                game.Run("click BtnMask");
+                game.Run("click WindowBig_Sect/BtnExit");
+
+                game.Run("click BtnCave");
+                screen = game.Run("click BtnCompensate");
+                Assert.Contains("TextName: 云中鹤", screen);
+                Assert.Matches("BtnChange \\[button\\]\n +Text: 更 改", screen);
+                Assert.Empty(game.Errors);
+            }
         }
     }
 }

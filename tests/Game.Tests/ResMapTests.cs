@@ -1,6 +1,7 @@
 // Tests of the sacred lands, from the sect map's elder (Window_NpcInteract): the contest's map,
 // raided node by node and left with its result (p5 J16, p5 J17), and the sect's own sacred lands,
-// listed (p6 J2) and walked by dice (p6 J5, p2 J24) to their end (p6 J6).
+// listed (p6 J2) and walked by dice (p6 J5, p2 J24) to their end (p6 J6), and their entries,
+// which come back with the game's day and week.
 // The game's clock starts on a Saturday evening, inside the weekly contest, unless a test says otherwise.
 using System;
 using Xunit;
@@ -25,6 +26,15 @@ public class ResMapTests
         game.Run("click BtnSectHub");
         game.Run("click NpcBtn");
         return game;
+    }
+
+    /// <summary>Leaves the map walked, back to the sect map.</summary>
+    private static void Leave(GameSession game)
+    {
+        game.Run("click ExitBtn");
+        game.Run("click MessageBox/BtnOk");
+        game.WaitFor("TextEndDesc");
+        game.Run("click BtnEndOk");
     }
 
     private static GamePlayer Role(GameServerStandIn server)
@@ -146,6 +156,36 @@ public class ResMapTests
                 string screen = game.Run("click TBtnAtk");
                 Assert.Equal(i == 0 ? "本次可免费复活，是否复活再战？" : "复活需要20仙玉，是否复活再战？", Flow.Message(screen));
             }
+        }
+    }
+
+    // The entries of the sect's sacred lands come back with the game's day, the contest's with its week.
+    [Fact]
+    public void TheSacredLandsEntriesComeBackEachDayAndTheContestsEachWeek()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnInteract@2");
+            game.Run("click BtnEnter@1");
+            Assert.Contains("DayNumText: 今日探索次数:1/2", game.Run("wait 2"));
+            Leave(game);
+            game.Run("click NpcBtn");
+            game.Run("click BtnInteract@3");
+            Assert.Contains("DayNumText: 可进入次数:2", game.Run("wait 2"));
+            Leave(game);
+
+            server.FollowClock(game.EngineSeconds, 1797708600000L + 24 * 3600 * 1000); // the Sunday after
+            game.Run("click NpcBtn");
+            game.Run("click BtnInteract@2");
+            game.Run("click BtnEnter@1");
+            Assert.Contains("DayNumText: 今日探索次数:1/2", game.Run("wait 2"));
+            Leave(game);
+
+            server.FollowClock(game.EngineSeconds, 1797708600000L + GameServerStandIn.WeekMs); // the Saturday after
+            game.Run("click NpcBtn");
+            game.Run("click BtnInteract@3");
+            Assert.Contains("DayNumText: 可进入次数:2", game.Run("wait 2"));
         }
     }
 }

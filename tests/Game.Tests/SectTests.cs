@@ -184,4 +184,33 @@ public class SectTests
             }
         }
     }
+
+    // p5 J15: the reward of a contest that has closed
+    [Fact]
+    public void AfterTheContestClosesAMemberTakesItsSectRewardOnce()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            server.FollowClock(() => 0, 1797713970000L); // a Saturday 20:59:30, half a minute before the contest closes
+            using (GameSession game = NewGame(server, p => { p.MySect = Sect.SectType.QingQiu; p.Level = 10; }))
+            {
+                game.Run("click BtnSectHub");
+                game.Run("click BtnSectNotice");
+                string screen = game.Run("click BtnSectBattle");
+                Assert.Contains("Text: 无法领奖", screen);
+                Assert.Equal("活动尚未结束，请结束后再来领取奖励", Flow.Message(game.Run("click TBtnReward")));
+                game.Run("click MessageBox/BtnOk");
+
+                game.Run("wait 61");
+                game.Run("click BtnNotice");
+                screen = game.Run("click BtnSectBattle");
+                Assert.Contains("Text: 领奖", screen);
+                screen = game.Run("click TBtnReward");
+                Assert.Contains("你获得了圣地争夺战门派奖励", screen);
+                Assert.Contains("灵石×1000", screen);
+                Assert.Contains("Text: 已领取", screen);
+                Assert.Equal("你已经领取过奖励", Flow.Message(game.Run("click TBtnReward")));
+            }
+        }
+    }
 }
