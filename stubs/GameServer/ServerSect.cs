@@ -1,10 +1,10 @@
 // Stand-in for the game server: the sect (see Server.cs). A role without a sect joins one whose
 // own map is open at its level and gets the sect's joining gift; each sect keeps one notice, which
-// only the holder of the sect's first title (id_race_sect_first_title) may publish; the formation
-// climbs its Formation rows, each step at the row's role level and for the next row's spirit
-// stones. The sacred-land contest's points, session and entries come from ServerResMap.cs; once a
-// session of the contest has closed, each member of a sect may take its sect reward
-// (PVPResSectRewardLoot, a constant of the stand-in, as no table names it) once.
+// only the holder of the sect race's first title (id_race_sect_first_title, ServerRace.cs) may
+// publish; the formation climbs its Formation rows, each step at the row's role level and for the
+// next row's spirit stones. The sacred-land contest's points, session and entries come from
+// ServerResMap.cs; once a session of the contest has closed, each member of a sect may take its
+// sect reward (PVPResSectRewardLoot, a constant of the stand-in, as no table names it) once.
 using System.Collections.Generic;
 using System.IO;
 using NetPacket;
