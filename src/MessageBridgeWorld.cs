@@ -1,7 +1,7 @@
 /*
  * MessageBridge's requests and replies of the world hub: another player's profile, the idle travel
  * and its events, and the partners. The pulls of the fairy map's players, the finished travel
- * sites, the travel events met and the partners, the travel started and the visit's state are applied to
+ * sites, the travel events met and the partners, the travel started, its snapshot (with the income it paid) and the visit's state are applied to
  * PlayerPrefsBridge (ApplyWorld, ApplyWorldPullInfo, run from ApplyToPrefs).
  */
 using System.IO;
@@ -21,6 +21,13 @@ public partial class MessageBridge
                 prefs.TravelAccessor.NextEvent = travel.NextEvent;
                 prefs.TravelAccessor.NextEventTime = travel.NextEventTime;
                 prefs.TravelEventList = travel.Events;
+                break;
+            case NetCode_S.SnapShotTravelBotting:
+                S2C_SnapShotTravelBotting botting = Read<S2C_SnapShotTravelBotting>(ios);
+                prefs.TravelAccessor.TravelIdx = botting.TravelId;
+                prefs.TravelAccessor.StartTime = botting.StartTime;
+                prefs.AddGoods(botting.Drops);
+                prefs.OnSnapShot(PrefsSnapShotEventType.SnapShotTravelBotting);
                 break;
             case NetCode_S.FinishTravelEvent:
                 S2C_FinishTravelEvent finish = Read<S2C_FinishTravelEvent>(ios);

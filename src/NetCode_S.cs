@@ -122,5 +122,6 @@ public enum NetCode_S : short
     SnapShotProduceBotting = 116,
     SnapshotFormat = 117,
     StartProduce = 118,
+    SnapShotTravelBotting = 119,
     VerifyPayOrder = 190,
 }

@@ -1,7 +1,7 @@
 /*
  * The packets of the world hub: another player's profile, the players met on the fairy map (a
  * FairyMapPlayer pull), the finished travel sites (a FinishedTravelMap pull), starting an idle
- * travel and doing a travel event, and the partners (their pull, a visit, its event and the
+ * travel, its snapshot and doing a travel event, and the partners (their pull, a visit, its event and the
  * friendship reward).
  */
 using System.Collections.Generic;
@@ -111,6 +111,29 @@ namespace NetPacket
             ios.Write(NextEvent);
             ios.Write(NextEventTime);
             WorldPackets.WriteProgress(ios, Events);
+        }
+    }
+
+    /// <summary>The idle travel's push: its site and start, and the income it paid for the minutes gone since it last paid.</summary>
+    public class S2C_SnapShotTravelBotting : PacketBase
+    {
+        public int TravelId;
+        public long StartTime;
+        public List<GoodsDrop> Drops = new List<GoodsDrop>();
+        public override short NetCode { get { return (short)NetCode_S.SnapShotTravelBotting; } }
+
+        public override void ReadFrom(BinaryReader ios)
+        {
+            TravelId = ios.ReadInt32();
+            StartTime = ios.ReadInt64();
+            Drops = StorePackets.ReadDrops(ios);
+        }
+
+        public override void WriteTo(BinaryWriter ios)
+        {
+            ios.Write(TravelId);
+            ios.Write(StartTime);
+            StorePackets.WriteDrops(ios, Drops);
         }
     }
 

@@ -1,8 +1,13 @@
 // Stand-in for the game server: the world hub (see Server.cs). The fairy map's players are the
 // named roles that reached the fairy realm (module_fairy_map), with one NPC (uid 0, the default
-// hero) among them; a profile is a role's, or for uid 0 the default hero's. A fairy map
-// challenge fights the role's hero (the NPC's for uid 0). Idle travel: a role travels at one site
-// at a time; starting it meets the site's first event not yet done, at once. Doing a travel event
+// hero) among them; a profile is a role's, with the spells of its spell bar, the equipment it
+// wears and the companions it carries, or for uid 0 the default hero's, with the first head icon
+// (a new role's) and no spells, equipment or companions. A fairy map challenge fights the role's
+// hero (the NPC's for uid 0). Idle travel: a role travels at one site at a time; starting it
+// meets the site's first event not yet done, at once. The travel pays, at each request of the
+// role, the site's income (GameUtils.GetTravelIncome) of exp, spirit stones and potential for
+// each whole minute gone since it was last paid, and pushes the travel snapshot
+// (S2C_SnapShotTravelBotting) with what it paid. Doing a travel event
 // does its next small event: a Level condition holds from that level on, the others always hold;
 // one that holds gives its loot, and a site whose events are all done counts as finished.
 // Partners: a visit (one of max_recover_visit_num, one coming back each num_visit_recover_time)
@@ -36,11 +41,12 @@ public partial class GameServerStandIn
 
     private readonly Dictionary<Role, PartnerState> mPartners = new Dictionary<Role, PartnerState>();
 
-    /// <summary>A role's travel: its site and start, the events met with the small events done, and the events done.</summary>
+    /// <summary>A role's travel: its site, its start and the time up to which it paid, the events met with the small events done, and the events done.</summary>
     private class TravelState
     {
         public int TravelIdx;
         public long StartTime;
+        public long PaidTime;
         public List<TravelEventProgress> Events = new List<TravelEventProgress>();
         public List<int> DoneEvents = new List<int>();
     }
@@ -153,7 +159,7 @@ public partial class GameServerStandIn
         if (uid <= 0)
         {
             Hero npc = Config.GetHeroByCopy(GameConstUtils.id_sect_race_default_hero);
-            info = new NetRankBotting.OtherRoleInfo { Name = npc.Name, Sex = npc.MySex, Level = npc.Level, Age = 120 };
+            info = new NetRankBotting.OtherRoleInfo { Name = npc.Name, IconHead = 1, Sex = npc.MySex, Level = npc.Level, Age = 120 };
         }
         else
         {
@@ -163,10 +169,15 @@ public partial class GameServerStandIn
                 return NoEnemy;
             }
             GamePlayer p = role.Player;
+            List<Spell> spells = p.Hero.SpellList;
+            List<Equip> equips = p.Hero.EquipList;
             info = new NetRankBotting.OtherRoleInfo
             {
                 Name = p.Name, Sect = p.MySect, IconHead = p.HeadIconIdx, Sex = p.Sex, Godhood = p.Godhood, Level = p.Level,
                 Age = RoleAge(p, Now),
+                SpellList = Array.ConvertAll(p.SpellList, pos => pos > 0 && pos <= spells.Count ? spells[pos - 1].Idx : 0),
+                EquipList = Array.ConvertAll(p.EquipList, pos => pos >= 0 && pos < equips.Count ? equips[pos].Idx : 0),
+                PetList = Array.ConvertAll(p.PetList, pos => pos >= 0 && pos < p.PetInventory.Count ? p.PetInventory[pos].Idx : 0),
             };
         }
         s.Send(new S2C_PullOtherRoleInfo { OtherRole = info });
@@ -234,6 +245,7 @@ public partial class GameServerStandIn
         TravelState state = GetTravel(s.Role);
         state.TravelIdx = travelId;
         state.StartTime = Now;
+        state.PaidTime = Now;
         state.Events.Clear();
         int next = travel.EventList.Find(e => !state.DoneEvents.Contains(e));
         if (next > 0)
@@ -242,6 +254,31 @@ public partial class GameServerStandIn
         }
         s.Send(new S2C_StartTravel { TravelId = travelId, StartTime = Now, NextEvent = 0, NextEventTime = 0, Events = state.Events });
         return 0;
+    }
+
+    /// <summary>Pays the role's travel its income for the whole minutes gone since it last paid, and pushes the travel snapshot.</summary>
+    private void PayTravel(Session s)
+    {
+        TravelState state;
+        Travel travel = mTravels.TryGetValue(s.Role, out state) ? Config.GetTravelByCopy(state.TravelIdx) : null;
+        long minutes = travel == null ? 0 : (Now - state.PaidTime) / 60000;
+        if (minutes <= 0)
+        {
+            return;
+        }
+        state.PaidTime += minutes * 60000;
+        GamePlayer p = s.Role.Player;
+        int luk = p.GetPromTypeNum(PromType.Luk);
+        bool vip = p.VipTime > Now;
+        List<GoodsDrop> drops = new List<GoodsDrop>
+        {
+            GoodsDrop.CreateWealth(GamePlayer.WealthType.Exp, (int)Math.Min(int.MaxValue, minutes * GameUtils.GetTravelIncome(travel.Exp, luk, vip))),
+            GoodsDrop.CreateWealth(GamePlayer.WealthType.Gold, (int)Math.Min(int.MaxValue, minutes * GameUtils.GetTravelIncome(travel.Gold, luk, vip))),
+            GoodsDrop.CreateWealth(GamePlayer.WealthType.Potentail, (int)Math.Min(int.MaxValue, minutes * GameUtils.GetTravelIncome(travel.Potential, luk, vip))),
+        };
+        drops.RemoveAll(drop => drop.Amount <= 0);
+        drops.ForEach(drop => AddGoods(s.Role, drop));
+        s.Send(new S2C_SnapShotTravelBotting { TravelId = state.TravelIdx, StartTime = state.StartTime, Drops = drops });
     }
 
     private int FinishTravelEvent(Session s, int eventId)
@@ -273,6 +310,13 @@ public partial class GameServerStandIn
         reply.EventIndex = progress.FinishSmallEventNum;
         s.Send(reply);
         return 0;
+    }
+
+    /// <summary>The role's friendship with a partner, 0 before they met.</summary>
+    private int PartnerScore(Role role, int npc)
+    {
+        PartnerInfo info;
+        return GetPartners(role).Infos.TryGetValue(npc, out info) ? info.Score : 0;
     }
 
     private PartnerState GetPartners(Role role)

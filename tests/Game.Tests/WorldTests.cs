@@ -35,7 +35,13 @@ public class WorldTests
     {
         using (GameServerStandIn server = Flow.Server())
         {
-            using (GameSession other = NewGame(server, r => r.Player.Level = 20, "tester02", "风清扬"))
+            using (GameSession other = NewGame(server, r =>
+            {
+                r.Player.Level = 20;
+                r.Player.Hero.SpellList.Add(Spell.SpellFetcher.GetSpellByCopy(1010));
+                r.Player.SpellList[0] = 1;
+                r.Player.PetList[0] = 0;
+            }, "tester02", "风清扬"))
             {
             }
             using (GameSession game = NewGame(server, r => r.Player.Level = 11))
@@ -57,10 +63,18 @@ public class WorldTests
                 screen = game.Run("click BgBtn@1");
                 Assert.Contains("BtnRoleInfo", Element(screen, "RootBtn"));
                 screen = game.Run("click BtnRoleInfo");
-                Assert.Contains("TextName: 风清扬", Element(screen, "Window_OtherRoleInfo"));
+                string profile = Element(screen, "Window_OtherRoleInfo");
+                Assert.Contains("TextName: 风清扬", profile);
+                Assert.Contains("TextName: 烈焰掌", Element(profile, "ItemSpell0"));
+                Assert.Contains("TextName: 赤焰狐", Element(profile, "ItemPet0"));
                 Assert.DoesNotContain("Window_DungeonMap", screen);
                 screen = game.Run("click Window_OtherRoleInfo/BtnExit");
                 Assert.Contains("Window_FairyMapPlayer", screen);
+                game.Run("click BgBtn@3");
+                profile = Element(game.Run("click BtnRoleInfo"), "Window_OtherRoleInfo");
+                Assert.Contains("TextName: 守山弟子", profile);
+                Assert.Contains("IconHead [image: Icon_Head_1_M]", profile);
+                game.Run("click Window_OtherRoleInfo/BtnExit");
 
                 game.Run("click BgBtn@1");
                 screen = game.Run("click BtnPK");
@@ -170,6 +184,24 @@ public class WorldTests
             game.Run("click BtnOk");
             screen = game.Run("click BtnPlotDung");
             Assert.Contains("TextOpenDemand: 开放境界：炼气五层", Element(screen, "Window_ChoosePlotDungeon"));
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p6 J21
+    [Fact]
+    public void IdleTravelPaysTheSitesIncomeForEachMinuteGone()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnWorld");
+            game.Run("click ButtonStartRisk@1");
+            game.Run("wait 150");
+            string screen = game.Run("click ButtonSiteEvents");
+            Assert.Contains("TextGold: 1042", screen);
+            Assert.Contains("TextHangSite: 青石镇", screen);
+            Assert.Equal(1042, server.Accounts["tester01"].Roles[0].Player.Gold);
             Assert.Empty(game.Errors);
         }
     }
