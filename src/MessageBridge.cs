@@ -46,10 +46,35 @@ public partial class MessageBridge
             case NetCode_S.ChildTowerStartChallenge:
                 ApplyChildTower(Read<S2C_ChildTowerStartChallenge>(ios).Tower);
                 break;
+            case NetCode_S.ChildTowerEnterPVP:
+                ApplyChildTower(Read<S2C_ChildTowerEnterPVP>(ios).Tower);
+                PlayerPrefsBridge.Instance.OnSnapShot(PrefsSnapShotEventType.SnapshotChildTowerRank);
+                break;
+            case NetCode_S.SnapshotPlayerAttributeLong:
+                ApplyWealth(Read<S2C_SnapshotPlayerAttributeLong>(ios));
+                break;
             default:
                 ApplyCave(code, ios);
                 ApplyAvatar(code, ios);
                 ApplyFormation(code, ios);
+                break;
+        }
+    }
+
+    /// <summary>A push of the role's wealth: AttributeType its GamePlayer.WealthType, Attributes[0] the role's amount now.</summary>
+    private static void ApplyWealth(S2C_SnapshotPlayerAttributeLong wealth)
+    {
+        GamePlayer player = PlayerPrefsBridge.Instance.PlayerData;
+        switch ((GamePlayer.WealthType)wealth.AttributeType)
+        {
+            case GamePlayer.WealthType.Gold:
+                player.Gold = wealth.Attributes[0];
+                break;
+            case GamePlayer.WealthType.Diamond:
+                player.Diamond = wealth.Attributes[0];
+                break;
+            case GamePlayer.WealthType.Potentail:
+                player.Potential = wealth.Attributes[0];
                 break;
         }
     }

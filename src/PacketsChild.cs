@@ -534,6 +534,12 @@ namespace NetPacket
         }
     }
 
+    /// <summary>The tower after the challenge, with the ranks and the day's challenges.</summary>
+    public class S2C_ChildTowerEnterPVP : PullChildTower
+    {
+        public override short NetCode { get { return (short)NetCode_S.ChildTowerEnterPVP; } }
+    }
+
     public class C2S_ChildTowerPVPReward : PacketBase
     {
         public override short NetCode { get { return (short)NetCode_S.ChildTowerPVPReward; } }

@@ -1,6 +1,6 @@
 /*
- * The server's pushes of player data that changed: attributes of a kind (as ints or longs) and
- * the partner-visit state.
+ * The server's pushes of player data that changed: attributes of a kind (as ints or longs; the
+ * role's wealth as a long, its kind the GamePlayer.WealthType) and the partner-visit state.
  */
 using System.IO;
 

@@ -1,6 +1,7 @@
 // Stand-in for the game server: battles (see Server.cs). A battle is fought at once from both
 // sides' stats, in rounds of up to one strike a side: the challenger (the player's role at its
-// level, or for My_Auto_Fight the hero the request's Param names) strikes first with an attack
+// level, or for My_Auto_Fight the hero the request's Param names, or in the allies' scenes the
+// ally, as ServerChild.cs makes it) strikes first with an attack
 // spell, then the defier (the hero the request names) with its own. A strike takes attack * 2 less
 // the physical defence, at least 1. The battle ends when one side falls, or after MaxBattleRounds,
 // when the side with the larger share of its life left wins (the challenger on a tie). The reply
@@ -172,11 +173,11 @@ public partial class GameServerStandIn
         record.SceneType = sceneType;
 
         HeroDataMgr challenger;
-        if (battleType == BattleType.My_Auto_Fight)
+        if (battleType == BattleType.My_Auto_Fight || AllyScene(sceneType))
         {
             challenger = new HeroDataMgr(fighter);
             record.ChallengerName = fighter.Name;
-            record.ChallengerHeroType = PVEHeroType.Monster;
+            record.ChallengerHeroType = AllyScene(sceneType) ? PVEHeroType.Child : PVEHeroType.Monster;
         }
         else
         {
@@ -190,6 +191,7 @@ public partial class GameServerStandIn
         HeroDataMgr defier = rival == null ? new HeroDataMgr(enemy) : new HeroDataMgr(enemy, rival.Player.Level);
         record.ChallengerIdx = fighter.Idx;
         record.ChallengerMaxHp = record.ChallengerHp = challenger.GetHp();
+        record.ChallengerHp = sceneType == PVESceneType.ChildTowerPVE ? TowerLife(role, record.ChallengerMaxHp) : record.ChallengerHp;
         record.ChallengerMaxMp = record.ChallengerMp = challenger.GetMp();
         record.DefierIdx = enemy.Idx;
         record.DefierName = enemy.Name;

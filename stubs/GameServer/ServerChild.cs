@@ -1,6 +1,7 @@
 // Stand-in for the game server: the allies (盟友) (see Server.cs). An ally of the Child table is
-// unlocked when it needs no companion's friendship (this stand-in keeps no friendships), and the
-// partners' data a pull asks for is empty. A development costs jade or potential by the day's
+// unlocked when each partner of its Condition has full friendship (max_partner_score) with the
+// role, and the partners' data a pull asks for is the role's partners (ServerWorld.cs). A
+// development costs jade or potential by the day's
 // count (array_diamond/potential_child_develop_cost); it meets the table's events in turn, one a
 // round (ChildEvent 1, 2, ... from the first row, again from the first when they run out). Every
 // option of an event goes well but its last, which is the risky one: choosing it ends the
@@ -16,12 +17,16 @@
 // income per minute of its site (the jade site's doubled) and pays it for the minutes gone, up to
 // num_time_child_travel_cost; it can end once time_child_travel_can_finish has passed. The tower
 // takes a team of three; once it sets out, each battle is fought by the team's first ally standing
-// (its level's hero with its attributes) against the wave's enemy (the hero TowerHero, every
-// wave): a win pays the wave's money (ChildTower's loot) and leaves the ally the life it kept, a
-// loss leaves it fallen. After the last wave (max_child_tower_index) the expedition is over. The
-// season's ranking holds the roles in the order they first set a team; the season reward waits
-// for a role that has none of this season yet (the season being SeasonOfTower). Challenging a
-// role ranked higher is not played here: it is refused.
+// (its level's hero with its attributes, shown as the ally, with the life it kept) against the
+// wave's enemy (the hero TowerHero, every wave): a win pays the wave's money (ChildTower's loot,
+// the role's new amounts pushed as wealth snapshots) and leaves the ally the life it kept, a loss
+// leaves it fallen. After the last wave (max_child_tower_index) the expedition is over. The
+// season's ranking takes the roles in the order they first set a team. A role challenges one
+// ranked higher (num_child_tower_pvp_num challenges a day free, then the jade of
+// array_child_tower_pvp_num_diamond each): its team fights the rival's, the allies in their
+// places at full life, each match's loser making way for its next ally; when the rival's allies
+// have all fallen the two roles swap ranks. The reply is the tower. The season reward waits for a
+// role that has none of this season yet (the season being SeasonOfTower).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +56,7 @@ public partial class GameServerStandIn
     public const int TowerNotStarted = 930160018;
     public const int TowerRewardTaken = 930160019;
     public const int TowerRivalNone = 930160020;
+    public const int TowerChallengeUsedUp = 930160021;
     public const int TowerHero = 20003;
     public const int SeasonOfTower = 1;
     public const int TowerSeasonReward = 1604;
@@ -88,6 +94,7 @@ public partial class GameServerStandIn
             state.DayEnd = MidnightAfter(Now);
             state.Develop.DevelopNum = 0;
             state.Develop.ObtainSpellNum = 0;
+            state.Tower.ChallengNum = 0;
         }
         return state;
     }
@@ -158,8 +165,8 @@ public partial class GameServerStandIn
             case NetCode_S.ChildTowerPVPReward:
                 return ChildTowerPVPReward(s);
             case NetCode_S.ChildTowerEnterPVP:
-                Read<C2S_ChildTowerEnterPVP>(ios);
-                return TowerRivalNone;
+                C2S_ChildTowerEnterPVP pvp = Read<C2S_ChildTowerEnterPVP>(ios);
+                return ChildTowerEnterPVP(s, pvp.UseDiamond, pvp.RankPos);
         }
         return 0;
     }
@@ -174,7 +181,13 @@ public partial class GameServerStandIn
                 PullChildDevelop develop = new PullChildDevelop { Develop = state.Develop };
                 if (req.Param == 1)
                 {
-                    develop.Partner = new PartnerAccessor();
+                    PullPartnerInfo partners = PartnerInfos(s.Role);
+                    develop.Partner = new PartnerAccessor
+                    {
+                        VisitNum = partners.VisitNum, CurVisitNpc = partners.CurVisitNpc, CurVisitEvent = partners.CurVisitEvent,
+                        VisitLastFreshTime = partners.VisitLastFreshTime, isBattleEventFinished = partners.IsBattleEventFinished,
+                    };
+                    partners.Infos.ForEach(info => develop.Partner.PartnerInfos[info.NpcIdx] = info);
                 }
                 s.Send(new S2C_PullInfo { Type = req.Type, Info = develop });
                 return true;
@@ -208,7 +221,7 @@ public partial class GameServerStandIn
         GamePlayer player = s.Role.Player;
         ChildState state = GetChildState(s.Role);
         Child child = Child.ChildFetcher.GetChildByCopy(childIdx);
-        if (child == null || child.Condition.Length > 0 || child.StepCount <= 1)
+        if (child == null || child.StepCount <= 1 || !Array.TrueForAll(child.Condition, npc => PartnerScore(s.Role, npc) >= GameConstUtils.max_partner_score))
         {
             return ChildLocked;
         }
@@ -645,23 +658,51 @@ public partial class GameServerStandIn
         {
             return TowerNotStarted;
         }
-        for (int i = 0; i < 3 && fighter == null; i++)
-        {
-            ChildTowerData member;
-            ChildData data;
-            if (tower.ChildTeamDic.TryGetValue(i, out member) && member.Hp > 0 && role.Player.Child.ChildDic.TryGetValue(member.Id, out data))
-            {
-                fighter = Config.GetHeroByCopy(data.ChildLevelUp.HeroID);
-                fighter.PropertiesChild(data.PromDic);
-                fighter.Name = data.Name;
-            }
-        }
-        if (fighter == null)
+        ChildTowerData member = FirstStanding(tower);
+        ChildData data;
+        if (member == null || !role.Player.Child.ChildDic.TryGetValue(member.Id, out data))
         {
             return TowerNotStarted;
         }
+        fighter = AllyHero(data);
         enemy = Config.GetHeroByCopy(TowerHero);
         return 0;
+    }
+
+    /// <summary>An ally as it fights: its level's hero with its attributes, under its name.</summary>
+    private static Hero AllyHero(ChildData data)
+    {
+        Hero hero = Config.GetHeroByCopy(data.ChildLevelUp.HeroID);
+        hero.PropertiesChild(data.PromDic);
+        hero.Name = data.Name;
+        return hero;
+    }
+
+    /// <summary>Whether the scene's battles are fought by an ally, who shows in them in the role's stead.</summary>
+    private static bool AllyScene(PVESceneType scene)
+    {
+        return scene == PVESceneType.ChildTowerPVE || scene == PVESceneType.ChildTowerPVP || scene == PVESceneType.ChildWorldBoss;
+    }
+
+    /// <summary>The life a tower fighter enters its battle with: its share kept of the most.</summary>
+    private int TowerLife(Role role, int maxHp)
+    {
+        ChildTowerData member = FirstStanding(GetChildState(role).Tower);
+        return member == null ? maxHp : (int)Math.Max(1, (long)maxHp * member.Hp / 10000);
+    }
+
+    /// <summary>The team's first ally standing, by place; null when all have fallen.</summary>
+    private static ChildTowerData FirstStanding(ChildTowerAccessor tower)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            ChildTowerData member;
+            if (tower.ChildTeamDic.TryGetValue(i, out member) && member.Hp > 0)
+            {
+                return member;
+            }
+        }
+        return null;
     }
 
     /// <summary>After a tower battle: the wave passed and paid, or the fighter fallen; the tower is pushed before the battle's reply.</summary>
@@ -669,14 +710,12 @@ public partial class GameServerStandIn
     {
         GamePlayer player = s.Role.Player;
         ChildTowerAccessor tower = GetChildState(s.Role).Tower;
-        foreach (ChildTowerData member in tower.ChildTeamDic.Values)
+        ChildTowerData fighter = FirstStanding(tower);
+        if (fighter != null)
         {
-            if (member.Hp > 0)
-            {
-                member.Hp = record.Winner == 0 ? (int)(10000L * Math.Max(1, record.ChallengerHp) / Math.Max(1, record.ChallengerMaxHp)) : 0;
-                member.Mp = (int)(10000L * Math.Max(0, record.ChallengerMp) / Math.Max(1, record.ChallengerMaxMp));
-                break;
-            }
+            int left = record.RoundList.Count > 0 ? record.RoundList[record.RoundList.Count - 1].MyRoundOverHp : record.ChallengerHp;
+            fighter.Hp = record.Winner == 0 ? (int)Math.Max(1, 10000L * left / Math.Max(1, record.ChallengerMaxHp)) : 0;
+            fighter.Mp = (int)(10000L * Math.Max(0, record.ChallengerMp) / Math.Max(1, record.ChallengerMaxMp));
         }
         if (record.Winner == 0)
         {
@@ -688,12 +727,93 @@ public partial class GameServerStandIn
                     if (drop.MyType == Loot.LootType.Money)
                     {
                         PayMoney(player, drop.MyType, drop.GoodsIdx, -drop.Amount, false);
+                        SendWealth(s, (GamePlayer.WealthType)drop.GoodsIdx);
                     }
                 }
             }
             tower.CurTowerIndex++;
         }
         s.Send(new S2C_PullInfo { Type = PullInfoType.ChildTowerInfo, Info = new PullChildTower { Tower = TowerOf(s.Role) } });
+    }
+
+    /// <summary>Pushes the role's amount of a wealth as it is now.</summary>
+    private static void SendWealth(Session s, GamePlayer.WealthType type)
+    {
+        GamePlayer p = s.Role.Player;
+        long amount = type == GamePlayer.WealthType.Gold ? p.Gold : type == GamePlayer.WealthType.Diamond ? p.Diamond : p.Potential;
+        s.Send(new S2C_SnapshotPlayerAttributeLong { AttributeType = (int)type, Attributes = new[] { amount } });
+    }
+
+    /// <summary>The tower team's allies as they fight, by place.</summary>
+    private static List<Hero> TowerTeam(Role role, ChildTowerAccessor tower)
+    {
+        List<Hero> team = new List<Hero>();
+        for (int i = 0; i < 3; i++)
+        {
+            ChildTowerData member;
+            ChildData data;
+            if (tower.ChildTeamDic.TryGetValue(i, out member) && role.Player.Child.ChildDic.TryGetValue(member.Id, out data))
+            {
+                team.Add(AllyHero(data));
+            }
+        }
+        return team;
+    }
+
+    /// <summary>A challenge of the role ranked at rankPos: the two teams fight, and a win swaps the ranks.</summary>
+    private int ChildTowerEnterPVP(Session s, bool useDiamond, int rankPos)
+    {
+        GamePlayer player = s.Role.Player;
+        ChildTowerAccessor tower = TowerOf(s.Role);
+        List<Hero> mine = TowerTeam(s.Role, tower);
+        if (rankPos < 0 || rankPos >= tower.CurRank || rankPos >= mTowerRanks.Count || mine.Count == 0)
+        {
+            return TowerRivalNone;
+        }
+        int paid = tower.ChallengNum - GameConstUtils.num_child_tower_pvp_num;
+        int cost = paid < 0 ? 0 : paid < GameConstUtils.array_child_tower_pvp_num_diamond.Length ? GameConstUtils.array_child_tower_pvp_num_diamond[paid] : -1;
+        if (cost < 0 || (cost > 0 && !useDiamond))
+        {
+            return TowerChallengeUsedUp;
+        }
+        if (player.Diamond < cost)
+        {
+            return DiamondShort;
+        }
+        player.Diamond -= cost;
+        tower.ChallengNum++;
+        Role rival = mTowerRanks[rankPos];
+        List<Hero> theirs = TowerTeam(rival, GetChildState(rival).Tower);
+        int mineAt = 0, theirsAt = 0;
+        while (mineAt < mine.Count && theirsAt < theirs.Count)
+        {
+            if (Battle(s.Role, BattleType.My_Auto_Fight, PVESceneType.ChildTowerPVP, mine[mineAt], theirs[theirsAt], null).Winner == 0)
+            {
+                theirsAt++;
+            }
+            else
+            {
+                mineAt++;
+            }
+        }
+        if (theirsAt >= theirs.Count)
+        {
+            if (tower.CurRank < mTowerRanks.Count)
+            {
+                mTowerRanks[tower.CurRank] = rival;
+            }
+            else
+            {
+                mTowerRanks.Add(rival);
+            }
+            mTowerRanks[rankPos] = s.Role;
+        }
+        if (cost > 0)
+        {
+            SendWealth(s, GamePlayer.WealthType.Diamond);
+        }
+        s.Send(new S2C_ChildTowerEnterPVP { Tower = TowerOf(s.Role) });
+        return 0;
     }
 
     private int ChildTowerPVPReward(Session s)

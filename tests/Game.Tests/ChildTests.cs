@@ -432,6 +432,7 @@ public class ChildTests
         };
     }
 
+    /// <summary>Fights the battle the button starts to its end; returns the battle window.</summary>
     private static string Battle(GameSession game, string button)
     {
         string screen = game.Run("click " + button);
@@ -439,8 +440,7 @@ public class ChildTests
         {
             screen = game.Run("wait 0.5");
         }
-        Assert.Contains("TextEnd: ", screen);
-        return game.Run("click EndTBtn");
+        return Element(screen, "Window_Battle");
     }
 
     // p4 J1
@@ -499,9 +499,14 @@ public class ChildTests
             Tower(game);
             game.Run("click BtnStart");
             game.Run("click MessageBox/BtnOk");
-            string screen = Battle(game, "BtnBattle");
+            string battle = Battle(game, "BtnBattle");
+            Assert.Contains("TextName: 青竹", Element(battle, "MyPart_BattleRole"));
+            Assert.DoesNotContain("云中鹤", battle);
+            string screen = game.Run("click EndTBtn");
             Assert.Contains("TextTitle: 第二波", screen);
             Assert.Contains("TextReward: 灵石×200", screen);
+            Assert.Contains("TextGold: 1100", screen);
+            Assert.Matches("TextHP: 生命：[1-9]\\d%", Element(screen, "Part_ChildTowerState(Clone)"));
             Assert.Equal(1100, server.Accounts["tester01"].Roles[0].Player.Gold);
             Assert.Empty(game.Errors);
         }
@@ -517,14 +522,84 @@ public class ChildTests
             server.GetChildState(server.Accounts["tester01"].Roles[0]).Tower.IsStartChallenge = true;
             server.GetChildState(server.Accounts["tester01"].Roles[0]).Tower.CurTowerIndex = 2;
             Tower(game);
-            string screen = Battle(game, "BtnBattle");
-            string rank = Element(screen, "Window_ChildTowerRank");
+            Battle(game, "BtnBattle");
+            string rank = Element(game.Run("click EndTBtn"), "Window_ChildTowerRank");
             Assert.Contains("TextMyRank: 我的排名：1", rank);
             Assert.Contains("TextReward: 仙玉×50", rank);
-            screen = game.Run("click BtnGetReward");
+            string screen = game.Run("click BtnGetReward");
             Assert.Contains("TextReward: 无", Element(screen, "Window_ChildTowerRank"));
             Assert.Equal(150, server.Accounts["tester01"].Roles[0].Player.Diamond);
             Assert.Empty(game.Errors);
+        }
+    }
+
+    // p4 J4
+    [Fact]
+    public void ATowerChallengeOfAHigherRankFightsTheRivalsTeamAndTakesItsRank()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            using (GameSession rival = Flow.NewGame(server, role =>
+            {
+                role.Player.MySect = Sect.SectType.TianGong;
+                role.Player.Level = 10;
+                RaisedAlly(role);
+            }, "tester02", "风清扬"))
+            {
+                Tower(rival);
+                rival.Run("click BtnSet@1");
+                rival.Run("click Window_ChildTowerList/BtnBattle@1");
+            }
+            using (GameSession game = NewGame(server, TowerAllies(server, true)))
+            {
+                server.GetChildState(server.Accounts["tester01"].Roles[0]).Tower.IsStartChallenge = true;
+                server.GetChildState(server.Accounts["tester01"].Roles[0]).Tower.CurTowerIndex = 2;
+                Tower(game);
+                Battle(game, "BtnBattle");
+                string rank = Element(game.Run("click EndTBtn"), "Window_ChildTowerRank");
+                Assert.Contains("TextMyRank: 我的排名：2", rank);
+                Assert.Contains("TextRemainNum: 挑战次数：5", rank);
+                Assert.Matches("TextName: 风清扬\n(.*\n)*? +BtnBattle \\[button\\]", Element(rank, "ItemRoot"));
+
+                rank = Element(game.Run("click ItemRoot/BtnBattle"), "Window_ChildTowerRank");
+                Assert.Contains("TextMyRank: 我的排名：1", rank);
+                Assert.Contains("TextRemainNum: 挑战次数：4", rank);
+                Assert.DoesNotContain("BtnBattle", Element(rank, "ItemRoot"));
+                Assert.Empty(game.Errors);
+            }
+        }
+    }
+
+    // p3 J32: an ally whose partner is befriended (p5 J18) is unlocked when the player comes back
+    [Fact]
+    public void AnAllyUnlockedByAFriendshipIsOpenAfterTheNextLogin()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            using (GameSession game = NewGame(server, role => role.Player.Level = 31))
+            {
+                game.Run("click BtnWorld");
+                game.Run("click BtnPartner");
+                string screen = game.Run("click BtnVisit");
+                for (int i = 0; i < 40 && Flow.Message(screen) == null; i++)
+                {
+                    screen = game.Run("wait 0.5");
+                }
+                Assert.StartsWith("你寻访时遇到青莲仙子", Flow.Message(screen));
+            }
+            using (GameSession game = new GameSession(server.Port))
+            {
+                Flow.AccountLogin(game, "tester01", "secret99");
+                game.Run("click BtnEnter");
+                server.FollowClock(game.EngineSeconds);
+                string screen = Allies(game, "BtnChild");
+                Assert.Matches("TextName: 灵犀\n(.*\n)*? +TextBtnDevelop: 开始培养", screen);
+                game.Run("click BtnDevelop@3");
+                screen = game.Run("click BtnUseDiamond");
+                Assert.Contains("TextTurn: 当前轮次：1/3", screen);
+                Assert.Equal(3, server.GetChildState(server.Accounts["tester01"].Roles[0]).Develop.ChildIdx);
+                Assert.Empty(game.Errors);
+            }
         }
     }
 }

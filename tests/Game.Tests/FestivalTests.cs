@@ -52,7 +52,7 @@ public class FestivalTests
             screen = game.Run("click Window_ChildWorldBoss/BtnBattle");
             Assert.Contains("TextName: 青竹", screen);
             game.Run("click Window_FestivityPartner/BtnBattle");
-            game.WaitFor("EndTBtn");
+            Assert.Matches("MyPart_BattleRole\n +Body.*\n +TextName: 青竹\n", game.WaitFor("EndTBtn"));
             screen = game.Run("click EndTBtn");
             Assert.Contains("TextState: 今日已出战", screen);
 
