@@ -1,6 +1,7 @@
 // Stand-in for the game server: battles (see Server.cs). A battle is fought at once from both
 // sides' stats, in rounds of up to one action a side: the challenger (the player's role at its
-// level, or for My_Auto_Fight the hero the request's Param names) acts first, then the defier (the
+// level, or for My_Auto_Fight the hero the request's Param names, or in the allies' scenes the
+// ally, as ServerChild.cs makes it) acts first, then the defier (the
 // hero the request names). A role acts with the spells it set, one a round in turn (BattleSpells):
 // the slots of its spell bar, or the presets of the battle's kind (the godhood presets in a godhood
 // battle, the race presets, first round's then later rounds', in the eight-player race); a slot
@@ -176,11 +177,11 @@ public partial class GameServerStandIn
         record.SceneType = sceneType;
 
         HeroDataMgr challenger;
-        if (battleType == BattleType.My_Auto_Fight)
+        if (battleType == BattleType.My_Auto_Fight || AllyScene(sceneType))
         {
             challenger = new HeroDataMgr(fighter);
             record.ChallengerName = fighter.Name;
-            record.ChallengerHeroType = PVEHeroType.Monster;
+            record.ChallengerHeroType = AllyScene(sceneType) ? PVEHeroType.Child : PVEHeroType.Monster;
         }
         else
         {
@@ -194,6 +195,7 @@ public partial class GameServerStandIn
         HeroDataMgr defier = rival == null ? new HeroDataMgr(enemy) : new HeroDataMgr(enemy, rival.Player.Level);
         record.ChallengerIdx = fighter.Idx;
         record.ChallengerMaxHp = record.ChallengerHp = challenger.GetHp();
+        record.ChallengerHp = sceneType == PVESceneType.ChildTowerPVE ? TowerLife(role, record.ChallengerMaxHp) : record.ChallengerHp;
         record.ChallengerMaxMp = record.ChallengerMp = challenger.GetMp();
         record.DefierIdx = enemy.Idx;
         record.DefierName = enemy.Name;
