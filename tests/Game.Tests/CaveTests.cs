@@ -394,7 +394,7 @@ public class CaveTests
         {
             game.Run("click BtnCave");
             string screen = game.Run("click BtnRetreat");
-            Assert.Contains("TextRetreatTar: 突破目标: 无", screen);
+            Assert.Contains("TextRetreatTar: 突破目标: 结丹十层", screen);
             screen = game.Run("click Window_Retreat/BtnRetreat");
             Assert.DoesNotContain("Window_MedicineUse", screen);
             Assert.Contains("TextLimitLevel: 当前境界上限：筑基十层（20级）", screen);
