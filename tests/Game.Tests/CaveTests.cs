@@ -699,6 +699,30 @@ public class CaveTests
         }
     }
 
+    [Fact]
+    public void TheArenasWinRewardGivesTheNimbusABeastsLevelUpTakes()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnActivity");
+            game.Run("click BtnArena");
+            for (int i = 0; i < 3; i++)
+            {
+                game.Run("click BtnChallenge");
+                WaitFor(game, "TextEnd: ", 0.5f);
+                game.Run("click EndTBtn");
+            }
+            Assert.Contains("获得 灵气×100", game.Run("click BtnGetAward"));
+            game.Run("click BtnCave");
+            Assert.Contains("NimBusNumText: 灵气:100", game.Run("click BtnEnterNimbus"));
+            string screen = game.Run("click BtnLevUp@1");
+            Assert.Matches("NimbusNameText: 青龙\n +NimbusLevText: 一阶", screen);
+            Assert.Contains("NimBusNumText: 灵气:0", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
     // p2 J9
     [Fact]
     public void OnceTheFourBeastsAreStrongEnoughChallengeTheWorm()
