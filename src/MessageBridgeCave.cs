@@ -2,8 +2,9 @@
  * MessageBridge's requests and replies of the cave and of what it opens, and the cave's data that
  * comes in PullInfo replies (ApplyCavePullInfo) or in frames whose handlers do not read them
  * (ApplyCave, both run from ApplyToPrefs): the nimbus beasts, godhood, the preset spells, the
- * champion's message and the pushes of the role's productions and nimbus data. A reader that
- * carries role values sets them on the player's data.
+ * champion's message and the pushes of the role's productions, nimbus data and meditation's end
+ * (ZazenFinish, also pushed when no window waits for it). A reader that carries role values sets
+ * them on the player's data.
  */
 using System.IO;
 using Common;
@@ -26,6 +27,9 @@ public partial class MessageBridge
                 S2C_SnapshotFormat format = Read<S2C_SnapshotFormat>(ios);
                 prefs.PlayerData.Format = format.Format;
                 prefs.PlayerData.Nimbus = format.Nimbus;
+                break;
+            case NetCode_S.ZazenFinish:
+                S2C_ZazenFinish(ios);
                 break;
             case NetCode_S.SnapShotProduceBotting:
                 prefs.PlayerData.Produce = new ProduceAccessor(Read<S2C_SnapShotProduceBotting>(ios));

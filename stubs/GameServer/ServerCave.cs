@@ -1,8 +1,9 @@
 // Stand-in for the game server: the cave and what it opens (see Server.cs). Meditation and retreat
 // run on the game clock from the start the server records: a meditation lasts max_zazen_time at
 // most and gives, for each whole minute sat, the level's and the cave's exp and potential with the
-// bonus of the cave, the pill, luck and VIP (GameUtils); one that ran its time out is paid when the
-// next starts. Exp raises the level while the level needs no retreat (at most twice a level's exp
+// bonus of the cave, the pill, luck and VIP (GameUtils); one that runs its time out is paid then (a
+// timer looks for it on the game clock) and its end (ZazenFinish) is pushed to the session that
+// started it. Exp raises the level while the level needs no retreat (at most twice a level's exp
 // is kept). A retreat ends when the level's retreat time is over, or at once for jade; its chance
 // (the level's, the cave's and a pill's for the realm) is dealt, not rolled: each try adds its
 // chance to the role's store and succeeds once the store reaches 100%, which it then pays. The
@@ -21,6 +22,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using NetPacket;
 
 public partial class GameServerStandIn
@@ -55,6 +57,8 @@ public partial class GameServerStandIn
     public const int ChampionDailyDiamond = 100;
     public const int FirstSharedDiamond = 1000;
     public const int GodhoodNumsFreshTime = 60000;
+    /// <summary>Real milliseconds between two looks for meditations whose time is over.</summary>
+    public const int ZazenCheckTime = 20;
 
     /// <summary>The elite race's champion while no role holds its title.</summary>
     public static readonly NetRankBotting.OtherRoleInfo NpcChampion = new NetRankBotting.OtherRoleInfo
@@ -80,6 +84,8 @@ public partial class GameServerStandIn
     private int mAccumulateDiamond;
     private long mSharedDiamond;
     private long mSharedDayEnd;
+    private readonly Dictionary<Role, Session> mSitters = new Dictionary<Role, Session>();
+    private Timer mZazenTimer;
 
     private bool HandleCave(Session s, NetCode_S code, BinaryReader ios)
     {
@@ -367,6 +373,11 @@ public partial class GameServerStandIn
         }
         ex.ZazenStartTime = Now;
         ex.ZazenUseItemIdx = itemIdx;
+        mSitters[s.Role] = s;
+        if (mZazenTimer == null)
+        {
+            mZazenTimer = new Timer(ZazenCheck, null, ZazenCheckTime, ZazenCheckTime);
+        }
         s.Send(new S2C_ZazenStart
         {
             StartTime = ex.ZazenStartTime, ItemIdx = itemIdx, Items = s.Role.Items,
@@ -385,6 +396,48 @@ public partial class GameServerStandIn
         PayZazen(p, Now);
         s.Send(new S2C_ZazenFinish { Level = p.Level, Exp = p.Exp, Potential = p.Potential });
         return 0;
+    }
+
+    /// <summary>Pays each meditation whose time is over on the game clock and pushes its end to the session that started it; stops with the server.</summary>
+    private void ZazenCheck(object state)
+    {
+        lock (mLock)
+        {
+            if (mStopped)
+            {
+                mSitters.Clear();
+            }
+            foreach (KeyValuePair<Role, Session> sitter in new List<KeyValuePair<Role, Session>>(mSitters))
+            {
+                GamePlayer p = sitter.Key.Player;
+                long end = p.Exercise.ZazenStartTime + GameConstUtils.max_zazen_time;
+                if (p.Exercise.ZazenStartTime > 0 && Now < end)
+                {
+                    continue;
+                }
+                mSitters.Remove(sitter.Key);
+                if (p.Exercise.ZazenStartTime <= 0)
+                {
+                    continue;
+                }
+                PayZazen(p, end);
+                try
+                {
+                    sitter.Value.Send(new S2C_ZazenFinish { Level = p.Level, Exp = p.Exp, Potential = p.Potential });
+                }
+                catch (IOException)
+                {
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+            }
+            if (mZazenTimer != null && mSitters.Count == 0)
+            {
+                mZazenTimer.Dispose();
+                mZazenTimer = null;
+            }
+        }
     }
 
     /// <summary>The server's level cap: its unsealing, which starts when a role first reaches the cap's open level.</summary>

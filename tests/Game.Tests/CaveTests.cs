@@ -193,7 +193,7 @@ public class CaveTests
     }
 
     [Fact]
-    public void AMeditationThatRanItsTimeOutGoesBackToItsStartAndIsPaidWhenTheNextStarts()
+    public void AMeditationThatRunsItsTimeOutIsPaidAtItsEndAndGoesBackToItsStart()
     {
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
@@ -202,15 +202,14 @@ public class CaveTests
             game.Run("click BtnZazen");
             game.Run("click Window_Zazen/BtnZazen");
             game.Run("click BtnNoUse");
-            string screen = game.Run("wait 3605");
+            game.Run("wait 3601");
+            // An hour at 16 exp a minute, 5% more: 1008 exp, four levels up, paid and told at the hour's end.
+            string screen = game.WaitFor("TextLevel: 炼气五层");
             Assert.Contains("Window_Zazen", screen);
             Assert.DoesNotContain("Window_ZazenDetial", screen);
-            game.Run("click Window_Zazen/BtnZazen");
-            screen = game.Run("click BtnNoUse");
-            Assert.Contains("Window_ZazenDetial", screen);
-            // An hour at 16 exp a minute, 5% more: 1008 exp, four levels up.
             Assert.Equal(5, (int)Role(server).Level);
-            Assert.Contains("TextLevel: 炼气五层", screen);
+            Assert.Equal(0, Role(server).Exercise.ZazenStartTime);
+            Assert.Empty(game.Errors);
         }
     }
 
