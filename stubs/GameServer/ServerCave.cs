@@ -261,8 +261,8 @@ public partial class GameServerStandIn
         }
     }
 
-    /// <summary>Adds exp: the role goes up the levels that need no retreat; at most twice its level's exp is kept.</summary>
-    private static void AddExp(GamePlayer p, long exp)
+    /// <summary>Adds exp: the role goes up the levels that need no retreat; at most twice its level's exp is kept. Returns the exp added.</summary>
+    private static long AddExp(GamePlayer p, long exp)
     {
         ConfigMgr config = Config;
         p.Exp += exp;
@@ -274,10 +274,12 @@ public partial class GameServerStandIn
             p.Level = p.Level + 1;
             levelUp = config.GetLevelUpByCopy(p.Level);
         }
-        if (levelUp != null)
+        if (levelUp != null && p.Exp > levelUp.Exp * 2L)
         {
-            p.Exp = Math.Min(p.Exp, levelUp.Exp * 2L);
+            exp = Math.Max(0, exp - (p.Exp - levelUp.Exp * 2L));
+            p.Exp = levelUp.Exp * 2L;
         }
+        return exp;
     }
 
     private int CaveLevelUp(Session s, bool useDiamond)
@@ -977,11 +979,10 @@ public partial class GameServerStandIn
         {
             return ServerStatusCode.GLOBAL_WARN_CODE_ZHUAN_SHI_BU_ZU;
         }
-        int exp = InsightExp(p);
         p.Diamond -= cost;
         SettleSharedDiamond();
         mAccumulateDiamond += cost;
-        AddExp(p, exp);
+        int exp = (int)AddExp(p, InsightExp(p));
         cave.IsBuyExp = true;
         s.Send(new S2C_BuyExp { Exp = exp, Level = p.Level, RoleExp = p.Exp, Diamond = p.Diamond });
         return 0;
@@ -1004,8 +1005,7 @@ public partial class GameServerStandIn
         }
         else if (!getDiamond && !champion && ChampionInfo().Level - p.Level > GameConstUtils.num_offset_compensate)
         {
-            drop = GoodsDrop.CreateWealth(GamePlayer.WealthType.Exp, InsightExp(p));
-            AddExp(p, drop.Amount);
+            drop = GoodsDrop.CreateWealth(GamePlayer.WealthType.Exp, (int)AddExp(p, InsightExp(p)));
         }
         else
         {

@@ -1001,16 +1001,18 @@ public class CaveTests
     public void ARoleNearTheChampionBuysItsInsightWithJade()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = NewGame(server, r => r.Player.Level = 10))
+        using (GameSession game = NewGame(server, r => { r.Player.Level = 10; r.Player.Exp = 1800; }))
         {
             game.Run("click BtnCave");
             game.Run("click BtnCompensate");
             Assert.Equal("是否花费100仙玉聆听心得？", Flow.Message(game.Run("click BtnGetReward")));
             string screen = game.Run("click MessageBox/BtnOk");
-            Assert.Contains("获得 经验×500", screen);
+            // 500 exp offered, but the level needs a retreat and keeps twice its 1000 exp: 200 added.
+            Assert.Contains("经验已满，无法继续获得", screen);
+            Assert.Contains("实际获得 经验×200", screen);
             Assert.Contains("TextDiamond: 0", screen);
             Assert.Matches("BtnGetReward \\[button, disabled\\]\n +Text: 已领取", screen);
-            Assert.Equal(500, Role(server).Exp);
+            Assert.Equal(2000, Role(server).Exp);
             Assert.Contains("TextTotalDiamond0: 未结算仙玉：100仙玉", game.Run("click BtnDiamond"));
             Assert.Empty(game.Errors);
         }
