@@ -483,7 +483,7 @@ public partial class GameServerStandIn
         }
         int needIdx = levelUp.ItemNeed.Length > 0 ? levelUp.ItemNeed[0] : 0;
         int needNum = levelUp.ItemNeed.Length > 1 ? levelUp.ItemNeed[1] : 0;
-        if (ItemNum(s.Role, needIdx) < needNum + (drugIdx == needIdx ? 1 : 0))
+        if (needNum > 0 && ItemNum(s.Role, needIdx) < needNum + (drugIdx == needIdx ? 1 : 0))
         {
             return ServerStatusCode.GLOBAL_WARN_CODE_DAO_JU_BU_ZU;
         }

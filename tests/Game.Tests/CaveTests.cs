@@ -408,6 +408,34 @@ public class CaveTests
     }
 
     [Fact]
+    public void OnceTheCapIsUnsealedARetreatThatNeedsNoGoodsStarts()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            using (GameSession game = NewGame(server, r => { r.Player.Level = 20; r.Player.Exp = 2000; }))
+            {
+                game.Run("click BtnCave");
+                game.Run("click BtnRetreat");
+                Assert.Contains("Window_LevelLimit", game.Run("click Window_Retreat/BtnRetreat"));
+            }
+            // The unsealing a role's reaching the cap started takes three days less an hour: the player comes back after it.
+            using (GameSession game = new GameSession(server.Port))
+            {
+                server.FollowClock(game.EngineSeconds, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 72L * 3600 * 1000);
+                Flow.AccountLogin(game, "tester01", "secret99");
+                game.Run("click BtnEnter");
+                game.Run("click BtnCave");
+                Assert.Contains("TextItemNeed: 道具需求:无", game.Run("click BtnRetreat"));
+                Assert.Contains("Window_MedicineUse", game.Run("click Window_Retreat/BtnRetreat"));
+                game.Run("click BtnNoUse");
+                Assert.Matches("TextRetreatTime: 00:(20:00|19:5\\d)", game.Run("wait 0.1"));
+                Assert.True(Role(server).Exercise.RetreatStartTime > 0);
+                Assert.Empty(game.Errors);
+            }
+        }
+    }
+
+    [Fact]
     public void BelowTheCapTheRetreatAsksForNoCapAgain()
     {
         using (GameServerStandIn server = Flow.Server())
