@@ -193,7 +193,7 @@ public class CaveTests
     }
 
     [Fact]
-    public void AMeditationThatRanItsTimeOutGoesBackToItsStartAndIsPaidWhenTheNextStarts()
+    public void AMeditationThatRunsItsTimeOutIsPaidAtItsEndAndGoesBackToItsStart()
     {
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
@@ -202,15 +202,14 @@ public class CaveTests
             game.Run("click BtnZazen");
             game.Run("click Window_Zazen/BtnZazen");
             game.Run("click BtnNoUse");
-            string screen = game.Run("wait 3605");
+            game.Run("wait 3601");
+            // An hour at 16 exp a minute, 5% more: 1008 exp, four levels up, paid and told at the hour's end.
+            string screen = game.WaitFor("TextLevel: 炼气五层");
             Assert.Contains("Window_Zazen", screen);
             Assert.DoesNotContain("Window_ZazenDetial", screen);
-            game.Run("click Window_Zazen/BtnZazen");
-            screen = game.Run("click BtnNoUse");
-            Assert.Contains("Window_ZazenDetial", screen);
-            // An hour at 16 exp a minute, 5% more: 1008 exp, four levels up.
             Assert.Equal(5, (int)Role(server).Level);
-            Assert.Contains("TextLevel: 炼气五层", screen);
+            Assert.Equal(0, Role(server).Exercise.ZazenStartTime);
+            Assert.Empty(game.Errors);
         }
     }
 
@@ -394,7 +393,7 @@ public class CaveTests
         {
             game.Run("click BtnCave");
             string screen = game.Run("click BtnRetreat");
-            Assert.Contains("TextRetreatTar: 突破目标: 无", screen);
+            Assert.Contains("TextRetreatTar: 突破目标: 结丹十层", screen);
             screen = game.Run("click Window_Retreat/BtnRetreat");
             Assert.DoesNotContain("Window_MedicineUse", screen);
             Assert.Contains("TextLimitLevel: 当前境界上限：筑基十层（20级）", screen);
@@ -405,6 +404,34 @@ public class CaveTests
             Assert.DoesNotContain("Window_LevelLimit", game.Run("click Window_LevelLimit/BtnExit"));
             Assert.Equal(0, Role(server).Exercise.RetreatStartTime);
             Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void OnceTheCapIsUnsealedARetreatThatNeedsNoGoodsStarts()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            using (GameSession game = NewGame(server, r => { r.Player.Level = 20; r.Player.Exp = 2000; }))
+            {
+                game.Run("click BtnCave");
+                game.Run("click BtnRetreat");
+                Assert.Contains("Window_LevelLimit", game.Run("click Window_Retreat/BtnRetreat"));
+            }
+            // The unsealing a role's reaching the cap started takes three days less an hour: the player comes back after it.
+            using (GameSession game = new GameSession(server.Port))
+            {
+                server.FollowClock(game.EngineSeconds, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 72L * 3600 * 1000);
+                Flow.AccountLogin(game, "tester01", "secret99");
+                game.Run("click BtnEnter");
+                game.Run("click BtnCave");
+                Assert.Contains("TextItemNeed: 道具需求:无", game.Run("click BtnRetreat"));
+                Assert.Contains("Window_MedicineUse", game.Run("click Window_Retreat/BtnRetreat"));
+                game.Run("click BtnNoUse");
+                Assert.Matches("TextRetreatTime: 00:(20:00|19:5\\d)", game.Run("wait 0.1"));
+                Assert.True(Role(server).Exercise.RetreatStartTime > 0);
+                Assert.Empty(game.Errors);
+            }
         }
     }
 
@@ -699,6 +726,30 @@ public class CaveTests
         }
     }
 
+    [Fact]
+    public void TheArenasWinRewardGivesTheNimbusABeastsLevelUpTakes()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnActivity");
+            game.Run("click BtnArena");
+            for (int i = 0; i < 3; i++)
+            {
+                game.Run("click BtnChallenge");
+                WaitFor(game, "TextEnd: ", 0.5f);
+                game.Run("click EndTBtn");
+            }
+            Assert.Contains("获得 灵气×100", game.Run("click BtnGetAward"));
+            game.Run("click BtnCave");
+            Assert.Contains("NimBusNumText: 灵气:100", game.Run("click BtnEnterNimbus"));
+            string screen = game.Run("click BtnLevUp@1");
+            Assert.Matches("NimbusNameText: 青龙\n +NimbusLevText: 一阶", screen);
+            Assert.Contains("NimBusNumText: 灵气:0", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
     // p2 J9
     [Fact]
     public void OnceTheFourBeastsAreStrongEnoughChallengeTheWorm()
@@ -982,16 +1033,18 @@ public class CaveTests
     public void ARoleNearTheChampionBuysItsInsightWithJade()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = NewGame(server, r => r.Player.Level = 10))
+        using (GameSession game = NewGame(server, r => { r.Player.Level = 10; r.Player.Exp = 1800; }))
         {
             game.Run("click BtnCave");
             game.Run("click BtnCompensate");
             Assert.Equal("是否花费100仙玉聆听心得？", Flow.Message(game.Run("click BtnGetReward")));
             string screen = game.Run("click MessageBox/BtnOk");
-            Assert.Contains("获得 经验×500", screen);
+            // 500 exp offered, but the level needs a retreat and keeps twice its 1000 exp: 200 added.
+            Assert.Contains("经验已满，无法继续获得", screen);
+            Assert.Contains("实际获得 经验×200", screen);
             Assert.Contains("TextDiamond: 0", screen);
             Assert.Matches("BtnGetReward \\[button, disabled\\]\n +Text: 已领取", screen);
-            Assert.Equal(500, Role(server).Exp);
+            Assert.Equal(2000, Role(server).Exp);
             Assert.Contains("TextTotalDiamond0: 未结算仙玉：100仙玉", game.Run("click BtnDiamond"));
             Assert.Empty(game.Errors);
         }
