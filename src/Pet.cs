@@ -1,9 +1,10 @@
 /*
  * One companion (伙伴) at one evolution stage: a spirit beast, a puppet or a heroic ghost. A row
- * gives its kind, its stage level and how many levels the stage has, the hero level needed to carry
- * it, the realm needed to evolve it further (0 at the last stage), the material and gold its
- * evolution costs, its attributes (base values and the values reached as it levels) and its
- * skills. CurLevel and IsEquiped are the player's state, set on a copy.
+ * gives its kind, the stage's first level and how many levels it gains in the stage, the hero
+ * level needed to carry it, the realm needed to evolve it further (0 at the last stage), the
+ * material and gold its evolution costs, its attributes (base values at the stage's first level
+ * and their growth for each level gained in it) and its skills. CurLevel (the levels gained in
+ * the stage) and IsEquiped are the player's state, set on a copy.
  */
 using System.IO;
 
@@ -19,7 +20,7 @@ public class Pet : DescObject
     private static IPetFetcher mFetcher;
     private PetTypeEnum mType;
     private int mLevel;         // 阶段起始等级
-    private int mLevelMax;      // 本阶段最高级
+    private int mLevelMax;      // 本阶段可升级数
     private int mTakeLevel;     // 携带等级
     private int mNextState;     // 进化所需境界, 0 为不可进化
     private int mScience;       // 进化材料道具
@@ -27,7 +28,7 @@ public class Pet : DescObject
     private int mCostGold;      // 进化灵石
     private PromType[] mBaseType = new PromType[0];
     private int[] mBaseVal = new int[0];
-    private int[] mChangeVal = new int[0];
+    private int[] mChangeVal = new int[0];  // 每级成长
     private int[] mSkill = new int[0];
     private string mDesc = string.Empty;
 
@@ -143,7 +144,21 @@ public class Pet : DescObject
     public int CostGold { get { return mCostGold; } }
     public PromType[] BaseType { get { return mBaseType; } }
     public int[] BaseVal { get { return mBaseVal; } }
-    public int[] ChangeVal { get { return mChangeVal; } }
+
+    /// <summary>The attribute values at the companion's level: each base value with its growth for each level gained in the stage.</summary>
+    public int[] ChangeVal
+    {
+        get
+        {
+            int[] val = new int[mChangeVal.Length];
+            for (int i = 0; i < val.Length; i++)
+            {
+                val[i] = mBaseVal[i] + mChangeVal[i] * CurLevel;
+            }
+            return val;
+        }
+    }
+
     public int[] Skill { get { return mSkill; } }
     public string Desc { get { return mDesc; } }
 }

@@ -23,12 +23,16 @@ public class PetsTests
             string screen = game.Run("click BtnPet0");
             Assert.Contains("TextName: 赤焰狐", screen);
             Assert.Contains("TextLevel: 一级", screen);
+            Assert.Contains("TextAttributeA: 攻击: 20", screen);
+            Assert.Contains("TextAttributeB: 生命: 200", screen);
             Assert.Contains("TextCostMa1: 聚气丹: 1/1", screen);
             Assert.Contains("TextBtnLvUp: 喂养", screen);
 
             screen = game.Run("click BtnLearn");
             Assert.Contains("赤焰狐升级成功 / 消耗聚气丹×1 / 消耗灵石×100", screen);
             Assert.Contains("TextLevel: 二级", screen);
+            Assert.Contains("TextAttributeA: 攻击: 22", screen);
+            Assert.Contains("TextAttributeB: 生命: 220", screen);
             Assert.Contains("TextGold: 900", screen);
             Assert.Equal(1, Role(server).PetInventory[0].CurLevel);
 
@@ -45,13 +49,14 @@ public class PetsTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server, r =>
         {
-            r.Player.PetInventory[0].CurLevel = 10;
+            r.Player.PetInventory[0].CurLevel = 9;
             r.Player.Gold = 6000;
             r.Items[0].Num = 5;
         }))
         {
             game.Run("click BtnRoleInfo");
             string screen = game.Run("click BtnPet0");
+            Assert.Contains("TextLevel: 十级", screen);
             Assert.Contains("TextBtnLvUp: 进化", screen);
             Assert.Contains("TextCostMa0: 灵石: 5000", screen);
             Assert.Contains("TextCostMa1: 聚气丹: 5/5", screen);
