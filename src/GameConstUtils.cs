@@ -28,9 +28,11 @@ public static class GameConstUtils
     public static int max_battle_skip_time_vip;
     public static int max_challenge_god_num;
     public static int max_child_tower_index;
+    public static int max_equip_inventory;
     public static int max_godhood_level;
     public static int max_godhood_level_open;
     public static int max_gold;
+    public static int[] max_item_inventory = new int[0];   // by ItemInventoryType
     public static int max_level;
     public static int max_nimbus_level;
     public static int max_partner_score;

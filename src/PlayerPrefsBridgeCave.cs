@@ -1,8 +1,9 @@
 /*
  * The player's data of the cave and of what it opens: the level cap, godhood and the champion's
  * compensation (each pulled from the server when a window first needs it), the role's nimbus
- * beasts, meditation, retreat and productions (with the role's data), the goods in the bag and the
- * spells in the spell bag, and the day's counts, pulled again once the day turns.
+ * beasts, meditation, retreat and productions (with the role's data), the goods in the bag (and
+ * whether the bag and the equipment bag have room) and the spells in the spell bag, and the day's
+ * counts, pulled again once the day turns.
  */
 using System;
 using System.Collections.Generic;
@@ -70,16 +71,27 @@ public partial class PlayerPrefsBridge
         return item == null ? 0 : item.CurNum;
     }
 
-    /// <summary>The bag takes goods of every kind: no size is set for it.</summary>
+    /// <summary>
+    /// The bag has room for one more good of the kind: the goods of that kind it holds are fewer than
+    /// the kind's capacity (max_item_inventory). Goods with a use (pills) are sundries, the rest materials.
+    /// </summary>
     public bool GetItemCanObtain(ItemInventoryType type)
     {
-        return true;
+        int num = 0;
+        foreach (Item item in ItemList)
+        {
+            if ((item.EffectType == Item.ItemEffectType.None) == (type == ItemInventoryType.Stuff))
+            {
+                num += item.CurNum;
+            }
+        }
+        return num < GameConstUtils.max_item_inventory[(int)type];
     }
 
-    /// <summary>The bag takes every treasure: no size is set for it.</summary>
+    /// <summary>The equipment bag has room for one more treasure (max_equip_inventory).</summary>
     public bool GetEquipCanObtain()
     {
-        return true;
+        return PlayerData.Hero.EquipList.Count < GameConstUtils.max_equip_inventory;
     }
 
     /// <summary>The spell at a place of the spell bag (from 1), or null.</summary>

@@ -607,6 +607,27 @@ public class CaveTests
         }
     }
 
+    [Fact]
+    public void AProductionTheFullBagCannotHoldIsNeitherSpedUpNorTaken()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, r => r.Items[0].Num = 999))
+        {
+            game.Run("click BtnCave");
+            game.Run("click BtnLifeSkill");
+            game.Run("click BtnEnter@1");
+            game.Run("click BtnProduce@1");
+            game.Run("click BtnBack");
+            game.Run("wait 1");
+            Assert.Equal("纳戒杂物已满，请清理后操作", Flow.Message(game.Run("click BtnUpSpeed")));
+            game.Run("click MessageBox/BtnOk");
+            game.Run("wait 300");
+            Assert.Equal("纳戒杂物已满，请清理后操作", Flow.Message(game.Run("click BtnGetAward")));
+            Assert.Single(Role(server).Produce.ProduceList);
+            Assert.Equal(100, Role(server).Diamond);
+        }
+    }
+
     // p5 J10
     [Fact]
     public void UpgradeTheFurnaceWithJadeFromItsRecipes()
