@@ -84,6 +84,7 @@ public partial class GamePlayer
         ReadChildFrom(ios);
         ReadFormationFrom(ios);
         ReadPetsFrom(ios);
+        ReadEquipFrom(ios);
     }
 
     public void WriteTo(BinaryWriter ios)
@@ -118,5 +119,6 @@ public partial class GamePlayer
         WriteChildTo(ios);
         WriteFormationTo(ios);
         WritePetsTo(ios);
+        WriteEquipTo(ios);
     }
 }

@@ -8,13 +8,11 @@ public partial class PlayerPrefsBridge
 {
     public RaceAccessor RaceAccessor = new RaceAccessor();
 
-    /// <summary>
-    /// The equipment at a place of the equipment bag, or null. No equipment bag is kept yet (the
-    /// role wears none), so nothing is found.
-    /// </summary>
+    /// <summary>The equipment at a place of the equipment bag (from 0), or null.</summary>
     public Equip GetEquipByPosInInventory(int pos)
     {
-        return null;
+        List<Equip> equips = PlayerData.Hero.EquipList;
+        return pos >= 0 && pos < equips.Count ? equips[pos] : null;
     }
 }
 
