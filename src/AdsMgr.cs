@@ -194,6 +194,7 @@ public class AdsMgr : MonoBehaviour
     {
         //更新播放时间
         LastAdsRewardTime = AppTimer.CurTimeStampMsSecond;
+        PlayerPrefsBridge.Instance.PlayerData.PlayAdsNum++;
 
         if (mResultCallback != null)
         {

@@ -34,7 +34,7 @@ public class AdsTests
 
     // p1 J20
     [Fact]
-    public void OnAndroidWithNoAdReadyTheAdManagerCountsDownAndRewards()
+    public void OnAndroidWithNoAdReadyTheAdManagerCountsDownAndRewardsUpToItsCap()
     {
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port, platform: "Android"))
@@ -50,6 +50,15 @@ public class AdsTests
             Assert.Null(Flow.Message(screen));
             Assert.False(TopMasking(game));
             Assert.Equal(new object[] { "Success 播放广告成功" }, results.ToArray());
+
+            for (int i = 1; i <= 5; i++)
+            {
+                PlayAds(game, results);
+                screen = game.Run("wait 4");
+            }
+            Assert.Null(Flow.Message(screen));
+            Assert.False(TopMasking(game));
+            Assert.Equal(5, results.Count);
             Assert.Empty(game.Errors);
         }
     }
