@@ -84,6 +84,8 @@ public partial class PlayerPrefsBridge
         GodhoodAccessor = new GodhoodAccessor();
         CompensateAccessor = new CompensateAccessor();
         RaceAccessor = new RaceAccessor();
+        ChildDevelopAccessor = new ChildDevelopAccessor();
+        ChildTowerAccessor = new ChildTowerAccessor();
         DailyRefreshTime = 0;
         ClearWorld();
         ClearAvatar();
