@@ -44,12 +44,29 @@ public partial class FormatAccessor
     }
 
     /// <summary>
-    /// The spirit-root points of each kind that the formation's allies hold together. (An ally's
-    /// roots come with ChildData, which is not in this build: none are counted yet.)
+    /// The spirit-root points of each kind that the formation's allies (those of childDic placed in
+    /// ChildList) hold together: each ally's roots are those of its fate, valued by its battle value
+    /// (ChildResult.GetSoulValueDic).
     /// </summary>
     public Dictionary<Soul.SoulType, int> GetAllSoulPoint(Dictionary<int, ChildData> childDic)
     {
-        return new Dictionary<Soul.SoulType, int>();
+        Dictionary<Soul.SoulType, int> dic = new Dictionary<Soul.SoulType, int>();
+        foreach (int idx in ChildList)
+        {
+            ChildData data;
+            ChildResult fate = childDic.TryGetValue(idx, out data) ? ChildResult.ChildResultFetcher.GetChildResultByCopy(data.FateIdx) : null;
+            if (fate == null)
+            {
+                continue;
+            }
+            foreach (KeyValuePair<Soul.SoulType, int> soul in fate.GetSoulValueDic(data.GetBattleValue()))
+            {
+                int value;
+                dic.TryGetValue(soul.Key, out value);
+                dic[soul.Key] = value + soul.Value;
+            }
+        }
+        return dic;
     }
 
     private void ReadFormation(BinaryReader ios)

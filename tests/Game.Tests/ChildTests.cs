@@ -56,13 +56,13 @@ public class ChildTests
         return m.Value;
     }
 
-    /// <summary>Chooses the event's first option and goes on, for each of the rounds.</summary>
-    private static string ChooseFirstOptions(GameSession game, int rounds)
+    /// <summary>Chooses the event's option (the first unless told) and goes on, for each of the rounds.</summary>
+    private static string ChooseOptions(GameSession game, int rounds, int option = 1)
     {
         string screen = null;
         for (int i = 0; i < rounds; i++)
         {
-            screen = game.Run("click Part_ChildDevepOption(Clone)@1");
+            screen = game.Run("click Part_ChildDevepOption(Clone)@" + option);
             if (i < rounds - 1)
             {
                 screen = game.Run("click BtnContinue");
@@ -119,7 +119,7 @@ public class ChildTests
             Assert.Contains("TextTurn: 当前轮次：2/3", screen);
             Assert.Contains("事件：拜师", screen);
 
-            screen = ChooseFirstOptions(game, 2);
+            screen = ChooseOptions(game, 2);
             Assert.Equal("已完成培养", Flow.Message(screen));
             screen = game.Run("click MessageBox/BtnOk");
             string first = Element(screen, "Part_ItemChild(Clone)");
@@ -130,30 +130,34 @@ public class ChildTests
         }
     }
 
-    // p3 J33
+    // p3 J33: two developments of other choices give other attributes and roots
     [Fact]
     public void ALaterDevelopmentIsComparedAndReplacesTheAllysAttributes()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = NewGame(server, RaisedAlly))
+        using (GameSession game = NewGame(server))
         {
             Allies(game, "BtnChild");
+            game.Run("click BtnDevelop@1");
+            game.Run("click BtnUseDiamond");
+            ChooseOptions(game, 3);
+            game.Run("click MessageBox/BtnOk");
             Assert.Contains("TextMsg: 是否花费仙玉或潜能再次培养盟友？", game.Run("click BtnDevelop@1"));
             game.Run("click BtnUseDiamond");
-            game.Run("click Part_ChildDevepOption(Clone)@1");
-            game.Run("click BtnContinue");
-            string screen = ChooseFirstOptions(game, 2);
+            string screen = ChooseOptions(game, 3, 2);
             string compare = Element(screen, "Window_ChildCompare");
-            Assert.Contains("TextAttr02: 体魄:  普通                 良好", compare);
-            Assert.Contains("TextAttr00: 力量:  普通                 普通", compare);
+            Assert.Contains("TextAttr02: 体魄:  良好                 普通", compare);
+            Assert.Contains("TextAttr00: 力量:  普通                 良好", compare);
+            Assert.Contains("TextAttr13: 坚韧:  普通                 良好", compare);
+            Assert.Contains("TextAttr20: 灵根:  金系上品                 木系上品", compare);
 
             Assert.Equal("替换后盟友原有资质将被新的资质取代，是否替换？", Flow.Message(game.Run("click BtnReplace")));
             screen = game.Run("click MessageBox/BtnOk");
             Assert.DoesNotContain("Window_ChildCompare", screen);
-            Assert.Contains("TextBtnDevelop: 再次培养", Element(screen, "Part_ItemChild(Clone)"));
+            Assert.Contains("TextFate: 上善若水", Element(screen, "Part_ItemChild(Clone)"));
             ChildData ally = server.Accounts["tester01"].Roles[0].Player.Child.ChildDic[1];
-            Assert.Equal(75, ally.GetPromValue(PromType.Con));
-            Assert.Equal(50, ally.GetPromValue(PromType.Str));
+            Assert.Equal(50, ally.GetPromValue(PromType.Con));
+            Assert.Equal(75, ally.GetPromValue(PromType.Str));
             Assert.Empty(game.Errors);
         }
     }
@@ -173,6 +177,7 @@ public class ChildTests
             Assert.Contains("TextBirth: 出生：灵气入体", info);
             Assert.Contains("TextDisposition: 心性：勤学苦练", info);
             Assert.Contains("TextNature: 性格：沉稳", info);
+            Assert.Contains("TextSoul: 灵根：金系上品  土系上品", info);
             Assert.Contains("TextAttr10: 命中: 普通", info);
 
             info = Element(game.Run("click BtnDetailAttr"), "Window_ChildInfo");
@@ -254,13 +259,36 @@ public class ChildTests
             Allies(game, "BtnChild");
             game.Run("click BtnDevelop@1");
             game.Run("click BtnUseDiamond");
-            string screen = game.Run("click Part_ChildDevepOption(Clone)@2");
+            string screen = game.Run("click Part_ChildDevepOption(Clone)@4");
             Assert.Contains("TextDesc: 　　一道天雷落下，婴孩未能熬过此劫。", Element(screen, "PanelFailed"));
             screen = game.Run("click PanelFailed/BtnBack");
             Assert.DoesNotContain("PanelFailed", screen);
             Assert.Contains("TextBtnDevelop: 开始培养", Element(screen, "Part_ItemChild(Clone)"));
             Assert.Empty(server.Accounts["tester01"].Roles[0].Player.Child.ChildDic);
             Assert.Empty(game.Errors);
+        }
+    }
+
+    [Fact]
+    public void ReLoginAsAnotherAccountShowsNoneOfThePreviousRolesAllies()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        {
+            Flow.NewGame(server, r => { r.Player.MySect = Sect.SectType.TianGong; r.Player.Level = 10; }, "tester02", "风清扬").Dispose();
+            using (GameSession game = NewGame(server))
+            {
+                Allies(game, "BtnChild");
+                game.Run("click BtnDevelop@1");
+                Assert.Contains("TextTurn: 当前轮次：1/3", game.Run("click BtnUseDiamond"));
+                game.Run("click BtnSystem");
+                game.Run("click BtnReLogin");
+                Flow.AccountLogin(game, "tester02", "secret99");
+                game.Run("click BtnEnter");
+                string screen = Allies(game, "BtnChild");
+                Assert.DoesNotContain("TextTurn", screen);
+                Assert.Contains("TextBtnDevelop: 开始培养", Element(screen, "Part_ItemChild(Clone)"));
+                Assert.Empty(game.Errors);
+            }
         }
     }
 

@@ -96,6 +96,39 @@ public class FormationTests
         }
     }
 
+    // p4 J27: an ally's roots count for the formation once it stands there
+    [Fact]
+    public void AnAllyPlacedInTheFormationShowsItsRootsAndActivatesASoulBonus()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server, p =>
+        {
+            p.MySect = Sect.SectType.TianGong;
+            p.Level = 10;
+            ChildData ally = new ChildData(1, Child.DevelopState.Develop) { BirthIdx = 101, DispositionIdx = 201, FateIdx = 301, NatureIdx = 1 };
+            Array.ForEach(GameServerStandIn.ChildProms, prom => ally.PromDic[prom] = 50);
+            p.Child.SetChild(ally);
+        }))
+        {
+            game.Run("click BtnSectHub");
+            game.Run("click BtnAlly");
+            game.Run("click BtnFormation");
+            string screen = game.Run("click BtnFormat");
+            Assert.Contains("TextAttr0: 金系：上品", screen);
+            Assert.Contains("TextAttr1: 土系：上品", screen);
+            game.Run("click BtnEquip");
+            game.Run("click Window_AssemChild/BtnMask");
+
+            screen = game.Run("click BtnFormatSoul");
+            Assert.Contains("TextJin: 60", screen);
+            Assert.Contains("TextMu: 0", screen);
+            Assert.Contains("TextTu: 60", screen);
+            Assert.Matches("TextName: 金锋阵魂\n(.*\n)*? +TextState: 已激活", screen);
+            Assert.Matches("TextName: 五行阵魂\n(.*\n)*? +TextState: 未激活", screen);
+            Assert.Empty(game.Errors);
+        }
+    }
+
     // p5 J9
     [Fact]
     public void TheElderTeachesATechniqueTheRoleIsReadyForAndRefusesOneAboveItsRealm()
