@@ -168,7 +168,7 @@ public class Window_Battle : WindowBase
 
     public void SaveBattleReport()
     {
-        if (BattleSave.GetSaveCount() >= GameConstUtils.max_battle_save_count - 1)
+        if (BattleSave.GetSaveCount() >= GameConstUtils.max_battle_save_count)
         {
             UIRootMgr.Instance.MessageBox.ShowStatus(LobbyDialogue.GetDescStr("desc_battle_save_max", GameConstUtils.max_battle_save_count.ToString()), null);
             return;
