@@ -829,6 +829,11 @@ public class ConfigMgr :
         return mMapEvent.Get(idx);
     }
 
+    public List<MapEvent> GetMapEventList()
+    {
+        return mMapEvent.CopyAll(null);
+    }
+
     public MindTreeMap GetMindTreeMapByCopy(int idx)
     {
         return mMindTreeMap.GetCopy(idx);

@@ -38,6 +38,9 @@ public class MapEvent : DescObject
         mMap = ios.ReadInt32();
     }
 
+    /// <summary>The map the event is on.</summary>
+    public int Map { get { return mMap; } }
+
     /// <summary>
     /// The maps (id to kind) that hold the events in eventIds, kept only when the map is of kind
     /// type0 or type1; events or maps with no row are skipped.

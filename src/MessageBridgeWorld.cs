@@ -1,7 +1,7 @@
 /*
  * MessageBridge's requests and replies of the world hub: another player's profile, the idle travel
  * and its events, and the partners. The pulls of the fairy map's players, the finished travel
- * sites, the travel events met and the partners, the travel started, its snapshot (with the income it paid) and the visit's state are applied to
+ * sites, the travel events met, the map events whose reward waits and the partners, the travel started, its snapshot (with the income it paid) and the visit's state are applied to
  * PlayerPrefsBridge (ApplyWorld, ApplyWorldPullInfo, run from ApplyToPrefs).
  */
 using System.IO;
@@ -82,6 +82,9 @@ public partial class MessageBridge
                 break;
             case PullInfoType.TravelEventHistory:
                 prefs.TravelEventHistory = Read<PullTravelEventHistory>(ios).Events;
+                break;
+            case PullInfoType.MapEvent:
+                prefs.CanRewardList = Read<PullMapEvent>(ios).EventList;
                 break;
             case PullInfoType.PartnerInfo:
                 prefs.PartnerAccessor.Read(ios);

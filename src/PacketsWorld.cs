@@ -1,6 +1,7 @@
 /*
  * The packets of the world hub: another player's profile, the players met on the fairy map (a
- * FairyMapPlayer pull), the finished travel sites (a FinishedTravelMap pull), starting an idle
+ * FairyMapPlayer pull), the finished travel sites (a FinishedTravelMap pull), the map events whose
+ * reward waits (a MapEvent pull, which the server sends as the role enters the game), starting an idle
  * travel, its snapshot and doing a travel event, and the partners (their pull, a visit, its event and the
  * friendship reward).
  */
@@ -66,6 +67,15 @@ namespace NetPacket
         public override short NetCode { get { return (short)NetCode_S.PullInfo; } }
         public override void ReadFrom(BinaryReader ios) { TravelList = NetUtils.ReadInts(ios); }
         public override void WriteTo(BinaryWriter ios) { NetUtils.WriteInts(ios, TravelList); }
+    }
+
+    /// <summary>The data of a MapEvent pull: the map events whose reward waits to be taken.</summary>
+    public class PullMapEvent : PacketBase
+    {
+        public List<int> EventList = new List<int>();
+        public override short NetCode { get { return (short)NetCode_S.PullInfo; } }
+        public override void ReadFrom(BinaryReader ios) { EventList = NetUtils.ReadInts(ios); }
+        public override void WriteTo(BinaryWriter ios) { NetUtils.WriteInts(ios, EventList); }
     }
 
     /// <summary>The travel events met, each with the small events done (all of them for an event done).</summary>

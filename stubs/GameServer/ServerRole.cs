@@ -107,6 +107,7 @@ public partial class GameServerStandIn
             return;
         }
         s.Role = role;
+        SendMapEvents(s);
         s.Send(new S2C_EnterGame { Player = role.Player, Items = role.Items, ServerTime = Now });
     }
 

@@ -17,6 +17,8 @@
 // the player with its first event instead, and no other visit is made until the event is
 // finished: in the default way for num_default_score_visit, or in the event's way, paying its
 // wealth, for its friendship. A partner of full friendship gives its loot once.
+// Map events: as a role enters the game it is sent (a MapEvent pull) the map events whose reward
+// waits, those on the maps opened at its level; no request takes a map event's reward.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -195,6 +197,21 @@ public partial class GameServerStandIn
         }
         enemy = Config.GetHeroByCopy(rival != null ? rival.Player.HeroIdx : GameConstUtils.id_sect_race_default_hero);
         return enemy == null ? NoEnemy : 0;
+    }
+
+    /// <summary>Sends the role the map events whose reward waits: those on the maps opened at its level.</summary>
+    private void SendMapEvents(Session s)
+    {
+        List<int> events = new List<int>();
+        foreach (MapEvent mapEvent in Config.GetMapEventList())
+        {
+            MapData map = Config.GetMapDataByCopy(mapEvent.Map);
+            if (map != null && map.OpenLevel <= s.Role.Player.Level)
+            {
+                events.Add(mapEvent.Idx);
+            }
+        }
+        s.Send(new S2C_PullInfo { Type = PullInfoType.MapEvent, Info = new PullMapEvent { EventList = events } });
     }
 
     private TravelState GetTravel(Role role)
