@@ -149,28 +149,32 @@ public class BattleTests
 
     // p3 J23
     [Fact]
-    public void AReportBeyondTheCapLessOneIsRefused()
+    public void AReportBeyondTheCapIsRefusedAndTheRecordListShowsTheCap()
     {
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
             Flow.NewPlayer(game, "tester01", "云中鹤");
-            // max_battle_save_count is 10: the battle window saves while fewer than 9 are kept.
-            for (int i = 0; i < 9; i++)
+            // max_battle_save_count is 50: 49 reports saved before, the battle window saves a 50th.
+            Assembly asm = game.Static("BattleMgr.Instance").GetType().Assembly;
+            for (int i = 0; i < 49; i++)
             {
-                StartBattle(game, Wolf, "Travel", new List<int>());
-                WaitEnd(game);
-                Assert.Contains("已保存", game.Run("click SaveTBtn"));
-                game.Run("click EndTBtn");
+                object item = Activator.CreateInstance(asm.GetType("BattleSaveItem"), 1000 + i, "云中鹤", "野狼", 0,
+                    Enum.Parse(asm.GetType("PVESceneType"), "Travel"), Enum.Parse(asm.GetType("BattleType"), "My_Auto_Battle"), 0);
+                asm.GetType("BattleSave").GetMethod("SaveBattleSave").Invoke(null, new object[] { item, new byte[0] });
             }
             StartBattle(game, Wolf, "Travel", new List<int>());
             WaitEnd(game);
+            Assert.Contains("已保存", game.Run("click SaveTBtn"));
+            game.Run("click EndTBtn");
+            StartBattle(game, Wolf, "Travel", new List<int>());
+            WaitEnd(game);
             string screen = game.Run("click SaveTBtn");
-            Assert.Equal("最多只能保存10份战报，请先删除旧战报", Flow.Message(screen));
+            Assert.Equal("最多只能保存50份战报，请先删除旧战报", Flow.Message(screen));
             game.Run("click MessageBox/BtnOk");
             Assert.Matches("SaveTBtn \\[button\\]\n +Text: 保存战报", game.Run("show"));
             game.Run("click EndTBtn");
-            Assert.Contains("TextRecordCount: 9/50", game.Run("click BtnBattleRecord"));
+            Assert.Contains("TextRecordCount: 50/50", game.Run("click BtnBattleRecord"));
         }
     }
 

@@ -834,7 +834,7 @@ public class CaveTests
                 Assert.Contains("TextStr: 力量：+0", screen);
                 Assert.Contains("TextChallengeNum: 剩余挑战次数：2", screen);
                 Assert.Matches("TextName: 土地\n +TextLevelName: 一阶\n +TextNum: 无限", screen);
-                Assert.Contains("TextDesc: 　　神位挑战：以预设配置挑战神位", game.Run("click BtnQA"));
+                Assert.Matches("TextDesc: 　　神位挑战：以预设配置挑战神位.* / .* / 　　每日挑战次数有限。\n", game.Run("click BtnQA"));
                 game.Run("click Window_Introduce/BtnMask");
                 screen = game.Run("click Window_Godhood/BtnExit");
                 Assert.DoesNotContain("Window_Godhood", screen);

@@ -25,6 +25,7 @@ public class SystemTests
             Flow.NewPlayer(game, "tester01", "云中鹤");
             string screen = game.Run("click BtnSystem");
             Assert.Contains("TextBtnMusic: 已开启", screen);
+            Assert.Matches("LabelQQ: 官方QQ群\n +TextQQ0: 交流一群：群号待公布\n +TextQQ1: 交流二群：群号待公布", screen);
             Assert.Contains("TextBtnMusic: 已关闭", game.Run("click BtnMusic"));
             Assert.DoesNotContain("Window_System", game.Run("click Window_System"));
             Assert.Contains("TextBtnMusic: 已关闭", game.Run("click BtnSystem"));

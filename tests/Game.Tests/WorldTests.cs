@@ -145,6 +145,8 @@ public class WorldTests
             string screen = game.Run("click BtnPartner");
             Assert.Matches("TextName: 青莲仙子\n.*BtnGetAward \\[button, disabled\\]\n +TextDesc: 青莲仙子云游四方，行踪难觅。", screen);
             Assert.Contains("TextBtnVisit: 寻访（5）", screen);
+            Assert.Contains("TextDesc: 　　寻访：选定境界外出寻访", game.Run("click Window_Partner/BtnQA"));
+            game.Run("click Window_Introduce/BtnMask");
 
             screen = Visit(game, "你寻访时遇到");
             Assert.Equal("你寻访时遇到青莲仙子，礼貌性地打了个招呼，略微提升了友好度", Flow.Message(screen));
@@ -184,6 +186,22 @@ public class WorldTests
             game.Run("click BtnOk");
             screen = game.Run("click BtnPlotDung");
             Assert.Contains("TextOpenDemand: 开放境界：炼气五层", Element(screen, "Window_ChoosePlotDungeon"));
+            Assert.Empty(game.Errors);
+        }
+    }
+
+    // p3 J7: the badge of a plot dungeon whose map event's reward waits stays once the tab was seen
+    [Fact]
+    public void APlotDungeonWhoseMapEventRewardWaitsShowsItsBadge()
+    {
+        using (GameServerStandIn server = Flow.Server())
+        using (GameSession game = NewGame(server))
+        {
+            game.Run("click BtnWorld");
+            string screen = game.Run("click BtnPlotDung");
+            Assert.Contains("TextName: 青竹林", screen);
+            Assert.Contains("BadgeTips", Element(screen, "BtnPlotDung"));
+            Assert.DoesNotContain("BadgeTips", Element(screen, "TBtnFairyMap"));
             Assert.Empty(game.Errors);
         }
     }
