@@ -65,7 +65,7 @@ public class Window_BuyNumChoose : WindowBase
         mViewObj.BtnSub.enabled = curNum > 1;
         mViewObj.BtnAdd.enabled = curNum < mMaxNum;
         mViewObj.TextInputNum.text = mCurNum.ToString();
-        mViewObj.TextPirceTips.text = string.Format("是否花费<color=#004B06FF>{0}</color>{1}购买", mCurCommodity.GetCostNum(0) * curNum, mCurCommodity.GetCostType(0).GetDesc());
+        mViewObj.TextPirceTips.text = string.Format("是否花费<color=#004B06FF>{0}</color>仙玉购买", mCurCommodity.GetCostNum(0) * curNum);
         mViewObj.TextNameNum.text = string.Format("<color=#004B06FF>{0}</color>份{1}？", mCurNum, mCurCommodity.Name);
     }
     public void BtnEvt_SliderChange(float val)

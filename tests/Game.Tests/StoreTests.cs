@@ -57,10 +57,10 @@ public class StoreTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = NewGame(server))
         {
-            Assert.Contains("TextCost: 灵石 × 5000", game.Run("click BtnStore"));
-            Assert.Contains("TextPirceTips: 是否花费5000灵石购买", game.Run("click BtnBuy@2"));
+            Assert.Contains("TextCost: 仙玉 × 500", game.Run("click BtnStore"));
+            Assert.Contains("TextPirceTips: 是否花费500仙玉购买", game.Run("click BtnBuy@2"));
             string screen = game.Run("click Window_BuyNumChoose/BtnOk");
-            Assert.Equal("灵石不足", Flow.Message(screen));
+            Assert.Equal("仙玉不足", Flow.Message(screen));
             Assert.Contains("Window_BuyNumChoose", screen);
             game.Run("click MessageBox/BtnOk");
             game.Run("click BtnCancel");
