@@ -1,7 +1,8 @@
 /*
  * The root of the UI (view UI/UIRoot): the scenes' main UIs live under Main, windows under
- * Windows, and the message box, tips, load bar, rule pop-up, beginner guide and loading mask under Top. OpenWindow makes a window from its view the
- * first time and keeps it; it opens it on top, first closing all others or the current one as
+ * Windows, and the message box, tips, load bar, rule pop-up, beginner guide and loading mask under Top. OpenWindow makes a window from its view
+ * when it is not open (a closed one is dropped, so a window always opens fresh, as its view makes
+ * it) and keeps it while it is open; it opens it on top, first closing all others or the current one as
  * asked. The open list keeps the open windows in the order they opened. A window opened with hide
  * hides the named windows until it closes with CloseActionType.OpenHide. SetRootInTopLobby lifts
  * part of a window above every window until that window closes.
@@ -85,8 +86,12 @@ public class UIRootMgr : MonoBehaviour
             mCurWindow.CloseWindow(CloseActionType.None);
         }
         WindowBase win;
-        if (!mWindows.TryGetValue(winName, out win) || win == null)
+        if (!mWindows.TryGetValue(winName, out win) || win == null || !mOpenList.Contains(win))
         {
+            if (win != null)
+            {
+                Destroy(win.gameObject);
+            }
             GameObject prefab = Resources.Load<GameObject>("UI/" + winName);
             GameObject go = Instantiate(prefab, mWindowRoot);
             go.name = winName.ToString();

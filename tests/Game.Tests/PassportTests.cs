@@ -56,7 +56,8 @@ public class PassportTests
             game.Run("click BtnSystem");
             game.Run("click BtnReLogin");
             string screen = game.WaitFor("Window_ChooseServer");
-            Assert.Contains("Window_Login", screen);
+            Assert.Contains("LoginPassport", screen);
+            Assert.DoesNotContain("BlindAccount", screen);
             Assert.DoesNotContain("LobbySceneMainUIMgr", screen);
             screen = game.Run("click Scroller/BtnChoose@1");
             Assert.Contains("Window_ChooseRole", screen);

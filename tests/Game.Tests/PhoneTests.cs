@@ -111,7 +111,7 @@ public class PhoneTests
             game.Run("type ResetPasswordCodeInput " + server.LastSms[Phone]);
             game.Run("type ResetPasswordPasswordInput newpass1");
             game.Run("type ResetPasswordConfirmPasswordInput newpass1");
-            Assert.Equal("验证码错误或已过期", Flow.Message(game.Run("click ResetPasswordBtn")));
+            Assert.Equal("请先获取验证码", Flow.Message(game.Run("click ResetPasswordBtn")));
             Assert.Equal("secret99", server.Passports["passer01"].Password);
         }
     }
