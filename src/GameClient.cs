@@ -1,7 +1,8 @@
 /*
  * The client's one connection: to the passport host (ConnectPassport) or to the chosen game server
  * (SwitchServer). A frame is an int32 body length, an int16 net code, an int32 status code and the
- * body. A reader thread queues the frames; Update dispatches them on the frame loop. A status above
+ * body. A reader thread queues the frames, each with the engine time it was read at (ReplyReadAt
+ * while it is dispatched); Update dispatches them on the frame loop. A status above
  * 1 goes to ServerStatusHandle instead of the handler. Snapshots and info pulls are applied to
  * PlayerPrefsBridge by MessageBridge before the registered handler runs.
  */
@@ -22,6 +23,7 @@ public class GameClient : MonoBehaviour
         public short NetCode;
         public int StatusCode;
         public byte[] Body;
+        public float ReadAt;
     }
 
     private readonly Dictionary<short, ServPacketHander> mHandlers = new Dictionary<short, ServPacketHander>();
@@ -33,6 +35,9 @@ public class GameClient : MonoBehaviour
     private string mHost;
     private int mPort;
     private bool mLost;
+
+    /// <summary>The engine's real time (Time.realtimeSinceStartup) at which the reply now dispatched was read.</summary>
+    public float ReplyReadAt { get; private set; }
 
     private void Awake()
     {
@@ -142,6 +147,7 @@ public class GameClient : MonoBehaviour
                 frame.NetCode = reader.ReadInt16();
                 frame.StatusCode = reader.ReadInt32();
                 frame.Body = reader.ReadBytes(len);
+                frame.ReadAt = Time.realtimeSinceStartup;
                 if (frame.Body.Length < len)
                 {
                     break;
@@ -198,6 +204,7 @@ public class GameClient : MonoBehaviour
         {
             return;
         }
+        ReplyReadAt = frame.ReadAt;
         MessageBridge.Instance.ApplyToPrefs((NetCode_S)frame.NetCode, new BinaryReader(new MemoryStream(frame.Body)));
         ServPacketHander handler;
         if (mHandlers.TryGetValue(frame.NetCode, out handler))

@@ -176,7 +176,7 @@ public partial class MessageBridge
         S2C_EnterGame packet = Read<S2C_EnterGame>(ios);
         PlayerPrefsBridge.Instance.PlayerData = packet.Player;
         PlayerPrefsBridge.Instance.SetItems(packet.Items);
-        AppTimer.SyncServerTime(packet.ServerTime);
+        AppTimer.SyncServerTime(packet.ServerTime, GameClient.Instance.ReplyReadAt);
         return packet;
     }
 

@@ -89,6 +89,7 @@ public partial class GameServerStandIn : IDisposable
         {
             mServer = server;
             mTcp = tcp;
+            tcp.NoDelay = true; // a reply leaves at once, its frame not held back in small writes
             mWriter = new BinaryWriter(tcp.GetStream());
         }
 

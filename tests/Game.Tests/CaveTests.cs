@@ -338,10 +338,14 @@ public class CaveTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = RetreatGame(server))
         {
+            // Entering again, on the clock the server follows: right after the start the quote is what the server takes.
+            game.Run("click BtnSystem");
+            game.Run("click BtnReLogin");
+            Flow.AccountLogin(game, "tester01", "secret99");
+            game.Run("click BtnEnter");
             OpenRetreat(game);
             game.Run("click Window_Retreat/BtnRetreat");
             game.Run("click BtnNoUse");
-            game.Run("wait 5");
             Assert.Equal("确认花费10仙玉立即完成闭关吗?", Flow.Message(game.Run("click BtnAccelerate")));
             string screen = game.Run("click MessageBox/BtnOk");
             Assert.Contains("Window_RetreatResult", screen);
