@@ -2,6 +2,8 @@
 // YiJie, reached through the TypeSDK plugin). There is no channel here: a login succeeds for this
 // device's channel user with a new token, a logout and an exit are answered as the SDK would, and
 // every payment is answered unpaid ("fail"). Answers arrive on the next frame, as SDK callbacks do.
+// The role data the game reports is kept (LastPlayerData) and written to standard error when the
+// host is not quiet (GAME_LOG set), whatever the game's own log setting.
 using System;
 using UnityEngine;
 
@@ -81,7 +83,10 @@ public static class ChannelSdk
     public static void SetPlayerData(U3DTypeBaseData playerData)
     {
         LastPlayerData = playerData;
-        Debug.Log("channel role data: " + playerData.DataToString());
+        if (!Debug.Quiet)
+        {
+            Console.Error.WriteLine("[channel] role data: " + playerData.DataToString());
+        }
     }
 
     /// <summary>"freshLoginRet" sends the login result again; nothing else is known.</summary>

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 public class ChannelTests
@@ -13,10 +15,21 @@ public class ChannelTests
             Assert.Single(server.Passports);
             game.Run("click Scroller/BtnChoose@1");
             Flow.Bind(game, "gamer001");
-            Flow.CreateRole(game, "云中鹤");
-            object data = game.Static("ChannelSdk.LastPlayerData");
-            string reported = (string)data.GetType().GetMethod("DataToString").Invoke(data, null);
-            Assert.Contains("roleId=" + server.Accounts["gamer001"].Roles[0].Player.PlayerUid, reported);
+            // The report is written where the player shows it, with the host not quiet (GAME_LOG).
+            Type debug = game.Static("UIRootMgr.Instance").GetType().BaseType.Assembly.GetType("UnityEngine.Debug");
+            debug.GetProperty("Quiet").SetValue(null, false);
+            TextWriter stderr = Console.Error;
+            StringWriter log = new StringWriter();
+            Console.SetError(TextWriter.Synchronized(log));
+            try
+            {
+                Flow.CreateRole(game, "云中鹤");
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            Assert.Matches("\\[channel\\] role data: .*roleId=" + server.Accounts["gamer001"].Roles[0].Player.PlayerUid, log.ToString());
             game.Run("click BtnSystem");
             game.Run("click BtnReLogin");
             Assert.Contains("Window_ChooseServer", game.WaitFor("Window_ChooseServer"));
