@@ -1,14 +1,23 @@
 /*
  * The avatar race's entry in the daily activities: it opens the window of the race's stage (the
  * training, the points race, the knockout or the rewards), as the avatar windows' return buttons
- * do. What the stage's window reads is pulled first, the first time: the stage with the training
- * and the avatar, then the points race or the knockout.
+ * do. What the stage's window reads is pulled first, afresh at each opening, as the race moves on
+ * with the clock: the stage with the training and the avatar, then the points race or the
+ * knockout; the champions and the knockout's battles are pulled again when shown.
  */
 using System.IO;
 
 public static class AvatarRaceEntry
 {
     public static void Open()
+    {
+        AvatarAccessor accessor = PlayerPrefsBridge.Instance.AvatarAccessor;
+        accessor.IsStageInit = accessor.IsPointRaceInit = accessor.isMatchEndInit = accessor.IsChampionInit = false;
+        accessor.BattleHistory.Clear();
+        Next();
+    }
+
+    private static void Next()
     {
         AvatarAccessor accessor = PlayerPrefsBridge.Instance.AvatarAccessor;
         if (!accessor.IsStageInit)
@@ -41,7 +50,7 @@ public static class AvatarRaceEntry
     {
         UIRootMgr.Instance.IsLoading = false;
         GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PullInfo, null);
-        Open();
+        Next();
     }
 
     private static void OpenStageWindow(AvatarAccessor accessor)

@@ -1,6 +1,6 @@
 /*
  * A player of a breakout race group, as the group reads it: the player's uid, name and sect, and
- * the wins it has in the group.
+ * the wins it has in the group (in the avatar race's final eight, -1 for one knocked out).
  */
 using System.IO;
 
@@ -16,7 +16,7 @@ public class BreakoutPlayer
         PlayerUid = ios.ReadInt32();
         Name = NetUtils.ReadUTF(ios);
         Sect = (Sect.SectType)ios.ReadByte();
-        Point = ios.ReadByte();
+        Point = ios.ReadSByte();
     }
 
     public void WriteTo(BinaryWriter ios)
@@ -24,6 +24,6 @@ public class BreakoutPlayer
         ios.Write(PlayerUid);
         NetUtils.WriteUTF(ios, Name);
         ios.Write((byte)Sect);
-        ios.Write((byte)Point);
+        ios.Write((sbyte)Point);
     }
 }

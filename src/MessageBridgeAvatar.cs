@@ -2,8 +2,10 @@
  * MessageBridge's requests and replies of the avatar training and the avatar race. The avatar's
  * state comes in PullInfo replies (ApplyAvatarPullInfo) and in the training's replies, whose
  * handlers do not read them (ApplyAvatar); both run from ApplyToPrefs. A training run read again
- * is a new AvatarDevelopAccessor, since ReadForm appends to the random lists.
+ * is a new AvatarDevelopAccessor, since ReadForm appends to the random lists. A knockout round's
+ * battle reports go to BattleMgr's reports, from which its replays play.
  */
+using System.Collections.Generic;
 using System.IO;
 using NetPacket;
 
@@ -88,6 +90,10 @@ public partial class MessageBridge
             case PullInfoType.AvatarBattleHistory:
                 PullAvatarBattleHistory history = Read<PullAvatarBattleHistory>(ios);
                 accessor.BattleHistory[history.Round] = history.History;
+                for (int i = 0; i < history.Reports.Count; i++)
+                {
+                    BattleMgr.BattleReportDic[history.History.ResultList[i].BattleIdx] = new List<byte>(history.Reports[i]);
+                }
                 break;
         }
     }

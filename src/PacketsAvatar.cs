@@ -222,11 +222,12 @@ namespace NetPacket
         }
     }
 
-    /// <summary>PullInfo AvatarBattleHistory: a knockout round's matches of the final eight, each with its battles.</summary>
+    /// <summary>PullInfo AvatarBattleHistory: a knockout round's match of the final eight with its battles, and each battle's report (for a replay).</summary>
     public class PullAvatarBattleHistory : PacketBase
     {
         public int Round;
         public RaceBreakoutGroup.BreakoutHistory History = new RaceBreakoutGroup.BreakoutHistory();
+        public List<byte[]> Reports = new List<byte[]>();
         public override short NetCode { get { return (short)NetCode_S.PullInfo; } }
 
         public override void ReadFrom(BinaryReader ios)
@@ -234,6 +235,7 @@ namespace NetPacket
             Round = ios.ReadByte();
             History = new RaceBreakoutGroup.BreakoutHistory();
             History.ReadFrom(ios);
+            Reports = History.ResultList.ConvertAll(e => ios.ReadBytes(ios.ReadInt32()));
         }
 
         public override void WriteTo(BinaryWriter ios)
@@ -246,6 +248,11 @@ namespace NetPacket
             {
                 ios.Write(ele.BattleIdx);
                 ios.Write(ele.WinUid);
+            }
+            foreach (byte[] report in Reports)
+            {
+                ios.Write(report.Length);
+                ios.Write(report);
             }
         }
     }

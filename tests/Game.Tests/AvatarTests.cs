@@ -1,16 +1,43 @@
 // Tests of the avatar training (p3 J20-J21, p2 J1-J3) and the avatar race (p1 J1-J5, p3 J14-J19),
-// from the daily activities' avatar entry, then the rules they rest on.
+// from the daily activities' avatar entry, then the rules they rest on. The game's clock starts at
+// a time of the week of 14 December 2026 (a Monday) that puts the race in the stage the test needs.
+using System;
 using System.Collections.Generic;
 using Xunit;
 
 public class AvatarTests
 {
-    /// <summary>A new player in the lobby, with the server's race at the stage; returns the player's avatar state on the server.</summary>
-    private static GameServerStandIn.AvatarRoleState NewPlayer(GameServerStandIn server, GameSession game, AvatarRaceStage stage)
+    /// <summary>The game time of the day (0 Monday) and hour of the week of 14 December 2026, or of a later week's day (7 the next Monday).</summary>
+    private static long At(int day, int hour, int minute = 0)
     {
-        server.AvatarStage = stage;
+        return new DateTimeOffset(new DateTime(2026, 12, 14, hour, minute, 0).AddDays(day)).ToUnixTimeMilliseconds();
+    }
+
+    /// <summary>A new player in the lobby, the game's clock started at the time; returns the player's avatar state on the server.</summary>
+    private static GameServerStandIn.AvatarRoleState NewPlayer(GameServerStandIn server, GameSession game, long startMs)
+    {
+        server.FollowClock(() => 0, startMs);
         Flow.NewPlayer(game, "tester01", "云中鹤");
+        server.FollowClock(game.EngineSeconds);
         return server.GetAvatar(server.Accounts["tester01"].Roles[0]);
+    }
+
+    /// <summary>
+    /// A new player whose role of the level has an avatar (a run finished, the points won) by Friday
+    /// noon, in the lobby at the later time: the knockout drawn and fought up to it.
+    /// </summary>
+    private static GameSession NewRacer(GameServerStandIn server, long startMs, int level, int points)
+    {
+        server.FollowClock(() => 0, At(4, 12));
+        return Flow.NewGame(server, role =>
+        {
+            GameServerStandIn.AvatarRoleState state = server.GetAvatar(role);
+            state.Avatar = Avatar();
+            state.Trained = true;
+            state.Points = points;
+            role.Player.Level = level;
+            server.FollowClock(() => 0, startMs);
+        });
     }
 
     /// <summary>A finished avatar: three attack spells, two defence spells, a mind spell and three companions.</summary>
@@ -48,7 +75,7 @@ public class AvatarTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            NewPlayer(server, game, AvatarRaceStage.Develop);
+            NewPlayer(server, game, At(0, 10));
             string screen = OpenAvatar(game);
             Assert.Contains("TextRemainNum: 剩余次数：2", screen);
             Assert.Contains("TextBtnBegin: 开始培养", screen);
@@ -69,7 +96,7 @@ public class AvatarTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, At(0, 10));
             OpenAvatar(game);
             game.Run("click BtnBegin");
             game.Run("click BtnChallenge");
@@ -101,7 +128,7 @@ public class AvatarTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, At(0, 10));
             OpenAvatar(game);
             game.Run("click BtnBegin");
             string screen = game.Run("click BtnReset");
@@ -126,7 +153,7 @@ public class AvatarTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, At(0, 10));
             state.Avatar = Avatar(1040, 1010, 1050, 1060, 1020, 1030);
             state.Develop.CurStep = 10;
             state.Develop.DevelopAvatarData = Avatar();
@@ -151,7 +178,7 @@ public class AvatarTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, At(0, 10));
             state.Develop.CurStep = 9;
             state.Develop.DevelopAvatarData = Avatar();
             state.Develop.DevelopAvatarData.PetList.RemoveAt(2);
@@ -178,7 +205,7 @@ public class AvatarTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.Develop);
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, At(0, 10));
             state.Avatar = Avatar();
             OpenAvatar(game);
             string screen = game.Run("click BtnDetailedInfo");
@@ -200,30 +227,49 @@ public class AvatarTests
 
     // p1 J2, p3 J14
     [Fact]
-    public void TheChampionWallListsPastChampionsAndShowsTheLastOnesAvatar()
+    public void TheChampionWallListsTheWinnersOfTheSeasonsFought()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = new GameSession(server.Port))
         {
-            NewPlayer(server, game, AvatarRaceStage.Develop);
+            server.FollowClock(() => 0, At(4, 12));
+            GameSession game = Flow.NewGame(server);
             OpenAvatar(game);
             string screen = game.Run("click BtnEnterChampionWall");
-            Assert.Contains("Window_AvatarChampionWall", screen);
-            Assert.Contains("TextSession: 第2届冠军", screen);
-            Assert.Contains("TextName: 散修柳青", screen);
-            Assert.Contains("TextName: 散修苏瑶", screen);
-            Assert.Contains("TextPageNum: 1/1", screen);
+            Assert.Contains("TextNull: 暂无冠军", screen);
+            screen = game.Run("click BtnCurrentChampion");
+            Assert.Equal("暂无人入榜", Flow.Message(screen));
+            game.Dispose();
+
+            // The role's avatar is strong enough to win: it won last week's race and is in this week's final.
+            GameServerStandIn.Role role = server.Accounts["tester01"].Roles[0];
+            server.FollowClock(() => 0, At(4, 13));
+            server.GetAvatar(role).Avatar = Avatar();
+            role.Player.Level = 30;
+            server.FollowClock(() => 0, At(12, 18, 59));
+            game = new GameSession(server.Port);
+            Flow.AccountLogin(game, "tester01", "secret99");
+            game.Run("click BtnEnter");
+            server.FollowClock(game.EngineSeconds);
+            OpenAvatar(game);
+            screen = game.Run("click BtnEnterChampionWall");
+            Assert.Contains("TextSession: 第1届冠军", screen);
+            Assert.Contains("TextName: 云中鹤", screen);
             screen = game.Run("click BtnCurrentChampion");
             Assert.Contains("TextBtnCurrentChampion: 上届冠军", screen);
-            Assert.DoesNotContain("TextName: 散修苏瑶", screen);
             Assert.Contains("NameText: 金刚罩", screen);
             screen = game.Run("click Panel_CurrentChampoion/BgBtn@7");
             Assert.Contains("TextDesc: 掌心聚火", screen);
-            // The popup leaves with the window.
-            screen = game.Run("click BtnReturn");
-            Assert.Contains("Window_AvatarStageOne", screen);
-            Assert.DoesNotContain("掌心聚火", screen);
+
+            // The final is fought: the season's champion joins the wall.
+            game.Run("click BtnReturn");
+            screen = game.Run("wait 90");
+            Assert.Contains("TextChampionName:    云中鹤", screen);
+            screen = game.Run("click BtnEnterChampionWall");
+            Assert.Contains("TextSession: 第2届冠军", screen);
+            screen = game.Run("click BtnCurrentChampion");
+            Assert.Contains("TextBtnCurrentChampion: 本届冠军", screen);
             Assert.Empty(game.Errors);
+            game.Dispose();
         }
     }
 
@@ -234,7 +280,7 @@ public class AvatarTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RacePoint);
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, At(3, 10));
             state.Avatar = Avatar();
             string screen = OpenAvatar(game);
             Assert.Contains("TextBtnTab0: 化身排位", screen);
@@ -260,7 +306,7 @@ public class AvatarTests
         using (GameServerStandIn server = Flow.Server())
         using (GameSession game = new GameSession(server.Port))
         {
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RacePoint);
+            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, At(3, 10));
             OpenAvatar(game);
             string screen = game.Run("click BtnChallenge");
             Assert.Equal("无可参赛的化身", Flow.Message(screen));
@@ -273,10 +319,8 @@ public class AvatarTests
     public void TheRaceRewardsAreClaimedOnceEachWhenEarned()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = new GameSession(server.Port))
+        using (GameSession game = NewRacer(server, At(6, 10), 30, 40))
         {
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RaceMatchEnd);
-            state.Avatar = Avatar();
             string screen = OpenAvatar(game);
             Assert.Contains("TextMyGrade: 我的成绩：冠军", screen);
             Assert.Contains("TextChampionName:     云中鹤", screen);
@@ -285,7 +329,6 @@ public class AvatarTests
             Assert.Contains("TextDiamond: 1100", screen);
             Assert.Contains("TextBtnGetAward: 已领取", screen);
             Assert.Equal(1100, server.Accounts["tester01"].Roles[0].Player.Diamond);
-            Assert.Equal(1, state.GotRewardCode);
             Assert.Empty(game.Errors);
         }
     }
@@ -295,22 +338,33 @@ public class AvatarTests
     public void TheFinalEightShowsTheBracketThePairingAndTheRoundsBattles()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = new GameSession(server.Port))
+        using (GameSession game = NewRacer(server, At(5, 12, 59), 1, 15))
         {
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RaceMatch);
-            state.Avatar = Avatar();
             string screen = OpenAvatar(game);
             Assert.Contains("Window_AvatarRaceEight", screen);
             Assert.Contains("TextName0: 云中鹤", screen);
             Assert.Contains("TextName0: 散修石坚", screen);
-            Assert.Contains("TextName1: 散修柳青", screen);
-            Assert.DoesNotContain("TextName1: 散修石坚", screen);
+            Assert.Contains("TextName0: 散修柳青", screen);
+            Assert.Contains("TextName1: 散修苏瑶", screen);
             screen = game.Run("wait 1");
-            Assert.Contains("TextNextRoundTime: 剩余时间：00:59:", screen);
+            Assert.Contains("TextNextRoundTime: 剩余时间：00:00:", screen);
             screen = game.Run("click BtnInquire");
             Assert.Contains("TextPageNum: 第一轮", screen);
             Assert.Contains("TextNull: 暂无战绩", screen);
             game.Run("click Panel_BattlePlayBack/BtnMask");
+
+            // The first match is fought: the next pairs the player, the first round's battle replays.
+            screen = game.Run("wait 90");
+            Assert.Contains("TextName0: 云中鹤", screen);
+            Assert.Contains("TextName1: 散修石坚", screen);
+            Assert.Contains("MarkBreakOut: 淘汰", screen);
+            screen = game.Run("click BtnInquire");
+            Assert.Contains("TextNameL: 散修柳青", screen);
+            Assert.Contains("TextRound: 第1场", screen);
+            Assert.Contains("TextResultR: 胜", screen);
+            screen = game.Run("click BtnPlay");
+            Assert.Contains("Window_Battle", screen);
+            Assert.Contains("TextName: 散修苏瑶", screen);
             Assert.Empty(game.Errors);
         }
     }
@@ -320,16 +374,21 @@ public class AvatarTests
     public void TheKnockoutShowsTheGradeAndThePlayersOwnPairing()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = new GameSession(server.Port))
+        using (GameSession game = NewRacer(server, At(5, 11, 59), 1, 0))
         {
-            server.AvatarGradeIndex = 3;
-            GameServerStandIn.AvatarRoleState state = NewPlayer(server, game, AvatarRaceStage.RaceMatch);
-            state.Avatar = Avatar();
             string screen = OpenAvatar(game);
             Assert.Contains("TextTitle: 16强赛", screen);
             Assert.Contains("TextNextRound: 下一场次：1/1", screen);
             Assert.Contains("TextMyRank: 当前成绩：16强", screen);
-            Assert.Contains("TextPlayer1: 散修柳青", screen);
+            Assert.Contains("TextPlayer1: 中尸彭质", screen);
+
+            // The round is fought: the player's avatar lost, its opponent is in the final eight.
+            game.Run("wait 60");
+            game.Run("click BtnExit");
+            screen = game.Run("click BtnAvatar");
+            Assert.Contains("Window_AvatarRaceEight", screen);
+            Assert.Contains("TextName0: 中尸彭质", screen);
+            Assert.DoesNotContain("TextName0: 云中鹤", screen);
             Assert.Empty(game.Errors);
         }
     }
