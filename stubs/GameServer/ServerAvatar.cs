@@ -10,17 +10,17 @@
 // an avatar meets the NPCs below in turn, num_point_challenge_win points a win,
 // num_challenge_max_avatar_race_point challenges a day; the NPCs hold fixed points. Knockout: drawn
 // at its start from the standings (by points, an NPC before a role at equal points), the NPCs and
-// every role with an avatar, in a bracket of the next power of two (at least 8, 16 the 16强): seed i
-// meets seed size-1-i, one without an opponent goes through. The grades before the final eight each
-// fight all their matches at once, an hour apart, until Saturday 12:00; the final eight's seven
-// matches follow one an hour from 13:00 (quarter-finals, semi-finals, the final at 19:00). A match
-// is one battle of both avatars, each at its role's level with its spells in turn (an NPC with
-// normal attacks); the battles are kept for the history and its replays. The final's winner is the
-// season's champion, the newest of the champion wall. In the rewards stage a role claims what it
-// earned: training (a run finished this season), qualifying (in the knockout), final eight, champion.
-// Everything is worked out when a request looks at it, for every season since the server first
-// looked. The avatar's state the client reads after a battle is pushed as a PullInfo reply before
-// the battle's reply.
+// every role with an avatar, in a bracket of the next power of two (at least 8, the final eight; 16
+// starts at the 16强): seed i meets seed size-1-i, one without an opponent goes through. The grades
+// before the final eight each fight all their matches at once, an hour apart, until Saturday 12:00;
+// the final eight's seven matches follow one an hour from 13:00 (quarter-finals, semi-finals, the
+// final at 19:00). A match is one battle of both avatars, each at its role's level with its spells in
+// turn (an NPC with normal attacks); the battles are kept for the history and its replays. The
+// final's winner is the season's champion, the newest of the champion wall. In the rewards stage a
+// role claims what it earned: training (a run finished this season), qualifying (in the knockout),
+// final eight, champion. Everything is worked out when a request looks at it, for every season since
+// the server first looked. The avatar's state the client reads after a battle is pushed as a
+// PullInfo reply before the battle's reply.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,7 +73,7 @@ public partial class GameServerStandIn
         public Sect.SectType Sect;
     }
 
-    /// <summary>A season's knockout: Slots[g] the entrants at grade g (from FirstGrade to 7, the champion), null where not decided yet; the battles fought by grade and pair.</summary>
+    /// <summary>A season's knockout: Slots[g] the entrants at grade g (from FirstGrade to 7, the champion), null where not decided yet or, at the first grade, for no opponent; the battles fought by grade and pair.</summary>
     private class AvatarKnockout
     {
         public int FirstGrade;
@@ -101,7 +101,7 @@ public partial class GameServerStandIn
     }
 
     /// <summary>The race's stage on the game's clock.</summary>
-    public AvatarRaceStage AvatarStageNow
+    private AvatarRaceStage AvatarStageNow
     {
         get
         {
