@@ -2,7 +2,9 @@
  * MessageBridge's requests and replies of the races (大赛). Each race reply carries the player's
  * race state, applied to RaceAccessor as it is read, and then its list: the sect race's spots, its
  * points ranking or its chosen disciples, the breakout winners (by group, from 0; BreakoutDic holds
- * each group's winner) or the eight players.
+ * each group's winner) or the eight players. A pull of no kind (entering the races) drops the
+ * lists kept, so that each is pulled again as of now; the guesses are dropped when their session
+ * changes. The battle histories bring the battles' records, kept for their replays.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +26,15 @@ public partial class MessageBridge
         List<NetRankBotting.RankItem> list = packet.HasList ? packet.List : null;
         switch (packet.Type)
         {
+            case RaceInfoType.None:
+                race.RaceSectPosList = null;
+                race.RaceSectEndList = null;
+                race.BreakoutEndList = null;
+                race.BreakoutDic.Clear();
+                race.BreakoutGroupDic.Clear();
+                race.EightPlayerList.Clear();
+                race.EightHistoryDic.Clear();
+                break;
             case RaceInfoType.RaceSectPos:
                 race.RaceSectPosList = list;
                 RaceAccessor.RaceSectPosFreshTime = AppTimer.CurTimeStampMsSecond;
@@ -35,21 +46,20 @@ public partial class MessageBridge
                 race.RaceSectEndList = list;
                 break;
             case RaceInfoType.RaceBreakoutEndWinner:
-                if (list == null)
-                {
-                    race.BreakoutEndList = null;
-                    break;
-                }
-                race.BreakoutEndList = new Dictionary<int, NetRankBotting.RankItem>();
+            case RaceInfoType.RaceBreakout:
+                Dictionary<int, NetRankBotting.RankItem> winners = list == null ? null : new Dictionary<int, NetRankBotting.RankItem>();
                 race.BreakoutDic = new Dictionary<int, BreakoutPlayer>();
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; list != null && i < list.Count; i++)
                 {
-                    race.BreakoutEndList[packet.Keys[i]] = list[i];
+                    winners[packet.Keys[i]] = list[i];
                     race.BreakoutDic[packet.Keys[i]] = new BreakoutPlayer { PlayerUid = list[i].playerUid, Name = list[i].playerName, Sect = list[i].sectType, Point = list[i].num };
                 }
-                break;
-            case RaceInfoType.RaceBreakout:
-                ApplyBreakoutGroups(packet.Groups);
+                if (packet.Type == RaceInfoType.RaceBreakout)
+                {
+                    ApplyBreakoutGroups(packet.Groups);
+                    break;
+                }
+                race.BreakoutEndList = winners;
                 break;
             case RaceInfoType.EightRace:
             case RaceInfoType.EightRaceEndWinner:
@@ -59,6 +69,7 @@ public partial class MessageBridge
                     players.Add(new EightPlayer { PlayerUid = list[i].playerUid, Name = list[i].playerName, Sect = list[i].sectType, Point = list[i].num, WinNum = packet.Keys[i] });
                 }
                 race.EightPlayerList = players;
+                race.EightRaceChampion = packet.Champion;
                 break;
         }
         return packet;
@@ -76,6 +87,14 @@ public partial class MessageBridge
     private void ApplyRaceState(RaceState state)
     {
         RaceAccessor race = PlayerPrefsBridge.Instance.RaceAccessor;
+        if (race.BreakoutSessionNum != state.BreakoutSessionNum)
+        {
+            race.GuessInfoDic.Clear();
+        }
+        if (race.EightRaceSession != state.EightRaceSession)
+        {
+            race.EightGuessInfoDic.Clear();
+        }
         race.CurStage = state.CurStage;
         race.SectSessionNum = state.SectSessionNum;
         race.BreakoutSessionNum = state.BreakoutSessionNum;
@@ -147,6 +166,7 @@ public partial class MessageBridge
     public S2C_PullBreakoutHistory S2C_PullBreakoutHistory(BinaryReader ios)
     {
         S2C_PullBreakoutHistory packet = Read<S2C_PullBreakoutHistory>(ios);
+        KeepReports(packet.Reports);
         if (packet.HistoryList.Count > 0)
         {
             PlayerPrefsBridge.Instance.RaceAccessor.SetGroupHistory(packet.Group, packet.Round, packet.HistoryList);
@@ -162,8 +182,20 @@ public partial class MessageBridge
     public S2C_PullEightHistory S2C_PullEightHistory(BinaryReader ios)
     {
         S2C_PullEightHistory packet = Read<S2C_PullEightHistory>(ios);
+        KeepReports(packet.Reports);
         PlayerPrefsBridge.Instance.RaceAccessor.EightHistoryDic[packet.Day] = packet.HistoryList;
         return packet;
+    }
+
+    /// <summary>Keeps each battle's record as its report, which a replay shows (BattleMgr.ReplayBattle).</summary>
+    private static void KeepReports(List<BattleRecordStr> records)
+    {
+        foreach (BattleRecordStr record in records)
+        {
+            MemoryStream report = new MemoryStream();
+            BattleRecordStr.WriteReport(new BinaryWriter(report), new List<BattleRecordStr> { record });
+            BattleMgr.BattleReportDic[record.BattleIdx] = new List<byte>(report.ToArray());
+        }
     }
 
     public IPacket C2S_GuessBreakoutWinner(int playerUid, int group)

@@ -110,9 +110,10 @@ namespace NetPacket
 
     /// <summary>
     /// The kind pulled, the race state, and the kind's rows: the sect race's spots, its points
-    /// ranking or its chosen disciples; the breakout winners (Key is the group); the eight players
-    /// (num is the points won, Key the wins of the current match). A null list (HasList false)
-    /// means the server has none. Then the breakout groups of the day (RaceBreakout).
+    /// ranking or its chosen disciples; the breakout winners (Key is the group; RaceBreakout brings
+    /// them too); the eight players (num is the points won, Key the wins of the current match). A
+    /// null list (HasList false) means the server has none. Then the breakout groups of the day
+    /// (RaceBreakout), and the eight-player race's champion once there is one (else null).
     /// </summary>
     public class S2C_PullRaceInfo : PacketBase
     {
@@ -122,6 +123,7 @@ namespace NetPacket
         public List<NetRankBotting.RankItem> List = new List<NetRankBotting.RankItem>();
         public List<int> Keys = new List<int>();
         public S2C_PullBreakoutSingleGroup Groups = new S2C_PullBreakoutSingleGroup();
+        public NetRankBotting.OtherRoleInfo Champion;
         public override short NetCode { get { return (short)NetCode_S.PullRaceInfo; } }
 
         public override void ReadFrom(BinaryReader ios)
@@ -142,6 +144,12 @@ namespace NetPacket
             }
             Groups = new S2C_PullBreakoutSingleGroup();
             Groups.ReadFrom(ios);
+            Champion = null;
+            if (ios.ReadBoolean())
+            {
+                Champion = new NetRankBotting.OtherRoleInfo();
+                Champion.ReadFrom(ios);
+            }
         }
 
         public override void WriteTo(BinaryWriter ios)
@@ -156,6 +164,11 @@ namespace NetPacket
                 List[i].WriteTo(ios);
             }
             Groups.WriteTo(ios);
+            ios.Write(Champion != null);
+            if (Champion != null)
+            {
+                Champion.WriteTo(ios);
+            }
         }
     }
 
@@ -396,12 +409,13 @@ namespace NetPacket
         }
     }
 
-    /// <summary>A breakout group's battles of one round.</summary>
+    /// <summary>A breakout group's battles of one round, and their records for the replays.</summary>
     public class S2C_PullBreakoutHistory : PacketBase
     {
         public int Group;
         public int Round;
         public List<RaceBreakoutGroup.BreakoutHistory> HistoryList = new List<RaceBreakoutGroup.BreakoutHistory>();
+        public List<BattleRecordStr> Reports = new List<BattleRecordStr>();
         public override short NetCode { get { return (short)NetCode_S.PullBreakoutHistory; } }
 
         public override void ReadFrom(BinaryReader ios)
@@ -409,6 +423,7 @@ namespace NetPacket
             Group = ios.ReadByte();
             Round = ios.ReadByte();
             HistoryList = RaceHistory.Read(ios);
+            Reports = BattleRecordStr.ReadReport(ios);
         }
 
         public override void WriteTo(BinaryWriter ios)
@@ -416,6 +431,7 @@ namespace NetPacket
             ios.Write((byte)Group);
             ios.Write((byte)Round);
             RaceHistory.Write(ios, HistoryList);
+            BattleRecordStr.WriteReport(ios, Reports);
         }
     }
 
@@ -435,23 +451,26 @@ namespace NetPacket
         }
     }
 
-    /// <summary>The eight-player race's battles of one day.</summary>
+    /// <summary>The eight-player race's battles of one day, and their records for the replays.</summary>
     public class S2C_PullEightHistory : PacketBase
     {
         public int Day;
         public List<RaceBreakoutGroup.BreakoutHistory> HistoryList = new List<RaceBreakoutGroup.BreakoutHistory>();
+        public List<BattleRecordStr> Reports = new List<BattleRecordStr>();
         public override short NetCode { get { return (short)NetCode_S.PullEightHistory; } }
 
         public override void ReadFrom(BinaryReader ios)
         {
             Day = ios.ReadByte();
             HistoryList = RaceHistory.Read(ios);
+            Reports = BattleRecordStr.ReadReport(ios);
         }
 
         public override void WriteTo(BinaryWriter ios)
         {
             ios.Write((byte)Day);
             RaceHistory.Write(ios, HistoryList);
+            BattleRecordStr.WriteReport(ios, Reports);
         }
     }
 

@@ -4,8 +4,8 @@
  * was not yet, or when the day turned since (ArenaNextFreshTime). The arena's entry shows its badge
  * until the arena is first visited, and while its win reward waits to be claimed. The avatar race
  * (化身) opens on its stage's window (AvatarRaceEntry). The races (比武) open on the first race, and
- * the allies' tower (远征) with its data: the race's stage is pulled the first time, the tower's
- * data each time. Their exits lead back here.
+ * the allies' tower (远征) with its data: the race's stage and the tower's data are pulled each
+ * time. Their exits lead back here.
  */
 using System.IO;
 using UnityEngine;
@@ -70,11 +70,6 @@ public class Window_DailyActivity : WindowBase
 
     private void BtnEvt_Race()
     {
-        if (PlayerPrefsBridge.Instance.RaceAccessor.isInit)
-        {
-            OpenRace();
-            return;
-        }
         UIRootMgr.Instance.IsLoading = true;
         RegisterNetCodeHandler(NetCode_S.PullRaceInfo, ios =>
         {

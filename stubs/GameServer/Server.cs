@@ -164,6 +164,7 @@ public partial class GameServerStandIn : IDisposable
                 {
                     PayTravel(s);
                 }
+                AdvanceRace();
                 if (!HandleLogin(s, code, ios) && !HandleRole(s, code, ios) && !HandleBattle(s, code, ios) && !HandleActivity(s, code, ios) && !HandleCave(s, code, ios) && !HandleStore(s, code, ios) && !HandleSect(s, code, ios) && !HandleWorld(s, code, ios) && !HandleAvatar(s, code, ios) && !HandleRace(s, code, ios) && !HandleSoul(s, code, ios) && !HandleChild(s, code, ios) && !HandleResMap(s, code, ios) && !HandleFormation(s, code, ios) && !HandlePets(s, code, ios) && !HandleFestival(s, code, ios))
                 {
                     Log("no answer for " + code);

@@ -4,9 +4,9 @@
 // (in uid order) or, when there is none, one of the NPC heroes below; it may challenge
 // max_pvp_challenge_num times a day, change the opponent (the first change of the day is free, each
 // other costs max_pvp_fresh_cost spirit stones) and, after max_pvp_reward_win_num wins, claim the
-// loot of its level's BattleReward once. The counts start again at midnight. Every change of the
-// arena is pushed to the client as its snapshot. The prestige tasks: each faction below offers two
-// tasks a day, none taken yet.
+// loot of its level's BattleReward once. The counts start again at midnight of the game's clock.
+// Every change of the arena is pushed to the client as its snapshot. The prestige tasks: each
+// faction below offers two tasks a day, none taken yet.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,9 +83,10 @@ public partial class GameServerStandIn
         }
     }
 
-    private static long NextMidnight
+    /// <summary>The next midnight of the game's clock, when the day's counts start again.</summary>
+    private long NextMidnight
     {
-        get { return new DateTimeOffset(DateTime.Today.AddDays(1)).ToUnixTimeMilliseconds(); }
+        get { return MidnightAfter(Now); }
     }
 
     /// <summary>The role's arena, its counts started again when the day turned.</summary>

@@ -1,25 +1,37 @@
-// Stand-in for the game server: the races (大赛, see Server.cs). One race runs on the server, in
-// the stage RaceStageNow (the sect race unless a test sets another); the breakout and the
-// eight-player races have had a session once the stage has reached them.
+// Stand-in for the game server: the races (大赛, see Server.cs), on a weekly schedule of the game's
+// clock (local time, the week from Monday 0:00; B is the day's first battle, time_breakout_race_battle_start
+// in Beijing time, and a day's battle rounds follow each other RaceRoundMs apart). Each week is a
+// session (the week the server first looked at the races is the first): its sect race (RaceSect)
+// runs on Monday until B, then its chosen disciples are out (RaceSectEnd); its breakout race
+// (RaceBreakout) runs Tuesday to Friday, two groups a day, num_breakout_race_daily_battle rounds
+// from B; after Friday's last round the breakout is over (RaceBreakoutEnd) until the next Monday.
+// The session's eight-player race runs the next week, beside the next session's breakout, which the
+// client shows by its own day, not by the stage: the bracket from Monday (day 0), the two first
+// matches on Tuesday, the other two on Wednesday, the semifinals on Thursday and the final on
+// Friday (days 1 to 4), num_eight_race_daily_battle battles a match from B; after the final the
+// champion shows (day 5) until the next Monday. The race's events are run, in order, when a
+// request comes after their time (AdvanceRace).
 // The sect race (精英选拔赛): five arena spots, held at first by guardian disciples (uid < 0, the
 // default race hero) whose strength is 5 less the spot's place; a role's strength is its level. A
 // challenge is three rounds; the challenger wins round r when its strength plus r reaches the
 // defender's, and the spot is its with two rounds won. A win gives 2 points, a loss 1. A role may
 // challenge max_sect_race_challenge_num times a day free, then up to max_sect_race_challenge_cost_buy
 // for jade (array_sect_race_challenge_cost: the first paid one, then one step more each), and not
-// while it holds a spot. The daily reward is its level's PVPDailyReward loot, once a day.
-// The role that takes the first spot becomes the sect race's first (首席弟子): it takes the title
-// id_race_sect_first_title from its former holder.
-// The breakout race runs its first day (groups 0 and 1 of eight, six players each), no round fought
-// yet, its next battle within the hour.
-// After the sect race the spots are the chosen disciples, the breakout groups' winners and the
-// eight players (the spots, then guardians to fill eight). The breakout stage reward (the level's
-// PVPDailyReward loot) is given once after the breakout battles. When the stage reaches
-// EightRaceEnd the eight-player race is fought out at once, pair by pair (a role with its race
-// presets, a guardian as the default race hero), and its winner takes the champion's title
-// id_race_champion_title (a guardian's win leaves the title to no role). Guesses cost jade; the
-// battle histories and the champions' list are empty and no guess wins: no breakout battle is
-// fought here, and the eight-player battles are not kept.
+// while it holds a spot. The daily reward is its level's PVPDailyReward loot, once a day, in the sect
+// race and after it (the blessing). The role that takes the first spot becomes the sect race's first
+// (首席弟子): it takes the title id_race_sect_first_title from its former holder.
+// The spots' holders when the sect race closes are the chosen disciples; with guardians to fill 48
+// they are the breakout's players, the k-th in group k % 8. In each round of a group its players
+// meet in the pairs of RaceBreakoutGroup.BreakoutMatchList, one battle a pair; the group's winner
+// has the most wins (the first seat on a tie). The breakout stage reward (the level's PVPDailyReward
+// loot) is given once after the breakout's battles. The eight players are the groups' winners, in
+// group order; each match is fought in full, its winner has won more of its battles. A role fights
+// with its spell bar, in the eight-player race with its race presets; a guardian as the default
+// race hero. The final's winner takes the champion's title id_race_champion_title (a guardian's win
+// leaves it to no role) and joins the champions' list. Every battle is kept for the histories and
+// their replays. A guess costs jade and is taken only before its group's or match's first battle;
+// a right guess is paid num_breakout_guess_reward or num_eight_guess_reward jade once, after the
+// result.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,38 +44,38 @@ public partial class GameServerStandIn
     public const int RaceRewardTaken = 930190003;
     public const int RaceNoSuchSpot = 930190004;
     public const int RaceNoGuessReward = 930190005;
+    public const int RaceGuessClosed = 930190006;
 
     public const int RaceSpotNum = 5;
+    public const int BreakoutGroupNum = 8;
+    public const int BreakoutGroupSize = 6;
+    public const long RaceRoundMs = 10 * 60 * 1000;
 
-    private RaceStage mRaceStage = RaceStage.RaceSect;
-
-    /// <summary>The race's stage; a test may set another. Reaching EightRaceEnd ends the eight-player race.</summary>
-    public RaceStage RaceStageNow
+    /// <summary>The local time of day (ms from midnight) of a race day's first battle: time_breakout_race_battle_start, a Beijing time.</summary>
+    public static long RaceBattleStart
     {
-        get { return mRaceStage; }
-        set
+        get
         {
-            lock (mLock)
-            {
-                bool ends = mRaceStage < RaceStage.EightRaceEnd && value >= RaceStage.EightRaceEnd;
-                mRaceStage = value;
-                if (ends)
-                {
-                    int winner = EightRaceWinner();
-                    GiveTitle(GameConstUtils.id_race_champion_title, winner > 0 ? FindRole(winner) : null);
-                }
-            }
+            ConfigMgr config = Config;
+            return ((GameConstUtils.time_breakout_race_battle_start + TimeUtils.LocalWithBeiJingOffset) % DayMs + DayMs) % DayMs;
         }
     }
 
     private class RaceRole
     {
         public int ChallengeNum;
-        public int Point;
         public bool DailyRewarded;
-        public bool BreakoutRewarded;
         public long NextFreshTime;
         public Dictionary<PrepareSpellType, int[]> Presets = new Dictionary<PrepareSpellType, int[]>();
+    }
+
+    /// <summary>A role in a session: its sect race points, its breakout reward, its guesses (by group, or by the eight race's result key) and the guesses it was paid.</summary>
+    private class RaceEntry
+    {
+        public int Point;
+        public bool BreakoutRewarded;
+        public Dictionary<int, int> Guesses = new Dictionary<int, int>();
+        public HashSet<int> GuessesPaid = new HashSet<int>();
     }
 
     /// <summary>A spot of the sect race: a role's uid, or a guardian's (below 0), and its points.</summary>
@@ -73,8 +85,30 @@ public partial class GameServerStandIn
         public int Point;
     }
 
+    /// <summary>
+    /// A week's race: the sect race's spots, the breakout's groups (players by seat, from the sect
+    /// race's close), the wins and battles of each group's rounds (by group * 10 + round), the eight
+    /// race's matches won by seat and its battles by day (a history a match), its champion (0 before
+    /// the final), and the roles' entries.
+    /// </summary>
+    private class RaceSession
+    {
+        public int Num;
+        public long Week;
+        public List<RaceSpot> Spots = new List<RaceSpot>();
+        public List<int>[] Groups;
+        public Dictionary<int, int> Wins = new Dictionary<int, int>();
+        public Dictionary<int, List<RaceBreakoutGroup.BreakoutHistory>> Breakout = new Dictionary<int, List<RaceBreakoutGroup.BreakoutHistory>>();
+        public int[] Points = new int[8];
+        public Dictionary<int, List<RaceBreakoutGroup.BreakoutHistory>> Eight = new Dictionary<int, List<RaceBreakoutGroup.BreakoutHistory>>();
+        public int Champion;
+        public Dictionary<Role, RaceEntry> Entries = new Dictionary<Role, RaceEntry>();
+    }
+
     private readonly Dictionary<Role, RaceRole> mRaceRoles = new Dictionary<Role, RaceRole>();
-    private List<RaceSpot> mRaceSpots;
+    private readonly List<RaceSession> mRaceSessions = new List<RaceSession>();
+    private readonly Dictionary<int, BattleRecordStr> mRaceBattles = new Dictionary<int, BattleRecordStr>();
+    private long mRaceDone;
 
     private bool HandleRace(Session s, NetCode_S code, BinaryReader ios)
     {
@@ -108,70 +142,30 @@ public partial class GameServerStandIn
                 break;
             case NetCode_S.PullBreakoutHistory:
                 C2S_PullBreakoutHistory breakout = Read<C2S_PullBreakoutHistory>(ios);
-                s.Send(new S2C_PullBreakoutHistory { Group = breakout.Group, Round = breakout.Round });
+                S2C_PullBreakoutHistory history = new S2C_PullBreakoutHistory { Group = breakout.Group, Round = breakout.Round };
+                history.HistoryList = Histories(BreakoutSession(), true, breakout.Group * 10 + breakout.Round);
+                history.Reports = RaceReports(history.HistoryList);
+                s.Send(history);
                 break;
             case NetCode_S.PullEightHistory:
-                s.Send(new S2C_PullEightHistory { Day = Read<C2S_PullEightHistory>(ios).Day });
+                S2C_PullEightHistory eight = new S2C_PullEightHistory { Day = Read<C2S_PullEightHistory>(ios).Day };
+                eight.HistoryList = Histories(RaceSessionOf(CurrentRaceSession.Num - 1), false, eight.Day);
+                eight.Reports = RaceReports(eight.HistoryList);
+                s.Send(eight);
                 break;
             case NetCode_S.GuessBreakoutWinner:
             case NetCode_S.GuessEightRaceWinner:
                 GuessRaceWinner(s, code, Read<C2S_GuessRaceWinner>(ios));
                 break;
+            case NetCode_S.GetBreakoutGuessReward:
+            case NetCode_S.GetEightRaceGuessReward:
+                GetGuessReward(s, code, Read<C2S_GetRaceReward>(ios).Key);
+                break;
             case NetCode_S.GetBreakoutReward:
                 GetBreakoutReward(s);
                 break;
-            default:
-                s.Refuse(code, RaceNoGuessReward);
-                break;
         }
         return true;
-    }
-
-    /// <summary>The breakout stage's reward, once its battles are over: the level's PVPDailyReward loot.</summary>
-    private void GetBreakoutReward(Session s)
-    {
-        RaceRole race = GetRaceRole(s.Role);
-        if (RaceStageNow < RaceStage.RaceBreakoutEnd || race.BreakoutRewarded)
-        {
-            s.Refuse(NetCode_S.GetBreakoutReward, RaceNoGuessReward);
-            return;
-        }
-        HeroLevelUp levelUp = Config.GetLevelUpByCopy((int)s.Role.Player.Level);
-        List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { levelUp == null ? 0 : levelUp.PVPDailyReward });
-        foreach (GoodsDrop drop in drops)
-        {
-            AddGoods(s.Role, drop);
-        }
-        race.BreakoutRewarded = true;
-        s.Send(new S2C_GetBreakoutReward { GoodsList = drops, Diamond = s.Role.Player.Diamond });
-    }
-
-    public const int BreakoutGroupNum = 8;
-    public const int BreakoutGroupSize = 6;
-
-    /// <summary>
-    /// Breakout groups: the first holds the sect race's spots and a guardian, the others
-    /// guardians (each its own uid below 0).
-    /// </summary>
-    private S2C_PullBreakoutSingleGroup BreakoutGroups(List<int> groups)
-    {
-        S2C_PullBreakoutSingleGroup reply = new S2C_PullBreakoutSingleGroup();
-        List<NetRankBotting.RankItem> spots = RaceSpotList();
-        foreach (int g in groups)
-        {
-            if (g < 0 || g >= BreakoutGroupNum)
-            {
-                continue;
-            }
-            RaceBreakoutGroup group = new RaceBreakoutGroup { GroupNum = g };
-            for (int i = 0; i < BreakoutGroupSize; i++)
-            {
-                NetRankBotting.RankItem item = g == 0 && i < spots.Count ? spots[i] : RaceRankItem(-(100 + g * 10 + i), 0);
-                group.PlayerList.Add(new BreakoutPlayer { PlayerUid = item.playerUid, Name = item.playerName, Sect = item.sectType });
-            }
-            reply.Groups.Add(group);
-        }
-        return reply;
     }
 
     private static bool IsRaceCode(NetCode_S code)
@@ -195,7 +189,374 @@ public partial class GameServerStandIn
         return false;
     }
 
-    /// <summary>The race kinds of PullInfo: the saved spell presets and the champions (none yet).</summary>
+    // The schedule.
+
+    /// <summary>The time of a breakout round of the week: day 0 is Tuesday.</summary>
+    private static long BreakoutRoundTime(long week, int day, int round)
+    {
+        return week + (day + 1) * DayMs + RaceBattleStart + round * RaceRoundMs;
+    }
+
+    /// <summary>The time of the breakout's last battle (Friday's last round), after which the breakout is over.</summary>
+    private static long BreakoutEnd(long week)
+    {
+        return BreakoutRoundTime(week, 3, GameConstUtils.num_breakout_race_daily_battle - 1);
+    }
+
+    /// <summary>The time of the eight race's last battle (the final's), in the week it runs.</summary>
+    private static long EightEnd(long week)
+    {
+        return BreakoutRoundTime(week, 3, GameConstUtils.num_eight_race_daily_battle - 1);
+    }
+
+    /// <summary>The race's stage at the time: the sect race, its close, the breakout, its close.</summary>
+    private static RaceStage RaceStageAt(long now)
+    {
+        long week = TUtility.GetCurrWeekOfDay(now, 1);
+        if (now < week + RaceBattleStart)
+        {
+            return RaceStage.RaceSect;
+        }
+        if (now < week + DayMs)
+        {
+            return RaceStage.RaceSectEnd;
+        }
+        return now < BreakoutEnd(week) ? RaceStage.RaceBreakout : RaceStage.RaceBreakoutEnd;
+    }
+
+    /// <summary>The first time of the race's events after the time: a week's start, the sect race's close, the battle rounds.</summary>
+    private static long NextRaceEvent(long after)
+    {
+        long week = TUtility.GetCurrWeekOfDay(after + 1, 1);
+        if (week > after)
+        {
+            return week;
+        }
+        if (week + RaceBattleStart > after)
+        {
+            return week + RaceBattleStart;
+        }
+        for (int day = 0; day < 4; day++)
+        {
+            for (int round = 0; round < GameConstUtils.num_breakout_race_daily_battle; round++)
+            {
+                if (BreakoutRoundTime(week, day, round) > after)
+                {
+                    return BreakoutRoundTime(week, day, round);
+                }
+            }
+        }
+        return week + WeekMs;
+    }
+
+    /// <summary>Runs the race's events whose time has come, in order, from the week the server first looked at the races.</summary>
+    private void AdvanceRace()
+    {
+        long now = Now;
+        if (mRaceDone == 0)
+        {
+            mRaceDone = TUtility.GetCurrWeekOfDay(now, 1) - 1;
+        }
+        for (long t = NextRaceEvent(mRaceDone); t <= now; t = NextRaceEvent(t))
+        {
+            RaceEvent(t);
+            mRaceDone = t;
+        }
+    }
+
+    private void RaceEvent(long t)
+    {
+        long week = TUtility.GetCurrWeekOfDay(t, 1);
+        if (t == week)
+        {
+            RaceSession session = new RaceSession { Num = mRaceSessions.Count + 1, Week = week };
+            for (int i = 0; i < RaceSpotNum; i++)
+            {
+                session.Spots.Add(new RaceSpot { Uid = -(i + 1), Point = 2 * (RaceSpotNum - i) });
+            }
+            mRaceSessions.Add(session);
+        }
+        RaceSession cur = CurrentRaceSession;
+        if (t == week + RaceBattleStart)
+        {
+            cur.Groups = new List<int>[BreakoutGroupNum];
+            for (int k = 0; k < BreakoutGroupNum * BreakoutGroupSize; k++)
+            {
+                if (k < BreakoutGroupNum)
+                {
+                    cur.Groups[k] = new List<int>();
+                }
+                cur.Groups[k % BreakoutGroupNum].Add(k < RaceSpotNum ? cur.Spots[k].Uid : -(k + 1));
+            }
+            return;
+        }
+        if (t < week + DayMs)
+        {
+            return;
+        }
+        long since = t - week - DayMs - RaceBattleStart;
+        int day = (int)(since / DayMs);
+        int round = (int)(since % DayMs / RaceRoundMs);
+        for (int g = day * 2; g < day * 2 + 2; g++)
+        {
+            List<RaceBreakoutGroup.BreakoutHistory> battles = new List<RaceBreakoutGroup.BreakoutHistory>();
+            for (int m = 0; m < BreakoutGroupSize / 2; m++)
+            {
+                int[] pair = RaceBreakoutGroup.BreakoutMatchList[round];
+                RaceBreakoutGroup.BreakoutHistory history = RaceMatchBattle(cur.Groups[g][pair[m * 2]], cur.Groups[g][pair[m * 2 + 1]], PVESceneType.RaceBreakout, t, null);
+                int winner = history.ResultList[0].WinUid;
+                cur.Wins[winner] = (cur.Wins.ContainsKey(winner) ? cur.Wins[winner] : 0) + 1;
+                battles.Add(history);
+            }
+            cur.Breakout[g * 10 + round] = battles;
+        }
+        RaceSession last = RaceSessionOf(cur.Num - 1);
+        if (last != null && round < GameConstUtils.num_eight_race_daily_battle)
+        {
+            EightRaceBattle(last, day + 1, round, t);
+        }
+    }
+
+    /// <summary>A battle of two players, added to the history of their match (a new one for null).</summary>
+    private RaceBreakoutGroup.BreakoutHistory RaceMatchBattle(int first, int second, PVESceneType scene, long at, RaceBreakoutGroup.BreakoutHistory history)
+    {
+        BattleRecordStr record = RaceBattle(first, second, scene, at);
+        history = history ?? new RaceBreakoutGroup.BreakoutHistory { PlayerUid0 = first, PlayerUid1 = second };
+        history.AddElement(record.BattleIdx, record.Winner == 0 ? first : second);
+        return history;
+    }
+
+    /// <summary>A battle of the eight race's matches of the day (1 to 4); the last one decides each match.</summary>
+    private void EightRaceBattle(RaceSession session, int day, int round, long at)
+    {
+        List<RaceBreakoutGroup.BreakoutHistory> matches;
+        if (!session.Eight.TryGetValue(day, out matches))
+        {
+            matches = new List<RaceBreakoutGroup.BreakoutHistory>();
+            session.Eight[day] = matches;
+        }
+        List<int> players = EightUids(session);
+        for (int m = 0; m < (day < 4 ? 2 : 1); m++)
+        {
+            int[] seats = EightPair(session, day, m);
+            RaceBreakoutGroup.BreakoutHistory history = RaceMatchBattle(players[seats[0]], players[seats[1]], PVESceneType.RaceEight, at, m < matches.Count ? matches[m] : null);
+            if (m >= matches.Count)
+            {
+                matches.Add(history);
+            }
+            int winner = MatchWinner(history);
+            if (winner != 0)
+            {
+                session.Points[players.IndexOf(winner)]++;
+                if (day == 4)
+                {
+                    session.Champion = winner;
+                    GiveTitle(GameConstUtils.id_race_champion_title, winner > 0 ? FindRole(winner) : null);
+                }
+            }
+        }
+    }
+
+    /// <summary>The seats meeting in a match of the eight race's day: neighbours on days 1 and 2, then the winners of the seats' halves.</summary>
+    private static int[] EightPair(RaceSession session, int day, int match)
+    {
+        if (day <= 2)
+        {
+            int first = ((day - 1) * 2 + match) * 2;
+            return new[] { first, first + 1 };
+        }
+        int span = day == 3 ? 2 : 4;
+        int from = day == 3 ? match * 4 : 0;
+        return new[] { BestSeat(session, from, span), BestSeat(session, from + span, span) };
+    }
+
+    private static int BestSeat(RaceSession session, int from, int count)
+    {
+        int best = from;
+        for (int i = from + 1; i < from + count; i++)
+        {
+            best = session.Points[i] > session.Points[best] ? i : best;
+        }
+        return best;
+    }
+
+    /// <summary>The day (1 to 4) and the match of that day of an eight race's result key (RaceAccessor.GetRusultKey), or day 0.</summary>
+    private static int EightMatch(int key, out int match)
+    {
+        int day = key / 10 == (int)EightRaceState.Eight ? key % 10 / 2 + 1 : key / 10 + 1;
+        match = day <= 2 ? key % 2 : key % 10;
+        bool known = day >= 1 && day <= 4 && key == (day <= 2 ? RaceAccessor.GetRusultKey(EightRaceState.Eight, (day - 1) * 2 + match)
+            : RaceAccessor.GetRusultKey(day == 3 ? EightRaceState.Four : EightRaceState.Final, match));
+        return known ? day : 0;
+    }
+
+    /// <summary>The winner of a match fought in full (the more battles won), or 0.</summary>
+    private static int MatchWinner(RaceBreakoutGroup.BreakoutHistory history)
+    {
+        if (history == null || history.ResultList.Count < GameConstUtils.num_eight_race_daily_battle)
+        {
+            return 0;
+        }
+        int wins = history.ResultList.FindAll(r => r.WinUid == history.PlayerUid0).Count;
+        return wins * 2 > history.ResultList.Count ? history.PlayerUid0 : history.PlayerUid1;
+    }
+
+    /// <summary>A race battle of two players (a role at its level, a guardian as the default race hero), kept for its replay.</summary>
+    private BattleRecordStr RaceBattle(int first, int second, PVESceneType scene, long at)
+    {
+        mNextBattleIdx = Math.Max(mNextBattleIdx + 1, (int)(at / 1000));
+        BattleRecordStr record = new BattleRecordStr { BattleIdx = mNextBattleIdx, MyBattleType = BattleType.My_Auto_Battle, SceneType = scene };
+        HeroDataMgr[] fighters = new HeroDataMgr[2];
+        int[][] spells = new int[2][];
+        int[] uids = { first, second };
+        for (int i = 0; i < 2; i++)
+        {
+            Role role = uids[i] > 0 ? FindRole(uids[i]) : null;
+            Hero hero = Config.GetHeroByCopy(role == null ? GameConstUtils.id_sect_race_default_hero : role.Player.HeroIdx);
+            fighters[i] = role == null ? new HeroDataMgr(hero) : new HeroDataMgr(hero, role.Player.Level);
+            spells[i] = role == null ? null : BattleSpells(role, scene);
+            PVEHeroType type = role == null ? PVEHeroType.Monster : PVEHeroType.Player;
+            string name = role == null ? hero.Name : role.Player.Name;
+            int icon = role == null ? 0 : role.Player.HeadIconIdx;
+            Sect.SectType sect = role == null ? Sect.SectType.None : role.Player.MySect;
+            if (i == 0)
+            {
+                record.ChallengerIdx = hero.Idx;
+                record.ChallengerName = name;
+                record.ChallengerHeroType = type;
+                record.ChallengerHeadIconIdx = icon;
+                record.ChallengerSect = sect;
+                record.ChallengerMaxHp = record.ChallengerHp = fighters[i].GetHp();
+                record.ChallengerMaxMp = record.ChallengerMp = fighters[i].GetMp();
+            }
+            else
+            {
+                record.DefierIdx = hero.Idx;
+                record.DefierName = name;
+                record.DefierHeroType = type;
+                record.DefierHeadIconIdx = icon;
+                record.DefierSect = sect;
+                record.DefierMaxHp = record.DefierHp = fighters[i].GetHp();
+                record.DefierMaxMp = record.DefierMp = fighters[i].GetMp();
+            }
+        }
+        Fight(record, fighters[0], fighters[1], spells[0], spells[1]);
+        mRaceBattles[record.BattleIdx] = record;
+        return record;
+    }
+
+    // The sessions.
+
+    /// <summary>The session of the week now (the races' events run first).</summary>
+    private RaceSession CurrentRaceSession
+    {
+        get { return mRaceSessions[mRaceSessions.Count - 1]; }
+    }
+
+    private RaceSession RaceSessionOf(int num)
+    {
+        return num >= 1 && num <= mRaceSessions.Count ? mRaceSessions[num - 1] : null;
+    }
+
+    /// <summary>The session whose breakout the race shows: this week's from Tuesday, else last week's.</summary>
+    private RaceSession BreakoutSession()
+    {
+        RaceSession cur = CurrentRaceSession;
+        return RaceStageAt(Now) >= RaceStage.RaceBreakout ? cur : RaceSessionOf(cur.Num - 1);
+    }
+
+    private RaceEntry GetRaceEntry(RaceSession session, Role role)
+    {
+        RaceEntry entry;
+        if (!session.Entries.TryGetValue(role, out entry))
+        {
+            entry = new RaceEntry();
+            session.Entries[role] = entry;
+        }
+        return entry;
+    }
+
+    /// <summary>A breakout group's winner once its rounds are fought (the most wins, the first seat on a tie), or 0.</summary>
+    private static int GroupWinner(RaceSession session, int group)
+    {
+        if (session == null || !session.Breakout.ContainsKey(group * 10 + GameConstUtils.num_breakout_race_daily_battle - 1))
+        {
+            return 0;
+        }
+        int best = 0;
+        foreach (int uid in session.Groups[group])
+        {
+            best = best == 0 || GroupWins(session, uid) > GroupWins(session, best) ? uid : best;
+        }
+        return best;
+    }
+
+    private static int GroupWins(RaceSession session, int uid)
+    {
+        int wins;
+        return session.Wins.TryGetValue(uid, out wins) ? wins : 0;
+    }
+
+    /// <summary>The eight race's players by seat: the breakout groups' winners.</summary>
+    private static List<int> EightUids(RaceSession session)
+    {
+        List<int> uids = new List<int>();
+        for (int g = 0; g < BreakoutGroupNum; g++)
+        {
+            uids.Add(GroupWinner(session, g));
+        }
+        return uids;
+    }
+
+    private List<RaceBreakoutGroup.BreakoutHistory> Histories(RaceSession session, bool breakout, int key)
+    {
+        List<RaceBreakoutGroup.BreakoutHistory> list;
+        if (session == null || !(breakout ? session.Breakout : session.Eight).TryGetValue(key, out list))
+        {
+            return new List<RaceBreakoutGroup.BreakoutHistory>();
+        }
+        return list;
+    }
+
+    /// <summary>The kept records of the histories' battles, for their replays.</summary>
+    private List<BattleRecordStr> RaceReports(List<RaceBreakoutGroup.BreakoutHistory> histories)
+    {
+        List<BattleRecordStr> records = new List<BattleRecordStr>();
+        foreach (RaceBreakoutGroup.BreakoutHistory history in histories)
+        {
+            foreach (RaceBreakoutGroup.BreakoutResultElement result in history.ResultList)
+            {
+                records.Add(mRaceBattles[result.BattleIdx]);
+            }
+        }
+        return records;
+    }
+
+    // The replies.
+
+    /// <summary>The breakout's groups asked for: each its players with their wins.</summary>
+    private S2C_PullBreakoutSingleGroup BreakoutGroups(List<int> groups)
+    {
+        S2C_PullBreakoutSingleGroup reply = new S2C_PullBreakoutSingleGroup();
+        RaceSession session = BreakoutSession();
+        foreach (int g in groups)
+        {
+            if (session == null || session.Groups == null || g < 0 || g >= BreakoutGroupNum)
+            {
+                continue;
+            }
+            RaceBreakoutGroup group = new RaceBreakoutGroup { GroupNum = g };
+            foreach (int uid in session.Groups[g])
+            {
+                NetRankBotting.RankItem item = RaceRankItem(uid, 0);
+                group.PlayerList.Add(new BreakoutPlayer { PlayerUid = uid, Name = item.playerName, Sect = item.sectType, Point = GroupWins(session, uid) });
+            }
+            reply.Groups.Add(group);
+        }
+        return reply;
+    }
+
+    /// <summary>The race kinds of PullInfo: the saved spell presets and the champions, oldest first (num is the session).</summary>
     private bool PullRaceKind(Session s, C2S_PullInfo req)
     {
         switch (req.Type)
@@ -209,12 +570,21 @@ public partial class GameServerStandIn
                 s.Send(new S2C_PullInfo { Type = req.Type, Info = presets });
                 return true;
             case PullInfoType.GetEightChampionList:
-                s.Send(new S2C_PullInfo { Type = req.Type, Info = new PullEightChampions { NextTime = Now + 60000 } });
+                PullEightChampions champions = new PullEightChampions { NextTime = Now + 60000 };
+                foreach (RaceSession session in mRaceSessions)
+                {
+                    if (session.Champion != 0)
+                    {
+                        champions.Champions.Add(RaceRankItem(session.Champion, session.Num));
+                    }
+                }
+                s.Send(new S2C_PullInfo { Type = req.Type, Info = champions });
                 return true;
         }
         return false;
     }
 
+    /// <summary>The role's race state of the day, its counts started again when the day turned.</summary>
     private RaceRole GetRaceRole(Role role)
     {
         RaceRole race;
@@ -232,52 +602,66 @@ public partial class GameServerStandIn
         return race;
     }
 
-    private List<RaceSpot> RaceSpots
+    /// <summary>The number of a day's battle rounds (of count, from B) fought by now.</summary>
+    private int RoundsFought(long dayStart, int count)
     {
-        get
+        int done = 0;
+        while (done < count && dayStart + RaceBattleStart + done * RaceRoundMs <= Now)
         {
-            if (mRaceSpots == null)
-            {
-                mRaceSpots = new List<RaceSpot>();
-                for (int i = 0; i < RaceSpotNum; i++)
-                {
-                    mRaceSpots.Add(new RaceSpot { Uid = -(i + 1), Point = 2 * (RaceSpotNum - i) });
-                }
-            }
-            return mRaceSpots;
+            done++;
         }
+        return done;
     }
 
     private RaceState RaceStateOf(Role role)
     {
+        long now = Now;
+        long week = TUtility.GetCurrWeekOfDay(now, 1);
+        RaceStage stage = RaceStageAt(now);
+        RaceSession cur = CurrentRaceSession;
+        RaceSession breakout = BreakoutSession();
+        RaceSession eight = RaceSessionOf(cur.Num - 1);
         RaceRole race = GetRaceRole(role);
-        List<NetRankBotting.RankItem> points = RacePointList();
+        List<NetRankBotting.RankItem> points = RacePointList(cur);
         int rank = points.FindIndex(item => item.playerUid == role.Player.PlayerUid);
+        long breakoutWeek = stage >= RaceStage.RaceBreakout ? week : week - WeekMs;
+        int today = (int)((now - week) / DayMs);
+        int breakoutDay = stage == RaceStage.RaceBreakout ? today - 1 : 4;
+        int breakoutRounds = GameConstUtils.num_breakout_race_daily_battle;
+        int breakoutRound = stage == RaceStage.RaceBreakout ? RoundsFought(week + today * DayMs, breakoutRounds) : breakoutRounds;
+        int eightRounds = GameConstUtils.num_eight_race_daily_battle;
+        int eightDay = now >= EightEnd(week) ? 5 : today;
+        int eightRound = eightDay >= 5 ? eightRounds : eightDay >= 1 ? RoundsFought(week + today * DayMs, eightRounds) : 0;
         return new RaceState
         {
-            CurStage = RaceStageNow,
-            SectSessionNum = 1,
-            BreakoutSessionNum = RaceStageNow >= RaceStage.RaceBreakout ? 1 : 0,
-            EightRaceSession = RaceStageNow >= RaceStage.EightRace ? 1 : 0,
+            CurStage = stage,
+            SectSessionNum = cur.Num,
+            BreakoutSessionNum = breakout == null ? 0 : breakout.Num,
+            EightRaceSession = eight == null ? 0 : eight.Num,
             SectChallengeNum = race.ChallengeNum,
             SectDailyRewarded = race.DailyRewarded,
-            BreakoutRewarded = race.BreakoutRewarded,
+            BreakoutRewarded = breakout != null && GetRaceEntry(breakout, role).BreakoutRewarded,
             RankNum = rank < 0 ? 1001 : rank,
-            Point = race.Point,
-            SectRaceBattleEndTime = RaceStageNow == RaceStage.RaceSect ? NextMidnight : 0,
-            SectRaceEndTime = NextMidnight,
-            BreakoutRaceBattleEndTime = RaceStageNow == RaceStage.RaceBreakout ? NextMidnight : 0,
-            BreakoutRaceEndTime = NextMidnight,
-            BreakoutRaceNextTime = Math.Min(Now + 3600000, NextMidnight - 120000),
-            EightRaceBattleEndTime = RaceStageNow == RaceStage.EightRace ? NextMidnight : 0,
-            EightRaceEndTime = NextMidnight,
-            EightRaceDay = RaceStageNow >= RaceStage.EightRace ? 1 : 0,
-            EightRaceNextTime = NextMidnight,
+            Point = GetRaceEntry(cur, role).Point,
+            SectRaceBattleEndTime = week + RaceBattleStart,
+            SectRaceEndTime = week + DayMs,
+            BreakoutRaceBattleEndTime = BreakoutEnd(breakoutWeek),
+            BreakoutRaceEndTime = breakoutWeek + WeekMs,
+            BreakoutBattleDay = breakoutDay,
+            BreakoutTodayBattleRound = breakoutRound,
+            BreakoutRaceNextTime = breakoutDay > 3 ? 0 : breakoutRound < breakoutRounds ? BreakoutRoundTime(week, breakoutDay, breakoutRound)
+                : breakoutDay < 3 ? BreakoutRoundTime(week, breakoutDay + 1, 0) : 0,
+            EightRaceBattleEndTime = EightEnd(week),
+            EightRaceEndTime = week + WeekMs,
+            EightRaceDay = eightDay,
+            EightTodayBattleRound = eightRound,
+            EightRaceNextTime = eightDay > 4 ? 0 : eightDay >= 1 && eightRound < eightRounds ? BreakoutRoundTime(week, eightDay - 1, eightRound)
+                : BreakoutRoundTime(week, eightDay, 0),
             Diamond = role.Player.Diamond,
         };
     }
 
-    /// <summary>A spot's holder as a rank row: a role as it is, a guardian as the default race hero.</summary>
+    /// <summary>A player as a rank row: a role as it is, a guardian as the default race hero.</summary>
     private NetRankBotting.RankItem RaceRankItem(int uid, int num)
     {
         NetRankBotting.RankItem item = new NetRankBotting.RankItem { playerUid = uid, num = num };
@@ -301,23 +685,23 @@ public partial class GameServerStandIn
         return item;
     }
 
-    private List<NetRankBotting.RankItem> RaceSpotList()
+    private List<NetRankBotting.RankItem> RaceSpotList(RaceSession session)
     {
-        return RaceSpots.ConvertAll(spot => RaceRankItem(spot.Uid, spot.Point));
+        return session.Spots.ConvertAll(spot => RaceRankItem(spot.Uid, spot.Point));
     }
 
-    /// <summary>Every role that has fought in the sect race and every guardian still on a spot, by points.</summary>
-    private List<NetRankBotting.RankItem> RacePointList()
+    /// <summary>Every role that has fought in the session's sect race and every guardian still on a spot, by points.</summary>
+    private List<NetRankBotting.RankItem> RacePointList(RaceSession session)
     {
         List<NetRankBotting.RankItem> list = new List<NetRankBotting.RankItem>();
-        foreach (KeyValuePair<Role, RaceRole> pair in mRaceRoles)
+        foreach (KeyValuePair<Role, RaceEntry> pair in session.Entries)
         {
             if (pair.Value.Point > 0)
             {
                 list.Add(RaceRankItem((int)pair.Key.Player.PlayerUid, pair.Value.Point));
             }
         }
-        foreach (RaceSpot spot in RaceSpots)
+        foreach (RaceSpot spot in session.Spots)
         {
             if (spot.Uid < 0)
             {
@@ -328,34 +712,60 @@ public partial class GameServerStandIn
         return list;
     }
 
+    /// <summary>
+    /// A race pull: the state, then the kind's rows: the sect race's spots, points or chosen
+    /// disciples; the breakout's winners (Key the group), which the breakout's day groups bring
+    /// too; the eight players (num the matches won, Key the battles won on their latest match day)
+    /// with the champion once there is one.
+    /// </summary>
     private void PullRaceInfo(Session s, C2S_PullRaceInfo req)
     {
         S2C_PullRaceInfo reply = new S2C_PullRaceInfo { Type = req.Type, State = RaceStateOf(s.Role), HasList = true };
-        List<NetRankBotting.RankItem> spots = RaceSpotList();
+        RaceSession cur = CurrentRaceSession;
         switch (req.Type)
         {
             case RaceInfoType.RaceSectPos:
             case RaceInfoType.RaceSectEndRank:
-                reply.List = spots;
+                reply.List = RaceSpotList(cur);
                 break;
             case RaceInfoType.RaceSectPointRank:
-                reply.List = RacePointList();
-                break;
-            case RaceInfoType.RaceBreakoutEndWinner:
-                reply.List = spots;
-                for (int i = 0; i < spots.Count; i++)
-                {
-                    reply.Keys.Add(i);
-                }
+                reply.List = RacePointList(cur);
                 break;
             case RaceInfoType.RaceBreakout:
-                reply.HasList = false;
-                reply.Groups = BreakoutGroups(new List<int> { 0, 1 });
+            case RaceInfoType.RaceBreakoutEndWinner:
+                RaceSession breakout = BreakoutSession();
+                for (int g = 0; g < BreakoutGroupNum; g++)
+                {
+                    int winner = GroupWinner(breakout, g);
+                    if (winner != 0)
+                    {
+                        reply.List.Add(RaceRankItem(winner, GroupWins(breakout, winner)));
+                        reply.Keys.Add(g);
+                    }
+                }
+                if (req.Type == RaceInfoType.RaceBreakout && reply.State.BreakoutBattleDay < 4)
+                {
+                    reply.Groups = BreakoutGroups(new List<int> { reply.State.BreakoutBattleDay * 2, reply.State.BreakoutBattleDay * 2 + 1 });
+                }
                 break;
             case RaceInfoType.EightRace:
             case RaceInfoType.EightRaceEndWinner:
-                reply.List = EightPlayers();
-                reply.List.ForEach(item => reply.Keys.Add(0));
+                RaceSession eight = RaceSessionOf(cur.Num - 1);
+                reply.HasList = eight != null;
+                if (eight == null)
+                {
+                    break;
+                }
+                List<int> uids = EightUids(eight);
+                int day = Math.Min(4, reply.State.EightRaceDay);
+                List<RaceBreakoutGroup.BreakoutHistory> matches = Histories(eight, false, day);
+                for (int i = 0; i < uids.Count; i++)
+                {
+                    RaceBreakoutGroup.BreakoutHistory match = matches.Find(h => h.PlayerUid0 == uids[i] || h.PlayerUid1 == uids[i]);
+                    reply.List.Add(RaceRankItem(uids[i], eight.Points[i]));
+                    reply.Keys.Add(match == null ? 0 : match.ResultList.FindAll(r => r.WinUid == uids[i]).Count);
+                }
+                reply.Champion = eight.Champion == 0 ? null : RaceChampionInfo(eight.Champion);
                 break;
             default:
                 reply.HasList = false;
@@ -364,12 +774,27 @@ public partial class GameServerStandIn
         s.Send(reply);
     }
 
+    /// <summary>The eight race's champion as its window shows it: a role as it is, a guardian as the default race hero.</summary>
+    private NetRankBotting.OtherRoleInfo RaceChampionInfo(int uid)
+    {
+        Role role = uid > 0 ? FindRole(uid) : null;
+        if (role == null)
+        {
+            Hero hero = Config.GetHeroByCopy(GameConstUtils.id_sect_race_default_hero);
+            return new NetRankBotting.OtherRoleInfo { Name = hero.Name, IconHead = 1, Sex = hero.MySex, Level = hero.Level, Age = 120 };
+        }
+        GamePlayer p = role.Player;
+        return new NetRankBotting.OtherRoleInfo { Name = p.Name, Sect = p.MySect, IconHead = p.HeadIconIdx, Sex = p.Sex, Godhood = p.Godhood, Level = p.Level, Age = RoleAge(p, Now) };
+    }
+
     private void RaceEnterPVE(Session s, C2S_RaceEnterPVE req)
     {
         RaceRole race = GetRaceRole(s.Role);
+        RaceSession session = CurrentRaceSession;
+        RaceEntry entry = GetRaceEntry(session, s.Role);
         GamePlayer p = s.Role.Player;
-        List<RaceSpot> spots = RaceSpots;
-        if (RaceStageNow != RaceStage.RaceSect)
+        List<RaceSpot> spots = session.Spots;
+        if (RaceStageAt(Now) != RaceStage.RaceSect)
         {
             s.Refuse(NetCode_S.RaceEnterPVE, RaceNotRunning);
             return;
@@ -413,7 +838,7 @@ public partial class GameServerStandIn
             }
         }
         race.ChallengeNum++;
-        race.Point += wins >= 2 ? 2 : 1;
+        entry.Point += wins >= 2 ? 2 : 1;
         S2C_RaceEnterPVE reply = new S2C_RaceEnterPVE { WinLayer = winLayer };
         NetRankBotting.RankItem enemy = RaceRankItem(target.Uid, target.Point);
         reply.HeroIdx = enemy.heroIdx;
@@ -423,64 +848,15 @@ public partial class GameServerStandIn
         if (wins >= 2)
         {
             target.Uid = (int)p.PlayerUid;
-            target.Point = race.Point;
+            target.Point = entry.Point;
             if (req.Index == 0)
             {
                 GiveTitle(GameConstUtils.id_race_sect_first_title, s.Role);
             }
         }
         reply.State = RaceStateOf(s.Role);
-        reply.PosList = RaceSpotList();
+        reply.PosList = RaceSpotList(session);
         s.Send(reply);
-    }
-
-    /// <summary>The eight players: the spots' holders, then guardians to fill eight.</summary>
-    private List<NetRankBotting.RankItem> EightPlayers()
-    {
-        List<NetRankBotting.RankItem> spots = RaceSpotList();
-        List<NetRankBotting.RankItem> players = new List<NetRankBotting.RankItem>();
-        for (int i = 0; i < 8; i++)
-        {
-            players.Add(i < spots.Count ? spots[i] : RaceRankItem(-(i + 1), 0));
-            players[i].num = 0;
-        }
-        return players;
-    }
-
-    /// <summary>The eight-player race fought out: in each round the players meet in pairs, in order, and the winners go on; the last one's uid.</summary>
-    private int EightRaceWinner()
-    {
-        List<int> uids = EightPlayers().ConvertAll(item => item.playerUid);
-        while (uids.Count > 1)
-        {
-            List<int> next = new List<int>();
-            for (int i = 0; i + 1 < uids.Count; i += 2)
-            {
-                next.Add(RaceBattleWinner(uids[i], uids[i + 1]));
-            }
-            uids = next;
-        }
-        return uids[0];
-    }
-
-    /// <summary>A battle of the eight-player race between two players (a role, or a guardian as the default race hero); the winner's uid.</summary>
-    private int RaceBattleWinner(int first, int second)
-    {
-        int[] uids = { first, second };
-        HeroDataMgr[] fighters = new HeroDataMgr[2];
-        int[][] spells = new int[2][];
-        for (int i = 0; i < 2; i++)
-        {
-            Role role = uids[i] > 0 ? FindRole(uids[i]) : null;
-            fighters[i] = role == null ? new HeroDataMgr(Config.GetHeroByCopy(GameConstUtils.id_sect_race_default_hero))
-                : new HeroDataMgr(Config.GetHeroByCopy(role.Player.HeroIdx), role.Player.Level);
-            spells[i] = role == null ? null : BattleSpells(role, PVESceneType.RaceEight);
-        }
-        BattleRecordStr record = new BattleRecordStr();
-        record.ChallengerMaxHp = record.ChallengerHp = fighters[0].GetHp();
-        record.DefierMaxHp = record.DefierHp = fighters[1].GetHp();
-        Fight(record, fighters[0], fighters[1], spells[0], spells[1]);
-        return uids[record.Winner];
     }
 
     /// <summary>Gives the title to the role (none for null), taking it from every other role that holds it.</summary>
@@ -499,10 +875,23 @@ public partial class GameServerStandIn
         }
     }
 
+    /// <summary>The role's level's PVPDailyReward loot, given.</summary>
+    private List<GoodsDrop> RaceLevelReward(Role role)
+    {
+        HeroLevelUp levelUp = Config.GetLevelUpByCopy((int)role.Player.Level);
+        List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { levelUp == null ? 0 : levelUp.PVPDailyReward });
+        foreach (GoodsDrop drop in drops)
+        {
+            AddGoods(role, drop);
+        }
+        return drops;
+    }
+
     private void RaceSectDailyReward(Session s)
     {
         RaceRole race = GetRaceRole(s.Role);
-        if (RaceStageNow != RaceStage.RaceSect && RaceStageNow != RaceStage.RaceSectEnd)
+        RaceStage stage = RaceStageAt(Now);
+        if (stage != RaceStage.RaceSect && stage != RaceStage.RaceSectEnd)
         {
             s.Refuse(NetCode_S.RaceSectDailyReward, RaceNotRunning);
             return;
@@ -512,19 +901,55 @@ public partial class GameServerStandIn
             s.Refuse(NetCode_S.RaceSectDailyReward, RaceRewardTaken);
             return;
         }
-        HeroLevelUp levelUp = Config.GetLevelUpByCopy((int)s.Role.Player.Level);
-        List<GoodsDrop> drops = Loot.GetGoodsDropList(new List<int> { levelUp == null ? 0 : levelUp.PVPDailyReward });
-        foreach (GoodsDrop drop in drops)
-        {
-            AddGoods(s.Role, drop);
-        }
+        List<GoodsDrop> drops = RaceLevelReward(s.Role);
         race.DailyRewarded = true;
         s.Send(new S2C_RaceSectDailyReward { GoodsList = drops, State = RaceStateOf(s.Role) });
     }
 
+    /// <summary>The breakout stage's reward, once its battles are over.</summary>
+    private void GetBreakoutReward(Session s)
+    {
+        RaceSession session = BreakoutSession();
+        if (session == null || Now < BreakoutEnd(session.Week) || GetRaceEntry(session, s.Role).BreakoutRewarded)
+        {
+            s.Refuse(NetCode_S.GetBreakoutReward, RaceNoGuessReward);
+            return;
+        }
+        List<GoodsDrop> drops = RaceLevelReward(s.Role);
+        GetRaceEntry(session, s.Role).BreakoutRewarded = true;
+        s.Send(new S2C_GetBreakoutReward { GoodsList = drops, Diamond = s.Role.Player.Diamond });
+    }
+
+    /// <summary>
+    /// A guess of a breakout group's winner (one of its players, before the group's first round) or
+    /// of an eight race match's (one of its players, known once the matches before are fought, before
+    /// the match's first battle), once each, for jade.
+    /// </summary>
     private void GuessRaceWinner(Session s, NetCode_S code, C2S_GuessRaceWinner req)
     {
         bool isEight = code == NetCode_S.GuessEightRaceWinner;
+        RaceSession session = isEight ? RaceSessionOf(CurrentRaceSession.Num - 1) : BreakoutSession();
+        long week = TUtility.GetCurrWeekOfDay(Now, 1);
+        bool open = false;
+        if (isEight && session != null)
+        {
+            int match;
+            int day = EightMatch(req.Key, out match);
+            int[] seats = day > 0 ? EightPair(session, day, match) : null;
+            List<int> uids = EightUids(session);
+            open = seats != null && Now < BreakoutRoundTime(week, day - 1, 0)
+                && Array.Exists(seats, seat => uids[seat] == req.PlayerUid && session.Points[seat] >= day - 2);
+        }
+        else if (!isEight && session != null && req.Key >= 0 && req.Key < BreakoutGroupNum && session.Groups[req.Key].Contains(req.PlayerUid))
+        {
+            open = Now < BreakoutRoundTime(session.Week, req.Key / 2, 0);
+        }
+        RaceEntry entry = session == null ? null : GetRaceEntry(session, s.Role);
+        if (!open || entry.Guesses.ContainsKey(req.Key))
+        {
+            s.Refuse(code, RaceGuessClosed);
+            return;
+        }
         int cost = isEight ? GameConstUtils.num_eight_guess_cost : GameConstUtils.num_breakout_guess_cost;
         GamePlayer p = s.Role.Player;
         if (p.Diamond < cost)
@@ -533,12 +958,50 @@ public partial class GameServerStandIn
             return;
         }
         p.Diamond -= cost;
-        NetRankBotting.RankItem guessed = RaceRankItem(req.PlayerUid, 0);
+        entry.Guesses[req.Key] = req.PlayerUid;
         S2C_GuessRaceWinner reply = isEight ? (S2C_GuessRaceWinner)new S2C_GuessEightRaceWinner() : new S2C_GuessBreakoutWinner();
         reply.Key = req.Key;
         reply.GuessUid = req.PlayerUid;
-        reply.GuessName = guessed.playerName;
+        reply.GuessName = RaceRankItem(req.PlayerUid, 0).playerName;
         reply.Diamond = p.Diamond;
+        s.Send(reply);
+    }
+
+    /// <summary>The reward of a right guess, once its group's or match's winner is known: jade.</summary>
+    private void GetGuessReward(Session s, NetCode_S code, int key)
+    {
+        bool isEight = code == NetCode_S.GetEightRaceGuessReward;
+        RaceSession session = isEight ? RaceSessionOf(CurrentRaceSession.Num - 1) : BreakoutSession();
+        RaceEntry entry = session == null ? null : GetRaceEntry(session, s.Role);
+        int guess;
+        if (entry == null || !entry.Guesses.TryGetValue(key, out guess) || entry.GuessesPaid.Contains(key))
+        {
+            s.Refuse(code, RaceNoGuessReward);
+            return;
+        }
+        int winner;
+        if (isEight)
+        {
+            int match;
+            List<RaceBreakoutGroup.BreakoutHistory> matches = Histories(session, false, EightMatch(key, out match));
+            winner = match < matches.Count ? MatchWinner(matches[match]) : 0;
+        }
+        else
+        {
+            winner = GroupWinner(session, key);
+        }
+        if (winner == 0 || winner != guess)
+        {
+            s.Refuse(code, RaceNoGuessReward);
+            return;
+        }
+        GoodsDrop drop = new GoodsDrop((int)GamePlayer.WealthType.Diamond, isEight ? GameConstUtils.num_eight_guess_reward : GameConstUtils.num_breakout_guess_reward, Loot.LootType.Money);
+        AddGoods(s.Role, drop);
+        entry.GuessesPaid.Add(key);
+        S2C_GetRaceReward reply = isEight ? (S2C_GetRaceReward)new S2C_GetEightRaceGuessReward() : new S2C_GetBreakoutGuessReward();
+        reply.Key = key;
+        reply.GoodsList.Add(drop);
+        reply.Diamond = s.Role.Player.Diamond;
         s.Send(reply);
     }
 }
