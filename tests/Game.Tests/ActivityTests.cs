@@ -1,6 +1,7 @@
 // Tests of the activity window (p2 J25) and the arena (p3 J9, p1 J6-J8), from the lobby's activity
 // entry, then the rules they rest on: the day's counts, the refusals the arena guards, the
 // opponents and the badges kept per role.
+using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -200,30 +201,38 @@ public class ActivityTests
     }
 
     [Fact]
-    public void OnceTheDaysChallengesAreUsedTheArenaTakesNoMore()
+    public void OnceTheDaysChallengesAreUsedTheArenaTakesNoMoreUntilMidnightOfTheGamesClock()
     {
         using (GameServerStandIn server = Flow.Server())
-        using (GameSession game = new GameSession(server.Port))
         {
-            Flow.NewPlayer(game, "tester01", "云中鹤");
-            OpenArena(game);
-            // 散修苏瑶 is stronger than a new role: a lost challenge counts, but not as a win.
-            game.Run("click BtnChangePlayer");
-            string screen = Challenge(game);
-            Assert.Contains("TextEnd: 失 败", screen);
-            screen = game.Run("click EndTBtn");
-            Assert.Contains("TextChangeNum: 剩余次数：4", screen);
-            Assert.Contains("TextSucessNum: 胜场奖励：0/3", screen);
-            for (int i = 0; i < 4; i++)
+            server.FollowClock(() => 0, new DateTimeOffset(new DateTime(2026, 12, 21, 23, 50, 0)).ToUnixTimeMilliseconds());
+            using (GameSession game = Flow.NewGame(server))
             {
-                Challenge(game);
+                OpenArena(game);
+                // 散修苏瑶 is stronger than a new role: a lost challenge counts, but not as a win.
+                game.Run("click BtnChangePlayer");
+                string screen = Challenge(game);
+                Assert.Contains("TextEnd: 失 败", screen);
                 screen = game.Run("click EndTBtn");
+                Assert.Contains("TextChangeNum: 剩余次数：4", screen);
+                Assert.Contains("TextSucessNum: 胜场奖励：0/3", screen);
+                for (int i = 0; i < 4; i++)
+                {
+                    Challenge(game);
+                    screen = game.Run("click EndTBtn");
+                }
+                Assert.Contains("TextChangeNum: 剩余次数：0", screen);
+                Assert.Contains("BtnChallenge [button, disabled]", screen);
+                Assert.Contains("BtnChangePlayer [button, disabled]", screen);
+                Assert.StartsWith("BtnChallenge is disabled", game.Run("click BtnChallenge"));
+
+                game.Run("wait 600");
+                game.Run("click Window_Arena/BtnExit");
+                Assert.Contains("TextChangeNum: 剩余次数：5", game.Run("click BtnArena"));
+                Challenge(game);
+                Assert.Contains("TextChangeNum: 剩余次数：4", game.Run("click EndTBtn"));
+                Assert.Empty(game.Errors);
             }
-            Assert.Contains("TextChangeNum: 剩余次数：0", screen);
-            Assert.Contains("BtnChallenge [button, disabled]", screen);
-            Assert.Contains("BtnChangePlayer [button, disabled]", screen);
-            Assert.StartsWith("BtnChallenge is disabled", game.Run("click BtnChallenge"));
-            Assert.Empty(game.Errors);
         }
     }
 
