@@ -1,8 +1,9 @@
 /*
  * The packets of the races (大赛): pulling a race's data by kind (PullRaceInfo; the reply carries
  * the race's state and then the list of that kind), challenging a spot of the sect race (the reply
- * is the three rounds as WinLayer bits and the spots after it), the sect race's daily reward, and
- * the champions' list of a GetEightChampionList pull.
+ * is the three rounds as WinLayer bits and the spots after it), the sect race's daily reward, the
+ * battle histories (with the battles' records, for their replays), guesses and rewards, and the
+ * champions' list of a GetEightChampionList pull.
  */
 using System.Collections.Generic;
 using System.IO;

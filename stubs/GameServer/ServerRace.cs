@@ -149,7 +149,7 @@ public partial class GameServerStandIn
                 break;
             case NetCode_S.PullEightHistory:
                 S2C_PullEightHistory eight = new S2C_PullEightHistory { Day = Read<C2S_PullEightHistory>(ios).Day };
-                eight.HistoryList = Histories(RaceSessionOf(CurrentRaceSession.Num - 1), false, eight.Day);
+                eight.HistoryList = Histories(EightSession(), false, eight.Day);
                 eight.Reports = RaceReports(eight.HistoryList);
                 s.Send(eight);
                 break;
@@ -264,6 +264,11 @@ public partial class GameServerStandIn
         }
     }
 
+    /// <summary>
+    /// An event of the race: a week's start begins its session, Monday's B closes the sect race
+    /// (its spots' holders and guardians make the breakout's groups), a battle round's time fights
+    /// the round of the day's two groups and the battle of the eight race run this week.
+    /// </summary>
     private void RaceEvent(long t)
     {
         long week = TUtility.GetCurrWeekOfDay(t, 1);
@@ -305,12 +310,12 @@ public partial class GameServerStandIn
                 int[] pair = RaceBreakoutGroup.BreakoutMatchList[round];
                 RaceBreakoutGroup.BreakoutHistory history = RaceMatchBattle(cur.Groups[g][pair[m * 2]], cur.Groups[g][pair[m * 2 + 1]], PVESceneType.RaceBreakout, t, null);
                 int winner = history.ResultList[0].WinUid;
-                cur.Wins[winner] = (cur.Wins.ContainsKey(winner) ? cur.Wins[winner] : 0) + 1;
+                cur.Wins[winner] = GroupWins(cur, winner) + 1;
                 battles.Add(history);
             }
             cur.Breakout[g * 10 + round] = battles;
         }
-        RaceSession last = RaceSessionOf(cur.Num - 1);
+        RaceSession last = EightSession();
         if (last != null && round < GameConstUtils.num_eight_race_daily_battle)
         {
             EightRaceBattle(last, day + 1, round, t);
@@ -463,6 +468,12 @@ public partial class GameServerStandIn
     {
         RaceSession cur = CurrentRaceSession;
         return RaceStageAt(Now) >= RaceStage.RaceBreakout ? cur : RaceSessionOf(cur.Num - 1);
+    }
+
+    /// <summary>The session whose eight-player race runs this week: last week's.</summary>
+    private RaceSession EightSession()
+    {
+        return RaceSessionOf(CurrentRaceSession.Num - 1);
     }
 
     private RaceEntry GetRaceEntry(RaceSession session, Role role)
@@ -620,7 +631,7 @@ public partial class GameServerStandIn
         RaceStage stage = RaceStageAt(now);
         RaceSession cur = CurrentRaceSession;
         RaceSession breakout = BreakoutSession();
-        RaceSession eight = RaceSessionOf(cur.Num - 1);
+        RaceSession eight = EightSession();
         RaceRole race = GetRaceRole(role);
         List<NetRankBotting.RankItem> points = RacePointList(cur);
         int rank = points.FindIndex(item => item.playerUid == role.Player.PlayerUid);
@@ -750,7 +761,7 @@ public partial class GameServerStandIn
                 break;
             case RaceInfoType.EightRace:
             case RaceInfoType.EightRaceEndWinner:
-                RaceSession eight = RaceSessionOf(cur.Num - 1);
+                RaceSession eight = EightSession();
                 reply.HasList = eight != null;
                 if (eight == null)
                 {
@@ -928,7 +939,7 @@ public partial class GameServerStandIn
     private void GuessRaceWinner(Session s, NetCode_S code, C2S_GuessRaceWinner req)
     {
         bool isEight = code == NetCode_S.GuessEightRaceWinner;
-        RaceSession session = isEight ? RaceSessionOf(CurrentRaceSession.Num - 1) : BreakoutSession();
+        RaceSession session = isEight ? EightSession() : BreakoutSession();
         long week = TUtility.GetCurrWeekOfDay(Now, 1);
         bool open = false;
         if (isEight && session != null)
@@ -971,7 +982,7 @@ public partial class GameServerStandIn
     private void GetGuessReward(Session s, NetCode_S code, int key)
     {
         bool isEight = code == NetCode_S.GetEightRaceGuessReward;
-        RaceSession session = isEight ? RaceSessionOf(CurrentRaceSession.Num - 1) : BreakoutSession();
+        RaceSession session = isEight ? EightSession() : BreakoutSession();
         RaceEntry entry = session == null ? null : GetRaceEntry(session, s.Role);
         int guess;
         if (entry == null || !entry.Guesses.TryGetValue(key, out guess) || entry.GuessesPaid.Contains(key))
