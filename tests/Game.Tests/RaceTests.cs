@@ -214,8 +214,8 @@ public class RaceTests
             TakeFirstSpot(server);
             using (GameSession game = Login(server, At(8, -60000)))
             {
-                string screen = Race(game);
-                screen = game.Run("click BtnRace2");
+                Race(game);
+                string screen = game.Run("click BtnRace2");
                 Assert.Contains("TextTitle: 第1届精英争霸赛", screen);
                 Assert.Contains("TextRound: 八进四", screen);
                 Assert.Contains("TextSect0: 百草门\n          TextName0: 云中鹤", screen);
@@ -300,8 +300,8 @@ public class RaceTests
             TakeFirstSpot(server);
             using (GameSession game = Login(server, At(12, 0)))
             {
-                string screen = Race(game);
-                screen = game.Run("click BtnRace2");
+                Assert.Contains("TextTitle: 第2届精英突围入选名单", Race(game));
+                string screen = game.Run("click BtnRace2");
                 Assert.Contains("TextTitle: 第1届至尊强者", screen);
                 Assert.Contains("TextName: 云中鹤\n", screen);
                 screen = game.Run("click PanelGuessEight/BtnInquire");
