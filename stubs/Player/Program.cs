@@ -19,7 +19,7 @@ public static class Program
             if (args[i] == "--server")
             {
                 server = new GameServerStandIn(ServerProgram.DefaultPort());
-                server.FollowClock(() => Time.realtimeSinceStartup);
+                server.FollowClock(() => Time.realtimeSinceStartupAsDouble);
             }
             else if (args[i] == "--queue")
             {

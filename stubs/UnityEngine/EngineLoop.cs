@@ -79,11 +79,11 @@ namespace UnityEngine
         /// <summary>Steps frames until the given seconds of game time have passed.</summary>
         public static void Run(float seconds)
         {
-            float end = Time.time + seconds;
+            double end = Time.timeAsDouble + seconds;
             do
             {
                 Step();
-            } while (Time.time < end && !QuitRequested);
+            } while (Time.timeAsDouble < end && !QuitRequested);
         }
 
         /// <summary>Destroys everything and resets time: a new, empty scene.</summary>

@@ -14,9 +14,12 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float time { get; private set; }
+        // The clocks add up in doubles, so that days of game time still move on by the frame.
+        public static double timeAsDouble { get; private set; }
+        public static double realtimeSinceStartupAsDouble { get; private set; }
+        public static float time { get { return (float)timeAsDouble; } }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
+        public static float unscaledTime { get { return (float)realtimeSinceStartupAsDouble; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get { return time; } }
@@ -28,14 +31,15 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
+            realtimeSinceStartupAsDouble += dt;
             deltaTime = dt * timeScale;
-            time += deltaTime;
+            timeAsDouble += deltaTime;
         }
 
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            timeAsDouble = realtimeSinceStartupAsDouble = 0d;
+            deltaTime = unscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
         }

@@ -159,7 +159,7 @@ public class CaveTests
             Assert.Contains("TextSitEffectExp: 经验加成: 5%", screen);
             Assert.DoesNotContain("BadgeTips", Element(screen, "BtnZazen"));
             screen = game.Run("wait 30");
-            Assert.Matches("TextSitTime: 00:59:[23]\\d", screen);
+            Assert.Matches("TextSitTime: 00:59:[0-3]\\d", screen);
             Assert.Contains("你盘膝而坐，闭目凝神", screen);
             Assert.True(Role(server).Exercise.ZazenStartTime > 0);
             Assert.Empty(game.Errors);

@@ -85,10 +85,10 @@ public sealed class GameSession : IDisposable
         return field != null ? field.GetValue(null) : type.GetProperty(member).GetValue(null);
     }
 
-    /// <summary>The engine's real-time clock of this session (Time.realtimeSinceStartup), in seconds: what a server follows to share the game's clock.</summary>
+    /// <summary>The engine's real-time clock of this session (Time.realtimeSinceStartupAsDouble), in seconds: what a server follows to share the game's clock.</summary>
     public double EngineSeconds()
     {
-        return (float)mContext.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.Time").GetProperty("realtimeSinceStartup").GetValue(null);
+        return (double)mContext.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.Time").GetProperty("realtimeSinceStartupAsDouble").GetValue(null);
     }
 
     /// <summary>Seconds the host waits at most for the game to settle after a command.</summary>
