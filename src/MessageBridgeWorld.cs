@@ -1,7 +1,8 @@
 /*
  * MessageBridge's requests and replies of the world hub: another player's profile, the idle travel
  * and its events, and the partners. The pulls of the fairy map's players, the finished travel
- * sites, the travel events met, the map events whose reward waits and the partners, the travel started, its snapshot (with the income it paid) and the visit's state are applied to
+ * sites, the travel events met, the map events whose reward waits and the partners, the travel
+ * started, its snapshot (with the income it paid) and the visit's state are applied to
  * PlayerPrefsBridge (ApplyWorld, ApplyWorldPullInfo, run from ApplyToPrefs).
  */
 using System.IO;

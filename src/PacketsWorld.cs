@@ -1,9 +1,9 @@
 /*
  * The packets of the world hub: another player's profile, the players met on the fairy map (a
  * FairyMapPlayer pull), the finished travel sites (a FinishedTravelMap pull), the map events whose
- * reward waits (a MapEvent pull, which the server sends as the role enters the game), starting an idle
- * travel, its snapshot and doing a travel event, and the partners (their pull, a visit, its event and the
- * friendship reward).
+ * reward waits (a MapEvent pull, which the server sends as the role enters the game), starting an
+ * idle travel, its snapshot and doing a travel event, and the partners (their pull, a visit, its
+ * event and the friendship reward).
  */
 using System.Collections.Generic;
 using System.IO;

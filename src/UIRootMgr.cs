@@ -1,9 +1,9 @@
 /*
  * The root of the UI (view UI/UIRoot): the scenes' main UIs live under Main, windows under
- * Windows, and the message box, tips, load bar, rule pop-up, beginner guide and loading mask under Top. OpenWindow makes a window from its view
- * when it is not open (a closed one is dropped, so a window always opens fresh, as its view makes
- * it) and keeps it while it is open; it opens it on top, first closing all others or the current one as
- * asked. The open list keeps the open windows in the order they opened. A window opened with hide
+ * Windows, and the message box, tips, load bar, rule pop-up, beginner guide and loading mask under
+ * Top. OpenWindow makes a window from its view when it is not open (a closed one is dropped, so a
+ * window always opens fresh, as its view makes it) and keeps it while it is open; it opens it on
+ * top, first closing all others or the current one as asked. The open list keeps the open windows in the order they opened. A window opened with hide
  * hides the named windows until it closes with CloseActionType.OpenHide. SetRootInTopLobby lifts
  * part of a window above every window until that window closes.
  */

@@ -76,14 +76,9 @@ public class Window_DailyActivity : WindowBase
             UIRootMgr.Instance.IsLoading = false;
             RegisterNetCodeHandler(NetCode_S.PullRaceInfo, null);
             MessageBridge.Instance.S2C_PullRaceInfo(ios);
-            OpenRace();
+            UIRootMgr.Instance.OpenWindow<WindowBig_Race>(WinName.WindowBig_Race, CloseUIEvent.CloseAll).OpenWindow(RaceType.Race0);
         });
         GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PullRaceInfo(RaceInfoType.None));
-    }
-
-    private void OpenRace()
-    {
-        UIRootMgr.Instance.OpenWindow<WindowBig_Race>(WinName.WindowBig_Race, CloseUIEvent.CloseAll).OpenWindow(RaceType.Race0);
     }
 
     private void BtnEvt_ChildTower()

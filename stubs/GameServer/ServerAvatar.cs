@@ -543,21 +543,9 @@ public partial class GameServerStandIn
             AvatarEntrant e = entrants[side];
             Hero hero = Config.GetHeroByCopy(e.Role == null ? e.Npc[0] : GameConstUtils.id_avatar_develop_origin);
             sides[side] = e.Role == null ? new HeroDataMgr(hero) : new HeroDataMgr(hero, (int)e.Role.Player.Level);
+            SetSide(record, side, sides[side], e.Name, e.Role == null ? PVEHeroType.Monster : PVEHeroType.Player,
+                e.Role == null ? e.Npc[1] : (int)e.Role.Player.HeadIconIdx, e.Sect);
         }
-        record.ChallengerIdx = sides[0].MyHero.Idx;
-        record.ChallengerName = a.Name;
-        record.ChallengerHeroType = a.Role == null ? PVEHeroType.Monster : PVEHeroType.Player;
-        record.ChallengerSect = a.Sect;
-        record.ChallengerHeadIconIdx = a.Role == null ? a.Npc[1] : (int)a.Role.Player.HeadIconIdx;
-        record.ChallengerMaxHp = record.ChallengerHp = sides[0].GetHp();
-        record.ChallengerMaxMp = record.ChallengerMp = sides[0].GetMp();
-        record.DefierIdx = sides[1].MyHero.Idx;
-        record.DefierName = b.Name;
-        record.DefierHeroType = b.Role == null ? PVEHeroType.Monster : PVEHeroType.Player;
-        record.DefierSect = b.Sect;
-        record.DefierHeadIconIdx = b.Role == null ? b.Npc[1] : (int)b.Role.Player.HeadIconIdx;
-        record.DefierMaxHp = record.DefierHp = sides[1].GetHp();
-        record.DefierMaxMp = record.DefierMp = sides[1].GetMp();
         Fight(record, sides[0], sides[1], a.Avatar == null ? null : a.Avatar.SpellList.ToArray(), b.Avatar == null ? null : b.Avatar.SpellList.ToArray());
         Log(string.Format("avatar battle {0}: {1} against {2}, {3} won", record.BattleIdx, a.Name, b.Name, record.Winner == 0 ? a.Name : b.Name));
         return record;

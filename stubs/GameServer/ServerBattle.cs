@@ -278,6 +278,31 @@ public partial class GameServerStandIn
     /// Fights the rounds: each side acts with its spell of the round (spells in turn, the last six
     /// again once all are used; null for a normal attack each round).
     /// </summary>
+    /// <summary>Sets a side of the record (0 the challenger, 1 the defier): its fighter's hero, name, kind, head icon and sect, at full life and mana.</summary>
+    private static void SetSide(BattleRecordStr record, int side, HeroDataMgr fighter, string name, PVEHeroType type, int icon, Sect.SectType sect)
+    {
+        if (side == 0)
+        {
+            record.ChallengerIdx = fighter.MyHero.Idx;
+            record.ChallengerName = name;
+            record.ChallengerHeroType = type;
+            record.ChallengerHeadIconIdx = icon;
+            record.ChallengerSect = sect;
+            record.ChallengerMaxHp = record.ChallengerHp = fighter.GetHp();
+            record.ChallengerMaxMp = record.ChallengerMp = fighter.GetMp();
+        }
+        else
+        {
+            record.DefierIdx = fighter.MyHero.Idx;
+            record.DefierName = name;
+            record.DefierHeroType = type;
+            record.DefierHeadIconIdx = icon;
+            record.DefierSect = sect;
+            record.DefierMaxHp = record.DefierHp = fighter.GetHp();
+            record.DefierMaxMp = record.DefierMp = fighter.GetMp();
+        }
+    }
+
     private static void Fight(BattleRecordStr record, HeroDataMgr challenger, HeroDataMgr defier, int[] challengerSpells = null, int[] defierSpells = null)
     {
         int[] hp = { record.ChallengerHp, record.DefierHp };

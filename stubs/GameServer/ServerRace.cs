@@ -420,30 +420,8 @@ public partial class GameServerStandIn
             Hero hero = Config.GetHeroByCopy(role == null ? GameConstUtils.id_sect_race_default_hero : role.Player.HeroIdx);
             fighters[i] = role == null ? new HeroDataMgr(hero) : new HeroDataMgr(hero, role.Player.Level);
             spells[i] = role == null ? null : BattleSpells(role, scene);
-            PVEHeroType type = role == null ? PVEHeroType.Monster : PVEHeroType.Player;
-            string name = role == null ? hero.Name : role.Player.Name;
-            int icon = role == null ? 0 : role.Player.HeadIconIdx;
-            Sect.SectType sect = role == null ? Sect.SectType.None : role.Player.MySect;
-            if (i == 0)
-            {
-                record.ChallengerIdx = hero.Idx;
-                record.ChallengerName = name;
-                record.ChallengerHeroType = type;
-                record.ChallengerHeadIconIdx = icon;
-                record.ChallengerSect = sect;
-                record.ChallengerMaxHp = record.ChallengerHp = fighters[i].GetHp();
-                record.ChallengerMaxMp = record.ChallengerMp = fighters[i].GetMp();
-            }
-            else
-            {
-                record.DefierIdx = hero.Idx;
-                record.DefierName = name;
-                record.DefierHeroType = type;
-                record.DefierHeadIconIdx = icon;
-                record.DefierSect = sect;
-                record.DefierMaxHp = record.DefierHp = fighters[i].GetHp();
-                record.DefierMaxMp = record.DefierMp = fighters[i].GetMp();
-            }
+            SetSide(record, i, fighters[i], role == null ? hero.Name : role.Player.Name, role == null ? PVEHeroType.Monster : PVEHeroType.Player,
+                role == null ? 0 : (int)role.Player.HeadIconIdx, role == null ? Sect.SectType.None : role.Player.MySect);
         }
         Fight(record, fighters[0], fighters[1], spells[0], spells[1]);
         mRaceBattles[record.BattleIdx] = record;
