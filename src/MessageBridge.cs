@@ -61,7 +61,7 @@ public partial class MessageBridge
         }
     }
 
-    /// <summary>A push of the role's wealth: AttributeType its GamePlayer.WealthType, Attributes[0] the role's amount now.</summary>
+    /// <summary>A push of the role's wealth: AttributeType its GamePlayer.WealthType, Attributes[0] the role's amount now, Attributes[1] its level.</summary>
     private static void ApplyWealth(S2C_SnapshotPlayerAttributeLong wealth)
     {
         GamePlayer player = PlayerPrefsBridge.Instance.PlayerData;
@@ -75,6 +75,9 @@ public partial class MessageBridge
                 break;
             case GamePlayer.WealthType.Potentail:
                 player.Potential = wealth.Attributes[0];
+                break;
+            case GamePlayer.WealthType.Exp:
+                SetGrowth((int)wealth.Attributes[1], wealth.Attributes[0]);
                 break;
         }
     }

@@ -97,6 +97,7 @@ public partial class MessageBridge
                 comp.RaceChampionMsg = champion.RaceChampionMsg;
                 comp.IsBuyExp = champion.IsBuyExp;
                 comp.NextRefreshTime = champion.NextRefreshTime;
+                prefs.PlayerData.TitleList = champion.TitleList;
                 comp.IsInit = true;
                 break;
             case PullInfoType.DistributeDiamond:

@@ -3,8 +3,7 @@
  * race state, applied to RaceAccessor as it is read, and then its list: the sect race's spots, its
  * points ranking or its chosen disciples, the breakout winners (by group, from 0; BreakoutDic holds
  * each group's winner) or the eight players. A pull of no kind (entering the races) drops the
- * lists kept, so that each is pulled again as of now; the guesses are dropped when their session
- * changes. The battle histories bring the battles' records, kept for their replays.
+ * lists kept, so that each is pulled again as of now; the state brings the player's guesses. The battle histories bring the battles' records, kept for their replays.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -87,14 +86,8 @@ public partial class MessageBridge
     private void ApplyRaceState(RaceState state)
     {
         RaceAccessor race = PlayerPrefsBridge.Instance.RaceAccessor;
-        if (race.BreakoutSessionNum != state.BreakoutSessionNum)
-        {
-            race.GuessInfoDic.Clear();
-        }
-        if (race.EightRaceSession != state.EightRaceSession)
-        {
-            race.EightGuessInfoDic.Clear();
-        }
+        race.GuessInfoDic = state.GuessInfoDic;
+        race.EightGuessInfoDic = state.EightGuessInfoDic;
         race.CurStage = state.CurStage;
         race.SectSessionNum = state.SectSessionNum;
         race.BreakoutSessionNum = state.BreakoutSessionNum;
@@ -125,12 +118,13 @@ public partial class MessageBridge
         return new C2S_RaceEnterPVE { Index = index, UseDiamond = useDiamond };
     }
 
-    /// <summary>Reads a sect race challenge and applies the state and the spots after it.</summary>
+    /// <summary>Reads a sect race challenge and applies the state, the spots and the role's titles after it.</summary>
     public S2C_RaceEnterPVE S2C_RaceEnterPVE(BinaryReader ios)
     {
         S2C_RaceEnterPVE packet = Read<S2C_RaceEnterPVE>(ios);
         ApplyRaceState(packet.State);
         PlayerPrefsBridge.Instance.RaceAccessor.RaceSectPosList = packet.PosList;
+        PlayerPrefsBridge.Instance.PlayerData.TitleList = packet.TitleList;
         return packet;
     }
 

@@ -750,13 +750,14 @@ namespace NetPacket
         }
     }
 
-    /// <summary>The data of a RaceChampionMsg pull: the elite race's champion, the message it left, whether the role listened to it today, and when to ask again.</summary>
+    /// <summary>The data of a RaceChampionMsg pull: the elite race's champion, the message it left, whether the role listened to it today, when to ask again, and the role's titles.</summary>
     public class PullRaceChampionMsg : PacketBase
     {
         public NetRankBotting.OtherRoleInfo ChampionPlayer = new NetRankBotting.OtherRoleInfo();
         public string RaceChampionMsg = string.Empty;
         public bool IsBuyExp;
         public long NextRefreshTime;
+        public List<int> TitleList = new List<int>();
         public override short NetCode { get { return (short)NetCode_S.PullInfo; } }
 
         public override void ReadFrom(BinaryReader ios)
@@ -766,6 +767,7 @@ namespace NetPacket
             RaceChampionMsg = NetUtils.ReadUTF(ios);
             IsBuyExp = ios.ReadBoolean();
             NextRefreshTime = ios.ReadInt64();
+            TitleList = NetUtils.ReadInts(ios);
         }
 
         public override void WriteTo(BinaryWriter ios)
@@ -774,6 +776,7 @@ namespace NetPacket
             NetUtils.WriteUTF(ios, RaceChampionMsg);
             ios.Write(IsBuyExp);
             ios.Write(NextRefreshTime);
+            NetUtils.WriteInts(ios, TitleList);
         }
     }
 

@@ -29,7 +29,7 @@ namespace NetPacket
         }
     }
 
-    /// <summary>The player's race state, sent with every race reply.</summary>
+    /// <summary>The player's race state, sent with every race reply, with its guesses of the breakout's and the eight race's sessions (by group, or by result key).</summary>
     public class RaceState : PacketBase
     {
         public RaceStage CurStage;
@@ -54,6 +54,8 @@ namespace NetPacket
         public int BreakoutTodayBattleRound;
         public long BreakoutRaceNextTime;
         public long Diamond;
+        public Dictionary<int, RaceGuessInfo> GuessInfoDic = new Dictionary<int, RaceGuessInfo>();
+        public Dictionary<int, RaceGuessInfo> EightGuessInfoDic = new Dictionary<int, RaceGuessInfo>();
         public override short NetCode { get { return (short)NetCode_S.PullRaceInfo; } }
 
         public override void ReadFrom(BinaryReader ios)
@@ -80,6 +82,33 @@ namespace NetPacket
             BreakoutTodayBattleRound = ios.ReadInt32();
             BreakoutRaceNextTime = ios.ReadInt64();
             Diamond = ios.ReadInt64();
+            GuessInfoDic = ReadGuesses(ios);
+            EightGuessInfoDic = ReadGuesses(ios);
+        }
+
+        private static Dictionary<int, RaceGuessInfo> ReadGuesses(BinaryReader ios)
+        {
+            Dictionary<int, RaceGuessInfo> guesses = new Dictionary<int, RaceGuessInfo>();
+            int num = ios.ReadByte();
+            for (int i = 0; i < num; i++)
+            {
+                int key = ios.ReadInt32();
+                guesses[key] = new RaceGuessInfo();
+                guesses[key].ReadFrom(ios);
+            }
+            return guesses;
+        }
+
+        private static void WriteGuesses(BinaryWriter ios, Dictionary<int, RaceGuessInfo> guesses)
+        {
+            ios.Write((byte)guesses.Count);
+            foreach (KeyValuePair<int, RaceGuessInfo> guess in guesses)
+            {
+                ios.Write(guess.Key);
+                ios.Write(guess.Value.IsRewarded);
+                ios.Write(guess.Value.GuessUid);
+                NetUtils.WriteUTF(ios, guess.Value.GuessName);
+            }
         }
 
         public override void WriteTo(BinaryWriter ios)
@@ -106,6 +135,8 @@ namespace NetPacket
             ios.Write(BreakoutTodayBattleRound);
             ios.Write(BreakoutRaceNextTime);
             ios.Write(Diamond);
+            WriteGuesses(ios, GuessInfoDic);
+            WriteGuesses(ios, EightGuessInfoDic);
         }
     }
 
@@ -207,6 +238,7 @@ namespace NetPacket
         public string Enemy = string.Empty;
         public RaceState State = new RaceState();
         public List<NetRankBotting.RankItem> PosList = new List<NetRankBotting.RankItem>();
+        public List<int> TitleList = new List<int>();
         public override short NetCode { get { return (short)NetCode_S.RaceEnterPVE; } }
 
         public override void ReadFrom(BinaryReader ios)
@@ -227,6 +259,7 @@ namespace NetPacket
                 item.ReadFrom(ios);
                 PosList.Add(item);
             }
+            TitleList = NetUtils.ReadInts(ios);
         }
 
         public override void WriteTo(BinaryWriter ios)
@@ -243,6 +276,7 @@ namespace NetPacket
             {
                 item.WriteTo(ios);
             }
+            NetUtils.WriteInts(ios, TitleList);
         }
     }
 

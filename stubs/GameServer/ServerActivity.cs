@@ -317,7 +317,7 @@ public partial class GameServerStandIn
                 p.Potential += drop.Amount;
                 break;
             case GamePlayer.WealthType.Exp:
-                p.Exp += drop.Amount;
+                AddExp(p, drop.Amount);
                 break;
             case GamePlayer.WealthType.Nimbus:
                 p.Nimbus += drop.Amount;

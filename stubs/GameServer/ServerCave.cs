@@ -194,6 +194,7 @@ public partial class GameServerStandIn
                 {
                     ChampionPlayer = ChampionInfo(), RaceChampionMsg = mChampionMsg,
                     IsBuyExp = GetCave(s.Role).IsBuyExp, NextRefreshTime = GetCave(s.Role).DayEnd,
+                    TitleList = s.Role.Player.TitleList,
                 };
                 break;
             case PullInfoType.DistributeDiamond:

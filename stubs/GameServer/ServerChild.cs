@@ -736,12 +736,12 @@ public partial class GameServerStandIn
         s.Send(new S2C_PullInfo { Type = PullInfoType.ChildTowerInfo, Info = new PullChildTower { Tower = TowerOf(s.Role) } });
     }
 
-    /// <summary>Pushes the role's amount of a wealth as it is now.</summary>
+    /// <summary>Pushes the role's amount of a wealth as it is now (its exp with its level).</summary>
     private static void SendWealth(Session s, GamePlayer.WealthType type)
     {
         GamePlayer p = s.Role.Player;
-        long amount = type == GamePlayer.WealthType.Gold ? p.Gold : type == GamePlayer.WealthType.Diamond ? p.Diamond : p.Potential;
-        s.Send(new S2C_SnapshotPlayerAttributeLong { AttributeType = (int)type, Attributes = new[] { amount } });
+        long amount = type == GamePlayer.WealthType.Gold ? p.Gold : type == GamePlayer.WealthType.Diamond ? p.Diamond : type == GamePlayer.WealthType.Exp ? p.Exp : p.Potential;
+        s.Send(new S2C_SnapshotPlayerAttributeLong { AttributeType = (int)type, Attributes = new long[] { amount, p.Level } });
     }
 
     /// <summary>The tower team's allies as they fight, by place.</summary>

@@ -647,7 +647,21 @@ public partial class GameServerStandIn
             EightRaceNextTime = eightDay > 4 ? 0 : eightDay >= 1 && eightRound < eightRounds ? BreakoutRoundTime(week, eightDay - 1, eightRound)
                 : BreakoutRoundTime(week, eightDay, 0),
             Diamond = role.Player.Diamond,
+            GuessInfoDic = RaceGuesses(breakout, role),
+            EightGuessInfoDic = RaceGuesses(eight, role),
         };
+    }
+
+    /// <summary>The role's guesses of the session (none for null): whom, and whether the guess was paid.</summary>
+    private Dictionary<int, RaceGuessInfo> RaceGuesses(RaceSession session, Role role)
+    {
+        Dictionary<int, RaceGuessInfo> guesses = new Dictionary<int, RaceGuessInfo>();
+        RaceEntry entry = session == null ? new RaceEntry() : GetRaceEntry(session, role);
+        foreach (KeyValuePair<int, int> guess in entry.Guesses)
+        {
+            guesses[guess.Key] = new RaceGuessInfo(guess.Value, RaceRankItem(guess.Value, 0).playerName) { IsRewarded = entry.GuessesPaid.Contains(guess.Key) };
+        }
+        return guesses;
     }
 
     /// <summary>A player as a rank row: a role as it is, a guardian as the default race hero.</summary>
@@ -845,6 +859,7 @@ public partial class GameServerStandIn
         }
         reply.State = RaceStateOf(s.Role);
         reply.PosList = RaceSpotList(session);
+        reply.TitleList = p.TitleList;
         s.Send(reply);
     }
 

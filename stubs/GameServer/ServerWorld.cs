@@ -296,6 +296,7 @@ public partial class GameServerStandIn
         drops.RemoveAll(drop => drop.Amount <= 0);
         drops.ForEach(drop => AddGoods(s.Role, drop));
         s.Send(new S2C_SnapShotTravelBotting { TravelId = state.TravelIdx, StartTime = state.StartTime, Drops = drops });
+        SendWealth(s, GamePlayer.WealthType.Exp);
     }
 
     private int FinishTravelEvent(Session s, int eventId)

@@ -161,7 +161,7 @@ public class RaceTests
         }
     }
 
-    // p5 J23, p5 J24, p2 J20, p5 J27: the player's group fights its rounds on Tuesday while the player watches
+    // p5 J23, p5 J24, p2 J20, p5 J27: the player guesses, and after its group's rounds on Tuesday logs in again
     [Fact]
     public void TheBreakoutRaceFightsEachDaysGroupsAndPaysARightGroupGuess()
     {
@@ -188,8 +188,11 @@ public class RaceTests
                 screen = game.Run("click BtnOk");
                 Assert.Contains("TextDiamond: 90", screen);
                 Assert.Contains("TextName: 云中鹤\n              TextState: 未开始", screen);
-
-                screen = game.Run("wait " + (4 * GameServerStandIn.RaceRoundMs / 1000 + 180));
+            }
+            using (GameSession game = Login(server, At(1, 4 * GameServerStandIn.RaceRoundMs + 180000)))
+            {
+                Race(game);
+                string screen = game.Run("click BtnRace1");
                 Assert.Contains("TextWinNum0: 5胜", screen);
                 Assert.DoesNotContain("TextCurTurn", screen);
                 screen = game.Run("click PanelGetReward/BtnGetAward@1");
@@ -291,16 +294,26 @@ public class RaceTests
         }
     }
 
-    // p5 J20, p6 J19, p5 J25, p5 J29, p4 J18: the races' winners take their titles
+    // p5 J20, p6 J19, p5 J25, p5 J29, p4 J18: the races' winners take their titles in the login they win them
     [Fact]
     public void TheSectRacesFirstMayPublishTheSectNoticeAndTheEightPlayerRacesWinnerBecomesTheChampion()
     {
         using (GameServerStandIn server = Flow.Server())
         {
-            TakeFirstSpot(server);
-            using (GameSession game = Login(server, At(12, 0)))
+            using (GameSession game = Login(server, At(0, -60000), r => { r.Player.Level = 10; r.Player.MySect = Sect.SectType.BaiCao; }))
             {
-                Assert.Contains("TextTitle: 第2届精英突围入选名单", Race(game));
+                Race(game);
+                Assert.Contains("TextScore0: 3胜", Challenge(game, 1));
+                game.Run("click BtnEnter");
+                game.Run("click WindowBig_Race/BtnExit");
+                game.Run("click WindowBig_Activity/BtnExit");
+                game.Run("click BtnSectHub");
+                Assert.Contains("BtnChange [button]\n", game.Run("click BtnSectNotice"));
+            }
+            using (GameSession game = Login(server, At(11, -60000)))
+            {
+                game.Run("wait " + (2 * GameServerStandIn.RaceRoundMs / 1000 + 180));
+                Race(game);
                 string screen = game.Run("click BtnRace2");
                 Assert.Contains("TextTitle: 第1届至尊强者", screen);
                 Assert.Contains("TextName: 云中鹤\n", screen);
@@ -310,12 +323,6 @@ public class RaceTests
                 game.Run("click Window_RaceChampion/BtnMask");
                 game.Run("click WindowBig_Race/BtnExit");
                 game.Run("click WindowBig_Activity/BtnExit");
-
-                game.Run("click BtnSectHub");
-                screen = game.Run("click BtnSectNotice");
-                Assert.Contains("BtnChange [button]\n", screen);
-                game.Run("click BtnMask");
-                game.Run("click WindowBig_Sect/BtnExit");
 
                 game.Run("click BtnCave");
                 screen = game.Run("click BtnCompensate");

@@ -206,7 +206,7 @@ public class WorldTests
         }
     }
 
-    // p6 J21
+    // p6 J21: the income's exp raises the role's level as meditation's does
     [Fact]
     public void IdleTravelPaysTheSitesIncomeForEachMinuteGone()
     {
@@ -215,11 +215,12 @@ public class WorldTests
         {
             game.Run("click BtnWorld");
             game.Run("click ButtonStartRisk@1");
-            game.Run("wait 150");
+            game.Run("wait 660");
             string screen = game.Run("click ButtonSiteEvents");
-            Assert.Contains("TextGold: 1042", screen);
+            Assert.Contains("TextGold: 1231", screen);
+            Assert.Contains("TextLevel: 炼气二层", screen);
             Assert.Contains("TextHangSite: 青石镇", screen);
-            Assert.Equal(1042, server.Accounts["tester01"].Roles[0].Player.Gold);
+            Assert.Equal(1231, server.Accounts["tester01"].Roles[0].Player.Gold);
             Assert.Empty(game.Errors);
         }
     }
