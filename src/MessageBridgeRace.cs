@@ -3,7 +3,8 @@
  * race state, applied to RaceAccessor as it is read, and then its list: the sect race's spots, its
  * points ranking or its chosen disciples, the breakout winners (by group, from 0; BreakoutDic holds
  * each group's winner) or the eight players. A pull of no kind (entering the races) drops the
- * lists kept, so that each is pulled again as of now; the state brings the player's guesses. The battle histories bring the battles' records, kept for their replays.
+ * lists kept, so that each is pulled again as of now; the state brings the player's guesses. The
+ * battle histories bring the battles' records, kept for their replays.
  */
 using System.Collections.Generic;
 using System.IO;

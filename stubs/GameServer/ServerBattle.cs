@@ -274,10 +274,6 @@ public partial class GameServerStandIn
         return spells.ToArray();
     }
 
-    /// <summary>
-    /// Fights the rounds: each side acts with its spell of the round (spells in turn, the last six
-    /// again once all are used; null for a normal attack each round).
-    /// </summary>
     /// <summary>Sets a side of the record (0 the challenger, 1 the defier): its fighter's hero, name, kind, head icon and sect, at full life and mana.</summary>
     private static void SetSide(BattleRecordStr record, int side, HeroDataMgr fighter, string name, PVEHeroType type, int icon, Sect.SectType sect)
     {
@@ -303,6 +299,10 @@ public partial class GameServerStandIn
         }
     }
 
+    /// <summary>
+    /// Fights the rounds: each side acts with its spell of the round (spells in turn, the last six
+    /// again once all are used; null for a normal attack each round).
+    /// </summary>
     private static void Fight(BattleRecordStr record, HeroDataMgr challenger, HeroDataMgr defier, int[] challengerSpells = null, int[] defierSpells = null)
     {
         int[] hp = { record.ChallengerHp, record.DefierHp };
