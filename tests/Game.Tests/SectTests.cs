@@ -174,7 +174,6 @@ public class SectTests
                 Assert.DoesNotContain("Window_SectNotice", screen);
                 Assert.Contains("TextName: 谪仙楼", screen);
                 Assert.Contains("TextNum: 100.00%", screen);
-                Assert.Contains("TextEnterNum: 本周剩余进入次数：3", screen);
                 Assert.Contains("Text: 未开启", screen);
                 screen = game.Run("wait 1");
                 Assert.Contains("TextActivityTime: 离下次活动开始还剩", screen);
@@ -198,6 +197,7 @@ public class SectTests
                 game.Run("click BtnSectNotice");
                 string screen = game.Run("click BtnSectBattle");
                 Assert.Contains("Text: 无法领奖", screen);
+                Assert.Contains("TextEnterNum: 本周剩余进入次数：3", screen);
                 Assert.Equal("活动尚未结束，请结束后再来领取奖励", Flow.Message(game.Run("click TBtnReward")));
                 game.Run("click MessageBox/BtnOk");
 
