@@ -15,8 +15,8 @@ public class AvatarDevelopAccessor : DescObject
     public List<int> SecondRandomList = new List<int>();
 
     /// <summary>
-    /// DevelopAvatarData is replaced on each call, but the two random lists are not cleared, so a
-    /// second read appends to them.
+    /// DevelopAvatarData is replaced on each call, and the two random lists are cleared before they
+    /// are read again.
     /// </summary>
     public void ReadForm(BinaryReader ios)
     {
@@ -25,11 +25,13 @@ public class AvatarDevelopAccessor : DescObject
         DevelopNum = ios.ReadByte();
         NextRefreshTime = ios.ReadInt64();
         int count = ios.ReadByte();
+        FirstRandomList.Clear();
         for (int i = 0; i < count; ++i)
         {
             FirstRandomList.Add(ios.ReadInt32());
         }
         count = ios.ReadByte();
+        SecondRandomList.Clear();
         for (int i = 0; i < count; ++i)
         {
             SecondRandomList.Add(ios.ReadInt32());

@@ -2,8 +2,8 @@
  * MessageBridge's requests and replies of the avatar training and the avatar race. The avatar's
  * state comes in PullInfo replies (ApplyAvatarPullInfo) and in the training's replies, whose
  * handlers do not read them (ApplyAvatar); both run from ApplyToPrefs. A training run read again
- * is a new AvatarDevelopAccessor, since ReadForm appends to the random lists. A knockout round's
- * battle reports go to BattleMgr's reports, from which its replays play.
+ * is a new AvatarDevelopAccessor. A knockout round's battle reports go to BattleMgr's reports,
+ * from which its replays play.
  */
 using System.Collections.Generic;
 using System.IO;
