@@ -148,9 +148,13 @@ public class GameSDKBridge : MonoBehaviour {
     /// ConnectPassport.
     /// </summary>
     private void LoginResult (U3DTypeEvent evt) {
-        TDebug.Log("*****************LoginResult **********************" + evt.evtData.DataToString());
+        TDebug.Log("*****************LoginResult **********************" + (evt != null ? evt.evtData.DataToString() : "null"));
         if (AppSetting.ChannelGroup == ChannelGroupType.Self) {
             TDebug.LogError("流程错误,Self渠道不应产生LoginResult回调");
+            return;
+        }
+        if (evt == null) {
+            UIRootMgr.Instance.IsLoading = false;
             return;
         }
         //判断resule的值和内部登录是否一致
