@@ -134,7 +134,7 @@ public class Panel_Arena : MonoBehaviour
     /// </summary>
     void BtnEvt_FreshPVPPlyer()
     {
-        if (PlayerPrefsBridge.Instance.PlayerData.Gold <= GameConstUtils.max_pvp_fresh_cost)
+        if (PlayerPrefsBridge.Instance.ActivityData.ArenaFreshNum > 0 && PlayerPrefsBridge.Instance.PlayerData.Gold < GameConstUtils.max_pvp_fresh_cost)
         {
             if (UIRootMgr.Instance.MessageBox.ShowStatus(ServerStatusCode.GLOBAL_WARN_CODE_JIN_BI_BU_ZU))
             { 

@@ -141,10 +141,14 @@ public class ActivityTests
             Assert.Contains("TextGold: 500", screen);
             Assert.Equal(500, server.Accounts["tester01"].Roles[0].Player.Gold);
 
-            // With no more spirit stones than a change costs, the change is refused at once.
+            // Spirit stones that just pay for a change pay for it; with fewer the change is
+            // refused at once.
+            screen = game.Run("click BtnChangePlayer");
+            Assert.Contains("TextName: 散修柳青", screen);
+            Assert.Contains("TextGold: 0", screen);
             screen = game.Run("click BtnChangePlayer");
             Assert.Equal("灵石不足", Flow.Message(screen));
-            Assert.Contains("TextName: 散修石坚", game.Run("click MessageBox/BtnOk"));
+            Assert.Contains("TextName: 散修柳青", game.Run("click MessageBox/BtnOk"));
             Assert.Empty(game.Errors);
         }
     }
