@@ -73,6 +73,7 @@ public class Panel_AssemScheme : MonoBehaviour
     {
         SchemeObj schemeObj = mSchemeObjList[index];
         schemeObj.NameInput.ActivateInputField();
+        schemeObj.NameInput.onEndEdit.RemoveListener(OnEndEdit);
         schemeObj.NameInput.onEndEdit.AddListener(OnEndEdit);
 
         mCurChangeIndex = index;
@@ -89,6 +90,7 @@ public class Panel_AssemScheme : MonoBehaviour
             return;
         }
         AssemScheme.SetSchemeName((int)PlayerPrefsBridge.Instance.PlayerData.PlayerUid, mCurChangeIndex, str);
+        schemeObj.OriginName = str;
 
         if(mCurChangeIndex == mCurIndex)
         {
