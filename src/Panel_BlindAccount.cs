@@ -91,9 +91,10 @@ public class Panel_BlindAccount : MonoBehaviour
     }
     private void CallBack_Blind()
     {
-        // Loading stays on until S2C_BlindAccount clears it, so the handler registered in
-        // InitPanel must still be set when the reply arrives.
+        // Loading stays on until S2C_BlindAccount clears it, so the handler is registered here
+        // before each request and must still be set when the reply arrives.
         UIRootMgr.Instance.IsLoading = true;
+        GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PassportBind, S2C_BlindAccount);
 
         GameClient.Instance.SendMessage(MessageBridge.Instance.C2S_PassportBind(mAccount, mPassword, Panel_LoginPassport.PassportToken));
         TDebug.LogFormat("BlindAccount=={0}", mAccount);
@@ -105,7 +106,7 @@ public class Panel_BlindAccount : MonoBehaviour
     private void S2C_BlindAccount(BinaryReader ios)
     {
         // The reply clears loading and replaces its own registration with null, so a later bind
-        // needs InitPanel to register the handler again.
+        // needs CallBack_Blind to register the handler again.
         UIRootMgr.Instance.IsLoading = false;
         //移除掉该协议
         GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PassportBind, null);
