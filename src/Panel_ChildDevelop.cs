@@ -217,15 +217,16 @@ public class Panel_ChildDevelop : MonoBehaviour
         }
         int[] resultList = eventCopy.Result;
         ChildResult resultCopy = null;
+        int btnIdx = 0;
         for (int i = 0; i < resultList.Length; i++)
         {
             resultCopy = ChildResult.ChildResultFetcher.GetChildResultByCopy(resultList[i]);
             if (resultCopy != null)
             {
-                if (i < this.mChooseBtnList.Count)
+                if (btnIdx < this.mChooseBtnList.Count)
                 {
-                    this.mChooseBtnList[i].TextBtn.text = resultCopy.Name;
-                    this.mChooseBtnList[i].gameObject.SetActive(true);
+                    this.mChooseBtnList[btnIdx].TextBtn.text = resultCopy.Name;
+                    this.mChooseBtnList[btnIdx].gameObject.SetActive(true);
                 }
                 else
                 {
@@ -238,10 +239,11 @@ public class Panel_ChildDevelop : MonoBehaviour
                     this.mChooseBtnList.Add(comp);
                 }
                 int tempIdx = resultCopy.Idx;
-                UIExtend.SetOnAduioClick(mChooseBtnList[i],new UnityAction(()=> { Btn_ChooseOption(tempIdx); }));
+                UIExtend.SetOnAduioClick(mChooseBtnList[btnIdx],new UnityAction(()=> { Btn_ChooseOption(tempIdx); }));
+                btnIdx++;
             }
         }
-        for (int j = resultList.Length; j < mChooseBtnList.Count; j++)
+        for (int j = btnIdx; j < mChooseBtnList.Count; j++)
         {
             this.mChooseBtnList[j].gameObject.SetActive(false);
         }
