@@ -116,7 +116,7 @@ public class Panel_Register : MonoBehaviour
     /// </summary>
     public void TurnToLogin()
     {
-        GameClient.Instance.RegisterNetCodeHandler(NetCode_S.Register, null);
+        GameClient.Instance.RegisterNetCodeHandler(NetCode_S.PassportRegister, null);
         if (mFatherWindow != null)
         {
             mFatherWindow.CloseRegister();
