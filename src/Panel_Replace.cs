@@ -129,10 +129,15 @@ public class Panel_Replace : MonoBehaviour
         }
 
         // Spell slots are grouped by type: attack spells fill rows 0, 1, 2…, defense spells fill
-        // rows from 3 upward, and any other type goes to the last row. For example, four spells
-        // [Atk, Def, Atk, Atk] land in rows 0, 3, 1, 2.
+        // the rows after the attack spells, and any other type goes to the last row. For example,
+        // four spells [Atk, Def, Atk, Atk] land in rows 0, 3, 1, 2.
         int atkIndex = 0;
-        int defIndex = 3;
+        int defIndex = 0;
+        for (int i = 0; i < oldData.SpellList.Count; ++i)
+        {
+            if (Spell.SpellFetcher.GetSpellByNoCopy(oldData.SpellList[i]).Type == Spell.SpellTypeEnum.Atk)
+                defIndex++;
+        }
         int SpIndex;
         for(int i = 0; i < mOldSpellPart_AvatarInfo.Count; ++i)
         {
@@ -186,7 +191,12 @@ public class Panel_Replace : MonoBehaviour
         // The counters are reset so the new avatar's spells use the same slot layout as the old
         // column.
         atkIndex = 0;
-        defIndex = 3;
+        defIndex = 0;
+        for (int i = 0; i < newData.SpellList.Count; ++i)
+        {
+            if (Spell.SpellFetcher.GetSpellByNoCopy(newData.SpellList[i]).Type == Spell.SpellTypeEnum.Atk)
+                defIndex++;
+        }
         for (int i = 0; i < mNewSpellPart_AvatarInfo.Count; ++i)
         {
             Spell spell = Spell.SpellFetcher.GetSpellByNoCopy(newData.SpellList[i]);
