@@ -87,10 +87,12 @@ public class PlayFrameBySpritePrefab : MonoBehaviour
 			while (true)
 			{
 					MyImage.overrideSprite = this.SpritePrefab.GetSprite(index.ToString());
-					index += direction;
-					if (index >= endIndex || index == startIndex)
+					if (index + direction > endIndex || index + direction < startIndex)
 					{
 						direction = -direction;
+					}
+					if (endIndex > startIndex)
+					{
 						index += direction;
 					}
 					yield return new WaitForSeconds(PlaySpd);
