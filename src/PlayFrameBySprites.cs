@@ -87,10 +87,12 @@ public class PlayFrameBySprites : MonoBehaviour
 			while (true)
 			{
 				MyImage.overrideSprite = SpriteList[index];
-				index += direction;
-				if (index >= endIndex || index == startIndex)
+				if (endIndex > startIndex)
 				{
-					direction = -direction;
+					if (index + direction > endIndex || index + direction < startIndex)
+					{
+						direction = -direction;
+					}
 					index += direction;
 				}
 				yield return new WaitForSeconds(PlaySpd);
