@@ -26,6 +26,7 @@ public class Title : DescObject
     {
         mType = origin.mType;
         mDesc = origin.mDesc;
+        mIcon = origin.mIcon;
         mDuration = origin.mDuration;
         mPriority = origin.mPriority;
         mShortName = origin.mShortName;
