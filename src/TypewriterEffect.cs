@@ -28,6 +28,7 @@ public class TypewriterEffect : MonoBehaviour
 
     public void StartWriter(string content, Action overCallback)
     {
+        mExtranlList.Clear();
         string[] twoDialog = content.Split('\f');
         for (int i = 0; i < twoDialog.Length; i++)
         {
