@@ -311,7 +311,6 @@ public class WindowBig_CaveChoose : WindowBase
 		AppEvtMgr.Instance.Register(new EvtItemData(EvtType.LevelUp),
 			EvtListenerType.CanRetreat, action , true);
 
-		BadgeTips.SetBadgeViewFalse(mViewObj.BtnCaveInfo.transform);
 		BadgeTips.SetBadgeViewFalse(mViewObj.BtnGodhood.transform);
 		if (PlayerPrefsBridge.Instance.GodhoodAccessor.IsGodChallenge) 
 		{

@@ -87,7 +87,7 @@ public class CaveTests
             Assert.Contains("TextCaveProfitExp: 打坐经验加成:+0%", screen);
             Assert.Contains("TextCaveProfitSucessPro: 突破成功率:+0%", screen);
             Assert.Contains("BadgeTips", Element(screen, "BtnLvUpOpen"));
-            Assert.DoesNotContain("BadgeTips", Element(screen, "BtnCaveInfo"));
+            Assert.Contains("BadgeTips", Element(screen, "BtnCaveInfo"));
 
             screen = game.Run("click BtnLvUpOpen");
             Assert.Contains("TextNumCostUpCave0: 500", screen);
