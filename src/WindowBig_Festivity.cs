@@ -64,6 +64,7 @@ public class WindowBig_Festivity : WindowBase
                 // Copied into a local on each pass so every click handler captures its own type
                 // rather than the shared loop index.
                 SubFestivity.SubFestivityType type = mSubFestivitys[i].Type;
+                mViewObj.TextBtnList[i].gameObject.SetActive(true);
                 mViewObj.TextBtnList[i].SetOnAduioClick(() => { OpenChildWindow(type); });
                 mViewObj.TextBtnList[i].TextBtn.text = mSubFestivitys[i].Name;
             }
