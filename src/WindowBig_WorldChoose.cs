@@ -131,12 +131,12 @@ public class WindowBig_WorldChoose : WindowBase
             if (map.Value == MapData.MapType.FairySingleMap)
             {
                 BadgeTips.SetBadgeView(mViewObj.TBtnFairyMap.transform, -15, -25);
-                break;
+                continue;
             }
             if (map.Value == MapData.MapType.SingleMap)
             {
                 BadgeTips.SetBadgeView(mViewObj.BtnPlotDung.transform, -15, -25);
-                break;
+                continue;
             }
         }
         if (PlayerPrefsBridge.Instance.PlayerData.SpellLearnTime > 0 && PlayerPrefsBridge.Instance.PlayerData.GetSpellLearnDownTime() < 0)
