@@ -164,8 +164,6 @@ public class Window_AssemRune : WindowBase
     {
         List<Rune> tempList = new List<Rune>();
         var typeDic = PlayerPrefsBridge.Instance.FormatAccessor.RuneDic;
-        if (!typeDic.ContainsKey(mCurType))
-            return tempList;
 
         //先筛选目标符文
         for (int i = 0, icount = runeAll.Count; i < icount; i++)
@@ -177,6 +175,8 @@ public class Window_AssemRune : WindowBase
         }
 
         //再筛选掉已经放置的符文
+        if (!typeDic.ContainsKey(mCurType))
+            return tempList;
         List<int> tempRuneIdxList = typeDic[mCurType];
         for (int i = 0, icount = tempRuneIdxList.Count; i < icount; i++)
         {
@@ -233,9 +233,7 @@ public class Window_AssemRune : WindowBase
         tempRuneAssem = 0;
         //已经装配的符文
         var typeDic = PlayerPrefsBridge.Instance.FormatAccessor.RuneDic;
-        if (!typeDic.ContainsKey(mCurType)) return;
-
-        List<int> tempRuneIdxList = typeDic[mCurType];
+        List<int> tempRuneIdxList = typeDic.ContainsKey(mCurType) ? typeDic[mCurType] : new List<int>();
 
         for (int i = 0; i < mViewObj.BtnAssemList.Count; i++)
         {
