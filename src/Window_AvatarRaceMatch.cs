@@ -69,6 +69,7 @@ public class Window_AvatarRaceMatch : WindowBase
             mViewObj.TextMyState.text = "当前状态：<color=#FF0000FF>已淘汰</color> ";
             mViewObj.TextMyRound.text = "下场比赛：无";
             mViewObj.TextMyRoundTime.text = "剩余时间：无";
+            mFreshMyNextRoundTime = false;
             mViewObj.VsInfo.SetActive(false);
             mViewObj.TextNull.gameObject.SetActive(true);
         }
