@@ -278,7 +278,7 @@ public class Window_ChildTowerRank : WindowBase
         {
             return "无";
         }
-        var index = 0;
+        var index = GameConstUtils.array_child_tower_reward_range.Length;
         for (var i = 0; i < GameConstUtils.array_child_tower_reward_range.Length; ++i)
         {
             if (rank <= GameConstUtils.array_child_tower_reward_range[i])
