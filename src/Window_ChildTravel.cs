@@ -378,6 +378,7 @@ public class Window_ChildTravel : WindowBase
 
         ChildData childData = mDataList[index];
         ret.InitItem(childData, mHeadIconAtlas, PlayerPrefsBridge.Instance.PlayerData.IsVip(), mCurItemIndex == index);
+        mLevelUpItemDic[index] = ret;
         //如果是升级界面
         if (childData.Idx == mCurLevelUpChild)
         {
