@@ -92,6 +92,10 @@ public class Window_ChooseServer : WindowBase
 		mCurServer.BtnChoose.TextBtn.color = UnityEngine.Color.grey;
 		mCurServer.BtnChoose.enabled = false;
 		ServerArea server = ServerInfo.GetCurServer();
+		if (server == null)
+		{
+			return;
+		}
 		// The name gets the "(推荐)" suffix unless ServerInfo.IsCachedServer is true.
 		mCurServer.TextServer.text = ServerInfo.IsCachedServer ? server.Name : server.Name + "(推荐)";
 		mCurServer.TextState.text = server.Desc;
