@@ -152,6 +152,7 @@ public class Window_Compensate: WindowBase
     {
         mViewObj.NoticeInput.GetComponent<Image>().raycastTarget = true;
         mViewObj.NoticeInput.ActivateInputField();
+        mViewObj.NoticeInput.onEndEdit.RemoveListener(OnEndEdit);
         mViewObj.NoticeInput.onEndEdit.AddListener(OnEndEdit);
         mViewObj.TextNull.gameObject.SetActive(false);
         mViewObj.BtnChange.TextBtn.text = "确 定";
@@ -175,7 +176,7 @@ public class Window_Compensate: WindowBase
 
     void OnEndEdit(string currentInputString)
     {
-        if (mViewObj.NoticeInput.text == OldNotice)
+        if (mViewObj.NoticeInput.text == OldNotice || mViewObj.NoticeInput.text == $"　　{OldNotice}")
         {
             Init();
         }
