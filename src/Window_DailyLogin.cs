@@ -143,7 +143,11 @@ public class Window_DailyLogin : WindowBase
 		var subActItem = SubFestivity.SubFestivityFetcher.GetSubFestivityCopyByType(SubFestivity.SubFestivityType.DailyLogin,
 			mFestivityAccessor.FestivityId);
 
-		if (AppTimer.CurTimeStampMsSecond < subActItem.StartTime)
+		if (subActItem == null)
+		{
+			// 子活动不存在
+		}
+		else if (AppTimer.CurTimeStampMsSecond < subActItem.StartTime)
 		{
 			mViewObj.TextFestivalEndTime.text = "活动未开始";
 			mViewObj.BtnGetReward.TextBtn.text = "未开启";
