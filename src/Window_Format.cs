@@ -116,26 +116,28 @@ public class Window_Format : WindowBase
         }
         mRuneEquipList = TAppUtility.Instance.AddViewInstantiate(mRuneEquipList, mViewObj.Part_ItemRuneEquip, mViewObj.RootRune, runeDic.Count,true);
 
-        for (int i = 0; i < runeDic.Count; i++)
+        int index = 0;
+        for (int i = 0; i < mRunePos.Length; i++)
         {
             if (!runeDic.ContainsKey(mRunePos[i]))
             {
                 continue;
             }
-            if (i == runeDic.Count - 1)
+            if (mRunePos[i] == Rune.RuneSubType.Big)
             {
-                mRuneEquipList[i].InitItem(mRunePos[i], GameConstUtils.max_assem_rune, curFormat.RuneLarge, runeDic[mRunePos[i]].Count);
+                mRuneEquipList[index].InitItem(mRunePos[i], GameConstUtils.max_assem_rune, curFormat.RuneLarge, runeDic[mRunePos[i]].Count);
             }
             else
             {
-                mRuneEquipList[i].InitItem(mRunePos[i], GameConstUtils.max_assem_rune, curFormat.RuneSmall, runeDic[mRunePos[i]].Count);
+                mRuneEquipList[index].InitItem(mRunePos[i], GameConstUtils.max_assem_rune, curFormat.RuneSmall, runeDic[mRunePos[i]].Count);
             }
 
             var type = mRunePos[i];
-            UIExtend.SetOnAduioClick(mRuneEquipList[i].BtnChange, delegate ()
+            UIExtend.SetOnAduioClick(mRuneEquipList[index].BtnChange, delegate ()
             {
                 BtnEvt_AssemRune(type);
             });
+            index++;
         }
     }
 
