@@ -103,6 +103,8 @@ public class Window_Godhood : WindowBase
                 if(i < mViewObj.ListPromText.Count)
                     mViewObj.ListPromText[i].text = string.Format("{0}：+{1}", TUtility.TryGetAttrTypeStr(god.PromType[i]), TUtility.TryGetValOfAttr(god.PromType[i], god.PromValue[i]));
             }
+            for(int i = god.PromType.Length; i < mViewObj.ListPromText.Count; i++)
+                mViewObj.ListPromText[i].text = "";
         }
 
     }
