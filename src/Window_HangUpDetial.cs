@@ -235,6 +235,10 @@ public class Window_HangUpDetial : WindowBase
         {
             if (mTravelDia!=null && mTravelDia.Length > 1)
             {
+                if (tempCount >= mTravelDia.Length)
+                {
+                    tempCount = 1;
+                }
                 FreshTravelMsg("　　" + this.mTravelDia[tempCount]);
                 tempCount++;
                 if (tempCount > 3)
