@@ -70,6 +70,10 @@ public class Window_HangUpPlot : WindowBase
             }
             mViewObj.TextScrollView.AddNewTextLine(msg, false);
         }
+        if (mCurPlotStr.Length % 2 == 0 && mCurPlotStr.Length > 0)
+        {
+            mViewObj.TextScrollView.AddNewTextLine(mCurPlotStr[mCurPlotStr.Length - 1], false);
+        }
     }
 
     public void BtnEvt_Exist(int index)
