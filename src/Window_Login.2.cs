@@ -505,6 +505,7 @@ public class Window_Login : WindowBase
         mViewObj.LoginDiffer.SetActive(true);
         ServerInfo.SetCurServer(serverId);
         UIRootMgr.Instance.IsLoading = true;
+        mGameServerConnected = false;
         mGameSetLoading = true;
 
         Action onSwitchServer = () =>
