@@ -49,6 +49,7 @@ public class Panel_LoginAccount : MonoBehaviour, IChooseServer
         if (isChange)
         {
             UIRootMgr.Instance.IsLoading = true;
+            mGameServerConnected = false;
             mGameSetLoading = true;
             Action callBack = () =>
             {
