@@ -56,6 +56,7 @@ public class Window_Partner : WindowBase
 
     int mRemainVisitNum;
     long mOffsetTime;
+    int mAppliedRecoverRound;
 
     public void OpenWindow()
     {
@@ -605,11 +606,12 @@ public class Window_Partner : WindowBase
             // 觅劫符数量变化
             mViewObj.TextBtnVisit.text = string.Format("寻访（{0}）", mRemainVisitNum + revrecoverRound);
 
-            if (mRemainVisitNum + revrecoverRound > 0)
+            if (mRemainVisitNum + revrecoverRound > 0 && revrecoverRound != mAppliedRecoverRound)
             {
                 Btn_BtnStateClick(mCurGroupIndex);
             }
         }
+        mAppliedRecoverRound = revrecoverRound;
             
         long temp = lastFreshTime + (GameConstUtils.num_visit_recover_time * (revrecoverRound + 1)) - AppTimer.CurTimeStampMsSecond;
 
