@@ -374,7 +374,7 @@ public class Window_RaceEight : WindowBase
             }
         }
 
-        mViewObj.BtnSetSkill.gameObject.SetActive(isJoin);
+        mViewObj.BtnSetSkill.gameObject.SetActive(isJoin && state != EightRaceState.FinalEnd && !RaceAccessor.IsEightTodayBattleEnd(race.EightTodayBattleRound));
         mViewObj.BtnSetSkill.SetOnAduioClick(this.BtnEvt_SetSkill);
     }
     public void InitGuessPanel()

@@ -317,6 +317,7 @@ public class RaceTests
                 string screen = game.Run("click BtnRace2");
                 Assert.Contains("TextTitle: 第1届至尊强者", screen);
                 Assert.Contains("TextName: 云中鹤\n", screen);
+                Assert.DoesNotContain("BtnSetSkill", screen);
                 screen = game.Run("click PanelGuessEight/BtnInquire");
                 Assert.Contains("TextName: 云中鹤\n", screen);
                 Assert.Contains("TextSession: 第1届至尊", screen);
