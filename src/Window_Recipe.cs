@@ -196,6 +196,7 @@ public class Window_Recipe : WindowBase
             bool bIsShowGreenHint = false;
             BadgeTips.SetBadgeViewFalse(mListSkillItem[i].BtnEnter.transform);
             AuxSkillLevel auxSkillLevel = auxSkillLevels[skillIndex];
+            buildingLevel = 0;
             if (auxSkillLevel != null)
             {
                 if (auxSkillLevel.Type == AuxSkillLevel.SkillType.Forge)
@@ -374,6 +375,7 @@ public class Window_Recipe : WindowBase
         {
             int skillIndex = (int)GetSkillType(i);
             AuxSkillLevel auxSkillLevel = auxSkillLevels[skillIndex];
+            buildingLevel = 0;
             if (auxSkillLevel != null)
             {
                 AuxSkillItemObj smallViewObj = mListSkillItem[i];
