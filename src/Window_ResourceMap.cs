@@ -181,7 +181,7 @@ public class Window_ResourceMap : WindowBase
         if(MyMapData.Type == MapData.MapType.FestivitySearchMap)
         {
             var subFest = SubFestivity.SubFestivityFetcher.GetSubFestivityCopyByType(SubFestivity.SubFestivityType.SearchMap, PlayerPrefsBridge.Instance.FestivityAccessor.FestivityId);
-            maxActionNum = subFest.TryGetSubCondition(0);
+            if (subFest != null) maxActionNum = subFest.TryGetSubCondition(0);
         }
         mViewObj.TextActionNum.text = string.Format("行动次数:{0}/{1}", PlayerPrefsBridge.Instance.ActivityData.resMapAction, maxActionNum);
         mViewObj.TBtnMove.interactable = true;
@@ -241,7 +241,7 @@ public class Window_ResourceMap : WindowBase
         if (MyMapData.Type == MapData.MapType.FestivitySearchMap)
         {
             var subFest = SubFestivity.SubFestivityFetcher.GetSubFestivityCopyByType(SubFestivity.SubFestivityType.SearchMap, PlayerPrefsBridge.Instance.FestivityAccessor.FestivityId);
-            maxActionNum = subFest.TryGetSubCondition(0);
+            if (subFest != null) maxActionNum = subFest.TryGetSubCondition(0);
         }
         if (PlayerPrefsBridge.Instance.ActivityData.resMapAction >= maxActionNum)
         {
