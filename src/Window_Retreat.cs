@@ -167,7 +167,7 @@ public class Window_Retreat : WindowBase
         else
         {
             var limitLevel = LevelLimit.LevelLimitFetcher.GetLevelLimitByCopy(accessor.LimitIdx);
-            if ((int)PlayerPrefsBridge.Instance.PlayerData.Level < limitLevel.Level)
+            if (limitLevel != null && (int)PlayerPrefsBridge.Instance.PlayerData.Level < limitLevel.Level)
             {
                 OpenMedicineUse();
             }
