@@ -168,7 +168,6 @@ public class Window_RetreatResult : WindowBase
                 {
                     this.mViewObj.Funcs[i].SetActive(false);
                 }
-                return;
             }
             else
             {
