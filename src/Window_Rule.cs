@@ -172,6 +172,15 @@ public class Window_Rule : WindowBase
         for (int i = 0; i < RulePageList.Count; i++)
         {
             RulePageList[i].NameText.text = rulePageList[i].Name;
+            int tempPage = i;
+            UIExtend.SetOnAduioClick(RulePageList[i].BtnPage, () =>
+            {
+                mIsSelecting = false;
+                RulePosSelectList.Clear();
+                mCanSelectRulePos.Clear();
+                Fresh(tempPage);
+                FreshCurRule();
+            });
         }
         Fresh(0);
         FreshCurRule();
