@@ -119,6 +119,7 @@ public class Window_SectNotice : WindowBase
     {
         mViewObj.NoticeInput.GetComponent<Image>().raycastTarget = true;
         mViewObj.NoticeInput.ActivateInputField();
+        mViewObj.NoticeInput.onEndEdit.RemoveListener(OnEndEdit);
         mViewObj.NoticeInput.onEndEdit.AddListener(OnEndEdit);
         mViewObj.TextNull.gameObject.SetActive(false);
         mViewObj.TextBtnChange.text = "确 定";
@@ -133,7 +134,7 @@ public class Window_SectNotice : WindowBase
     {
         // If nothing changed, the window goes back to view mode. If the text did change, edit mode
         // stays on so the player can confirm with the button.
-        if(mViewObj.NoticeInput.text == OldNotice)
+        if(mViewObj.NoticeInput.text == OldNotice || mViewObj.NoticeInput.text == string.Format("　　{0}", OldNotice))
         {
             Init();
         }
