@@ -369,6 +369,7 @@ public class Window_SiteHang : WindowBase
         {
             UIRootMgr.Instance.MessageBox.ShowInfo_OnlyOk("还未解锁剧情", Color.black);
             OpenChildTab(ChildTab.Travel);
+            return;
         }
         ResetPlot();
         mViewObj.PlotScroller.Init(
