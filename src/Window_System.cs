@@ -278,9 +278,9 @@ public class Window_System : WindowBase
 		GameClient.Instance.RegisterNetCodeHandler(NetCode_S.HeroRebirth, null);
 		var data = MessageBridge.Instance.S2C_HeroRebirth(ios);
 		long vipTime = PlayerPrefsBridge.Instance.PlayerData.VipTime - AppTimer.CurTimeStampMsSecond;
-		// Remaining card days round up: 1.5 days left gives 1 + 1 = 2, and an expired card (for
-		// example -2 days gives -1) is clamped to 0.
-		int vipDay = Mathf.Max(0, (int)(vipTime / 86400000L + 1));
+		// Remaining card days round up: 1.5 days left gives 2, exactly 1 day gives 1, and an
+		// expired card is clamped to 0.
+		int vipDay = Mathf.Max(0, (int)((vipTime + 86400000L - 1) / 86400000L));
 		UIRootMgr.Instance.MessageBox.ShowInfo_HaveCancel(LobbyDialogue.GetDescStr("desc_comfirm_rebirth2",
 		data.PayDiamond.ToString(), vipDay.ToString()), OpenRebirth);
 	}
