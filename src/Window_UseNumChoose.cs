@@ -108,7 +108,7 @@ public class Window_UseNumChoose : WindowBase
 	/// </summary>
 	public void BtnEvt_SliderChange(float val)
 	{
-		FreshNum(Mathf.RoundToInt(mMaxNum * val));
+		FreshNum(Mathf.Clamp(Mathf.RoundToInt(mMaxNum * val), 1, mMaxNum));
 	}
 
 	/// <summary>
