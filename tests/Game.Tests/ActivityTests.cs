@@ -1,4 +1,4 @@
-// Tests of the activity window (p2 J25) and the arena (p3 J9, p1 J6-J8), from the lobby's activity
+// Tests of the activity window and the arena, from the lobby's activity
 // entry, then the rules they rest on: the day's counts, the refusals the arena guards, the
 // opponents and the badges kept per role.
 using System;
@@ -34,7 +34,6 @@ public class ActivityTests
         return m.Value;
     }
 
-    // p2 J25
     [Fact]
     public void TheActivityWindowShowsTheDailyActivitiesAndThePrestigeTasks()
     {
@@ -67,7 +66,6 @@ public class ActivityTests
         }
     }
 
-    // p3 J9
     [Fact]
     public void TheArenaShowsItsOpponentItsRulesAndLeadsBackToTheActivities()
     {
@@ -98,7 +96,6 @@ public class ActivityTests
         }
     }
 
-    // p1 J6
     [Fact]
     public void AChallengePlaysTheBattleAndTheArenaCountsIt()
     {
@@ -119,7 +116,6 @@ public class ActivityTests
         }
     }
 
-    // p1 J7
     [Fact]
     public void ChangingTheOpponentIsFreeOnceThenCostsSpiritStones()
     {
@@ -153,7 +149,6 @@ public class ActivityTests
         }
     }
 
-    // p1 J8
     [Fact]
     public void ClaimTheWinRewardOnceEnoughWinsAreWon()
     {

@@ -1,5 +1,5 @@
-// Tests of the rewarded ad (p1 J20) and of the local notifications for a meditation or retreat that
-// ends while the player is away (p1 J21). No window of the game plays an ad: the test asks the ad
+// Tests of the rewarded ad and of the local notifications for a meditation or retreat that
+// ends while the player is away. No window of the game plays an ad: the test asks the ad
 // manager that the start made for an ad, as its missing caller would. The
 // notifications are asked for when the player leaves the game (quit).
 using System;
@@ -32,7 +32,6 @@ public class AdsTests
         return (bool)root.GetType().GetProperty("TopMasking").GetValue(root);
     }
 
-    // p1 J20
     [Fact]
     public void OnAndroidWithNoAdReadyTheAdManagerCountsDownAndRewardsUpToItsCap()
     {
@@ -68,7 +67,6 @@ public class AdsTests
         return (IDictionary)game.Static("LocalNotification.Pending");
     }
 
-    // p1 J21
     [Fact]
     public void LeavingDuringAMeditationAsksToBeToldWhenItEnds()
     {

@@ -1,5 +1,4 @@
-// Tests of the avatar training (p3 J20-J21, p2 J1-J3) and the avatar race (p1 J1-J5, p3 J14-J19),
-// from the daily activities' avatar entry, then the rules they rest on. The game's clock starts at
+// Tests of the avatar training and the avatar race, from the daily activities' avatar entry, then the rules they rest on. The game's clock starts at
 // a time of the week of 14 December 2026 (a Monday) that puts the race in the stage the test needs.
 using System;
 using System.Collections.Generic;
@@ -68,7 +67,6 @@ public class AvatarTests
         return game.Run("click EndTBtn");
     }
 
-    // p3 J20
     [Fact]
     public void ATrainingRunStartsFromTheIntroductionAndCountsAgainstTheDay()
     {
@@ -89,7 +87,6 @@ public class AvatarTests
         }
     }
 
-    // p2 J1, p3 J21
     [Fact]
     public void AWonStepOffersTheStepsRewardsAndThePickedPairGoesToTheNewAvatar()
     {
@@ -121,7 +118,6 @@ public class AvatarTests
         }
     }
 
-    // p2 J2
     [Fact]
     public void AbandoningARunAsksFirstAndReturnsToTheIntroduction()
     {
@@ -146,7 +142,6 @@ public class AvatarTests
         }
     }
 
-    // p2 J3
     [Fact]
     public void AtTheEndOfARunTheNewAvatarReplacesTheOldOneOrNot()
     {
@@ -198,7 +193,6 @@ public class AvatarTests
         }
     }
 
-    // p1 J1, p3 J15
     [Fact]
     public void TheAvatarsDetailsShowItsSpellsCompanionsAndAttributes()
     {
@@ -225,7 +219,6 @@ public class AvatarTests
         }
     }
 
-    // p1 J2, p3 J14
     [Fact]
     public void TheChampionWallListsTheWinnersOfTheSeasonsFought()
     {
@@ -273,7 +266,6 @@ public class AvatarTests
         }
     }
 
-    // p3 J18
     [Fact]
     public void APointsRaceWinEarnsPointsAndMeetsTheNextOpponent()
     {
@@ -314,7 +306,6 @@ public class AvatarTests
         }
     }
 
-    // p3 J19
     [Fact]
     public void TheRaceRewardsAreClaimedOnceEachWhenEarned()
     {
@@ -333,7 +324,6 @@ public class AvatarTests
         }
     }
 
-    // p3 J16, p1 J5, p1 J4, p1 J3
     [Fact]
     public void TheFinalEightShowsTheBracketThePairingAndTheRoundsBattles()
     {
@@ -369,7 +359,6 @@ public class AvatarTests
         }
     }
 
-    // p3 J17
     [Fact]
     public void TheKnockoutShowsTheGradeAndThePlayersOwnPairing()
     {

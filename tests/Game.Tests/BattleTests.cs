@@ -1,6 +1,6 @@
-// Tests of the battle system: watching a battle (J22), saving its report (J23), the three-round
-// duel animation (J24, from a godhood seat held by a player), the career counts (J25) and replaying
-// or deleting a saved battle (J26), then the rules they rest on. A test that needs only a battle of
+// Tests of the battle system: watching a battle, saving its report, the three-round
+// duel animation (from a godhood seat held by a player), the career counts and replaying
+// or deleting a saved battle, then the rules they rest on. A test that needs only a battle of
 // the player's starts it from the arena, as a player would; the others need an enemy, a scene or
 // the end callback's result that the windows built so far do not give, and start one as those
 // windows would, through BattleMgr.Instance in the session's game (StartBattle).
@@ -59,7 +59,6 @@ public class BattleTests
         return screen.Contains("    Window_Battle\n");
     }
 
-    // p3 J22
     [Fact]
     public void WatchABattleItsLogPlaysRoundByRoundAndClosingRunsTheEndCallback()
     {
@@ -94,7 +93,6 @@ public class BattleTests
         }
     }
 
-    // p3 J22
     [Fact]
     public void SkipCountsDownThenEndsTheBattleAtOnce()
     {
@@ -121,7 +119,6 @@ public class BattleTests
         }
     }
 
-    // p3 J23
     [Fact]
     public void SaveTheReportOfABattleAtItsEnd()
     {
@@ -147,7 +144,6 @@ public class BattleTests
         }
     }
 
-    // p3 J23
     [Fact]
     public void AReportBeyondTheCapIsRefusedAndTheRecordListShowsTheCap()
     {
@@ -216,7 +212,6 @@ public class BattleTests
         return WaitUntil(challenger, "BtnEnter \\[button\\]\n +Text: 返  回");
     }
 
-    // p3 J24
     [Fact]
     public void AGodhoodSeatHeldByAPlayerIsWonInAThreeRoundDuel()
     {
@@ -241,7 +236,6 @@ public class BattleTests
         }
     }
 
-    // p3 J25
     [Fact]
     public void CareerStatisticsCountTheBattlesTheWinsAndWhereTheRoleFell()
     {
@@ -281,7 +275,6 @@ public class BattleTests
         }
     }
 
-    // p3 J26
     [Fact]
     public void ReplayASavedBattleFasterThenDeleteIt()
     {

@@ -1,4 +1,4 @@
-// Tests of the cave hub (p2 J4) and every window it opens, from the lobby's cave entry: the cave's
+// Tests of the cave hub and every window it opens, from the lobby's cave entry: the cave's
 // information and upgrade, meditation, pills, retreat and its result, the level cap, the jade
 // exchange, crafting and its tools, the nimbus beasts and the worm, godhood, and the champion's
 // compensation; then the rules and refusals they rest on. Game time passes with wait: the server
@@ -40,7 +40,6 @@ public class CaveTests
         return screen;
     }
 
-    // p2 J4
     [Fact]
     public void TheCaveHubOpensOnItsInformationAndSwitchesBetweenItsFourTabs()
     {
@@ -74,7 +73,6 @@ public class CaveTests
         }
     }
 
-    // p3 J29
     [Fact]
     public void TheCaveInformationShowsWhatTheCaveGivesAndOpensItsUpgrade()
     {
@@ -99,7 +97,6 @@ public class CaveTests
         }
     }
 
-    // p3 J30
     [Fact]
     public void UpgradeTheCaveWithSpiritStonesThenItsNextLevelWaitsForTheRolesLevel()
     {
@@ -139,7 +136,6 @@ public class CaveTests
         }
     }
 
-    // p6 J35
     [Fact]
     public void StartMeditationWithoutAPillAndItsTimeRunsDown()
     {
@@ -166,7 +162,6 @@ public class CaveTests
         }
     }
 
-    // p6 J36
     [Fact]
     public void EndingMeditationEarlyPaysTheMinutesSat()
     {
@@ -213,7 +208,6 @@ public class CaveTests
         }
     }
 
-    // p5 J7
     [Fact]
     public void APillChosenForMeditationAddsItsBonusAndIsTaken()
     {
@@ -269,7 +263,6 @@ public class CaveTests
         return game.Run("click BtnRetreat");
     }
 
-    // p6 J7
     [Fact]
     public void StartARetreatToBreakThroughAndItsTimeRunsDown()
     {
@@ -301,7 +294,6 @@ public class CaveTests
         }
     }
 
-    // p6 J8
     [Fact]
     public void WhenTheRetreatIsOverFinishItAndSeeTheBreakthroughFail()
     {
@@ -331,7 +323,6 @@ public class CaveTests
         }
     }
 
-    // p6 J9
     [Fact]
     public void SpeedARetreatUpWithJade()
     {
@@ -355,7 +346,6 @@ public class CaveTests
         }
     }
 
-    // p6 J10
     [Fact]
     public void ABreakthroughWithAPillRaisesTheRealmAndEntersTheFairyRealm()
     {
@@ -388,7 +378,6 @@ public class CaveTests
         }
     }
 
-    // p4 J39
     [Fact]
     public void AtTheLevelCapTheRetreatShowsTheCapAndItsUnsealing()
     {
@@ -453,7 +442,6 @@ public class CaveTests
         }
     }
 
-    // p4 J22
     [Fact]
     public void ExchangeJadeForSpiritStonesFromTheLobby()
     {
@@ -524,7 +512,6 @@ public class CaveTests
         }
     }
 
-    // p5 J11
     [Fact]
     public void TheCraftingTabShowsEachSkillAndAProductionRunsUntilItsGoodsAreTaken()
     {
@@ -632,7 +619,6 @@ public class CaveTests
         }
     }
 
-    // p5 J10
     [Fact]
     public void UpgradeTheFurnaceWithJadeFromItsRecipes()
     {
@@ -680,7 +666,6 @@ public class CaveTests
         }
     }
 
-    // p2 J5, p5 J8
     [Fact]
     public void TheNimbusWindowShowsTheFourBeastsAndTheWormsThenLeadsBackToTheCave()
     {
@@ -710,7 +695,6 @@ public class CaveTests
         }
     }
 
-    // p2 J8
     [Fact]
     public void LevelABeastUpWithNimbusAndPotential()
     {
@@ -775,7 +759,6 @@ public class CaveTests
         }
     }
 
-    // p2 J9
     [Fact]
     public void OnceTheFourBeastsAreStrongEnoughChallengeTheWorm()
     {
@@ -836,7 +819,6 @@ public class CaveTests
         return game.Run("click EndTBtn");
     }
 
-    // p2 J6
     [Fact]
     public void GodhoodOpensOnceTheRoleReachesItsRealm()
     {
@@ -869,7 +851,6 @@ public class CaveTests
         }
     }
 
-    // p4 J31
     [Fact]
     public void PresetTheSpellsOfTheSixRoundsOfAGodhoodBattle()
     {
@@ -905,7 +886,6 @@ public class CaveTests
         }
     }
 
-    // p4 J28
     [Fact]
     public void ChallengeANormalGodAndTakeItsGodhood()
     {
@@ -932,7 +912,6 @@ public class CaveTests
         }
     }
 
-    // p4 J29
     [Fact]
     public void ChallengeASeatOfASpecialGodForJade()
     {
@@ -978,7 +957,6 @@ public class CaveTests
         }
     }
 
-    // p4 J30
     [Fact]
     public void TheGodhoodListShowsTheGodsOfEachLevel()
     {
@@ -1000,7 +978,6 @@ public class CaveTests
         }
     }
 
-    // p2 J7, p3 J1
     [Fact]
     public void TheCompensationShowsTheChampionAndItsTwoTabs()
     {
@@ -1035,7 +1012,6 @@ public class CaveTests
         }
     }
 
-    // p4 J20
     [Fact]
     public void ARoleFarBelowTheChampionHearsItsInsightFreeOnceADay()
     {
@@ -1053,7 +1029,6 @@ public class CaveTests
         }
     }
 
-    // p4 J19
     [Fact]
     public void ARoleNearTheChampionBuysItsInsightWithJade()
     {
@@ -1089,7 +1064,6 @@ public class CaveTests
         }
     }
 
-    // p4 J18
     [Fact]
     public void TheChampionPublishesItsMessageAndTakesItsDailyJade()
     {
@@ -1120,7 +1094,6 @@ public class CaveTests
         }
     }
 
-    // p4 J21
     [Fact]
     public void ARoleNearTheChampionTakesItsShareOfTheJade()
     {

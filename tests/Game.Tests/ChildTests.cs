@@ -71,7 +71,6 @@ public class ChildTests
         return screen;
     }
 
-    // p3 J32
     [Fact]
     public void TheAllyListShowsEachAllysStateAndADevelopmentStartsForJade()
     {
@@ -100,7 +99,6 @@ public class ChildTests
         }
     }
 
-    // p2 J12
     [Fact]
     public void TheDevelopmentStoryGoesThroughItsEventsAndMakesTheAlly()
     {
@@ -130,7 +128,7 @@ public class ChildTests
         }
     }
 
-    // p3 J33: two developments of other choices give other attributes and roots
+    // Two developments of other choices give other attributes and roots
     [Fact]
     public void ALaterDevelopmentIsComparedAndReplacesTheAllysAttributes()
     {
@@ -162,7 +160,6 @@ public class ChildTests
         }
     }
 
-    // p3 J34, p2 J10, p2 J11
     [Fact]
     public void TheAllysInformationShowsItsBaseAttributesAndCombatStatsByTab()
     {
@@ -192,7 +189,6 @@ public class ChildTests
         }
     }
 
-    // p2 J13
     [Fact]
     public void TheAllyComprehendsASpellFreeThenForJade()
     {
@@ -218,7 +214,6 @@ public class ChildTests
         }
     }
 
-    // p2 J14
     [Fact]
     public void TheAllyForgetsOneSpellForJadeOrAllOfThem()
     {
@@ -314,7 +309,6 @@ public class ChildTests
         role.Player.Level = 11;
     }
 
-    // p2 J16
     [Fact]
     public void AnExpeditionStartsAtTheFreeSiteWithItsIncomeLockedIn()
     {
@@ -339,7 +333,6 @@ public class ChildTests
         }
     }
 
-    // p2 J17
     [Fact]
     public void AFinishedExpeditionPaysItsExpAndPotential()
     {
@@ -363,7 +356,6 @@ public class ChildTests
         }
     }
 
-    // p4 J6
     [Fact]
     public void ALevelUpStartsForItsCostAndCountsDown()
     {
@@ -384,7 +376,6 @@ public class ChildTests
         }
     }
 
-    // p4 J7
     [Fact]
     public void ALevelUpIsSpedUpForJade()
     {
@@ -405,7 +396,6 @@ public class ChildTests
         }
     }
 
-    // p4 J41
     [Fact]
     public void AFinishedLevelUpShowsItsBadgeAndEndsFree()
     {
@@ -471,7 +461,6 @@ public class ChildTests
         return Element(screen, "Window_Battle");
     }
 
-    // p4 J1
     [Fact]
     public void TheTowerTeamTakesAnAllyInEachPlace()
     {
@@ -499,7 +488,6 @@ public class ChildTests
         }
     }
 
-    // p4 J2
     [Fact]
     public void TheTowerExpeditionSetsOutWithAFullTeam()
     {
@@ -517,7 +505,6 @@ public class ChildTests
         }
     }
 
-    // p4 J3
     [Fact]
     public void EachTowerBattleIsFoughtByTheTeamAndPassesTheWave()
     {
@@ -540,7 +527,6 @@ public class ChildTests
         }
     }
 
-    // p4 J5
     [Fact]
     public void AfterTheLastWaveTheRankingShowsAndTheSeasonRewardIsTaken()
     {
@@ -561,7 +547,6 @@ public class ChildTests
         }
     }
 
-    // p4 J4
     [Fact]
     public void ATowerChallengeOfAHigherRankFightsTheRivalsTeamAndTakesItsRank()
     {
@@ -598,7 +583,7 @@ public class ChildTests
         }
     }
 
-    // p3 J32: an ally whose partner is befriended (p5 J18) is unlocked when the player comes back
+    // An ally whose partner is befriended is unlocked when the player comes back
     [Fact]
     public void AnAllyUnlockedByAFriendshipIsOpenAfterTheNextLogin()
     {

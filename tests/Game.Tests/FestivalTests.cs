@@ -1,6 +1,6 @@
-// Tests of the festival (p3 J2), from the lobby's festival entry: the daily sign-in (p4 J10), the
-// allies' world boss, its fights (p4 J9) and stage rewards (p4 J8), and the mining map with the
-// festival exchange (p6 J13, p6 J14).
+// Tests of the festival, from the lobby's festival entry: the daily sign-in, the
+// allies' world boss, its fights and stage rewards, and the mining map with the
+// festival exchange.
 using System;
 using Xunit;
 using static Flow;
@@ -18,7 +18,6 @@ public class FestivalTests
         role.Player.Child.SetChild(data);
     }
 
-    // p3 J2, p4 J10
     [Fact]
     public void APlayerSignsInOnceADayAtTheFestival()
     {
@@ -37,7 +36,6 @@ public class FestivalTests
         }
     }
 
-    // p4 J9, p4 J8
     [Fact]
     public void AnAllyFightsTheWorldBossAndThePlayerTakesTheFallenStagesReward()
     {
@@ -64,7 +62,6 @@ public class FestivalTests
         }
     }
 
-    // p6 J13, p6 J14
     [Fact]
     public void APlayerMinesTheFestivalMapAndExchangesWithinTheLimit()
     {

@@ -22,7 +22,6 @@ public class FormationTests
         return string.Join(",", Role(server).Hero.SpellList.ConvertAll(s => s.Idx));
     }
 
-    // p3 J13
     [Fact]
     public void AMemberPutsRunesIntoTheFormationsRedPlaceAndTakesOneOut()
     {
@@ -62,7 +61,6 @@ public class FormationTests
         }
     }
 
-    // p3 J10
     [Fact]
     public void AMemberPlacesARaisedAllyInTheFormationAndTakesItOut()
     {
@@ -96,7 +94,7 @@ public class FormationTests
         }
     }
 
-    // p4 J27: an ally's roots count for the formation once it stands there
+    // An ally's roots count for the formation once it stands there
     [Fact]
     public void AnAllyPlacedInTheFormationShowsItsRootsAndActivatesASoulBonus()
     {
@@ -129,7 +127,6 @@ public class FormationTests
         }
     }
 
-    // p5 J9
     [Fact]
     public void TheElderTeachesATechniqueTheRoleIsReadyForAndRefusesOneAboveItsRealm()
     {
@@ -171,7 +168,7 @@ public class FormationTests
         }
     }
 
-    // p5 J9: the technique before it, and the spell bag at the next login
+    // The technique before it, and the spell bag at the next login
     [Fact]
     public void ATechniqueWaitsForTheOneBeforeItAndTheLearnedOnesStayLearned()
     {

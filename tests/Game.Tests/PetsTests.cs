@@ -1,7 +1,7 @@
 // Tests of the loadout, from the lobby's role entry (角色, WindowBig_RoleInfo on its loadout page):
-// a companion fed (p3 J11) and evolved with its result (p5 J14), sent to battle and let rest
-// (p3 J12), and the loadout's presets saved, renamed and switched (p1 J9-J11); then the same
-// companion picker from an ally's page, in the sect hub's ally tab (p2 J15).
+// a companion fed and evolved with its result, sent to battle and let rest, and the loadout's
+// presets saved, renamed and switched; then the same companion picker from an ally's page, in the
+// sect hub's ally tab.
 using Xunit;
 using static Flow;
 
@@ -12,7 +12,6 @@ public class PetsTests
         return server.Accounts["tester01"].Roles[0].Player;
     }
 
-    // p3 J11
     [Fact]
     public void AHeroFeedsItsSpiritBeastUntilItsMaterialRunsOut()
     {
@@ -42,7 +41,6 @@ public class PetsTests
         }
     }
 
-    // p5 J14 (and the evolution of p3 J11)
     [Fact]
     public void ABeastAtItsStagesLastLevelEvolvesOnceTheRoleHasTheRealm()
     {
@@ -81,7 +79,6 @@ public class PetsTests
         }
     }
 
-    // p3 J12
     [Fact]
     public void AHeroSendsItsBeastToBattleAndLetsItRest()
     {
@@ -111,7 +108,6 @@ public class PetsTests
         }
     }
 
-    // p1 J9, p1 J10, p1 J11
     [Fact]
     public void AHeroSavesRenamesAndSwitchesItsLoadoutPresets()
     {
@@ -149,7 +145,6 @@ public class PetsTests
         }
     }
 
-    // p2 J15
     [Fact]
     public void AnAllyCarriesABeastAndLetsItRest()
     {

@@ -1,6 +1,6 @@
 // Tests of the races (大赛) from the daily activities' race entry, each stage reached on the game's
 // clock in the week the server first looks at the races (the week of Monday 2026-12-21): the hub and
-// the sect race (p3 J3, p5 J20, p5 J21), the race result pages, the breakout and the eight-player
+// the sect race, the race result pages, the breakout and the eight-player
 // race of the week after, the titles of the races' winners and the refusals the races guard.
 using System;
 using Xunit;
@@ -76,7 +76,6 @@ public class RaceTests
         return screen;
     }
 
-    // p3 J3, p5 J20, p5 J21
     [Fact]
     public void TheSectRaceChallengesASpotAndGivesItsDailyRewardAndRanking()
     {
@@ -122,7 +121,7 @@ public class RaceTests
         }
     }
 
-    // p5 J22, p2 J21: the sect race closes while the player waits; on Saturday the breakout is over
+    // The sect race closes while the player waits; on Saturday the breakout is over
     [Fact]
     public void AfterTheSectRaceTheResultsShowTheChosenDisciplesAndTheBlessingThenTheBreakoutsWinners()
     {
@@ -161,7 +160,7 @@ public class RaceTests
         }
     }
 
-    // p5 J23, p5 J24, p2 J20, p5 J27: the player guesses, and after its group's rounds on Tuesday logs in again
+    // The player guesses, and after its group's rounds on Tuesday logs in again
     [Fact]
     public void TheBreakoutRaceFightsEachDaysGroupsAndPaysARightGroupGuess()
     {
@@ -208,7 +207,7 @@ public class RaceTests
         }
     }
 
-    // p5 J25, p5 J28, p2 J18, p5 J27, p5 J26, p2 J19: in the next week the breakout's winners meet
+    // In the next week the breakout's winners meet
     [Fact]
     public void TheEightPlayerRaceShowsItsBracketFightsItsMatchesAndPaysARightGuess()
     {
@@ -267,7 +266,7 @@ public class RaceTests
         }
     }
 
-    // p5 J20: free challenges first, then paid ones at a rising price
+    // Free challenges first, then paid ones at a rising price
     [Fact]
     public void SectRaceChallengesBeyondTheFreeOnesCostJade()
     {
@@ -294,7 +293,7 @@ public class RaceTests
         }
     }
 
-    // p5 J20, p6 J19, p5 J25, p5 J29, p4 J18: the races' winners take their titles in the login they win them
+    // The races' winners take their titles in the login they win them
     [Fact]
     public void TheSectRacesFirstMayPublishTheSectNoticeAndTheEightPlayerRacesWinnerBecomesTheChampion()
     {

@@ -1,6 +1,6 @@
 // Tests of the sacred lands, from the sect map's elder (Window_NpcInteract): the contest's map,
-// raided node by node and left with its result (p5 J16, p5 J17), and the sect's own sacred lands,
-// listed (p6 J2) and walked by dice (p6 J5, p2 J24) to their end (p6 J6), and their entries,
+// raided node by node and left with its result, and the sect's own sacred lands,
+// listed and walked by dice to their end, and their entries,
 // which come back with the game's day and week.
 // The game's clock starts on a Saturday evening, inside the weekly contest, unless a test says otherwise.
 using System;
@@ -61,7 +61,6 @@ public class ResMapTests
         }
     }
 
-    // p5 J16, p5 J17
     [Fact]
     public void AMemberRaidsTheContestMapAndLeavesWithThePointsTaken()
     {
@@ -99,7 +98,6 @@ public class ResMapTests
         }
     }
 
-    // p6 J2, p6 J5, p2 J24, p6 J6
     [Fact]
     public void AMemberWalksItsSectsSacredLandByDiceToItsEnd()
     {

@@ -1,4 +1,4 @@
-// Tests of the sect hub (p3 J4) and the windows it opens, from the lobby's sect entry: choosing and
+// Tests of the sect hub and the windows it opens, from the lobby's sect entry: choosing and
 // joining a sect and its demo battle, the sect map with its people and the visits to other sects,
 // the sect's activities and notice, and the formation with its level-up and souls; then the rules
 // and refusals they rest on.
@@ -21,7 +21,6 @@ public class SectTests
         return server.Accounts["tester01"].Roles[0].Player;
     }
 
-    // p3 J4, p6 J15, p6 J16
     [Fact]
     public void APlayerWithoutASectWatchesADemoBattleAndJoinsASectFromTheSectHub()
     {
@@ -55,7 +54,6 @@ public class SectTests
         }
     }
 
-    // p6 J17, p6 J25
     [Fact]
     public void AMemberWalksTheSectMapMeetsItsPeopleAndVisitsAnotherSect()
     {
@@ -90,7 +88,6 @@ public class SectTests
         }
     }
 
-    // p3 J6, p6 J18, p6 J19
     [Fact]
     public void TheFirstDisciplePublishesTheSectNoticeFromTheSectActivities()
     {
@@ -122,7 +119,6 @@ public class SectTests
         }
     }
 
-    // p3 J5, p4 J25, p4 J26, p4 J27
     [Fact]
     public void AMemberLevelsUpTheFormationUntilTheSpiritStonesRunShort()
     {
@@ -158,7 +154,6 @@ public class SectTests
         }
     }
 
-    // p6 J2, p5 J15
     [Fact]
     public void TheSectActivitiesShowTheSacredLandStandingsAndNoRewardBeforeTheContest()
     {
@@ -184,7 +179,7 @@ public class SectTests
         }
     }
 
-    // p5 J15: the reward of a contest that has closed
+    // The reward of a contest that has closed
     [Fact]
     public void AfterTheContestClosesAMemberTakesItsSectRewardOnce()
     {

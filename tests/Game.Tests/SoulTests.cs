@@ -38,7 +38,6 @@ public class SoulTests
         return server.Accounts["tester01"].Roles[0].Player;
     }
 
-    // p6 J28
     [Fact]
     public void APlayerComprehendsASpellAndCollectsItWhenTheTimeIsOver()
     {
@@ -69,7 +68,6 @@ public class SoulTests
         }
     }
 
-    // p6 J12
     [Fact]
     public void APlayerComprehendsRulePositionsForJadeOrByWaitingUntilAllAreComprehended()
     {
@@ -108,7 +106,6 @@ public class SoulTests
         }
     }
 
-    // p6 J11
     [Fact]
     public void APlayerRecombinesARuleFromOnePositionOfEachGroup()
     {
@@ -140,7 +137,6 @@ public class SoulTests
         }
     }
 
-    // p6 J23, p6 J26, p6 J27, p6 J24
     [Fact]
     public void AMemberAwakensFeedsItsSpiritRootsGainsASoulBodyAndForgetsIt()
     {

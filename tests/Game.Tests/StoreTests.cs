@@ -1,7 +1,7 @@
-// Tests of the store (商城) from the lobby: buying a chosen count of goods (p3 J28) and the
+// Tests of the store (商城) from the lobby: buying a chosen count of goods and the
 // refusals when the player can't pay, the charge tab's payments, which the stand-ins answer unpaid
-// (the app store; the Android channel choice and pay bridge, p3 J8, p2 J30; a channel SDK, p1 J18),
-// and the first-charge reward (p3 J31).
+// (the app store; the Android channel choice and pay bridge; a channel SDK),
+// and the first-charge reward.
 using System;
 using Xunit;
 
@@ -28,7 +28,6 @@ public class StoreTests
         return server.Accounts["tester01"].Roles[0].Player;
     }
 
-    // p3 J28
     [Fact]
     public void APlayerBuysAChosenCountOfGoodsFromTheStore()
     {
@@ -75,7 +74,7 @@ public class StoreTests
         }
     }
 
-    // p2 J31, the store's charge tab
+    // The store's charge tab
     [Fact]
     public void TheChargeTabPaysThroughTheAppStoreWhichAnswersUnpaid()
     {
@@ -91,7 +90,6 @@ public class StoreTests
         }
     }
 
-    // p3 J8, p2 J30
     [Fact]
     public void OnAndroidThePlayerChoosesAlipayOrWeChatAndThePayBridgeAnswersUnpaid()
     {
@@ -110,7 +108,6 @@ public class StoreTests
         }
     }
 
-    // p1 J18
     [Fact]
     public void AChannelSdkPaymentIsAnsweredUnpaid()
     {
@@ -128,7 +125,6 @@ public class StoreTests
         }
     }
 
-    // p3 J31
     [Fact]
     public void TheFirstChargeRewardSendsAnUnchargedPlayerToTheChargeTab()
     {

@@ -1,6 +1,6 @@
-// Tests of the world hub (p3 J7) from the lobby's world entry: the plot dungeons and the fairy
-// realm's maps, a map's players, their profile and a challenge (p4 J23, J24, p5 J12), and idle
-// travel (p6 J21, p4 J32-J36); then the rules they rest on.
+// Tests of the world hub from the lobby's world entry: the plot dungeons and the fairy
+// realm's maps, a map's players, their profile and a challenge, and idle
+// travel; then the rules they rest on.
 using System;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -29,7 +29,6 @@ public class WorldTests
         return m.Value;
     }
 
-    // p3 J7, p4 J23, p5 J12, p4 J24
     [Fact]
     public void OnAFairyMapThePlayerSeesAnotherPlayersProfileAndChallengesHim()
     {
@@ -91,7 +90,6 @@ public class WorldTests
         }
     }
 
-    // p6 J21, p4 J32, p4 J33, p4 J34, p6 J22, p4 J36
     [Fact]
     public void ThePlayerTravelsAtASiteDoesItsEventAndThenRereadsTheSitesStory()
     {
@@ -134,7 +132,6 @@ public class WorldTests
         }
     }
 
-    // p5 J18, p6 J34, p5 J19
     [Fact]
     public void APartnerMetOnAVisitBecomesAFriendWhoseRewardIsTakenOnce()
     {
@@ -161,7 +158,7 @@ public class WorldTests
             Assert.Equal(1200, server.Accounts["tester01"].Roles[0].Player.Gold);
             Assert.StartsWith("BtnGetAward@1 is disabled", game.Run("click BtnGetAward@1"));
 
-            // p6 J1: the relations of the group, a child for two partners befriended
+            // The relations of the group, a child for two partners befriended
             screen = game.Run("click BtnDetial");
             string relation = Element(screen, "Window_Relationship");
             Assert.Matches("TextName0: 青莲仙子\n.*\n +TextName1: 赤松子\n +TexNull0: 尚未结交", relation);
@@ -190,7 +187,7 @@ public class WorldTests
         }
     }
 
-    // p3 J7: the badge of a plot dungeon whose map event's reward waits stays once the tab was seen
+    // The badge of a plot dungeon whose map event's reward waits stays once the tab was seen
     [Fact]
     public void APlotDungeonWhoseMapEventRewardWaitsShowsItsBadge()
     {
@@ -206,7 +203,7 @@ public class WorldTests
         }
     }
 
-    // p6 J21: the income's exp raises the role's level as meditation's does
+    // The income's exp raises the role's level as meditation's does
     [Fact]
     public void IdleTravelPaysTheSitesIncomeForEachMinuteGone()
     {
@@ -245,7 +242,6 @@ public class WorldTests
         }
     }
 
-    // p2 J23
     [Fact]
     public void APartnersVisitEventIsFinishedByPayingItsGiftForItsFriendship()
     {
