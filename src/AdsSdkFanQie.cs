@@ -19,8 +19,8 @@ public class AdsSdkFanQie : MonoBehaviour
     /// </summary>
     static AndroidJavaObject mtjJo = null;
     /// <summary>
-    /// Set by PlayAds and cleared after the first incentive event, so later events for the same
-    /// video do not reach the caller again.
+    /// Set by PlayAds and cleared after the first incentive event that ends the video, so later
+    /// events for the same video do not reach the caller again.
     /// </summary>
     Action<AdsStatus, string> mResultCallback;
 
@@ -168,9 +168,14 @@ public class AdsSdkFanQie : MonoBehaviour
                         }
                         mResultCallback = null;
                         break;
-                    // Any other incentive event reports Error and clears the callback, so a
-                    // PlayAds caller always gets exactly one result from the first incentive
-                    // message. Because arg stays empty here, the raw message is logged.
+                    // The video's receive, open, exposure and click events come before its end
+                    // and leave the callback waiting; arg stays empty, so the raw message is logged.
+                    case "onADReceive":
+                    case "onADOpened":
+                    case "onADExposure":
+                    case "onADClicked":
+                        break;
+                    // Any other incentive event reports Error and clears the callback.
                     default:
                         if (mResultCallback != null)
                         {
