@@ -1,6 +1,7 @@
 /*
  * Adapts the OneWaySDK plugin to IAdsSDK. Init sets up the plugin once and subscribes handlers to
- * its ready, start, finish and error events. Finish maps to Success and error maps to Error.
+ * its ready, start, finish and error events. A completed finish maps to Success; any other
+ * finish state, and error, map to Error.
  * PlayAds keeps the caller's callback and shows a video, and OnADCallBack hands over the result
  * once.
  */
@@ -38,11 +39,12 @@ public class AdsSdkOneWay : MonoBehaviour, IAdsSDK
             TDebug.LogFormat("OneWaySDK start to show placement: {0}", placement);
         };
 
-        // Every finish state counts as success; the state is only logged.
+        // Only a video watched to the end counts as success; a skipped one is an error.
         OneWaySDK.onOneWaySDKDidFinishEvent += (placement,state) => {
             TDebug.LogFormat("OneWaySDK Finished placement {0}finish state is :{1}", placement,state);
 
-            OnADCallBack(AdsStatus.Success, "广告播放成功");
+            if (state == OneWaySDKFinishState.Completed) OnADCallBack(AdsStatus.Success, "广告播放成功");
+            else OnADCallBack(AdsStatus.Error, "广告播放失败");
         };
 
         OneWaySDK.onOneWaySDKDidErrorEvent += (err,msg) => {
