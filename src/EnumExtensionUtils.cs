@@ -79,9 +79,9 @@ public static class EnumExtensionUtils
             case Spell.EffectMiscType.Poison:
                 return "<color=#009900FF>毒</color>";
             case Spell.EffectMiscType.HighlyPoison:
-                return "<color=#3333FFFF>寒</color>";
-            case Spell.EffectMiscType.IceFrost:
                 return "<color=#740D6DFF>毒</color>";
+            case Spell.EffectMiscType.IceFrost:
+                return "<color=#3333FFFF>寒</color>";
             case Spell.EffectMiscType.Bleed:
                 return "<color=#FF0000FF>伤</color>";
             case Spell.EffectMiscType.Firing:
